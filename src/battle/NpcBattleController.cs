@@ -1,0 +1,79 @@
+using battle.play;
+using core.states;
+using models;
+using drataVio.core;
+using drataVio.core.actions;
+using drataVio.core.util;
+using drataVio.models;
+using drataVio.models.profiles;
+using drataVio.models.unit;
+using drataVio.town;
+using MovementEffects;
+using play.fx;
+using UnityEngine;
+
+namespace battle
+{
+	/// <summary>
+	/// NPC battle views, with camera pans to the NPC camera presets.
+	/// </summary>
+	public class NpcBattleController: ABattleController
+	{
+		public BattlePlayController battlePlay;
+		public start.BattleStartController battleStart;
+
+		public BattlePlayController ShowPlay ()
+		{
+			// Hides both views first, so only one battle view is active.
+			HideViews ();
+			battlePlay.gameObject.SetActive (true);
+			return battlePlay;
+		}
+
+		public start.BattleStartController ShowStart ()
+		{
+			HideViews ();
+			battleStart.gameObject.SetActive (true);
+			return battleStart;
+		}
+
+		public void HideViews ()
+		{
+			battlePlay.SetActive(false);
+			battleStart.SetActive(false);
+		}
+
+		public void Clear ()
+		{
+			// Units are removed before the views are cleared.
+			RemoveAllUnits ();
+			battlePlay.Clear ();
+			battleStart.Clear ();
+		}
+
+		override public bool IsActive ()
+		{
+			// Active while either battle view is on.
+			return battlePlay.gameObject.activeSelf || 	
+				battleStart.gameObject.activeSelf;
+		}
+
+		public override void PanCameraToStart ()
+		{
+			// Uses the NpcTownCameraController presets.
+			view.GetCamera ().PanTo (NpcTownCameraController.STATE_BATTLE_START);
+		}
+
+		public override void PanCameraToMiddle ()
+		{
+			view.GetCamera ().PanTo (NpcTownCameraController.STATE_BATTLE_MIDDLE);
+		}
+
+		public override void PanCameraToEnd ()
+		{
+			view.GetCamera ().PanTo (NpcTownCameraController.STATE_BATTLE_END);
+		}
+
+	}
+
+}

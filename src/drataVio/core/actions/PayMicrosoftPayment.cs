@@ -1,0 +1,14 @@
+namespace drataVio.core.actions
+{
+    /// <summary>
+    /// Sends a single receipt string to the server.
+    /// </summary>
+    public class PayMicrosoftPayment : AbstractUpdate<DefaultResult>
+    {
+        public PayMicrosoftPayment(string receipt)
+            : base("payApplePayment")
+        {
+            AddField("receipt", receipt);
+        }
+    }
+}

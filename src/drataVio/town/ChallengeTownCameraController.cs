@@ -1,0 +1,47 @@
+using UnityEngine;
+using scene;
+using drataVio.models;
+using UnityStandardAssets.ImageEffects;
+
+namespace drataVio.town
+{
+	/// <summary>
+	/// Camera for challenge battles; its three presets are the start, middle and end pans.
+	/// </summary>
+	public class ChallengeTownCameraController: ACameraController
+	{
+		public BloomOptimized bloomFilter;
+		public VignetteAndChromaticAberration vignetteFilter;
+
+		/// <summary>
+		/// All presets are orthographic with near clip 0.7; fov differs per preset (45, 30, 45).
+		/// </summary>
+		public static readonly CameraState STATE_BATTLE_START = new CameraState (
+			new Vector3 (-18.86565f, 21.31306f, 179.5066f),
+			Quaternion.Euler (55.9756f, -145.4544f, 18.5175f),
+			fov: 45,
+			clipNear: 0.7f,
+			orthographic: true);
+		public static readonly CameraState STATE_BATTLE_MIDDLE = new CameraState (
+			new Vector3 (-25.40237f, 20.09786f, 176.5524f),
+			Quaternion.Euler (51.26200f, 163.3961f, -08.65430f),
+			fov: 30,
+			clipNear: 0.7f,
+			orthographic: true);
+
+		public static readonly CameraState STATE_BATTLE_END = new CameraState (
+			new Vector3 (-26.60258f, 10.37532f, 159.7727f),
+			Quaternion.Euler (36.18052f, 90.62902f, 325.6661f),
+			fov: 45,
+			clipNear: 0.7f,
+			orthographic: true);
+
+		void Start ()
+		{
+			// Enables the image effects on Start in case the scene left them off.
+			bloomFilter.enabled = true;
+			vignetteFilter.enabled = true;
+		}
+
+	}
+}

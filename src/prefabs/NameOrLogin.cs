@@ -1,0 +1,129 @@
+using UnityEngine;
+using UnityEngine.UI;
+using drataVio;
+using drataVio.core.actions;
+using drataVio.models;
+using drataVio.core;
+using drataVio.models.profiles;
+using scene.audio;
+using scene.ui;
+
+namespace prefabs
+{
+	/// <summary>
+	/// First-run window for choosing a display name, or for switching to an existing account.
+	/// </summary>
+	public class NameOrLogin : FullscreenWindow
+	{
+		public InputField input;
+		public GameObject usernameTakenError;
+		public GameObject hintContainer;
+		public Text hintText;
+		public GameObject acceptTerms;
+
+		void Awake()
+		{
+			input.keyboardType = TouchScreenKeyboardType.Default;
+			input.inputType = InputField.InputType.AutoCorrect;
+			input.shouldHideMobileInput = false;
+		}
+
+		void OnEnable()
+		{
+			// Paired with OnDisable, so a hidden window ignores user changes.
+			User.Changed += OnUserChanged;
+		}
+
+		void OnDisable()
+		{
+			User.Changed -= OnUserChanged;
+		}
+
+		void OnUserChanged(object sender, ChangedArgs<User> e)
+		{
+			// A nameless user gets a suggested name built from the "soldier" text and the user ID.
+			// Once the user has a name, the window closes itself.
+			if (string.IsNullOrEmpty(e.Now.name))
+			{
+				input.text = Models.i18n.Get("soldier") + " " + Models.user.userID;
+			}
+			else
+			{
+				UiController.overlay.HideFullscreen();
+			}
+		}
+
+		public void OnUsernameValueChanged()
+		{
+			// Any earlier "taken" error is cleared first. Only a trimmed value that passes
+			// CheckLength(3, 32) is checked with the server.
+			usernameTakenError.SetActive(false);
+
+			var value = this.input.text.Trim();
+			if(value.CheckLength(3, 32))
+				new CheckNameExists(value).Run(r =>
+				{
+					if(r.nameExists)
+					{
+						usernameTakenError.SetActive(true);
+						hintContainer.SetActive(true);
+					}
+				});
+		}
+
+		public void OnSubmitUsernameClick()
+		{
+			// Users who must accept terms see that panel first; accepting it submits the name.
+			if (Models.user.mustAcceptTerms)
+			{
+				acceptTerms.SetActive(true);
+			}
+			else
+			{
+				SubmitUsername();
+			}
+		}
+
+		public void OnAcceptTermsClick()
+		{
+			SubmitUsername();
+		}
+
+		public void OnViewTermsClick()
+		{
+			// A German locale gets the German page; every other language gets English.
+			App.OpenExternalSite(App.Locale.TwoLetterISOLanguageName == "de" ? "terms_de" : "terms_en");
+		}
+
+		public void OnViewPrivacyClick()
+		{
+			App.OpenExternalSite(App.Locale.TwoLetterISOLanguageName == "de" ? "privacy_de" : "privacy_en");
+		}
+
+		private void SubmitUsername()
+		{
+			var nn = input.text.Trim();
+			// A name that fails the length check is dropped without feedback.
+			if(!nn.CheckLength(3, 32))
+				return;
+
+			new ModifyUser("name", input.text).Run(a => {
+				UiController.overlay.HideFullscreen();
+			});
+		}
+
+		public void OnEndEdit()
+		{
+			// Ending the edit submits the name, unless the edit was canceled.
+			if (!input.wasCanceled)
+			{
+				SubmitUsername();
+			}
+		}
+
+		public void OnLoginWithAccountClicked()
+		{
+			UiController.overlay.ShowFullscreen("loginWithCredentials");
+		}
+	}
+}

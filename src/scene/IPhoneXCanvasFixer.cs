@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace scene {
+
+	public class IPhoneXCanvasFixer : MonoBehaviour {
+
+		public RectTransform panel;
+	}
+
+}

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using drataVio.core;
 using drataVio.models;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,7 +4,6 @@ using drataVio;
 using drataVio.models;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using drataVio.scene.town;
 using drataVio.core;
 using drataVio.models.profiles;
 

@@ -7,10 +7,8 @@ using drataVio;
 using drataVio.core.actions;
 using drataVio.models;
 using drataVio.models.profiles;
-using drataVio.scene.town;
 using prefabs;
 using scene;
-using scene.ui.profile;
 
 namespace battle
 {

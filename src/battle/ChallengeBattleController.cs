@@ -1,14 +1,8 @@
-using core.states;
-using models;
 using drataVio.core;
 using drataVio.core.actions;
-using drataVio.core.util;
 using drataVio.models;
 using drataVio.models.profiles;
-using drataVio.models.unit;
 using drataVio.town;
-using MovementEffects;
-using play.fx;
 using UnityEngine;
 using battle.play;
 

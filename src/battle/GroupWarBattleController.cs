@@ -1,15 +1,9 @@
 using battle.play;
-using core.states;
-using models;
 using drataVio.core;
 using drataVio.core.actions;
-using drataVio.core.util;
 using drataVio.models;
 using drataVio.models.profiles;
-using drataVio.models.unit;
 using drataVio.town;
-using MovementEffects;
-using play.fx;
 using UnityEngine;
 
 namespace battle

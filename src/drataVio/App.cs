@@ -9,32 +9,19 @@ using drataVio.models;
 using drataVio.models.chat;
 using drataVio.models.manager;
 using prefabs;
-using prefabs.store;
-using prefabs.town;
 using scene;
-using scene.dailyTask;
 using scene.ui;
 using scene.transitions;
-using scene.ui.dialog;
-using Stores;
 using UnityEngine;
 using UnityEngine.CrashLog;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using RSG;
-using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
 using UTNotifications;
-using UTNotifications.Bridge;
-using UTNotifications.Bridge.IOS;
-using UTNotifications.Bridge.Android;
 using Manager = UTNotifications.Manager;
 using Thread = System.Threading.Thread;
 using drataVio.models.profiles;
-using scene.dialog;
-using UnityEngine.SocialPlatforms;
-using UnityEngine.SocialPlatforms.GameCenter;
-using scene.chat;
 
 namespace drataVio
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using drataVio.core;
 using drataVio.models;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using scene;
 
 namespace prefabs {

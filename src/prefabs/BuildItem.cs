@@ -1,3 +1,4 @@
+using drataVio;
 using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;

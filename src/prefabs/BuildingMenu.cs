@@ -4,7 +4,6 @@ using drataVio.town;
 using drataVio.tutorial;
 using scene;
 using scene.audio;
-using scene.scrollers.groupRanking;
 using scene.ui;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,7 +5,7 @@ using drataVio.models;
 using drataVio.models.types;
 using drataVio.core;
 using drataVio.core.actions;
-using drataVio.models.Town;
+using static drataVio.models.Town;
 
 
 namespace prefabs {

@@ -1,12 +1,10 @@
 using Facebook.Unity;
-using scene.facebook.actions;
 using UnityEngine;
 using UnityEngine.UI;
 using drataVio;
 using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;
-using scene.facebook.model;
 using prefabs;
 
 namespace prefabs

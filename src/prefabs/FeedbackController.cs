@@ -3,8 +3,6 @@ using drataVio.core.serverEvent;
 using drataVio.tutorial;
 using System.Collections.Generic;
 using System.Linq;
-using drataVio.scene.dungeon;
-using drataVio.scene.challenges;
 using scene;
 
 namespace prefabs

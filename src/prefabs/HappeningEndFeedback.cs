@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using drataVio.core.serverEvent;
 using drataVio.models;
 using drataVio.models.profiles;
-using drataVio.scene.logo;
 
 namespace prefabs
 {

@@ -3,6 +3,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
+using drataVio;
 using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;

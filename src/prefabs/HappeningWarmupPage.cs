@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
+using drataVio;
 using drataVio.core;
 using drataVio.models;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using drataVio.models;
-using drataVio.scene.logo;
 
 namespace prefabs
 {

@@ -1,4 +1,3 @@
-using drataVio.scene.logo;
 using UnityEngine;
 using UnityEngine.UI;
 

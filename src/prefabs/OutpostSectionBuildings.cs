@@ -1,5 +1,4 @@
 using drataVio.models;
-using drataVio.models.townDetail.building;
 using scene.audio;
 using UnityEngine;
 

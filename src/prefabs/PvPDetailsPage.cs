@@ -6,7 +6,7 @@ using drataVio.core.actions;
 using drataVio;
 using drataVio.core;
 using drataVio.models;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using drataVio.models.profiles;
 using drataVio.models.types;
 using drataVio.tutorial;

@@ -1,10 +1,11 @@
 using UnityEngine;
 using UnityEngine.UI;
+using drataVio;
 using drataVio.core;
 using drataVio.core.serverEvent;
 using drataVio.models;
-using drataVio.models.Constants;
-using drataVio.models.User;
+using static drataVio.models.Constants;
+using static drataVio.models.User;
 using scene;
 
 namespace prefabs

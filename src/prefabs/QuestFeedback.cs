@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using drataVio.core.serverEvent;
 using drataVio.models;
-using drataVio.models.Constants;
-using drataVio.models.User;
+using static drataVio.models.Constants;
+using static drataVio.models.User;
 using scene;
 
 namespace prefabs

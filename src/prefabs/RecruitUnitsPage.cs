@@ -7,7 +7,6 @@ using drataVio.core;
 using drataVio.core.actions;
 using drataVio.town;
 using scene.audio;
-using scene.ui.UITutorial;
 using drataVio.tutorial;
 
 

@@ -4,23 +4,17 @@ using Assets.scripts.models;
 using battle;
 using Facebook.Unity;
 using Newtonsoft.Json;
-using scene.characterCreation.events;
-using scene.GUI.boxOfInfo;
-using scene.ui.elements;
-using scene.ui.entities;
 using UnityEngine;
 using UnityEngine.UI;
 using drataVio;
 using drataVio.core;
 using drataVio.core.actions;
-using drataVio.encode;
 using drataVio.models;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using drataVio.town;
 using drataVio.tutorial;
 using scene.transitions;
 using prefabs;
-using scene.facebook.actions;
 
 namespace prefabs
 {

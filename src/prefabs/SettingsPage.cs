@@ -1,13 +1,9 @@
-using scene.GUI.boxOfInfo;
-using scene.ui.elements;
-using scene.ui.entities;
 using UnityEngine;
 using UnityEngine.UI;
 using drataVio.core;
 using drataVio.core.actions;
-using drataVio.encode;
 using drataVio.models;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using drataVio.models.types;
 using drataVio.tutorial;
 using prefabs;

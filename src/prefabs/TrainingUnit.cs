@@ -1,9 +1,8 @@
 using drataVio.core;
 using drataVio.models;
-using drataVio.models.Constants;
-using drataVio.models.Town;
+using static drataVio.models.Constants;
+using static drataVio.models.Town;
 using scene.audio;
-using scene.ResourceHolder;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-using drataVio.models.Town;
+using static drataVio.models.Town;
 using UnityEngine;
 
 namespace prefabs {

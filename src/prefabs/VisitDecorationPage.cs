@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System;
 
 using drataVio.models;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using drataVio.models.profiles;
 using drataVio.core;
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using scene.audio;
 using UnityEngine.UI;
 using drataVio.models;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using drataVio.models.types;
 using scene;
 using drataVio.core;

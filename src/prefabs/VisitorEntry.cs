@@ -5,7 +5,7 @@ using System;
 using prefabs;
 using scene.transitions;
 using drataVio.core;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using drataVio.models.profiles;
 using drataVio.core.actions;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using drataVio.core.actions;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using UnityEngine.UI;
 
 namespace prefabs {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using drataVio;
 using drataVio.core.actions;
-using drataVio.core.helpers;
 using drataVio.core.serverEvent;
 using drataVio.models;
 using drataVio.models.profiles;

@@ -6,7 +6,7 @@ using drataVio.models.profiles;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Unity.IO.Compression;
+using System.IO.Compression;
 using System.Text;
 
 namespace drataVio.core

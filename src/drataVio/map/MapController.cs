@@ -1,12 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using drataVio.booster;
 using drataVio.core;
 using drataVio.map;
 using drataVio.models;
 using drataVio.models.profiles;
-using drataVio.quest;
 using drataVio.tutorial;
 using prefabs;
 using scene;

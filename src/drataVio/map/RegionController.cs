@@ -2,7 +2,6 @@ using System.Linq;
 using drataVio.models;
 using scene;
 using UnityEngine;
-using drataVio.quest;
 using System;
 using drataVio.core;
 

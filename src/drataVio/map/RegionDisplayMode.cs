@@ -1,5 +1,3 @@
-using drataVio.network.mapActions;
-
 namespace drataVio.map
 {
 	public enum RegionDisplayMode

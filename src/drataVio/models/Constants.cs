@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using drataVio.controller;
 using drataVio.core;
 using drataVio.models.profiles;
 using scene;

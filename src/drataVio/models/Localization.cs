@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using BestHTTP;
 using drataVio.core;
 using drataVio.models.profiles;
-using drataVio.views.webview;
 using Newtonsoft.Json;
+using UnityEngine;
 
 namespace drataVio.models {
     public sealed class Localization : ChangeEventSource<Localization> {

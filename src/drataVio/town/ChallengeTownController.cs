@@ -1,13 +1,10 @@
 using drataVio.core;
 using drataVio.core.actions;
-using drataVio.core.util;
 using drataVio.models;
 using drataVio.models.profiles;
 using prefabs;
 using scene;
-using scene.town;
 using scene.ui;
-using scene.ui.end;
 using UnityEngine;
 using battle;
 

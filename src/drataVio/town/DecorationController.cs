@@ -1,10 +1,9 @@
 using System;
 using System.Linq;
 using drataVio.core;
-using drataVio.core.util;
 using drataVio.models;
 using drataVio.models.profiles;
-using drataVio.models.Wares;
+using static drataVio.models.Wares;
 using prefabs;
 using UnityEngine;
 using scene.audio;

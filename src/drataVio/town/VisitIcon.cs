@@ -1,4 +1,4 @@
-using drataVio.models.Wares;
+using static drataVio.models.Wares;
 using UnityEngine;
 
 namespace drataVio.town

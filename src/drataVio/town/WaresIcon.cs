@@ -1,10 +1,9 @@
 using drataVio.core;
-using drataVio.core.util;
-using drataVio.models.Wares;
+using drataVio.models;
+using static drataVio.models.Wares;
 using scene.audio;
 using UnityEngine;
 using prefabs;
-using core;
 
 namespace drataVio.town {
     /// <summary>

@@ -1,9 +1,7 @@
 using drataVio.core;
 using drataVio.models;
 using drataVio.models.types;
-using SocketIO;
 using UnityEngine;
-using drataVio.tracking;
 using RSG;
 
 namespace drataVio.tutorial

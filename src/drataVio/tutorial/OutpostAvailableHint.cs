@@ -1,8 +1,6 @@
 using System.Linq;
 using drataVio.models;
-using drataVio.network.mapActions;
 using drataVio.core;
-using drataVio.network.outpostActions;
 
 namespace drataVio.tutorial
 {

@@ -1,6 +1,5 @@
 using drataVio.core.caching;
 using drataVio.models;
-using drataVio.network.usernameActions;
 
 namespace drataVio.tutorial
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using drataVio.models;
-using drataVio.network.usernameActions;
 
 namespace drataVio.tutorial
 {

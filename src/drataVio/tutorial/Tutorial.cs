@@ -1,13 +1,8 @@
 using System;
 using System.Collections.Generic;
 using drataVio.core;
-using drataVio.core.scriptUtils;
 using drataVio.models;
-using drataVio.network.groupActions;
-using drataVio.tracking;
 using drataVio.models.types;
-using drataVio.models.constants;
-using drataVio.network.state;
 using drataVio.tutorial;
 
 namespace drataVio.tutorial

@@ -1,12 +1,6 @@
 using drataVio.core;
 using drataVio.models;
-using drataVio.network.groupActions;
-using drataVio.network.usernameActions;
-using drataVio.network.mapActions;
-using drataVio.models.factories;
-using drataVio.Base;
 using UnityEngine;
-using drataVio.core.audio;
 using scene.audio;
 
 namespace drataVio.tutorial

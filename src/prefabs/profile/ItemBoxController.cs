@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using drataVio.models;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using drataVio.core;
 using UnityEngine;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using drataVio.core;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using scene;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using drataVio;
 using drataVio.models;
-using scene.camera;
 using scene.ui;
 using UnityEngine;
 

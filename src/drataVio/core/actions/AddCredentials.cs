@@ -1,5 +1,4 @@
 using scene.ui;
-using drataVio.scene.ui;
 
 namespace drataVio.core.actions {
     public class AddCredentials:AbstractUpdate<DefaultResult> {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Analytics;
 using drataVio.models;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 
 using Dictionary = System.Collections.Generic.Dictionary<string, object>;
 

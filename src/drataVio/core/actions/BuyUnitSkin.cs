@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using drataVio.models;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using UnityEngine.Analytics;
 
 using Dictionary = System.Collections.Generic.Dictionary<string, object>;

@@ -1,6 +1,6 @@
 using drataVio.models;
 using UnityEngine.Analytics;
-using drataVio.models.Town;
+using static drataVio.models.Town;
 
 using Dictionary = System.Collections.Generic.Dictionary<string, object>;
 

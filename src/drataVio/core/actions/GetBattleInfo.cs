@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.scripts.models.types;
 using drataVio.models.profiles;
 using drataVio.models.types;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using drataVio.models;
 using drataVio.models.chat;
-using drataVio.models.Notifications;
 using scene.ui;
 using scene;
 

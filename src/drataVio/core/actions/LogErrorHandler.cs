@@ -1,6 +1,7 @@
 using System;
 using drataVio.models;
 using drataVio.core.actions;
+using UnityEngine;
 
 namespace drataVio.core.actions
 {

@@ -1,4 +1,4 @@
-using drataVio.prefabs;
+using prefabs;
 
 namespace drataVio.core.actions
 {

@@ -1,5 +1,4 @@
 using System;
-using drataVio.models.push;
 
 namespace drataVio.core.actions
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;
-using drataVio.models.modifier;
 using drataVio.models.profiles;
 using drataVio.models.types;
 using prefabs;

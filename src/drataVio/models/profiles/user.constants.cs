@@ -1,7 +1,6 @@
 using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;
-using drataVio.models.modifier;
 using drataVio.models.profiles;
 using drataVio.models.types;
 using Newtonsoft.Json;

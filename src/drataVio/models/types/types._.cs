@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using drataVio.core.actions;
 using drataVio.models;
-using drataVio.models.modifier;
 using drataVio.models.profiles;
 using Newtonsoft.Json;
 using UnityEngine;

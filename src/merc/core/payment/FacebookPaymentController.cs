@@ -4,6 +4,7 @@ using drataVio;
 using drataVio.models;
 using RSG;
 using scene;
+using UnityEngine;
 
 namespace merc.core.payment
 {

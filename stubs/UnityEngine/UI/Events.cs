@@ -1,0 +1,39 @@
+// Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityAction): plain, written from its callers in src/.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+	/// <summary>Listeners added from code, called in the order they were added.</summary>
+	public abstract class UnityEventBase
+	{
+		internal readonly List<System.Delegate> listeners = new List<System.Delegate>();
+		public void RemoveAllListeners() { listeners.Clear(); }
+		// A copy, so a listener may add or remove listeners while the event runs.
+		internal List<System.Delegate> Snapshot() { return new List<System.Delegate>(listeners); }
+	}
+
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) { listeners.Add(call); }
+		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
+		public void Invoke() { foreach (UnityAction call in Snapshot()) call(); }
+	}
+
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
+		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
+		public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in Snapshot()) call(arg0); }
+	}
+
+	public class UnityEvent<T0, T1> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1> call) { listeners.Add(call); }
+		public void RemoveListener(UnityAction<T0, T1> call) { listeners.Remove(call); }
+		public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> call in Snapshot()) call(arg0, arg1); }
+	}
+}

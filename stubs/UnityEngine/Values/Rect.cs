@@ -1,0 +1,11 @@
+// Stand-in for Unity's Rect: plain value type written from its callers in src/.
+namespace UnityEngine
+{
+	// x, y is the bottom-left corner.
+	public struct Rect
+	{
+		public float x, y, width, height;
+
+		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+	}
+}

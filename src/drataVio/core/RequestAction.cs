@@ -35,6 +35,10 @@ namespace drataVio.core {
 		void OnJsonError(Exception exception);
 		void OnError(Response<T> response);
 		void OnSuccess(Response<T> response);
+		void OnComplete();
+
+		/// <summary>How long SocketConnection waits for the reply.</summary>
+		TimeSpan GetTimeout() { return App.REQUEST_TIMEOUT; }
 	}
 
 	public enum ShowResult {

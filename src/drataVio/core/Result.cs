@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using drataVio.core.serverEvent;
+using drataVio.models;
+using Newtonsoft.Json;
+
+namespace drataVio.core {
+
+	/// <summary>
+	/// Post is the default. A Get reply carries no models, and only a Get request has a cache
+	/// identifier.
+	/// </summary>
+	public enum HttpMethod {
+		Post, Get
+	}
+
+	/// <summary>
+	/// The root of every reply: code and message of ErrorResult, the server time, the action's
+	/// result under "result", the models that changed and the server events. App parses the root as
+	/// the action's Result for the time; HandleResult then reads the whole reply.
+	/// </summary>
+	public abstract class Result {
+		public int code;
+		public string msg;
+		public bool isBlocked;
+		public bool needsUpdate;
+
+		/// <summary>Server time of the reply, in seconds since 1970.</summary>
+		public long time;
+
+		/// <summary>Server time and round trip, in ticks (App.SendSocketRequest).</summary>
+		[JsonIgnore] public long server;
+		[JsonIgnore] public long client;
+
+		/// <summary>The reply this root was parsed from (JsonExtension.FromJson).</summary>
+		[JsonIgnore] internal string rawJson;
+
+		/// <summary>
+		/// Builds the Response from the reply with the action's binder and hands it to the action:
+		/// OnSuccess for code 0, OnError for any other code; OnComplete in both cases.
+		/// </summary>
+		public void HandleResult<T>(RequestAction<T> action) where T : Result {
+			var response = JsonConvert.DeserializeObject<Response<T>>(rawJson, JsonExtension.Settings(action.GetBinder()));
+			if (response.result == null)
+				response.result = (T)(object)this;
+			response.result.code = code;
+			response.result.time = time;
+			response.result.server = server;
+			response.result.client = client;
+			if (code == 0)
+				action.OnSuccess(response);
+			else
+				action.OnError(response);
+			action.OnComplete();
+		}
+	}
+
+	public class DefaultResult : Result {
+	}
+
+	/// <summary>The code and message of a reply; App.SendSocketRequest lists the codes.</summary>
+	public class ErrorResult {
+		public int code;
+		public string message;
+	}
+
+	public class Response<T> where T : Result {
+		public T result;
+		public All all;
+		public Constants con;
+		public Localization i18n;
+		public User user;
+		public Town town;
+		public Map map;
+		public Group group;
+		public Wares wares;
+		public List<IServerEvent> events;
+	}
+}

@@ -36,7 +36,7 @@ namespace drataVio
 
 		public static event EndRequestDelegate OnEndRequest;
 
-		public static readonly Uri BASE_URL = new Uri("https://api.game-studio.example/"); // Production 
+		public static readonly Uri BASE_URL = new Uri(Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://api.game-studio.example/"); // Production unless GAME_SERVER_URL is set
 		public static readonly string UNITY_ID = "YOUR_UNITY_PROJECT_ID";
 
 		/// <summary>
@@ -359,12 +359,12 @@ namespace drataVio
 
 								case 4: // user banned
 									Debug.LogError("YOU ARE BLOCKED!");
-									errorController.ShowBlockedScreen();
+									ShowBlockedScreen();
 									return;
 
 								case 5: // version obsolete
 									Debug.LogWarning("Your client version is obsolete please restart/update the game.");
-									errorController.ShowUpdateScreen();
+									ShowUpdateScreen();
 									return;
 
 								case 6: // invalid request

@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity), the sign-in service: plain stand-in
 // written from its callers in src/. Never logged in; Init calls its callback; every request
-// (login, app request, canvas pay) answers at once with a cancelled result carrying an error.
+// (login, app request, canvas pay, graph API) answers at once with a cancelled result carrying an error.
 using System.Collections.Generic;
 
 namespace Facebook.Unity
@@ -17,6 +17,23 @@ namespace Facebook.Unity
 
     public interface ILoginResult : IResult
     {
+        AccessToken AccessToken { get; }
+    }
+
+    public interface IGraphResult : IResult
+    {
+        string RawResult { get; }
+    }
+
+    public enum HttpMethod
+    {
+        GET, POST, DELETE
+    }
+
+    public class AccessToken
+    {
+        public string TokenString { get; private set; }
+        public static AccessToken CurrentAccessToken { get { return null; } }
     }
 
     public interface IAppRequestResult : IResult
@@ -27,8 +44,10 @@ namespace Facebook.Unity
     {
     }
 
-    internal sealed class CancelledResult : ILoginResult, IAppRequestResult, IPayResult
+    internal sealed class CancelledResult : ILoginResult, IAppRequestResult, IPayResult, IGraphResult
     {
+        public AccessToken AccessToken { get { return null; } }
+        public string RawResult { get { return null; } }
         public string Error { get { return "Cancelled: Facebook is not available."; } }
         public bool Cancelled { get { return true; } }
     }
@@ -57,6 +76,11 @@ namespace Facebook.Unity
             string data = "",
             string title = "",
             FacebookDelegate<IAppRequestResult> callback = null)
+        {
+            Answer(callback);
+        }
+
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null)
         {
             Answer(callback);
         }

@@ -63,7 +63,7 @@ namespace drataVio.core
 		/// Checks for zero or negative before converting, which keeps the same "00m 00s" result as
 		/// the TimeSpan overload.
 		/// </summary>
-		public static string FormatTime(double seconds) {
+		public static string FormatTime(this double seconds) {
 			if (seconds <= 0) {
 				return "00m 00s";
 			}
@@ -93,7 +93,7 @@ namespace drataVio.core
 		/// million suffix. With signed, only positive values get "+", and negatives keep their own
 		/// "-".
 		/// </summary>
-		public static string ShortNum(double num, bool signed = false) {
+		public static string ShortNum(this double num, bool signed = false) {
 			double absValue = Math.Abs(num);
 			if (absValue < 1000) {
 				string sign = (num > 0) ? "+" : string.Empty;
@@ -132,12 +132,16 @@ namespace drataVio.core
 			return signed ? (num > 0 ? "+" : string.Empty) + shortNum : shortNum;
 		}
 
+		public static string ShortNum(this int num, bool signed = false) {
+			return ShortNum((double)num, signed);
+		}
+
 		/// <summary>
 		/// Expects a GridLayoutGroup laid out in one column; any other LayoutGroup makes grid null.
 		/// An empty list returns 0 and leaves the rect untouched. Example: 3 cells of 100 with
 		/// spacing 10 gives 320.
 		/// </summary>
-		public static float UpdateScrollableHeight<T>(LayoutGroup scrollable, ICollection<T> items) {
+		public static float UpdateScrollableHeight<T>(this LayoutGroup scrollable, ICollection<T> items) {
 			if (items.Count == 0) {
 				return 0;
 			}
@@ -158,7 +162,7 @@ namespace drataVio.core
 		/// Horizontal counterpart of UpdateScrollableHeight, for a single-row grid. It shifts right
 		/// by half the width, so the left edge stays at the anchor.
 		/// </summary>
-		public static float UpdateScrollableWidth<T>(LayoutGroup scrollable, ICollection<T> items) {
+		public static float UpdateScrollableWidth<T>(this LayoutGroup scrollable, ICollection<T> items) {
 			if (items.Count == 0) {
 				return 0;
 			}

@@ -43,9 +43,9 @@ namespace drataVio.models {
             return null;
          }
 
-         // stored version is fresher
+         // stored version is fresher: the passed object comes back, so FireIfUpdated fires nothing
          if (now.version < instance.version && now.version != 0)
-            return instance;
+            return now;
 
          T old = instance;
          instance = now;

@@ -7,7 +7,7 @@ using Object = UnityEngine.Object;
 
 namespace drataVio.models
 {
-	public class Group : ChangeEventSource<Group>, IGroupProfile
+	public class Group : ChangeEventSource<Group>, IGroupProfileable
 	{
 		/// <summary>
 		/// Bit flags; a member's rights are the OR of these values.

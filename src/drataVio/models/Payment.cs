@@ -31,7 +31,7 @@ namespace drataVio.models {
 
         // ==[ FIELDS ]=========================================================
 
-        public const string BASE_URL = "https://pay.example/";
+        public static readonly string BASE_URL = Environment.GetEnvironmentVariable("PAYMENT_URL") ?? "https://pay.example/";
         static readonly Uri ENDPOINT = new Uri(BASE_URL + "api/unity.php");
         static readonly TimeSpan AUTO_REFRESH_MINUTES = TimeSpan.FromMinutes(5);
         static readonly TimeSpan REQUEST_TIMEOUT = TimeSpan.FromSeconds(30);

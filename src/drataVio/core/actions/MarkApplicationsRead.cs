@@ -6,7 +6,7 @@ namespace drataVio.core.actions
     class MarkApplicationsRead : AbstractUpdate<DefaultResult>
     {
         public MarkApplicationsRead()
-            : base("markAchievementsRead")
+            : base("markApplicationsRead")
         {
         }
     }

@@ -6,7 +6,7 @@ namespace drataVio.core.actions
     public class PayMicrosoftPayment : AbstractUpdate<DefaultResult>
     {
         public PayMicrosoftPayment(string receipt)
-            : base("payApplePayment")
+            : base("payMicrosoftPayment")
         {
             AddField("receipt", receipt);
         }

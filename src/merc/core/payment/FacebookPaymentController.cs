@@ -13,7 +13,7 @@ namespace merc.core.payment
     /// </summary>
     public class FacebookPaymentController : IPaymentController
     {
-        private const string PAYMENT_DOMAIN = "https://pay.merc-game.example/";
+        private static readonly string PAYMENT_DOMAIN = System.Environment.GetEnvironmentVariable("PAYMENT_URL") ?? "https://pay.merc-game.example/";
 
         /// <summary>
         /// Sized from PRODUCTS; static fields are set before the instance field initializer runs.

@@ -1,0 +1,7 @@
+namespace drataVio.models.profiles {
+	/// <summary>
+	/// Dispatched to IProfileView.Visit(IAdminProfile) through IProfile.Accept.
+	/// </summary>
+	public interface IAdminProfile : IProfile {
+	}
+}

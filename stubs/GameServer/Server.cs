@@ -41,6 +41,8 @@ namespace GameServer
         static JsonObject _data;
         static readonly List<JsonNode> _events = new List<JsonNode>();
         static readonly List<ReceivedRequest> _requests = new List<ReceivedRequest>();
+        static readonly List<WebSocket> _sockets = new List<WebSocket>();
+        static int _nextCode;
 
         /// <summary>Starts on 127.0.0.1 at the port (0: a free one) and returns the port.</summary>
         public static int Start(int port)
@@ -78,6 +80,18 @@ namespace GameServer
             lock (_events) _events.Add(JsonNode.Parse(json));
         }
 
+        /// <summary>The next reply carries this error code (App.SendSocketRequest lists them).</summary>
+        public static void FailNext(int code)
+        {
+            _nextCode = code;
+        }
+
+        /// <summary>Drops every open connection, as a lost network does.</summary>
+        public static void DropConnections()
+        {
+            lock (_sockets) _sockets.ForEach(socket => socket.Abort());
+        }
+
         /// <summary>The current state of a model ("user", "town", …).</summary>
         public static JsonNode Model(string name)
         {
@@ -92,21 +106,29 @@ namespace GameServer
                 return;
             }
             using var socket = await context.WebSockets.AcceptWebSocketAsync();
-            await Send(socket, new JsonObject { ["socketID"] = Guid.NewGuid().ToString("N") });
-            var buffer = new byte[1 << 16];
-            while (socket.State == WebSocketState.Open)
+            lock (_sockets) _sockets.Add(socket);
+            try
             {
-                var text = new StringBuilder();
-                WebSocketReceiveResult received;
-                do
+                await Send(socket, new JsonObject { ["socketID"] = Guid.NewGuid().ToString("N") });
+                var buffer = new byte[1 << 16];
+                while (socket.State == WebSocketState.Open)
                 {
-                    received = await socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
-                    text.Append(Encoding.UTF8.GetString(buffer, 0, received.Count));
-                } while (!received.EndOfMessage);
-                if (received.MessageType == WebSocketMessageType.Close)
-                    break;
-                var message = JsonNode.Parse(text.ToString());
-                await Send(socket, new JsonObject { ["id"] = message["id"].DeepClone(), ["status"] = 200, ["body"] = Answer(message) });
+                    var text = new StringBuilder();
+                    WebSocketReceiveResult received;
+                    do
+                    {
+                        received = await socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
+                        text.Append(Encoding.UTF8.GetString(buffer, 0, received.Count));
+                    } while (!received.EndOfMessage);
+                    if (received.MessageType == WebSocketMessageType.Close)
+                        break;
+                    var message = JsonNode.Parse(text.ToString());
+                    await Send(socket, new JsonObject { ["id"] = message["id"].DeepClone(), ["status"] = 200, ["body"] = Answer(message) });
+                }
+            }
+            finally
+            {
+                lock (_sockets) _sockets.Remove(socket);
             }
         }
 
@@ -131,7 +153,7 @@ namespace GameServer
             };
             lock (_requests) _requests.Add(request);
 
-            var reply = new JsonObject { ["code"] = 0, ["message"] = "", ["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
+            var reply = new JsonObject { ["code"] = Interlocked.Exchange(ref _nextCode, 0), ["message"] = "", ["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
             lock (_data)
             {
                 var models = _data["models"].AsObject();

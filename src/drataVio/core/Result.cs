@@ -15,13 +15,13 @@ namespace drataVio.core {
 	}
 
 	/// <summary>
-	/// The root of every reply: code and message of ErrorResult, the server time, the action's
-	/// result under "result", the models that changed and the server events. App parses the root as
-	/// the action's Result for the time; HandleResult then reads the whole reply.
+	/// The root of every reply: code and message of ErrorResult, isBlocked and needsUpdate, the
+	/// server time, the action's result under "result", the models and the server events. App
+	/// parses the root as the action's Result for the time; HandleResult then reads the whole reply.
 	/// </summary>
 	public abstract class Result {
 		public int code;
-		public string msg;
+		[JsonProperty("message")] public string msg;
 		public bool isBlocked;
 		public bool needsUpdate;
 
@@ -37,13 +37,26 @@ namespace drataVio.core {
 
 		/// <summary>
 		/// Builds the Response from the reply with the action's binder and hands it to the action:
-		/// OnSuccess for code 0, OnError for any other code; OnComplete in both cases.
+		/// OnSuccess for code 0, OnError for any other code, OnJsonError when the reply doesn't
+		/// parse; OnComplete in every case. The root's values (code, message, flags, times) go
+		/// into the result.
 		/// </summary>
 		public void HandleResult<T>(RequestAction<T> action) where T : Result {
-			var response = JsonConvert.DeserializeObject<Response<T>>(rawJson, JsonExtension.Settings(action.GetBinder()));
+			Response<T> response;
+			try {
+				response = JsonConvert.DeserializeObject<Response<T>>(rawJson, JsonExtension.Settings(action.GetBinder()));
+			}
+			catch (JsonException e) {
+				action.OnJsonError(e);
+				action.OnComplete();
+				return;
+			}
 			if (response.result == null)
-				response.result = (T)(object)this;
+				response.result = (T)this;
 			response.result.code = code;
+			response.result.msg = msg;
+			response.result.isBlocked = isBlocked;
+			response.result.needsUpdate = needsUpdate;
 			response.result.time = time;
 			response.result.server = server;
 			response.result.client = client;

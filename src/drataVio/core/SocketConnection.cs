@@ -89,8 +89,7 @@ namespace drataVio.core {
 			Task.Run(() => Receive(socket, connecting));
 		}
 
-		/// <summary>Closes the socket; the test fixture calls it between runs.</summary>
-		public static void Close() {
+		static void Close() {
 			_connected = false;
 			if (_socket != null)
 				_socket.Abort();

@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using drataVio;
+using drataVio.core;
+using drataVio.core.actions;
+using drataVio.core.serverEvent;
+using drataVio.models;
+using GameServer;
+using prefabs;
+using scene.ui;
+using UnityEngine;
+using Xunit;
+
+namespace Program.Tests
+{
+	[Collection("Engine")]
+	public class RequestPipelineTests
+	{
+		[Fact]
+		public void StartingSendsInitAppWithTheSocketIdAndKeepsTheTokenItReturns()
+		{
+			var app = Scenes.StartApp();
+
+			var initApp = Server.Requests().Last(r => r.action == "initApp");
+			Assert.False(string.IsNullOrEmpty(initApp.fields["socketID"]));
+			Assert.False(string.IsNullOrEmpty(app.deviceIdentifier.GetToken()));
+			Assert.Equal(1001, Models.user.userID);
+			Assert.Equal(213, Models.con.game.gameID);
+		}
+
+		[Fact]
+		public void ARequestUpdatesTheModelsFiresTheirEventsAndTheServerEventsAndCallsItsSuccess()
+		{
+			Scenes.StartApp();
+			var changed = new List<User>();
+			EventHandler<ChangedArgs<User>> onUser = (sender, e) => changed.Add(e.Now);
+			ClearMapEvent cleared = null;
+			ClearMapEvent.OnClearMapEventDelegate onCleared = e => cleared = e;
+			DefaultResult success = null;
+			ChangeEventSource<User>.Changed += onUser;
+			ClearMapEvent.On += onCleared;
+			try
+			{
+				changed.Clear();
+				Server.AddEvent("{\"$type\":\"clearMapEvent\",\"townMapStats\":{\"killed\":7}}");
+				new ModifyUser("name", "Bob").Run(result => success = result);
+				Assert.True(EngineLoop.RunUntil(() => success != null, 10));
+
+				Assert.Equal("Bob", Models.user.name);
+				Assert.Equal((string)Server.Model("user")["name"], Models.user.name);
+				Assert.Equal(new[] { Models.user }, changed);
+				Assert.Equal(7, cleared.townMapStats.killed);
+				Assert.Equal(JsonExtension.FromTimeString(success.time).Ticks, success.server);
+			}
+			finally
+			{
+				ChangeEventSource<User>.Changed -= onUser;
+				ClearMapEvent.On -= onCleared;
+			}
+		}
+
+		static GameObject _blocked, _update;
+
+		/// <summary>The part of "Game" the error screens need: the overlay's fullscreen windows.</summary>
+		static void BuildOverlay()
+		{
+			var root = new GameObject("Ui");
+			root.SetActive(false);
+			var ui = root.AddComponent<UiController>();
+			var overlay = Scenes.Child(root, "Overlay");
+			overlay.SetActive(true);
+			ui._overlay = overlay.AddComponent<OverlayController>();
+			var windows = Scenes.Child(overlay, "FullscreenWindows");
+			ui._overlay.fullscreenWindow = windows.AddComponent<FullscreenWindowController>();
+			_blocked = Scenes.Child(windows, "userBlocked", "userBlocked");
+			_blocked.AddComponent<FullscreenWindow>();
+			_update = Scenes.Child(windows, "updateWarning", "updateWarning");
+			_update.AddComponent<FullscreenWindow>();
+			root.SetActive(true);
+		}
+
+		[Fact]
+		public void ErrorCodesShowTheBlockedUpdateAndJsonErrorScreens()
+		{
+			var app = Scenes.StartApp(BuildOverlay);
+			var screens = new Dictionary<int, GameObject> { { 4, _blocked }, { 5, _update }, { 1, app.errorController.internalJson } };
+			bool ended = false, succeeded = false;
+			App.EndRequestDelegate onEnd = () => ended = true;
+			App.OnEndRequest += onEnd;
+			try
+			{
+				foreach (var screen in screens)
+				{
+					ended = false;
+					Server.FailNext(screen.Key);
+					new Refresh().Run(result => succeeded = true);
+					Assert.True(EngineLoop.RunUntil(() => ended, 10));
+					Assert.True(screen.Value.activeSelf, "code " + screen.Key);
+				}
+				Assert.False(succeeded);
+			}
+			finally
+			{
+				App.OnEndRequest -= onEnd;
+			}
+		}
+
+		[Fact]
+		public void ARequestMadeWhileDisconnectedIsHeldAndSentOnceConnected()
+		{
+			Scenes.StartApp();
+			Server.DropConnections();
+			Assert.True(EngineLoop.RunUntil(() => !SocketConnection.IsConnected(), 10));
+			int before = Server.Requests().Count;
+
+			bool success = false;
+			new Refresh().Run(result => success = true);
+			Assert.True(EngineLoop.RunUntil(() => success, 10));
+
+			var sent = Server.Requests().Skip(before).Select(r => r.action);
+			Assert.Equal(new[] { "initApp", "refresh" }, sent);
+		}
+
+		[Fact]
+		public void ATimerTicksEveryPeriodThenReportsZeroAndEnds()
+		{
+			Scenes.StartApp();
+			var ticks = new List<double>();
+			bool done = false, droppedDone = false;
+			TimerController.RegisterTimer(App.ServerNow.AddSeconds(1.5), ticks.Add, 1, () => done = true);
+			TimerController.DeregisterTimer(TimerController.RegisterTimer(App.ServerNow.AddSeconds(1), () => droppedDone = true));
+
+			Assert.True(EngineLoop.RunUntil(() => done, 5));
+			Assert.Equal(2, ticks.Count);
+			Assert.InRange(ticks[0], 0.01, 1);
+			Assert.Equal(0, ticks[1]);
+			Assert.False(droppedDone);
+		}
+
+		[Fact]
+		public void ANewerModelFiresOnceToItsTypesListenersAndAStaleOneKeepsTheStoredModel()
+		{
+			var fired = new List<string>();
+			Models.ChangeHandlerSimple onAll = () => fired.Add("all");
+			Models.ChangeHandlerSimple onMap = () => fired.Add("map");
+			Models.AddListener(Models.Types.all, onAll);
+			Models.AddListener(Models.Types.map, onMap);
+			try
+			{
+				fired.Clear();
+				var newer = new All { version = (Models.all?.version ?? 0) + 2 };
+				var old = ChangeEventSource<All>.MaybeUpdate(newer);
+				Models.MaybeFireChanged(ChangeEventSource<All>.FireIfUpdated(old, newer));
+				Assert.Equal(new[] { "all" }, fired);
+
+				var stale = new All { version = newer.version - 1 };
+				old = ChangeEventSource<All>.MaybeUpdate(stale);
+				Models.MaybeFireChanged(ChangeEventSource<All>.FireIfUpdated(old, stale));
+				Assert.Same(newer, Models.all);
+				Assert.Equal(new[] { "all" }, fired);
+			}
+			finally
+			{
+				Models.RemoveListener(onAll);
+				Models.RemoveListener(onMap);
+			}
+		}
+	}
+}

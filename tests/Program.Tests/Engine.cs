@@ -4,7 +4,6 @@ using System.Reflection;
 using drataVio;
 using drataVio.core;
 using drataVio.models;
-using drataVio.models.chat;
 using scene;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -61,7 +60,7 @@ namespace Program.Tests
 			// App.Awake's Payment.Init and Chat.Init run once per process in Unity; a new App
 			// after Reset needs them undone.
 			typeof(ChangeEventSource<Payment>).GetProperty("instance").SetValue(null, null);
-			typeof(Chat).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			typeof(App).Assembly.GetType("drataVio.models.chat.Chat").GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			EngineLoop.RegisterScene("LoadingScreen", BuildLoadingScreen);
 			EngineLoop.RegisterScene("Game", buildGame ?? (() => { }));
 			SceneManager.LoadScene("LoadingScreen");

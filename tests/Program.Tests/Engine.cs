@@ -1,10 +1,13 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using drataVio;
 using drataVio.core;
+using drataVio.core.serverEvent;
 using drataVio.models;
 using scene;
+using scene.ui;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -57,15 +60,29 @@ namespace Program.Tests
 		public static App StartApp(Action buildGame = null)
 		{
 			EngineLoop.Reset();
-			// App.Awake's Payment.Init and Chat.Init run once per process in Unity; a new App
-			// after Reset needs them undone.
-			typeof(ChangeEventSource<Payment>).GetProperty("instance").SetValue(null, null);
-			typeof(App).Assembly.GetType("drataVio.models.chat.Chat").GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			ResetStatics();
 			EngineLoop.RegisterScene("LoadingScreen", BuildLoadingScreen);
 			EngineLoop.RegisterScene("Game", buildGame ?? (() => { }));
 			SceneManager.LoadScene("LoadingScreen");
 			Assert.True(EngineLoop.RunUntil(() => SocketConnection.IsConnected() && SceneManager.GetActiveScene().name == "Game", 10));
 			return App.instance;
+		}
+
+		/// <summary>
+		/// Gives what a new process starts with to the static state that outlives EngineLoop.Reset:
+		/// App.Awake's once-only Payment.Init and Chat.Init, UiController's initialized flag, and the
+		/// server events' handlers left by controllers of destroyed scenes.
+		/// </summary>
+		public static void ResetStatics()
+		{
+			const BindingFlags STATIC = BindingFlags.NonPublic | BindingFlags.Static;
+			var program = typeof(App).Assembly;
+			typeof(ChangeEventSource<Payment>).GetProperty("instance").SetValue(null, null);
+			program.GetType("drataVio.models.chat.Chat").GetField("_instance", STATIC).SetValue(null, null);
+			typeof(UiController).GetField("_isInitialized", STATIC).SetValue(null, false);
+			foreach (var type in program.GetTypes().Where(t => typeof(IServerEvent).IsAssignableFrom(t)))
+				foreach (var handlers in type.GetFields(STATIC).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+					handlers.SetValue(null, null);
 		}
 
 		/// <summary>An inactive child object.</summary>

@@ -117,7 +117,8 @@ namespace drataVio.core {
 				}
 			}
 			catch (Exception e) {
-				Debug.LogWarning("socket closed: " + e.Message);
+				if (socket == _socket)
+					Debug.LogWarning("socket closed: " + e.Message);
 			}
 			if (socket == _socket)
 				_connected = false;

@@ -22,7 +22,7 @@ namespace prefabs
         
         private void OnEnable()
         {
-            Models.i18n.Changed += OnLocalizationChanged;
+            Localization.Changed += OnLocalizationChanged;
 
             // A fresh random logo is built on every enable, replacing any edits made before the
             // page was hidden.
@@ -31,7 +31,7 @@ namespace prefabs
 
         private void OnDisable()
         {
-            Models.i18n.Changed -= OnLocalizationChanged;
+            Localization.Changed -= OnLocalizationChanged;
         }
 
         /// <summary>

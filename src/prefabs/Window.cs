@@ -40,7 +40,7 @@ namespace prefabs
 
     public static void Hide()
     {
-      Hide(true);
+      Hide(false);
     }
 
     /// <summary>

@@ -63,7 +63,7 @@ namespace drataVio.core
 		/// Checks for zero or negative before converting, which keeps the same "00m 00s" result as
 		/// the TimeSpan overload.
 		/// </summary>
-		public static string FormatTime(this double seconds) {
+		public static string FormatTime(double seconds) {
 			if (seconds <= 0) {
 				return "00m 00s";
 			}
@@ -85,13 +85,6 @@ namespace drataVio.core
 				return Models.i18n.Get("yesterday") + " " + shortTime;
 			}
 			return dt.ToString("g");
-		}
-
-		/// <summary>
-		/// ShortNum for an int, callable on it.
-		/// </summary>
-		public static string ShortNum(this int num, bool signed = false) {
-			return ShortNum((double)num, signed);
 		}
 
 		/// <summary>
@@ -165,7 +158,7 @@ namespace drataVio.core
 		/// Horizontal counterpart of UpdateScrollableHeight, for a single-row grid. It shifts right
 		/// by half the width, so the left edge stays at the anchor.
 		/// </summary>
-		public static float UpdateScrollableWidth<T>(this LayoutGroup scrollable, ICollection<T> items) {
+		public static float UpdateScrollableWidth<T>(LayoutGroup scrollable, ICollection<T> items) {
 			if (items.Count == 0) {
 				return 0;
 			}

@@ -25,6 +25,10 @@ namespace UnityEngine
 		}
 
 		public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
+		public static bool operator ==(Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }
+		public static bool operator !=(Color a, Color b) { return !(a == b); }
+		public override bool Equals(object o) { return o is Color c && this == c; }
+		public override int GetHashCode() { return (r, g, b, a).GetHashCode(); }
 	}
 
 	// Components are bytes, 0 to 255.

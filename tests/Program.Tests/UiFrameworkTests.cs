@@ -147,7 +147,7 @@ namespace Program.Tests
 				button.icon = Child(button.gameObject, "icon").AddComponent<Image>();
 				button.background = Child(button.gameObject, "bg").AddComponent<Image>();
 				button.activeColor = Color.green;
-				button.inactiveColor = Color.gray;
+				button.inactiveColor = Color.black;
 				return new PageCollection.Tab { page = page, button = button };
 			}).ToArray();
 			collection.tabs = tabs;
@@ -163,7 +163,7 @@ namespace Program.Tests
 			Assert.False(tabs[0].page.gameObject.activeSelf);
 			Assert.Equal("tab battleReports.revenges", ui.window.title.text);
 			Assert.Equal(Color.green, tabs[1].button.background.color);
-			Assert.Equal(Color.gray, tabs[0].button.background.color);
+			Assert.Equal(Color.black, tabs[0].button.background.color);
 
 			tabs[0].button.GetComponent<Button>().onClick.Invoke();
 			Assert.True(tabs[0].page.gameObject.activeInHierarchy);

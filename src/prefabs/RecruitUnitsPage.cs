@@ -212,8 +212,8 @@ public class RecruitUnitsPage : Page {
 
 		// if we don't have unit_blocked and have a work queue, offer to finish it
 		if (recruitableUnitCount == 0 && _unitClass.GetNextUnitCount() > 0) {
-			var coins = _unitClass.GetNext().GetCompletionCoins();
-			Dialog.ConfirmBuy<DefaultResult>(coins, new FinishNext(_unitClass.GetNext().nextID));
+			var finishCoins = _unitClass.GetNext().GetCompletionCoins();
+			Dialog.ConfirmBuy<DefaultResult>(finishCoins, new FinishNext(_unitClass.GetNext().nextID));
 			return;
 		}
 

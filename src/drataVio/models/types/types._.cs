@@ -123,6 +123,11 @@ namespace drataVio.models.types
         public Ware(Ware w) : this(w.money, w.uranium, w.gold, w.oil, w.cobalt) { }
 
         /// <summary>
+        /// Money only, e.g. the price of a decoration ware.
+        /// </summary>
+        public Ware(int money) : this(money, 0, 0, 0, 0) { }
+
+        /// <summary>
         /// Equal only when all five resources match.
         /// </summary>
         public override bool Equals(object o) {

@@ -1,0 +1,6 @@
+namespace prefabs
+{
+    public class AddCredentialsWindow : FullscreenWindow
+    {
+    }
+}

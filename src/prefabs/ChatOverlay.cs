@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace prefabs
+{
+    public class ChatOverlay : MonoBehaviour
+    {
+        public bool IsOpen() { return false; }
+        public void ToggleChat() { }
+    }
+}

@@ -1,0 +1,6 @@
+namespace prefabs
+{
+    public class EnterPin : FullscreenWindow
+    {
+    }
+}

@@ -27,7 +27,7 @@ namespace prefabs
         public GameObject settingsBox;
         public InputField motdInput;
         public InputField profileTextInput;
-        public Toggle searchingToggle;
+        public GameObject searchingCheck;
         public Button deleteGroup;
 
         public GroupMember memberPrefab;
@@ -79,7 +79,7 @@ namespace prefabs
             settingsBox.SetActive(group.HasUserRight(Group.Rights.EDIT_GROUP));
             motdInput.text = group.motd;
             profileTextInput.text = group.profileText;
-            searchingToggle.isOn = group.searching;
+            searchingCheck.SetActive(group.searching);
             deleteGroup.SetActive(group.HasUserRight(Group.Rights.DELETE_GROUP));
 
             // Members by rank, then name; applicants after them.
@@ -200,8 +200,11 @@ namespace prefabs
                 new ModifyGroup("motd", motdInput.text).Run();
             if (profileTextInput.text != group.profileText)
                 new ModifyGroup("profileText", profileTextInput.text).Run();
-            if (searchingToggle.isOn != group.searching)
-                new ModifyGroup("searching", searchingToggle.isOn ? "1" : "0").Run();
+        }
+
+        public void ToggleSearching()
+        {
+            new ModifyGroup("searching", Models.group.searching ? "0" : "1").Run();
         }
     }
 }

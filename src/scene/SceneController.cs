@@ -174,11 +174,15 @@ namespace scene {
 			// The layer index is masked to 0..31 to fit the 32-bit culling mask; an unknown name
 			// gives -1, which masks to 31.
 			camera.cullingMask &= ~(1 << (LayerMask.NameToLayer(layerToIgnore) & 31));
+			OnLayerChanged();
 		}
 
 		public void UnignoreLayer(string layerToShow) {
 			camera.cullingMask |= 1 << (LayerMask.NameToLayer(layerToShow) & 31);
+			OnLayerChanged();
 		}
+
+		protected virtual void OnLayerChanged() {}
 	}
 
 	/*

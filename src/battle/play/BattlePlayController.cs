@@ -502,7 +502,8 @@ namespace battle.play
 		public void SetData(GetBattleInfo.Result battle)
 		{
 			_battle = battle;
-			_isAttacker = _battle.attacker.userID == Models.user.userID;
+			var attacker = _battle.attacker as IUserProfile;
+			_isAttacker = attacker != null && attacker.userID == Models.user.userID;
 			// Counts as live while there is no winner yet or the end time is still ahead. This
 			// decides whether the report is dismissed in feedback.
 			_isLiveBattle = _battle.winner == "none" || _battle.dtEnd > App.ServerNow;
@@ -528,7 +529,7 @@ namespace battle.play
 
 		private void SetupAttacker()
 		{
-			var type = _isAttacker ? BattlePartyType.OWN : BattlePartyType.ENEMY;
+			var type = _isAttacker ? BattlePartyType.OWN : BattlePartyType.OPPONENT;
 			var unitPrefabType = battleController.GetUnitPrefabType(_battle.attacker);
 			attackerStages.Clear();
 			attackerStages.SetData(battleController, type, Models.con.battlePositions);
@@ -591,7 +592,7 @@ namespace battle.play
 
 		private void SetupDefender()
 		{
-			var type = _isAttacker ? BattlePartyType.ENEMY : BattlePartyType.OWN;
+			var type = _isAttacker ? BattlePartyType.OPPONENT : BattlePartyType.OWN;
 			var unitPrefabType = battleController.GetUnitPrefabType(_battle.defender);
 			defenderStages.Clear();
 			defenderStages.SetData(battleController, type, Models.con.defensePositions);

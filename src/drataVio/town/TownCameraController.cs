@@ -71,6 +71,10 @@ namespace drataVio.town {
 		}
 #endregion
 
+		protected override void OnLayerChanged() {
+			if (OnCameraLayerChanged != null) OnCameraLayerChanged(camera);
+		}
+
 
 
 

@@ -33,6 +33,9 @@ namespace UnityEngine
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
+		public Rect textureRect { get { return rect; } }
+		/// <summary>Sprites are not sliced here: no borders.</summary>
+		public Vector4 border { get { return new Vector4(0, 0, 0, 0); } }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
 			return new Sprite { texture = texture, rect = rect, name = texture == null ? "" : texture.name };

@@ -150,6 +150,18 @@ namespace UnityEngine
 			float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			return new Ray(transform.position, transform.rotation * new Vector3(x * h * aspect, y * h, 1f).normalized);
 		}
+
+		public Ray ViewportPointToRay(Vector3 pos) { return ScreenPointToRay(new Vector3(pos.x * Screen.width, pos.y * Screen.height, 0)); }
+
+		/// <summary>The reverse of ScreenPointToRay; z is the depth in front of the camera.</summary>
+		public Vector3 WorldToScreenPoint(Vector3 pos)
+		{
+			var v = Quaternion.Inverse(transform.rotation) * (pos - transform.position);
+			float aspect = (float)Screen.width / Screen.height, x, y;
+			if (orthographic) { x = v.x / (orthographicSize * aspect); y = v.y / orthographicSize; }
+			else { float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * v.z; x = v.x / (h * aspect); y = v.y / h; }
+			return new Vector3((x + 1f) * 0.5f * Screen.width, (y + 1f) * 0.5f * Screen.height, v.z);
+		}
 	}
 
 	public class Collider : Component

@@ -8,7 +8,7 @@ namespace prefabs
 {
 	public class SoldDecorationWareFeedback : AbstractFeedback
 	{
-		public Logo buyerLogo;
+		public AvatarLogo buyerLogo;
 		public Text text;
 
 		void OnEnable()
@@ -25,7 +25,7 @@ namespace prefabs
 
 		public void SetData(IUserProfile buyer, string wareType)
 		{
-			buyerLogo.SetData(buyer);
+			buyerLogo.SetData(buyer.image);
 			text.text = Models.i18n.Get("feedback.message.soldDecorationWare",
 				"name", buyer.name.Bold(),
 				"ware", Models.i18n.Get("decoration.ware." + wareType));

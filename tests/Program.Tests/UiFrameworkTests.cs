@@ -272,6 +272,35 @@ namespace Program.Tests
 			Assert.True(fresh);
 		}
 
+		[Fact]
+		public void ListBoxPicksAndSetValueFireWhileSetSelectedIndexStaysSilent()
+		{
+			EngineLoop.Reset();
+			var go = new GameObject("ListBox");
+			go.SetActive(false);
+			var box = go.AddComponent<ListBox>();
+			box.title = Child(go, "Title").AddComponent<Text>();
+			box.optionContainer = Child(go, "Options").transform;
+			box.optionPrefab = Child(go, "Option").AddComponent<Button>();
+			Child(box.optionPrefab.gameObject, "Label").AddComponent<Text>();
+			go.SetActive(true);
+			var fired = new List<int>();
+			box.onValueChanged += b => fired.Add(b.valueInt);
+			box.changeTitleToSelectedOption = true;
+
+			box.SetOptions(new[] { 10, 20, 30 }, new[] { "ten", "twenty", "thirty" });
+			Assert.Equal(-1, box.GetSelectedIndex());
+			box.SetSelectedIndex(1);
+			Assert.Empty(fired);
+			Assert.Equal("twenty", box.title.text);
+
+			box.optionContainer.GetChild(2).GetComponent<Button>().onClick.Invoke();
+			box.SetValue(10);
+			Assert.Equal(new[] { 30, 10 }, fired);
+			Assert.Equal(0, box.GetSelectedIndex());
+			Assert.Equal("ten", box.title.text);
+		}
+
 		static void ClearEvent(Type eventType)
 		{
 			eventType.GetField("On", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);

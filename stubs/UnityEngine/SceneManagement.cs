@@ -48,6 +48,7 @@ namespace UnityEngine.SceneManagement
 			foreach (var go in EngineLoop.AllObjects().Where(g => g.transform.parent == null && !g.keepOnLoad))
 				go.DestroyNow();
 			active = new Scene { name = sceneName };
+			Debug.Log("Scene '" + sceneName + "' loaded");
 			build();
 		}
 	}

@@ -1,0 +1,107 @@
+// The two scenes as Unity would load them, built in code: the objects whose fields the program reads
+// on its way from the loading screen to the game. Art is blank; nothing renders.
+using System;
+using System.Reflection;
+using drataVio;
+using prefabs;
+using scene;
+using scene.ui;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host {
+	public static class Scenes {
+		public static void Register() {
+			EngineLoop.RegisterScene("LoadingScreen", BuildLoadingScreen);
+			EngineLoop.RegisterScene("Game", BuildGame);
+		}
+
+		static void BuildLoadingScreen() {
+			var root = Root("LoadingScreen");
+			var errors = Add<ErrorController>(root, "Errors");
+			var loading = Add<LoadingScreenController>(root, "Loading");
+			loading.errorController = errors;
+			var app = Add<App>(root, "App");
+			app.loadingScreenController = loading;
+			app.errorController = errors;
+			root.SetActive(true);
+		}
+
+		static void BuildGame() {
+			var root = Root("Game");
+			var ui = Add<UiController>(root, "UI");
+			ui._headUpDisplay = Add<HeadUpDisplayController>(ui.gameObject, "HeadUpDisplay");
+			var overlay = ui._overlay = Add<OverlayController>(ui.gameObject, "Overlay");
+			overlay.dialog = Add<Dialog>(overlay.gameObject, "Dialog");
+			overlay.feedback = Add<FeedbackController>(overlay.gameObject, "Feedback");
+			overlay.feedback.tutorialFeedbackPrefab = Prefab<TutorialFeedback>("TutorialFeedback");
+			var fullscreen = overlay.fullscreenWindow = Add<FullscreenWindowController>(overlay.gameObject, "FullscreenWindow");
+			Add<NameOrLogin>(fullscreen.gameObject, "NameOrLogin").gameObject.tag = "nameOrLogin";
+			fullscreen.gameObject.SetActive(false);
+			ui._content = Add<ContentController>(ui.gameObject, "Content");
+			ui._content.window = Add<Window>(ui._content.gameObject, "Window");
+			var game = Add<GameController>(root, "GameController");
+			game.views = new AView[0];
+			game.chatOverlay = Add<ChatOverlay>(root, "ChatOverlay");
+			game.chatOverlay.messageScroller = Scroller<ChatMessageScroller, ChatWindowMessage>(game.chatOverlay.gameObject);
+			root.SetActive(true);
+		}
+
+		/// <summary>A scroll view whose content is the scroller, with rows copied from one of TRow.</summary>
+		static TScroller Scroller<TScroller, TRow>(GameObject parent) where TScroller : Component where TRow : Component {
+			var scroller = Add<TScroller>(Add<ScrollRect>(parent, "Scroll View").gameObject, "Content");
+			scroller.GetComponent<InfiniteScroll>().itemBase = Add<TRow>(scroller.gameObject, "Row").GetComponent<RectTransform>();
+			return scroller;
+		}
+
+		static readonly GameObject prefabs = Root("Prefabs");
+
+		static GameObject Root(string name) {
+			var go = new GameObject(name);
+			go.SetActive(false);
+			return go;
+		}
+
+		/// <summary>A child object with the component; its unset object fields get objects of their own.</summary>
+		static T Add<T>(GameObject parent, string name) where T : Component {
+			return (T)Add(typeof(T), parent, name, 0);
+		}
+
+		static Component Add(Type type, GameObject parent, string name, int depth) {
+			var go = new GameObject(name);
+			go.transform.SetParent(parent.transform, false);
+			var component = go.AddComponent(type);
+			foreach (var added in go.GetComponents<Component>())
+				FillFields(added, depth);
+			return component;
+		}
+
+		/// <summary>A prefab as Unity keeps it: outside the scene, inactive, instantiated by the program.</summary>
+		static T Prefab<T>(string name) where T : Component {
+			var prefab = Add<T>(prefabs, name);
+			UnityEngine.Object.DontDestroyOnLoad(prefabs);
+			return prefab;
+		}
+
+		/// <summary>
+		/// The links a scene holds: each unset GameObject or component field gets a child object with
+		/// that component, down to a few levels; the program's own components start hidden, as the
+		/// scene keeps its windows and views until the program shows them. Prefabs, arrays and
+		/// abstract types stay unset.
+		/// </summary>
+		static void FillFields(Component component, int depth) {
+			if (depth >= 3)
+				return;
+			foreach (var field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public)) {
+				var type = field.FieldType;
+				if (field.GetValue(component) != null || field.Name.EndsWith("Prefab") || type.IsAbstract
+					|| !(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+					continue;
+				var child = Add(type == typeof(GameObject) ? typeof(Transform) : type, component.gameObject, field.Name, depth + 1);
+				if (type.Assembly == typeof(App).Assembly)
+					child.gameObject.SetActive(false);
+				field.SetValue(component, type == typeof(GameObject) ? child.gameObject : (object)child);
+			}
+		}
+	}
+}

@@ -3,6 +3,7 @@
 using System;
 using System.Reflection;
 using drataVio;
+using drataVio.core;
 using prefabs;
 using scene;
 using scene.ui;
@@ -16,7 +17,7 @@ namespace Host {
 			EngineLoop.RegisterScene("Game", BuildGame);
 		}
 
-		static void BuildLoadingScreen() {
+		public static void BuildLoadingScreen() {
 			var root = Root("LoadingScreen");
 			var errors = Add<ErrorController>(root, "Errors");
 			var loading = Add<LoadingScreenController>(root, "Loading");
@@ -24,10 +25,11 @@ namespace Host {
 			var app = Add<App>(root, "App");
 			app.loadingScreenController = loading;
 			app.errorController = errors;
+			app.facebook = app.gameObject.AddComponent<FacebookController>();
 			root.SetActive(true);
 		}
 
-		static void BuildGame() {
+		public static void BuildGame() {
 			var root = Root("Game");
 			var ui = Add<UiController>(root, "UI");
 			ui._headUpDisplay = Add<HeadUpDisplayController>(ui.gameObject, "HeadUpDisplay");
@@ -63,7 +65,7 @@ namespace Host {
 		}
 
 		/// <summary>A child object with the component; its unset object fields get objects of their own.</summary>
-		static T Add<T>(GameObject parent, string name) where T : Component {
+		public static T Add<T>(GameObject parent, string name) where T : Component {
 			return (T)Add(typeof(T), parent, name, 0);
 		}
 
@@ -85,8 +87,8 @@ namespace Host {
 
 		/// <summary>
 		/// The links a scene holds: each unset GameObject or component field gets a child object with
-		/// that component, down to a few levels; the program's own components start hidden, as the
-		/// scene keeps its windows and views until the program shows them. Prefabs, arrays and
+		/// that component, down to a few levels; plain objects and the program's own components start
+		/// hidden, as the scene keeps its panels, windows and views until the program shows them. Prefabs, arrays and
 		/// abstract types stay unset.
 		/// </summary>
 		static void FillFields(Component component, int depth) {
@@ -98,7 +100,7 @@ namespace Host {
 					|| !(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
 					continue;
 				var child = Add(type == typeof(GameObject) ? typeof(Transform) : type, component.gameObject, field.Name, depth + 1);
-				if (type.Assembly == typeof(App).Assembly)
+				if (type == typeof(GameObject) || type.Assembly == typeof(App).Assembly)
 					child.gameObject.SetActive(false);
 				field.SetValue(component, type == typeof(GameObject) ? child.gameObject : (object)child);
 			}

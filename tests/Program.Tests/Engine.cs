@@ -52,7 +52,7 @@ namespace Program.Tests
 	public static class Scenes
 	{
 		/// <summary>
-		/// A fresh engine that loads "LoadingScreen" (App with its ErrorController and
+		/// A fresh engine that loads the host's "LoadingScreen" (App with its ErrorController and
 		/// FacebookController, the LoadingScreenController beside it) and runs frames until App is
 		/// connected (InitApp done, models loaded) and the loading screen has moved on to "Game",
 		/// which builds what the test gives (nothing by default).
@@ -61,7 +61,7 @@ namespace Program.Tests
 		{
 			EngineLoop.Reset();
 			ResetStatics();
-			EngineLoop.RegisterScene("LoadingScreen", BuildLoadingScreen);
+			EngineLoop.RegisterScene("LoadingScreen", Host.Scenes.BuildLoadingScreen);
 			EngineLoop.RegisterScene("Game", buildGame ?? (() => { }));
 			SceneManager.LoadScene("LoadingScreen");
 			Assert.True(EngineLoop.RunUntil(() => SocketConnection.IsConnected() && SceneManager.GetActiveScene().name == "Game", 10));
@@ -92,30 +92,6 @@ namespace Program.Tests
 			child.SetActive(false);
 			child.transform.SetParent(parent.transform, false);
 			return child;
-		}
-
-		static void BuildLoadingScreen()
-		{
-			var app = new GameObject("App");
-			app.SetActive(false);
-			var errors = app.AddComponent<ErrorController>();
-			errors.networkNotReachable = Child(app, "networkNotReachable");
-			errors.internalJson = Child(app, "internalJson");
-
-			var loading = new GameObject("LoadingScreen");
-			loading.SetActive(false);
-			var screen = loading.AddComponent<LoadingScreenController>();
-			screen.errorController = errors;
-			screen.slider = loading.AddComponent<Slider>();
-			screen.txtProgress = loading.AddComponent<Text>();
-			screen.lowMemoryWarning = Child(loading, "lowMemoryWarning");
-
-			var main = app.AddComponent<App>();
-			main.loadingScreenController = screen;
-			main.errorController = errors;
-			main.facebook = app.AddComponent<FacebookController>();
-			loading.SetActive(true);
-			app.SetActive(true);
 		}
 	}
 }

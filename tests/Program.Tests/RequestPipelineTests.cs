@@ -18,7 +18,7 @@ namespace Program.Tests
 	public class RequestPipelineTests
 	{
 		[Fact]
-		public void StartingSendsInitAppWithTheSocketIdAndKeepsTheTokenItReturns()
+		public void StartingSendsInitAppWithTheSocketIdKeepsTheTokenAndFetchesThePaymentOffer()
 		{
 			var app = Scenes.StartApp();
 
@@ -27,6 +27,8 @@ namespace Program.Tests
 			Assert.False(string.IsNullOrEmpty(app.deviceIdentifier.GetToken()));
 			Assert.Equal(1001, Models.user.userID);
 			Assert.Equal(213, Models.con.game.gameID);
+			Assert.True(EngineLoop.RunUntil(() => Models.payment.HasActiveOffer(), 10));
+			Assert.Equal(7, Models.payment.offer.offerID);
 		}
 
 		[Fact]
@@ -38,15 +40,20 @@ namespace Program.Tests
 			ClearMapEvent cleared = null;
 			ClearMapEvent.OnClearMapEventDelegate onCleared = e => cleared = e;
 			DefaultResult success = null;
+			int successThread = 0;
 			ChangeEventSource<User>.Changed += onUser;
 			ClearMapEvent.On += onCleared;
 			try
 			{
 				changed.Clear();
 				Server.AddEvent("{\"$type\":\"clearMapEvent\",\"townMapStats\":{\"killed\":7}}");
-				new ModifyUser("name", "Bob").Run(result => success = result);
+				new ModifyUser("name", "Bob").Run(result => {
+					success = result;
+					successThread = Environment.CurrentManagedThreadId;
+				});
 				Assert.True(EngineLoop.RunUntil(() => success != null, 10));
 
+				Assert.Equal(Environment.CurrentManagedThreadId, successThread);
 				Assert.Equal("Bob", Models.user.name);
 				Assert.Equal((string)Server.Model("user")["name"], Models.user.name);
 				Assert.Equal(new[] { Models.user }, changed);

@@ -1,10 +1,13 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using drataVio;
 using drataVio.core;
+using drataVio.core.serverEvent;
 using drataVio.models;
 using scene;
+using scene.ui;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -49,7 +52,7 @@ namespace Program.Tests
 	public static class Scenes
 	{
 		/// <summary>
-		/// A fresh engine that loads "LoadingScreen" (App with its ErrorController and
+		/// A fresh engine that loads the host's "LoadingScreen" (App with its ErrorController and
 		/// FacebookController, the LoadingScreenController beside it) and runs frames until App is
 		/// connected (InitApp done, models loaded) and the loading screen has moved on to "Game",
 		/// which builds what the test gives (nothing by default).
@@ -57,15 +60,29 @@ namespace Program.Tests
 		public static App StartApp(Action buildGame = null)
 		{
 			EngineLoop.Reset();
-			// App.Awake's Payment.Init and Chat.Init run once per process in Unity; a new App
-			// after Reset needs them undone.
-			typeof(ChangeEventSource<Payment>).GetProperty("instance").SetValue(null, null);
-			typeof(App).Assembly.GetType("drataVio.models.chat.Chat").GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			EngineLoop.RegisterScene("LoadingScreen", BuildLoadingScreen);
+			ResetStatics();
+			EngineLoop.RegisterScene("LoadingScreen", Host.Scenes.BuildLoadingScreen);
 			EngineLoop.RegisterScene("Game", buildGame ?? (() => { }));
 			SceneManager.LoadScene("LoadingScreen");
 			Assert.True(EngineLoop.RunUntil(() => SocketConnection.IsConnected() && SceneManager.GetActiveScene().name == "Game", 10));
 			return App.instance;
+		}
+
+		/// <summary>
+		/// Gives what a new process starts with to the static state that outlives EngineLoop.Reset:
+		/// App.Awake's once-only Payment.Init and Chat.Init, UiController's initialized flag, and the
+		/// server events' handlers left by controllers of destroyed scenes.
+		/// </summary>
+		public static void ResetStatics()
+		{
+			const BindingFlags STATIC = BindingFlags.NonPublic | BindingFlags.Static;
+			var program = typeof(App).Assembly;
+			typeof(ChangeEventSource<Payment>).GetProperty("instance").SetValue(null, null);
+			program.GetType("drataVio.models.chat.Chat").GetField("_instance", STATIC).SetValue(null, null);
+			typeof(UiController).GetField("_isInitialized", STATIC).SetValue(null, false);
+			foreach (var type in program.GetTypes().Where(t => typeof(IServerEvent).IsAssignableFrom(t)))
+				foreach (var handlers in type.GetFields(STATIC).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+					handlers.SetValue(null, null);
 		}
 
 		/// <summary>An inactive child object.</summary>
@@ -75,30 +92,6 @@ namespace Program.Tests
 			child.SetActive(false);
 			child.transform.SetParent(parent.transform, false);
 			return child;
-		}
-
-		static void BuildLoadingScreen()
-		{
-			var app = new GameObject("App");
-			app.SetActive(false);
-			var errors = app.AddComponent<ErrorController>();
-			errors.networkNotReachable = Child(app, "networkNotReachable");
-			errors.internalJson = Child(app, "internalJson");
-
-			var loading = new GameObject("LoadingScreen");
-			loading.SetActive(false);
-			var screen = loading.AddComponent<LoadingScreenController>();
-			screen.errorController = errors;
-			screen.slider = loading.AddComponent<Slider>();
-			screen.txtProgress = loading.AddComponent<Text>();
-			screen.lowMemoryWarning = Child(loading, "lowMemoryWarning");
-
-			var main = app.AddComponent<App>();
-			main.loadingScreenController = screen;
-			main.errorController = errors;
-			main.facebook = app.AddComponent<FacebookController>();
-			loading.SetActive(true);
-			app.SetActive(true);
 		}
 	}
 }

@@ -15,10 +15,16 @@ namespace drataVio.core {
 			};
 		}
 
-		/// <summary>Null when the text can't be parsed. A Result keeps the text for HandleResult.</summary>
+		/// <summary>
+		/// Null when the text can't be parsed. A member that doesn't fit is skipped: the root of a
+		/// reply holds models under names a Result may use otherwise ("user" in GetUser.Result). A
+		/// Result keeps the text for HandleResult.
+		/// </summary>
 		public static T FromJson<T>(string json) where T : class {
 			try {
-				var value = JsonConvert.DeserializeObject<T>(json);
+				var value = JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings {
+					Error = (sender, e) => e.ErrorContext.Handled = e.CurrentObject != null
+				});
 				var result = value as Result;
 				if (result != null)
 					result.rawJson = json;

@@ -108,9 +108,9 @@ namespace prefabs.profile
         /// </summary>
         private void ShowPage(GameObject page)
         {
+            profilePage._parent = medalsPage._parent = avatarPage._parent = this;
             _activePage = null;
             gameObject.SetActive(true);
-            profilePage._parent = medalsPage._parent = avatarPage._parent = this;
             foreach (var p in new[] { profilePage.gameObject, achievementsPage, medalsPage.gameObject, avatarPage.gameObject })
                 p.SetActive(p == page);
             _activePage = page;

@@ -2,8 +2,9 @@
 // (one WebSocket at /socket: first the socket id, then per request {id, action, fields, headers,
 // method} → {id, status, body}). It holds one player's state from gamestate.json and answers every
 // action with code 0, the result of the data file's "results" section, and the models; it
-// computes no game rules. initApp gets a token, modifyUser's value is stored, the requests are
-// kept for tests, and Payment's endpoint (POST /api/unity.php) answers with the data file's offer.
+// computes no game rules. initApp gets a token, modifyUser's value and setTownDefense's defense are
+// stored, the requests are kept for tests, and Payment's endpoint (POST /api/unity.php) answers with
+// the data file's offer.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -98,6 +99,12 @@ namespace GameServer
             lock (_data) return _data["models"][name]?.DeepClone();
         }
 
+        /// <summary>Changes a model of the state ("town", …); the next reply carries it.</summary>
+        public static void Edit(string name, Action<JsonObject> edit)
+        {
+            lock (_data) edit(_data["models"][name].AsObject());
+        }
+
         static async Task Socket(HttpContext context)
         {
             if (!context.WebSockets.IsWebSocketRequest)
@@ -162,6 +169,8 @@ namespace GameServer
                     result["token"] = string.IsNullOrEmpty(request.fields.GetValueOrDefault("token")) ? Guid.NewGuid().ToString("N") : request.fields["token"];
                 if (request.action == "modifyUser")
                     SetUserValue(models["user"].AsObject(), request.fields["field"], request.fields["value"]);
+                if (request.action == "setTownDefense")
+                    SetTownDefense(models["town"].AsObject(), JsonNode.Parse(request.fields["params"]));
                 reply["result"] = result;
                 if (request.method != "GET")
                     foreach (var name in request.action == "initApp" ? ALL_MODELS : PLAYER_MODELS)
@@ -197,6 +206,17 @@ namespace GameServer
             else
                 user[field] = value;
             user["version"] = (int)user["version"] + 1;
+        }
+
+        /// <summary>The units, positions and boosters the defense was set to are the town's.</summary>
+        static void SetTownDefense(JsonObject town, JsonNode defense)
+        {
+            foreach (var unit in defense["units"].AsObject())
+                town["units"][unit.Key] = unit.Value.DeepClone();
+            foreach (var position in defense["positions"].AsObject())
+                town["defensePositions"][position.Key] = position.Value.DeepClone();
+            town["defenseBoosters"] = defense["boosters"].DeepClone();
+            town["version"] = (int)town["version"] + 1;
         }
 
         public static void Main(string[] args)

@@ -58,6 +58,12 @@ namespace UnityEngine
 			states.Add(new State { name = name, length = Mathf.Max(length, 0.01f), behaviours = behaviours });
 		}
 
+		/// <summary>An instantiated copy gets the states with behaviours of its own, as each animator has in Unity.</summary>
+		internal void CopyStatesTo(Animator copy)
+		{
+			foreach (var s in states) copy.AddState(s.name, s.length, s.behaviours.Select(b => Instantiate(b)).ToArray());
+		}
+
 		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
 		public void SetBool(int id, bool value)
 		{
@@ -180,7 +186,10 @@ namespace UnityEngine
 	/// <summary>Raycasts hit the box colliders placed in the scene; there are no others.</summary>
 	public static class Physics
 	{
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -1)
+		/// <summary>Every layer but "Ignore Raycast" (2), as in Unity.</summary>
+		public const int DefaultRaycastLayers = ~(1 << 2);
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			hitInfo = new RaycastHit();
 			float best = maxDistance;
@@ -197,7 +206,7 @@ namespace UnityEngine
 			}
 			return hit;
 		}
-		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = -1)
+		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Raycast(ray, out _, maxDistance, layerMask);
 		}

@@ -61,7 +61,8 @@ namespace UnityEngine
 			var map = new Dictionary<Object, Object>();
 			var clone = go.CloneHierarchy(map);
 			foreach (var pair in map.ToList())
-				if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
+				if (pair.Key is Animator animator) { CopyFields(animator, (Component)pair.Value, map); animator.CopyStatesTo((Animator)pair.Value); }
+				else if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
 				else if (pair.Key is RectTransform rt) rt.CopyTo((RectTransform)pair.Value);
 				else if (pair.Key is Transform tr) tr.CopyTo((Transform)pair.Value);
 			clone.name = go.name + "(Clone)";

@@ -36,6 +36,8 @@ namespace Program.Tests
 		public GameController game;
 		public TownController town;
 		public TownBattleController battle;
+		public NpcTownController npc;
+		public ChallengeTownController challenge;
 		public MapController map;
 		public BoosterController attackBoosters, defenseBoosters;
 		public BattleReport report;
@@ -78,8 +80,23 @@ namespace Program.Tests
 			{
 				g.town = Town(g.gameObject);
 				g.map = Map(g.gameObject);
-				g.battle = Add<BattleController>(g.gameObject, "Battle", true, "Untagged", b => b.townBattle = battle);
-				g.views = new AView[] { g.town, g.map };
+				g.npc = npc = Add<NpcTownController>(g.gameObject, "Npc", false, "Untagged", n =>
+				{
+					n.cameraController = ViewCamera<NpcTownCameraController>(n.gameObject);
+					n.battleController = Add<NpcBattleController>(n.gameObject, "Battle", true, "Untagged", b => Views(b, n, out b.battlePlay, out b.battleStart));
+				});
+				g.challenge = challenge = Add<ChallengeTownController>(g.gameObject, "Challenge", false, "Untagged", c =>
+				{
+					c.cameraController = ViewCamera<ChallengeTownCameraController>(c.gameObject);
+					c.battleController = Add<ChallengeBattleController>(c.gameObject, "Battle", true, "Untagged", b => Views(b, c, out b.battlePlay, out b.battleStart));
+				});
+				g.battle = Add<BattleController>(g.gameObject, "Battle", true, "Untagged", b =>
+				{
+					b.townBattle = battle;
+					b.npcBattle = npc.battleController;
+					b.challengeBattle = challenge.battleController;
+				});
+				g.views = new AView[] { g.town, g.map, g.npc, g.challenge };
 				g.chatOverlay = Add<ChatOverlay>(g.gameObject, "ChatOverlay", false, "Untagged", c =>
 					c.messageScroller = Add<ChatMessageScroller>(Add<ScrollRect>(c.gameObject, "Scroll").gameObject, "Content", true, "Untagged",
 						m => m.GetComponent<InfiniteScroll>().itemBase = (RectTransform)Add<ChatWindowMessage>(m.gameObject, "Row").transform));
@@ -133,40 +150,10 @@ namespace Program.Tests
 		{
 			return town = Add<TownController>(parent, "Town", false, "Untagged", t =>
 			{
-				t.cameraController = Add<TownCameraController>(t.gameObject, "Camera", true, "Untagged", c =>
-				{
-					c.camera = c.gameObject.AddComponent<Camera>();
-					c.boundingBox = Bounds(c.gameObject);
-				});
+				t.cameraController = ViewCamera<TownCameraController>(t.gameObject, c => c.boundingBox = Bounds(c.gameObject));
 				battle = t.battleController = Add<TownBattleController>(t.gameObject, "Battle", true, "Untagged", b =>
 				{
-					b.view = t;
-					b.unitPrefabs = Units("Unit");
-					b.unitNpcPrefabs = Units("NpcUnit");
-					b.attackerSpawnPoint = Point(b.gameObject, "AttackerSpawn", -10);
-					b.defenderSpawnPoint = Point(b.gameObject, "DefenderSpawn", 10);
-					var ui = UnitUi();
-					b.battlePlay = Add<BattlePlayController>(b.gameObject, "Play", false, "Untagged", p =>
-					{
-						p.battleController = b;
-						p.attackerStages = Stages(p.gameObject, -1);
-						p.defenderStages = Stages(p.gameObject, 1);
-						p.unitUiAttackerPrefab = p.unitUiDefenderPrefab = ui;
-						p.attackerSpawnPoint = b.attackerSpawnPoint.transform;
-						p.defenderSpawnPoint = b.defenderSpawnPoint.transform;
-						p.ownNamePlate = NamePlate(p.gameObject);
-						p.opponentNamePlate = NamePlate(p.gameObject);
-					});
-					b.battleStart = Add<BattleStartController>(b.gameObject, "Start", false, "Untagged", s =>
-					{
-						s.battleController = b;
-						s.booster = attackBoosters;
-						s.attackerPositions = Slots<StartPositionController>(s.gameObject, -1);
-						s.defenderPositions = Slots<PositionController>(s.gameObject, 1);
-						s.unitUiAttackerPrefab = s.unitUiDefenderPrefab = ui;
-						s.ownNamePlate = NamePlate(s.gameObject);
-						s.opponentNamePlate = NamePlate(s.gameObject);
-					});
+					var ui = Views(b, t, out b.battlePlay, out b.battleStart);
 					b.battleDefense = Add<BattleDefenseController>(b.gameObject, "Defense", false, "Untagged", d =>
 					{
 						d.battleController = b;
@@ -196,11 +183,7 @@ namespace Program.Tests
 		{
 			return map = Add<MapController>(parent, "Map", false, "Untagged", m =>
 			{
-				m.camera = Add<MapCameraController>(m.gameObject, "Camera", true, "MainCamera", c =>
-				{
-					c.camera = c.gameObject.AddComponent<Camera>();
-					c.boundingBox = Bounds(c.gameObject);
-				});
+				m.camera = ViewCamera<MapCameraController>(m.gameObject, c => c.boundingBox = Bounds(c.gameObject));
 				m.camera.camera.tag = "MainCamera";
 				m.transportPaths = new vTween[0];
 				m.groupWarRegion = Add<GroupWarRegionController>(m.gameObject, "GroupWar", false, "Untagged", g => g.sectors = new GroupWarSectorController[0]);
@@ -221,6 +204,16 @@ namespace Program.Tests
 			});
 		}
 
+		/// <summary>A view's camera.</summary>
+		static T ViewCamera<T>(GameObject view, Action<T> set = null) where T : ACameraController
+		{
+			return Add<T>(view, "Camera", true, "Untagged", c =>
+			{
+				c.camera = c.gameObject.AddComponent<Camera>();
+				set?.Invoke(c);
+			});
+		}
+
 		/// <summary>A camera's bounds, on the layer raycasts ignore.</summary>
 		static BoxCollider Bounds(GameObject camera)
 		{
@@ -228,6 +221,39 @@ namespace Program.Tests
 			bounds.gameObject.layer = 2;
 			bounds.size = new Vector3(100, 100, 100);
 			return bounds;
+		}
+
+		/// <summary>A battle controller's units and spawn points, its play and start views; returns their unit ui.</summary>
+		UnitUiController Views(ABattleController b, AView view, out BattlePlayController play, out BattleStartController start)
+		{
+			b.view = view;
+			b.unitPrefabs = Units("Unit");
+			b.unitNpcPrefabs = Units("NpcUnit");
+			b.attackerSpawnPoint = Point(b.gameObject, "AttackerSpawn", -10);
+			b.defenderSpawnPoint = Point(b.gameObject, "DefenderSpawn", 10);
+			var ui = UnitUi();
+			play = Add<BattlePlayController>(b.gameObject, "Play", false, "Untagged", p =>
+			{
+				p.battleController = b;
+				p.attackerStages = Stages(p.gameObject, -1);
+				p.defenderStages = Stages(p.gameObject, 1);
+				p.unitUiAttackerPrefab = p.unitUiDefenderPrefab = ui;
+				p.attackerSpawnPoint = b.attackerSpawnPoint.transform;
+				p.defenderSpawnPoint = b.defenderSpawnPoint.transform;
+				p.ownNamePlate = NamePlate(p.gameObject);
+				p.opponentNamePlate = NamePlate(p.gameObject);
+			});
+			start = Add<BattleStartController>(b.gameObject, "Start", false, "Untagged", s =>
+			{
+				s.battleController = b;
+				s.booster = attackBoosters;
+				s.attackerPositions = Slots<StartPositionController>(s.gameObject, -1);
+				s.defenderPositions = Slots<PositionController>(s.gameObject, 1);
+				s.unitUiAttackerPrefab = s.unitUiDefenderPrefab = ui;
+				s.ownNamePlate = NamePlate(s.gameObject);
+				s.opponentNamePlate = NamePlate(s.gameObject);
+			});
+			return ui;
 		}
 
 		GameObject[] Units(string name)
@@ -305,7 +331,7 @@ namespace Program.Tests
 		/// Each unset object field gets a child with that component, down to a few levels; the
 		/// program's own components start hidden, as the scene keeps them until they are shown.
 		/// </summary>
-		static void Fill(Component component, int depth = 0)
+		public static void Fill(Component component, int depth = 0)
 		{
 			if (depth >= 3)
 				return;

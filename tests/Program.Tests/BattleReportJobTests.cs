@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using drataVio.core.actions;
+using drataVio.map;
+using drataVio.models;
+using GameServer;
+using prefabs;
+using scene.ui;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Program.Tests
+{
+	/// <summary>
+	/// Battle report, revenge, duel, sector, challenge and happening jobs, each run from the handler a
+	/// player's tap calls, against the server stand-in, to what the page shows.
+	/// </summary>
+	[Collection("Engine")]
+	public class BattleReportJobTests : IDisposable
+	{
+		readonly List<string> _exceptions = new List<string>();
+		readonly List<Action> _restore = new List<Action>();
+		GameScene _scene;
+
+		void OnLogged(LogType type, string text)
+		{
+			if (type == LogType.Exception)
+				_exceptions.Add(text);
+		}
+
+		/// <summary>Nothing along the job's path threw; the server's state is put back.</summary>
+		public void Dispose()
+		{
+			Debug.logged -= OnLogged;
+			_restore.ForEach(a => a());
+			Assert.True(_exceptions.Count == 0, string.Join("\n", _exceptions));
+		}
+
+		/// <summary>
+		/// The Game scene with the windows these jobs open as the scene holds them: pages tagged under
+		/// the window's content, fullscreen windows tagged under the overlay's controller, the shown
+		/// feedback's container; their links below the scene's depth get objects too.
+		/// </summary>
+		GameScene Start()
+		{
+			Scenes.StartApp(() =>
+			{
+				Debug.logged += OnLogged;
+				_scene = new GameScene();
+				var content = _scene.root.GetComponentInChildren<Window>(true).content;
+				var reports = Page<PageCollection>(content, "battleReports");
+				var battles = Page<BattleReportsPage>(reports.gameObject, "battleReports.battles");
+				battles.reportScroller = Scroller<BattleReportScroller, BattleEntry>(battles.gameObject, row => row._page = battles);
+				var revenges = Page<RevengesPage>(reports.gameObject, "battleReports.revenges");
+				revenges.revengeScroller = Scroller<RevengeScroller, RevengeEntry>(revenges.gameObject);
+				reports.tabs = new[] { battles, (TabPage)revenges }.Select(p => new PageCollection.Tab { page = p, button = GameScene.Add<TabButton>(reports.gameObject, "Tab") }).ToArray();
+				Page<HappeningWarmupPage>(content, "happeningWarmup");
+				var ranking = Page<HappeningRankingPage>(content, "happeningRanking");
+				ranking.leaders = Enumerable.Range(0, 3).Select(i => GameScene.Add<HofLeader>(ranking.gameObject, "Leader")).ToArray();
+				ranking.rankingScroller = Scroller<RankingScroller, RankingEntry>(ranking._scrollArea);
+				foreach (var root in new[] { content, _scene.report.transform.parent.gameObject, _scene.map.gameObject })
+					foreach (var component in root.GetComponentsInChildren<Component>(true))
+						Link(component);
+				_scene.map.happeningRegion.gameObject.SetActive(true);
+				_scene.Build();
+				UiController.overlay.feedback.showContainer.SetActive(true);
+			});
+			return _scene;
+		}
+
+		static T Page<T>(GameObject parent, string tag) where T : Component
+		{
+			return GameScene.Add<T>(parent, tag, false, tag);
+		}
+
+		/// <summary>A scroll view whose content is the scroller, with rows copied from one of TRow.</summary>
+		static TScroller Scroller<TScroller, TRow>(GameObject parent, Action<TRow> row = null) where TScroller : Component where TRow : Component
+		{
+			var scroller = GameScene.Add<TScroller>(GameScene.Add<ScrollRect>(parent, "Scroll View").gameObject, "Content");
+			scroller.GetComponent<InfiniteScroll>().itemBase = (RectTransform)GameScene.Add(scroller.gameObject, "Row", true, "Untagged", row).transform;
+			return scroller;
+		}
+
+		/// <summary>Unset links get objects as GameScene gives them, unset sprite lists a few blank sprites.</summary>
+		static void Link(Component component)
+		{
+			GameScene.Fill(component);
+			foreach (var field in component.GetType().GetFields().Where(f => f.FieldType == typeof(Sprite[]) && f.GetValue(component) == null))
+				field.SetValue(component, Enumerable.Range(0, 12).Select(i => new Sprite()).ToArray());
+		}
+
+		void Run(Func<bool> done)
+		{
+			Assert.True(EngineLoop.RunUntil(done, 10), string.Join("\n", _exceptions));
+		}
+
+		static ReceivedRequest Sent(string action)
+		{
+			ReceivedRequest request = null;
+			Assert.True(EngineLoop.RunUntil(() => (request = Server.Requests().LastOrDefault(r => r.action == action)) != null, 10), action);
+			return request;
+		}
+
+		/// <summary>An action's result for this test.</summary>
+		void SetResult(string action, string json)
+		{
+			var old = Server.Set("results", action, JsonNode.Parse(json));
+			_restore.Insert(0, () => Server.Set("results", action, old));
+		}
+
+		/// <summary>A server event carried by the reply to the next request, which this sends.</summary>
+		void Push(string json)
+		{
+			Server.AddEvent(json);
+			bool replied = false;
+			new Refresh().Run(r => replied = true);
+			Run(() => replied);
+		}
+
+		static T Shown<T>() where T : Component
+		{
+			return UnityEngine.Object.FindObjectOfType<T>();
+		}
+
+		[Fact]
+		public void HappeningRegionFollowsThePhasesAndOpensTheirPages()
+		{
+			var scene = Start();
+			scene.game.ToggleMap();
+			var region = scene.map.happeningRegion;
+			Run(() => region.isActiveAndEnabled);
+			var dtEnd = DateTime.UtcNow.AddHours(2).ToString("o");
+			// Version 0 is always taken, and the next start's models replace it again.
+			Push("{\"$type\":\"modelsEvent\",\"all\":{\"version\":0,\"happening\":{\"id\":1,\"type\":\"battle\",\"status\":\"warmup\",\"dtEnd\":\"" + dtEnd + "\"}}}");
+
+			Assert.True(region.icon.activeSelf && region.countdown.gameObject.activeSelf);
+			Assert.Equal("01h 59m", region.countdown.text);
+			region.HandleClick();
+			Assert.Contains("01h 59m", Shown<HappeningWarmupPage>().description.text);
+
+			Push("{\"$type\":\"modelsEvent\",\"all\":{\"version\":0,\"happening\":{\"id\":1,\"type\":\"battle\",\"status\":\"active\",\"dtEnd\":\"" + dtEnd + "\"}}}");
+			region.HandleClick();
+			var ranking = Shown<HappeningRankingPage>();
+			Run(() => ranking.rankingScroller.gameObject.activeSelf);
+			Assert.Equal("happening", Sent("getRanking").fields["type"]);
+			Assert.Contains("Rival", ranking.GetComponentsInChildren<RankingEntry>().Select(e => e._textTop.text));
+
+			Push("{\"$type\":\"modelsEvent\",\"all\":{\"version\":0,\"happening\":{\"id\":1,\"type\":\"battle\",\"status\":\"cooldown\",\"dtEnd\":\"" + dtEnd + "\"}}}");
+			Assert.True(region.icon.activeSelf);
+			Assert.False(region.countdown.gameObject.activeSelf);
+		}
+	}
+}

@@ -56,7 +56,7 @@ namespace Program.Tests
 				battles.reportScroller = Scroller<BattleReportScroller, BattleEntry>(battles.gameObject, row => row._page = battles);
 				var revenges = Page<RevengesPage>(reports.gameObject, "battleReports.revenges");
 				revenges.revengeScroller = Scroller<RevengeScroller, RevengeEntry>(revenges.gameObject);
-				reports.tabs = new[] { battles, (TabPage)revenges }.Select(p => new PageCollection.Tab { page = p, button = GameScene.Add<TabButton>(reports.gameObject, "Tab") }).ToArray();
+				reports.tabs = new[] { battles, (TabPage)revenges }.Select(p => new PageCollection.Tab { page = p, button = GameScene.Add<TabButton>(reports.gameObject, "Tab", true, "Untagged", t => t.gameObject.AddComponent<Button>()) }).ToArray();
 				Page<HappeningWarmupPage>(content, "happeningWarmup");
 				var ranking = Page<HappeningRankingPage>(content, "happeningRanking");
 				ranking.leaders = Enumerable.Range(0, 3).Select(i => GameScene.Add<HofLeader>(ranking.gameObject, "Leader")).ToArray();
@@ -104,11 +104,14 @@ namespace Program.Tests
 			return request;
 		}
 
-		/// <summary>An action's result for this test.</summary>
-		void SetResult(string action, string json)
+		/// <summary>An action's result changed for this test.</summary>
+		void SetResult(string action, Action<JsonObject> change)
 		{
-			var old = Server.Set("results", action, JsonNode.Parse(json));
-			_restore.Insert(0, () => Server.Set("results", action, old));
+			var result = Server.Set("results", action, null);
+			_restore.Insert(0, () => Server.Set("results", action, result));
+			var changed = result.DeepClone().AsObject();
+			change(changed);
+			Server.Set("results", action, changed);
 		}
 
 		/// <summary>A server event carried by the reply to the next request, which this sends.</summary>
@@ -151,6 +154,33 @@ namespace Program.Tests
 			Push("{\"$type\":\"modelsEvent\",\"all\":{\"version\":0,\"happening\":{\"id\":1,\"type\":\"battle\",\"status\":\"cooldown\",\"dtEnd\":\"" + dtEnd + "\"}}}");
 			Assert.True(region.icon.activeSelf);
 			Assert.False(region.countdown.gameObject.activeSelf);
+		}
+		[Fact]
+		public void UnreadBattlesArePromptedAndMarkedReadAndTheListOpensTheReportOrTheRunningBattle()
+		{
+			Server.Edit("user", user => user["numUnreadBattles"] = 2);
+			_restore.Add(() => Server.Edit("user", user => user["numUnreadBattles"] = 0));
+			var scene = Start();
+			Sent("markBattlesRead");
+			Assert.Contains(Models.i18n.Get("feedback.battleReports.unread"), UiController.overlay.feedback.showContainer.GetComponentsInChildren<Text>().Select(t => t.text));
+
+			Window.Show("battleReports");
+			var page = Shown<BattleReportsPage>();
+			Run(() => page.reportScroller.gameObject.activeSelf);
+			Assert.False(page.loadingHint.activeSelf);
+			var row = page.reportScroller.GetComponentsInChildren<BattleEntry>().First();
+			Assert.Equal("Rival", row.opponentName.text);
+			Assert.Equal(Models.i18n.Get("win"), row.stateButtonText.text);
+
+			row.OnButtonClicked();
+			Assert.Equal("77", Sent("getBattleInfo").fields["battleID"]);
+			Run(() => scene.report.gameObject.activeInHierarchy);
+			Assert.Equal(77, scene.report.battleID);
+			Assert.Equal("Rival", scene.report.defenderName.text);
+
+			SetResult("getBattleInfo", r => r["winner"] = "none");
+			row.OnButtonClicked();
+			Run(() => scene.battle.battlePlay.gameObject.activeSelf);
 		}
 	}
 }

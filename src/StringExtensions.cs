@@ -41,11 +41,13 @@ public static class GameObjectExtensions
 	}
 
 	/// <summary>
-	/// Returns the instance's T; active, when given, sets the instance's active state.
+	/// Returns the instance's T; active, when given, sets the instance's active state. The instance
+	/// is made outside the container and then moved in, so it is awake under a hidden page too.
 	/// </summary>
 	public static T AddInstance<T>(this GameObject parent, GameObject prefab, bool? active = null) where T : Component
 	{
-		var instance = Object.Instantiate(prefab, parent.transform, false);
+		var instance = Object.Instantiate(prefab);
+		instance.transform.SetParent(parent.transform, false);
 		if (active.HasValue)
 			instance.SetActive(active.Value);
 		return instance.GetComponent<T>();

@@ -56,6 +56,7 @@ namespace Program.Tests
 				battles.reportScroller = Scroller<BattleReportScroller, BattleEntry>(battles.gameObject, row => row._page = battles);
 				var revenges = Page<RevengesPage>(reports.gameObject, "battleReports.revenges");
 				revenges.revengeScroller = Scroller<RevengeScroller, RevengeEntry>(revenges.gameObject);
+				Page<RevengeDetailsPage>(content, "revengeDetails").unitPrefab = UnitImage();
 				reports.tabs = new[] { battles, (TabPage)revenges }.Select(p => new PageCollection.Tab { page = p, button = GameScene.Add<TabButton>(reports.gameObject, "Tab", true, "Untagged", t => t.gameObject.AddComponent<Button>()) }).ToArray();
 				Page<HappeningWarmupPage>(content, "happeningWarmup");
 				var ranking = Page<HappeningRankingPage>(content, "happeningRanking");
@@ -69,6 +70,11 @@ namespace Program.Tests
 				UiController.overlay.feedback.showContainer.SetActive(true);
 			});
 			return _scene;
+		}
+
+		GameObject UnitImage()
+		{
+			return GameScene.Add<Image>(_scene.prefabs, "UnitImage").gameObject.AddComponent<UnitImage>().gameObject;
 		}
 
 		static T Page<T>(GameObject parent, string tag) where T : Component
@@ -181,6 +187,32 @@ namespace Program.Tests
 			SetResult("getBattleInfo", r => r["winner"] = "none");
 			row.OnButtonClicked();
 			Run(() => scene.battle.battlePlay.gameObject.activeSelf);
+		}
+		[Fact]
+		public void ARevengeRowCountsDownAndOpensTheOpponentWhoseDetailsStartTheBattle()
+		{
+			SetResult("getPossibleRevenges", r => r["battles"][0]["dtRevengeEnd"] = DateTime.UtcNow.AddSeconds(30).ToString("o"));
+			var scene = Start();
+			Window.Show("battleReports.revenges");
+			var page = Shown<RevengesPage>();
+			Run(() => page.revengeScroller.gameObject.activeSelf);
+			Assert.False(page.noDataHint.activeSelf);
+			var row = page.revengeScroller.GetComponentsInChildren<RevengeEntry>().First();
+			Assert.Equal("Rival", row.opponentName.text);
+			var time = row.timeText.text;
+			Assert.StartsWith("00m ", time);
+			Run(() => row.timeText.text != time);
+
+			row.OnButtonClicked();
+			Assert.Equal("78", Sent("getRevengeOpponent").fields["battleID"]);
+			Run(() => Shown<RevengeDetailsPage>());
+			var details = Shown<RevengeDetailsPage>();
+			Assert.Equal("Rival", details.txtOpponentName.text);
+			Assert.Equal("4", details.txtUnitNum.text);
+
+			details.btnStartBattle.onClick.Invoke();
+			Run(() => scene.battle.battleStart.gameObject.activeInHierarchy);
+			Assert.Equal(4, scene.battle.battleStart.defenderPositions[2].unitModel.amount);
 		}
 	}
 }

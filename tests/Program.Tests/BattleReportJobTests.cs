@@ -24,6 +24,7 @@ namespace Program.Tests
 		readonly List<string> _exceptions = new List<string>();
 		readonly List<Action> _restore = new List<Action>();
 		GameScene _scene;
+		int _since;
 
 		void OnLogged(LogType type, string text)
 		{
@@ -46,6 +47,7 @@ namespace Program.Tests
 		/// </summary>
 		GameScene Start()
 		{
+			_since = Server.Requests().Count;
 			Scenes.StartApp(() =>
 			{
 				Debug.logged += OnLogged;
@@ -57,6 +59,7 @@ namespace Program.Tests
 				var revenges = Page<RevengesPage>(reports.gameObject, "battleReports.revenges");
 				revenges.revengeScroller = Scroller<RevengeScroller, RevengeEntry>(revenges.gameObject);
 				Page<RevengeDetailsPage>(content, "revengeDetails").unitPrefab = UnitImage();
+				Page<PvPDetailsPage>(content, "pvpDetails")._unitPrefab = UnitImage();
 				reports.tabs = new[] { battles, (TabPage)revenges }.Select(p => new PageCollection.Tab { page = p, button = GameScene.Add<TabButton>(reports.gameObject, "Tab", true, "Untagged", t => t.gameObject.AddComponent<Button>()) }).ToArray();
 				Page<HappeningWarmupPage>(content, "happeningWarmup");
 				var ranking = Page<HappeningRankingPage>(content, "happeningRanking");
@@ -103,10 +106,11 @@ namespace Program.Tests
 			Assert.True(EngineLoop.RunUntil(done, 10), string.Join("\n", _exceptions));
 		}
 
-		static ReceivedRequest Sent(string action)
+		/// <summary>The last request of the action this test's client sent.</summary>
+		ReceivedRequest Sent(string action)
 		{
 			ReceivedRequest request = null;
-			Assert.True(EngineLoop.RunUntil(() => (request = Server.Requests().LastOrDefault(r => r.action == action)) != null, 10), action);
+			Assert.True(EngineLoop.RunUntil(() => (request = Server.Requests().Skip(_since).LastOrDefault(r => r.action == action)) != null, 10), action);
 			return request;
 		}
 
@@ -213,6 +217,34 @@ namespace Program.Tests
 			details.btnStartBattle.onClick.Invoke();
 			Run(() => scene.battle.battleStart.gameObject.activeInHierarchy);
 			Assert.Equal(4, scene.battle.battleStart.defenderPositions[2].unitModel.amount);
+		}
+		[Fact]
+		public void TheDuelOpensItsOpponentChangesItWithATokenOrCoinsAndStartsTheBattle()
+		{
+			Server.Edit("user", user => user["changeOpponentToken"] = 1);
+			_restore.Add(() => Server.Edit("user", user => user["changeOpponentToken"] = 0));
+			var scene = Start();
+			scene.game.ShowPvPDetails();
+			Sent("getDuelOpponent");
+			Run(() => Shown<PvPDetailsPage>());
+			var page = Shown<PvPDetailsPage>();
+			Assert.Equal("Rival", page._txtOpponentName.text);
+			Assert.Equal("4", page._txtUnitNum.text);
+			Assert.Equal("80", page.money.value.text);
+
+			Server.Edit("user", user => user["changeOpponentToken"] = 0);
+			page.OnChangeOpponent();
+			UiController.overlay.dialog.btn1.onClick.Invoke();
+			Sent("changeDuelOpponentWithToken");
+			Run(() => page.money.value.text == "60");
+			page.OnChangeOpponent();
+			UiController.overlay.dialog.btn1.onClick.Invoke();
+			Sent("changeDuelOpponent");
+			Run(() => page.money.value.text == "40");
+
+			page._btnStartBattle.onClick.Invoke();
+			Run(() => scene.battle.battleStart.gameObject.activeInHierarchy);
+			Assert.Equal("sniper", scene.battle.battleStart.defenderPositions[0].unitModel.type);
 		}
 	}
 }

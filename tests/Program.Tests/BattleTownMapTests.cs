@@ -189,6 +189,7 @@ namespace Program.Tests
 					d.waresIcon = Add<DecorationWaresIcon>(d.gameObject, "WaresIcon", false, "decorationWaresIcon", w => w.decorationController = d);
 				});
 				t.townDecorations = new[] { decoration };
+				Add<MuteDuringVisitTown>(t.gameObject, "Ambience", true, "Untagged", a => a.audioSouce = a.gameObject.AddComponent<AudioSource>());
 			});
 		}
 
@@ -361,6 +362,14 @@ namespace Program.Tests
 			return request;
 		}
 
+		static IProfile Rival()
+		{
+			IUserProfileable rival = null;
+			new GetUser(1002).Run(r => rival = r.user);
+			Assert.True(EngineLoop.RunUntil(() => rival != null, 10));
+			return (IProfile)rival;
+		}
+
 		static T Page<T>() where T : Page
 		{
 			return UiController.content.window.content.transform.Cast<Transform>().Select(t => t.GetComponent<T>()).First(p => p);
@@ -405,10 +414,7 @@ namespace Program.Tests
 		public void TheBattleStartSendsTheUnitsOnTheSlotsAndTheActiveBoosters()
 		{
 			var scene = Start();
-			IUserProfileable rival = null;
-			new GetUser(1002).Run(r => rival = r.user);
-			Assert.True(EngineLoop.RunUntil(() => rival != null, 10));
-			Transitions.InstantTo(new TownController.BattleStartState(new BattleTargetModel(500, (IProfile)rival,
+			Transitions.InstantTo(new TownController.BattleStartState(new BattleTargetModel(500, Rival(),
 				new System.Collections.Generic.Dictionary<string, int> { { "trooper2", 4 } }, new System.Collections.Generic.Dictionary<string, int> { { "trooper2", 2 } }, "default", "alpha")));
 			var start = scene.battle.battleStart;
 			Assert.True(EngineLoop.RunUntil(() => start.gameObject.activeInHierarchy, 10));
@@ -526,6 +532,18 @@ namespace Program.Tests
 					town["next"] = new System.Text.Json.Nodes.JsonObject();
 				});
 			}
+		}
+
+		[Fact]
+		public void AVisitedTownMutesTheSoundsOfTheLayerItHides()
+		{
+			var scene = Start();
+			var sound = scene.town.GetComponentInChildren<MuteDuringVisitTown>().audioSouce;
+			Assert.False(sound.mute);
+			Transitions.InstantTo(new TownController.VisitState(Rival()));
+			Assert.True(EngineLoop.RunUntil(() => sound.mute, 10));
+			scene.game.ViewBackInstant();
+			Assert.True(EngineLoop.RunUntil(() => !sound.mute, 10));
 		}
 
 		[Fact]

@@ -113,12 +113,6 @@ namespace GameServer
             lock (_data) return _data["models"][name]?.DeepClone();
         }
 
-        /// <summary>Changes a model of the state ("town", …); the next reply carries it.</summary>
-        public static void Edit(string name, Action<JsonObject> edit)
-        {
-            lock (_data) edit(_data["models"][name].AsObject());
-        }
-
         static async Task Socket(HttpContext context)
         {
             if (!context.WebSockets.IsWebSocketRequest)

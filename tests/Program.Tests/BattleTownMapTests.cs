@@ -25,13 +25,11 @@ namespace Program.Tests
 {
 	/// <summary>
 	/// The Game scene's town, battle and map objects as the scene holds them. Every object field
-	/// left unset gets an object of its own (a prefab field an inactive one outside the scene);
-	/// what the program looks up by tag, by array or by position is placed here.
+	/// left unset gets an object of its own; what the program looks up by tag, by array or by
+	/// position, and the prefabs it copies, are placed here.
 	/// </summary>
 	sealed class GameScene
 	{
-		static readonly string[] UNIT_STATES = { "shooting", "dead", "running" };
-
 		public readonly GameObject root = new GameObject("Game"), prefabs = new GameObject("Prefabs");
 		public GameController game;
 		public TownController town;
@@ -65,8 +63,8 @@ namespace Program.Tests
 					content.window = Add<Window>(content.gameObject, "Window", false, "Untagged", window =>
 					{
 						window.content = Child(window.gameObject, "Pages");
-						Add<BattleStartUnitPage>(window.content, "battleStartUnit", false, "battleStartUnit", UnitButtons);
-						Add<BattleDefenseUnitPage>(window.content, "battleDefenseUnit", false, "battleDefenseUnit", UnitButtons);
+						Add<BattleStartUnitPage>(window.content, "battleStartUnit", false, "battleStartUnit", p => UnitButtons(p, Models.con.battleUnits));
+						Add<BattleDefenseUnitPage>(window.content, "battleDefenseUnit", false, "battleDefenseUnit", p => UnitButtons(p, Models.con.defenseUnits));
 						Add<SectorDetailsPage>(window.content, "sectorDetails", false, "sectorDetails",
 							p => p._unitPrefab = Add<Image>(prefabs, "UnitImage").gameObject.AddComponent<UnitImage>().gameObject);
 					}));
@@ -94,10 +92,10 @@ namespace Program.Tests
 			return this;
 		}
 
-		/// <summary>Empty art, but the rank sprite and the member states Constants looks up.</summary>
+		/// <summary>Empty art, but the rank sprites and the member states Constants looks up.</summary>
 		void Resources()
 		{
-			var holder = Add<ResourceHolder>(root, "Resources", true, "Untagged", h =>
+			Add<ResourceHolder>(root, "Resources", true, "Untagged", h =>
 			{
 				foreach (var f in h.GetType().GetFields().Where(f => f.FieldType.IsArray))
 					f.SetValue(h, Array.CreateInstance(f.FieldType.GetElementType(), 0));
@@ -122,10 +120,11 @@ namespace Program.Tests
 			});
 		}
 
-		static void UnitButtons(BattleUnitPage page)
+		/// <summary>A button a unit of the page's class, named by its type.</summary>
+		static void UnitButtons(BattleUnitPage page, Constants.Unit[] units)
 		{
 			page.unitContainer = Child(page.gameObject, "Units").transform;
-			foreach (var unit in Models.con.battleUnits.Concat(Models.con.defenseUnits))
+			foreach (var unit in units)
 				Add<Button>(page.unitContainer.gameObject, unit.type).gameObject.AddComponent<Image>();
 		}
 
@@ -142,7 +141,6 @@ namespace Program.Tests
 				{
 					b.view = t;
 					b.unitPrefabs = Units("Unit");
-					b.unitNpcPrefabs = Units("NpcUnit");
 					b.attackerSpawnPoint = Point(b.gameObject, "AttackerSpawn", -10);
 					b.defenderSpawnPoint = Point(b.gameObject, "DefenderSpawn", 10);
 					var ui = UnitUi();
@@ -202,7 +200,6 @@ namespace Program.Tests
 					c.camera = c.gameObject.AddComponent<Camera>();
 					c.boundingBox = Bounds(c.gameObject);
 				});
-				m.camera.camera.tag = "MainCamera";
 				m.transportPaths = new vTween[0];
 				m.groupWarRegion = Add<GroupWarRegionController>(m.gameObject, "GroupWar", false, "Untagged", g => g.sectors = new GroupWarSectorController[0]);
 				m.transportIcons = m.transportIconsEmpty = m.transportPathDisplay = new GameObject[0];
@@ -231,6 +228,7 @@ namespace Program.Tests
 			return bounds;
 		}
 
+		/// <summary>A unit prefab a unit type, its animator holding the states the program plays.</summary>
 		GameObject[] Units(string name)
 		{
 			return Models.con.battleUnits.Select(u => Add<UnitController>(prefabs, name + " " + u.type, true, "Untagged", c =>
@@ -272,7 +270,9 @@ namespace Program.Tests
 		{
 			return new BattlePlayController.PositionStages
 			{
-				stage0 = Slots<PositionController>(parent, side), stage1 = Slots<PositionController>(parent, side * 2), stage2 = Slots<PositionController>(parent, side * 3)
+				stage0 = Slots<PositionController>(parent, side),
+				stage1 = Slots<PositionController>(parent, side * 2),
+				stage2 = Slots<PositionController>(parent, side * 3)
 			};
 		}
 
@@ -360,6 +360,14 @@ namespace Program.Tests
 			ReceivedRequest request = null;
 			Assert.True(EngineLoop.RunUntil(() => (request = Server.Requests().LastOrDefault(r => r.action == action)) != null, 10), action);
 			return request;
+		}
+
+		/// <summary>Changes the server's town; the next reply carries it.</summary>
+		static void EditTown(Action<System.Text.Json.Nodes.JsonNode> edit)
+		{
+			var town = Server.Model("town");
+			edit(town);
+			Server.Set("models", "town", town);
 		}
 
 		static IProfile Rival()
@@ -465,7 +473,7 @@ namespace Program.Tests
 
 				defense.positions[0].OnClick();
 				var page = Page<BattleDefenseUnitPage>();
-				Assert.Equal(new[] { "trooper2", "support2", "assault2", "sniper", "response" }, Offered(page).Intersect(Models.con.defenseUnits.Select(u => u.type)));
+				Assert.Equal(new[] { "trooper2", "support2", "assault2", "sniper", "response" }, Offered(page));
 				Assert.Equal(5, page.sliderNum.maxValue);
 				Place(page, "trooper2", 3);
 				Assert.False(defense.saveStateImage.activeSelf);
@@ -483,7 +491,7 @@ namespace Program.Tests
 			}
 			finally
 			{
-				Server.Edit("town", town =>
+				EditTown(town =>
 				{
 					town["units"]["trooper2"] = 5;
 					town["units"]["gunner"] = 3;
@@ -509,7 +517,7 @@ namespace Program.Tests
 		[Fact]
 		public void TheTownShowsBuildingLevelsAndTheUpgradeCountdown()
 		{
-			Server.Edit("town", town =>
+			EditTown(town =>
 			{
 				town["buildings"]["factory"]["level"] = 0;
 				town["next"] = System.Text.Json.Nodes.JsonNode.Parse("{\"5\": {\"nextID\": 5, \"clazz\": \"building\", \"type\": \"main\", \"num\": 1, \"total\": 1, \"completed\": 0, \"dtStart\": \""
@@ -526,7 +534,7 @@ namespace Program.Tests
 			}
 			finally
 			{
-				Server.Edit("town", town =>
+				EditTown(town =>
 				{
 					town["buildings"]["factory"]["level"] = 1;
 					town["next"] = new System.Text.Json.Nodes.JsonObject();

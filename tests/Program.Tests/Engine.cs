@@ -71,17 +71,19 @@ namespace Program.Tests
 		/// <summary>
 		/// Gives what a new process starts with to the static state that outlives EngineLoop.Reset:
 		/// App.Awake's once-only Payment.Init and Chat.Init, UiController's initialized flag, and the
-		/// server events' handlers left by controllers of destroyed scenes.
+		/// static handlers (server events, Models' listeners) left by objects of destroyed scenes. The
+		/// model change events keep theirs: Settings subscribe there once for the life of the app.
 		/// </summary>
 		public static void ResetStatics()
 		{
-			const BindingFlags STATIC = BindingFlags.NonPublic | BindingFlags.Static;
+			const BindingFlags STATIC = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
 			var program = typeof(App).Assembly;
 			typeof(ChangeEventSource<Payment>).GetProperty("instance").SetValue(null, null);
 			program.GetType("drataVio.models.chat.Chat").GetField("_instance", STATIC).SetValue(null, null);
 			typeof(UiController).GetField("_isInitialized", STATIC).SetValue(null, false);
-			foreach (var type in program.GetTypes().Where(t => typeof(IServerEvent).IsAssignableFrom(t)))
-				foreach (var handlers in type.GetFields(STATIC).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+			typeof(Models).GetField("_changeHandlers", STATIC).FieldType.GetMethod("Clear").Invoke(typeof(Models).GetField("_changeHandlers", STATIC).GetValue(null), null);
+			foreach (var type in program.GetTypes().Where(t => !t.ContainsGenericParameters))
+				foreach (var handlers in type.GetFields(STATIC).Where(f => !f.IsInitOnly && typeof(Delegate).IsAssignableFrom(f.FieldType)))
 					handlers.SetValue(null, null);
 		}
 

@@ -25,13 +25,11 @@ namespace Program.Tests
 {
 	/// <summary>
 	/// The Game scene's town, battle and map objects as the scene holds them. Every object field
-	/// left unset gets an object of its own (a prefab field an inactive one outside the scene);
-	/// what the program looks up by tag, by array or by position is placed here.
+	/// left unset gets an object of its own; what the program looks up by tag, by array or by
+	/// position, and the prefabs it copies, are placed here.
 	/// </summary>
 	sealed class GameScene
 	{
-		static readonly string[] UNIT_STATES = { "shooting", "dead", "running" };
-
 		public readonly GameObject root = new GameObject("Game"), prefabs = new GameObject("Prefabs");
 		public GameController game;
 		public TownController town;
@@ -67,8 +65,8 @@ namespace Program.Tests
 					content.window = Add<Window>(content.gameObject, "Window", false, "Untagged", window =>
 					{
 						window.content = Child(window.gameObject, "Pages");
-						Add<BattleStartUnitPage>(window.content, "battleStartUnit", false, "battleStartUnit", UnitButtons);
-						Add<BattleDefenseUnitPage>(window.content, "battleDefenseUnit", false, "battleDefenseUnit", UnitButtons);
+						Add<BattleStartUnitPage>(window.content, "battleStartUnit", false, "battleStartUnit", p => UnitButtons(p, Models.con.battleUnits));
+						Add<BattleDefenseUnitPage>(window.content, "battleDefenseUnit", false, "battleDefenseUnit", p => UnitButtons(p, Models.con.defenseUnits));
 						Add<SectorDetailsPage>(window.content, "sectorDetails", false, "sectorDetails",
 							p => p._unitPrefab = Add<Image>(prefabs, "UnitImage").gameObject.AddComponent<UnitImage>().gameObject);
 					}));
@@ -83,12 +81,20 @@ namespace Program.Tests
 				g.npc = npc = Add<NpcTownController>(g.gameObject, "Npc", false, "Untagged", n =>
 				{
 					n.cameraController = ViewCamera<NpcTownCameraController>(n.gameObject);
-					n.battleController = Add<NpcBattleController>(n.gameObject, "Battle", true, "Untagged", b => Views(b, n, out b.battlePlay, out b.battleStart));
+					n.battleController = Add<NpcBattleController>(n.gameObject, "Battle", true, "Untagged", b =>
+					{
+						b.unitNpcPrefabs = Units("NpcUnit");
+						Views(b, n, out b.battlePlay, out b.battleStart);
+					});
 				});
 				g.challenge = challenge = Add<ChallengeTownController>(g.gameObject, "Challenge", false, "Untagged", c =>
 				{
 					c.cameraController = ViewCamera<ChallengeTownCameraController>(c.gameObject);
-					c.battleController = Add<ChallengeBattleController>(c.gameObject, "Battle", true, "Untagged", b => Views(b, c, out b.battlePlay, out b.battleStart));
+					c.battleController = Add<ChallengeBattleController>(c.gameObject, "Battle", true, "Untagged", b =>
+					{
+						b.unitNpcPrefabs = Units("NpcUnit");
+						Views(b, c, out b.battlePlay, out b.battleStart);
+					});
 				});
 				g.battle = Add<BattleController>(g.gameObject, "Battle", true, "Untagged", b =>
 				{
@@ -111,10 +117,10 @@ namespace Program.Tests
 			return this;
 		}
 
-		/// <summary>Empty art, but the rank sprite and the member states Constants looks up.</summary>
+		/// <summary>Empty art, but the rank sprites and the member states Constants looks up.</summary>
 		void Resources()
 		{
-			var holder = Add<ResourceHolder>(root, "Resources", true, "Untagged", h =>
+			Add<ResourceHolder>(root, "Resources", true, "Untagged", h =>
 			{
 				foreach (var f in h.GetType().GetFields().Where(f => f.FieldType.IsArray))
 					f.SetValue(h, Array.CreateInstance(f.FieldType.GetElementType(), 0));
@@ -139,10 +145,11 @@ namespace Program.Tests
 			});
 		}
 
-		static void UnitButtons(BattleUnitPage page)
+		/// <summary>A button a unit of the page's class, named by its type.</summary>
+		static void UnitButtons(BattleUnitPage page, Constants.Unit[] units)
 		{
 			page.unitContainer = Child(page.gameObject, "Units").transform;
-			foreach (var unit in Models.con.battleUnits.Concat(Models.con.defenseUnits))
+			foreach (var unit in units)
 				Add<Button>(page.unitContainer.gameObject, unit.type).gameObject.AddComponent<Image>();
 		}
 
@@ -176,6 +183,7 @@ namespace Program.Tests
 					d.waresIcon = Add<DecorationWaresIcon>(d.gameObject, "WaresIcon", false, "decorationWaresIcon", w => w.decorationController = d);
 				});
 				t.townDecorations = new[] { decoration };
+				Add<MuteDuringVisitTown>(t.gameObject, "Ambience", true, "Untagged", a => a.audioSouce = a.gameObject.AddComponent<AudioSource>());
 			});
 		}
 
@@ -228,7 +236,6 @@ namespace Program.Tests
 		{
 			b.view = view;
 			b.unitPrefabs = Units("Unit");
-			b.unitNpcPrefabs = Units("NpcUnit");
 			b.attackerSpawnPoint = Point(b.gameObject, "AttackerSpawn", -10);
 			b.defenderSpawnPoint = Point(b.gameObject, "DefenderSpawn", 10);
 			var ui = UnitUi();
@@ -256,6 +263,7 @@ namespace Program.Tests
 			return ui;
 		}
 
+		/// <summary>A unit prefab a unit type, its animator holding the states the program plays.</summary>
 		GameObject[] Units(string name)
 		{
 			return Models.con.battleUnits.Select(u => Add<UnitController>(prefabs, name + " " + u.type, true, "Untagged", c =>
@@ -297,7 +305,9 @@ namespace Program.Tests
 		{
 			return new BattlePlayController.PositionStages
 			{
-				stage0 = Slots<PositionController>(parent, side), stage1 = Slots<PositionController>(parent, side * 2), stage2 = Slots<PositionController>(parent, side * 3)
+				stage0 = Slots<PositionController>(parent, side),
+				stage1 = Slots<PositionController>(parent, side * 2),
+				stage2 = Slots<PositionController>(parent, side * 3)
 			};
 		}
 
@@ -387,6 +397,22 @@ namespace Program.Tests
 			return request;
 		}
 
+		/// <summary>Changes the server's town; the next reply carries it.</summary>
+		static void EditTown(Action<System.Text.Json.Nodes.JsonNode> edit)
+		{
+			var town = Server.Model("town");
+			edit(town);
+			Server.Set("models", "town", town);
+		}
+
+		static IProfile Rival()
+		{
+			IUserProfileable rival = null;
+			new GetUser(1002).Run(r => rival = r.user);
+			Assert.True(EngineLoop.RunUntil(() => rival != null, 10));
+			return (IProfile)rival;
+		}
+
 		static T Page<T>() where T : Page
 		{
 			return UiController.content.window.content.transform.Cast<Transform>().Select(t => t.GetComponent<T>()).First(p => p);
@@ -431,10 +457,7 @@ namespace Program.Tests
 		public void TheBattleStartSendsTheUnitsOnTheSlotsAndTheActiveBoosters()
 		{
 			var scene = Start();
-			IUserProfileable rival = null;
-			new GetUser(1002).Run(r => rival = r.user);
-			Assert.True(EngineLoop.RunUntil(() => rival != null, 10));
-			Transitions.InstantTo(new TownController.BattleStartState(new BattleTargetModel(500, (IProfile)rival,
+			Transitions.InstantTo(new TownController.BattleStartState(new BattleTargetModel(500, Rival(),
 				new System.Collections.Generic.Dictionary<string, int> { { "trooper2", 4 } }, new System.Collections.Generic.Dictionary<string, int> { { "trooper2", 2 } }, "default", "alpha")));
 			var start = scene.battle.battleStart;
 			Assert.True(EngineLoop.RunUntil(() => start.gameObject.activeInHierarchy, 10));
@@ -485,7 +508,7 @@ namespace Program.Tests
 
 				defense.positions[0].OnClick();
 				var page = Page<BattleDefenseUnitPage>();
-				Assert.Equal(new[] { "trooper2", "support2", "assault2", "sniper", "response" }, Offered(page).Intersect(Models.con.defenseUnits.Select(u => u.type)));
+				Assert.Equal(new[] { "trooper2", "support2", "assault2", "sniper", "response" }, Offered(page));
 				Assert.Equal(5, page.sliderNum.maxValue);
 				Place(page, "trooper2", 3);
 				Assert.False(defense.saveStateImage.activeSelf);
@@ -503,7 +526,7 @@ namespace Program.Tests
 			}
 			finally
 			{
-				Server.Edit("town", town =>
+				EditTown(town =>
 				{
 					town["units"]["trooper2"] = 5;
 					town["units"]["gunner"] = 3;
@@ -529,7 +552,7 @@ namespace Program.Tests
 		[Fact]
 		public void TheTownShowsBuildingLevelsAndTheUpgradeCountdown()
 		{
-			Server.Edit("town", town =>
+			EditTown(town =>
 			{
 				town["buildings"]["factory"]["level"] = 0;
 				town["next"] = System.Text.Json.Nodes.JsonNode.Parse("{\"5\": {\"nextID\": 5, \"clazz\": \"building\", \"type\": \"main\", \"num\": 1, \"total\": 1, \"completed\": 0, \"dtStart\": \""
@@ -546,12 +569,24 @@ namespace Program.Tests
 			}
 			finally
 			{
-				Server.Edit("town", town =>
+				EditTown(town =>
 				{
 					town["buildings"]["factory"]["level"] = 1;
 					town["next"] = new System.Text.Json.Nodes.JsonObject();
 				});
 			}
+		}
+
+		[Fact]
+		public void AVisitedTownMutesTheSoundsOfTheLayerItHides()
+		{
+			var scene = Start();
+			var sound = scene.town.GetComponentInChildren<MuteDuringVisitTown>().audioSouce;
+			Assert.False(sound.mute);
+			Transitions.InstantTo(new TownController.VisitState(Rival()));
+			Assert.True(EngineLoop.RunUntil(() => sound.mute, 10));
+			scene.game.ViewBackInstant();
+			Assert.True(EngineLoop.RunUntil(() => !sound.mute, 10));
 		}
 
 		[Fact]

@@ -114,14 +114,22 @@ namespace Program.Tests
 			return request;
 		}
 
-		/// <summary>An action's result changed for this test.</summary>
-		void SetResult(string action, Action<JsonObject> change)
+		/// <summary>
+		/// A model ("models") or an action's result ("results") of the server changed for this test,
+		/// put back after it (a model as a newer version than the client holds by then).
+		/// </summary>
+		void Change(string section, string name, Action<JsonObject> change)
 		{
-			var result = Server.Set("results", action, null);
-			_restore.Insert(0, () => Server.Set("results", action, result));
-			var changed = result.DeepClone().AsObject();
+			var old = Server.Set(section, name, null);
+			var changed = old.DeepClone().AsObject();
 			change(changed);
-			Server.Set("results", action, changed);
+			Server.Set(section, name, changed);
+			_restore.Insert(0, () =>
+			{
+				if (section == "models")
+					old["version"] = (int)Server.Model(name)["version"] + 1;
+				Server.Set(section, name, old);
+			});
 		}
 
 		/// <summary>A server event carried by the reply to the next request, which this sends.</summary>
@@ -168,8 +176,7 @@ namespace Program.Tests
 		[Fact]
 		public void UnreadBattlesArePromptedAndMarkedReadAndTheListOpensTheReportOrTheRunningBattle()
 		{
-			Server.Edit("user", user => user["numUnreadBattles"] = 2);
-			_restore.Add(() => Server.Edit("user", user => user["numUnreadBattles"] = 0));
+			Change("models", "user", user => user["numUnreadBattles"] = 2);
 			var scene = Start();
 			Sent("markBattlesRead");
 			Assert.Contains(Models.i18n.Get("feedback.battleReports.unread"), UiController.overlay.feedback.showContainer.GetComponentsInChildren<Text>().Select(t => t.text));
@@ -188,14 +195,14 @@ namespace Program.Tests
 			Assert.Equal(77, scene.report.battleID);
 			Assert.Equal("Rival", scene.report.defenderName.text);
 
-			SetResult("getBattleInfo", r => r["winner"] = "none");
+			Change("results", "getBattleInfo", r => r["winner"] = "none");
 			row.OnButtonClicked();
 			Run(() => scene.battle.battlePlay.gameObject.activeSelf);
 		}
 		[Fact]
 		public void ARevengeRowCountsDownAndOpensTheOpponentWhoseDetailsStartTheBattle()
 		{
-			SetResult("getPossibleRevenges", r => r["battles"][0]["dtRevengeEnd"] = DateTime.UtcNow.AddSeconds(30).ToString("o"));
+			Change("results", "getPossibleRevenges", r => r["battles"][0]["dtRevengeEnd"] = DateTime.UtcNow.AddSeconds(30).ToString("o"));
 			var scene = Start();
 			Window.Show("battleReports.revenges");
 			var page = Shown<RevengesPage>();
@@ -221,8 +228,7 @@ namespace Program.Tests
 		[Fact]
 		public void TheDuelOpensItsOpponentChangesItWithATokenOrCoinsAndStartsTheBattle()
 		{
-			Server.Edit("user", user => user["changeOpponentToken"] = 1);
-			_restore.Add(() => Server.Edit("user", user => user["changeOpponentToken"] = 0));
+			Change("models", "user", user => user["changeOpponentToken"] = 1);
 			var scene = Start();
 			scene.game.ShowPvPDetails();
 			Sent("getDuelOpponent");
@@ -232,7 +238,9 @@ namespace Program.Tests
 			Assert.Equal("4", page._txtUnitNum.text);
 			Assert.Equal("80", page.money.value.text);
 
-			Server.Edit("user", user => user["changeOpponentToken"] = 0);
+			var user = Server.Model("user");
+			user["changeOpponentToken"] = 0;
+			Server.Set("models", "user", user);
 			page.OnChangeOpponent();
 			UiController.overlay.dialog.btn1.onClick.Invoke();
 			Sent("changeDuelOpponentWithToken");

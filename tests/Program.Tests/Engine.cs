@@ -72,7 +72,8 @@ namespace Program.Tests
 		/// Gives what a new process starts with to the static state that outlives EngineLoop.Reset:
 		/// App.Awake's once-only Payment.Init and Chat.Init, UiController's initialized flag, and the
 		/// static handlers (server events, Models' listeners) left by objects of destroyed scenes. The
-		/// model change events keep theirs: Settings subscribe there once for the life of the app.
+		/// model change events keep those of other objects: Settings subscribe there once for the life
+		/// of the app.
 		/// </summary>
 		public static void ResetStatics()
 		{
@@ -85,6 +86,12 @@ namespace Program.Tests
 			foreach (var type in program.GetTypes().Where(t => !t.ContainsGenericParameters))
 				foreach (var handlers in type.GetFields(STATIC).Where(f => !f.IsInitOnly && typeof(Delegate).IsAssignableFrom(f.FieldType)))
 					handlers.SetValue(null, null);
+			foreach (var model in program.GetTypes().Where(t => t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(ChangeEventSource<>)))
+			{
+				var changed = model.BaseType.GetField("_changed", STATIC);
+				var handlers = ((Delegate)changed.GetValue(null))?.GetInvocationList().Where(h => !(h.Target is UnityEngine.Object o) || o);
+				changed.SetValue(null, handlers == null ? null : Delegate.Combine(handlers.ToArray()));
+			}
 		}
 
 		/// <summary>An inactive child object.</summary>

@@ -65,7 +65,10 @@ namespace Program.Tests
 				var ranking = Page<HappeningRankingPage>(content, "happeningRanking");
 				ranking.leaders = Enumerable.Range(0, 3).Select(i => GameScene.Add<HofLeader>(ranking.gameObject, "Leader")).ToArray();
 				ranking.rankingScroller = Scroller<RankingScroller, RankingEntry>(ranking._scrollArea);
-				foreach (var root in new[] { content, _scene.report.transform.parent.gameObject, _scene.map.gameObject })
+				var fullscreen = _scene.report.transform.parent.gameObject;
+				var liberation = _scene.root.GetComponentInChildren<OverlayController>(true).sectorLiberation = Page<SectorLiberation>(fullscreen, "sectorLiberation");
+				liberation.rewards = new[] { "rankPoints", "coins", "gold" }.Select(type => GameScene.Add<LiberationRewardItem>(liberation.gameObject, type, true, "Untagged", r => r.type = type)).ToArray();
+				foreach (var root in new[] { content, fullscreen, _scene.map.gameObject })
 					foreach (var component in root.GetComponentsInChildren<Component>(true))
 						Link(component);
 				_scene.map.happeningRegion.gameObject.SetActive(true);
@@ -173,6 +176,7 @@ namespace Program.Tests
 			Assert.True(region.icon.activeSelf);
 			Assert.False(region.countdown.gameObject.activeSelf);
 		}
+
 		[Fact]
 		public void UnreadBattlesArePromptedAndMarkedReadAndTheListOpensTheReportOrTheRunningBattle()
 		{
@@ -199,6 +203,7 @@ namespace Program.Tests
 			row.OnButtonClicked();
 			Run(() => scene.battle.battlePlay.gameObject.activeSelf);
 		}
+
 		[Fact]
 		public void ARevengeRowCountsDownAndOpensTheOpponentWhoseDetailsStartTheBattle()
 		{
@@ -225,6 +230,7 @@ namespace Program.Tests
 			Run(() => scene.battle.battleStart.gameObject.activeInHierarchy);
 			Assert.Equal(4, scene.battle.battleStart.defenderPositions[2].unitModel.amount);
 		}
+
 		[Fact]
 		public void TheDuelOpensItsOpponentChangesItWithATokenOrCoinsAndStartsTheBattle()
 		{
@@ -253,6 +259,46 @@ namespace Program.Tests
 			page._btnStartBattle.onClick.Invoke();
 			Run(() => scene.battle.battleStart.gameObject.activeInHierarchy);
 			Assert.Equal("sniper", scene.battle.battleStart.defenderPositions[0].unitModel.type);
+		}
+
+		[Fact]
+		public void SectorDetailsChangeTheOpponentForCoinsAndStartTheBattleAfterWhichTheClearedMapShowsItsLiberation()
+		{
+			Change("models", "map", map =>
+			{
+				map["sectors"][0]["units"] = JsonNode.Parse("{\"trooper2\": 15}");
+				map["sectors"][0]["positions"] = JsonNode.Parse("{\"trooper2\": 0}");
+			});
+			var scene = Start();
+			scene.map.ShowSectorDetails(0);
+			var page = Shown<SectorDetailsPage>();
+			Assert.Equal("15", page._txtUnitNum.text);
+			Assert.True(page._btnChangeOpponent.interactable);
+
+			var changed = Server.Model("map");
+			changed["sectors"][0]["units"]["trooper2"] = 16;
+			Server.Set("models", "map", changed);
+			page._btnChangeOpponent.onClick.Invoke();
+			UiController.overlay.dialog.btn1.onClick.Invoke();
+			Assert.Equal("0", Sent("changeOpponent").fields["sectorID"]);
+			Run(() => page._txtUnitNum.text == "16");
+
+			page._btnStartBattle.onClick.Invoke();
+			var start = scene.npc.battleController.battleStart;
+			Run(() => start.gameObject.activeInHierarchy);
+			Assert.Equal(16, start.defenderPositions[0].unitModel.amount);
+
+			// Cleared during the battle, the map's liberation shows once the battle view is left and
+			// the popup shown meanwhile is tapped away.
+			Push("{\"$type\":\"clearMapEvent\",\"townMapStats\":{\"iteration\":1,\"killed\":40,\"lost\":7,\"ops\":12,\"duration\":3600,\"rankPoints\":30,\"rewards\":{\"coins\":5}}}");
+			var liberation = UiController.overlay.sectorLiberation;
+			Assert.False(liberation.gameObject.activeInHierarchy);
+			scene.game.ViewBackInstant();
+			UiController.overlay.feedback.Next();
+			Run(() => liberation.gameObject.activeInHierarchy);
+			Assert.Equal("sectorLiberation", UiController.overlay.fullscreenWindow.activeTag);
+			Assert.Equal(Models.i18n.Get("liberation.killed", "killed", "40"), liberation._txtKilled.text);
+			Assert.Equal(new[] { "30", "5" }, liberation.rewards.Where(r => r.gameObject.activeSelf).Select(r => r.amount.text));
 		}
 	}
 }

@@ -68,6 +68,11 @@ namespace Program.Tests
 				var fullscreen = _scene.report.transform.parent.gameObject;
 				var liberation = _scene.root.GetComponentInChildren<OverlayController>(true).sectorLiberation = Page<SectorLiberation>(fullscreen, "sectorLiberation");
 				liberation.rewards = new[] { "rankPoints", "coins", "gold" }.Select(type => GameScene.Add<LiberationRewardItem>(liberation.gameObject, type, true, "Untagged", r => r.type = type)).ToArray();
+				var challenge = Page<Challenge>(fullscreen, "challenge");
+				challenge.rankingTopThree = Enumerable.Range(0, 3).Select(i => GameScene.Add<RankingChallengeEntry>(challenge.gameObject, "Top")).ToArray();
+				challenge.rankingMyRange = Enumerable.Range(0, 3).Select(i => GameScene.Add<RankingChallengeEntry>(challenge.gameObject, "Range")).ToArray();
+				challenge.units = Enumerable.Range(0, 2).Select(i => GameScene.Add<ChallengeUnit>(challenge.gameObject, "Unit")).ToArray();
+				challenge.levelSlider.onValueChanged.AddListener(value => challenge.OnSliderChanged());
 				foreach (var root in new[] { content, fullscreen, _scene.map.gameObject })
 					foreach (var component in root.GetComponentsInChildren<Component>(true))
 						Link(component);
@@ -142,6 +147,18 @@ namespace Program.Tests
 			bool replied = false;
 			new Refresh().Run(r => replied = true);
 			Run(() => replied);
+		}
+
+		/// <summary>The popup of T, once the ones shown before it are tapped away.</summary>
+		static T Popup<T>() where T : Component
+		{
+			var shown = UiController.overlay.feedback.showContainer;
+			for (int i = 0; i < 10 && !shown.GetComponentInChildren<T>(); i++)
+			{
+				UiController.overlay.feedback.Next();
+				EngineLoop.Frame();
+			}
+			return shown.GetComponentInChildren<T>();
 		}
 
 		static T Shown<T>() where T : Component
@@ -299,6 +316,29 @@ namespace Program.Tests
 			Assert.Equal("sectorLiberation", UiController.overlay.fullscreenWindow.activeTag);
 			Assert.Equal(Models.i18n.Get("liberation.killed", "killed", "40"), liberation._txtKilled.text);
 			Assert.Equal(new[] { "30", "5" }, liberation.rewards.Where(r => r.gameObject.activeSelf).Select(r => r.amount.text));
+		}
+
+		[Fact]
+		public void TheChallengeRegionOpensTheChallengeWithItsRankingWhoseStartEntersTheBattleAndARankUpShowsItsPopup()
+		{
+			var scene = Start();
+			scene.map.challengeRegion.HandleClick();
+			var challenge = Shown<Challenge>();
+			Assert.Equal("challenge", UiController.overlay.fullscreenWindow.activeTag);
+			Sent("getRankingChallenge");
+			Run(() => challenge.rankingContainer.activeSelf);
+			Assert.Equal("Rival", challenge.rankingTopThree[0].textTop.text);
+			Assert.False(challenge.rankingTopThree[1].gameObject.activeSelf);
+			Assert.Equal("5", challenge.units[0].unitNumText.text);
+
+			challenge.OnStartClicked();
+			var start = scene.challenge.battleController.battleStart;
+			Run(() => start.gameObject.activeInHierarchy);
+			Assert.Equal(new[] { "trooper2", "gunner" }, start.defenderPositions.Skip(4).Select(p => p.unitModel.type));
+
+			Push("{\"$type\":\"challengeRankUpEvent\",\"newRank\":3}");
+			scene.game.ViewBackInstant();
+			Assert.Equal("3", Popup<ChallengeRankUpFeedback>().rankText.text);
 		}
 	}
 }

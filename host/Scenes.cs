@@ -35,8 +35,10 @@ namespace Host {
 			ui._headUpDisplay = Add<HeadUpDisplayController>(ui.gameObject, "HeadUpDisplay");
 			var overlay = ui._overlay = Add<OverlayController>(ui.gameObject, "Overlay");
 			overlay.dialog = Add<Dialog>(overlay.gameObject, "Dialog");
+			overlay.dialog.gameObject.SetActive(false);
 			overlay.feedback = Add<FeedbackController>(overlay.gameObject, "Feedback");
 			overlay.feedback.tutorialFeedbackPrefab = Prefab<TutorialFeedback>("TutorialFeedback");
+			overlay.feedback.showContainer.SetActive(true);
 			var fullscreen = overlay.fullscreenWindow = Add<FullscreenWindowController>(overlay.gameObject, "FullscreenWindow");
 			Add<NameOrLogin>(fullscreen.gameObject, "NameOrLogin").gameObject.tag = "nameOrLogin";
 			fullscreen.gameObject.SetActive(false);
@@ -56,7 +58,7 @@ namespace Host {
 			return scroller;
 		}
 
-		static readonly GameObject prefabs = Root("Prefabs");
+		static GameObject prefabs;
 
 		static GameObject Root(string name) {
 			var go = new GameObject(name);
@@ -80,6 +82,8 @@ namespace Host {
 
 		/// <summary>A prefab as Unity keeps it: outside the scene, inactive, instantiated by the program.</summary>
 		static T Prefab<T>(string name) where T : Component {
+			if (!prefabs)
+				prefabs = Root("Prefabs");
 			var prefab = Add<T>(prefabs, name);
 			UnityEngine.Object.DontDestroyOnLoad(prefabs);
 			return prefab;

@@ -98,6 +98,26 @@ namespace GameServer
             lock (_data) return _data["models"][name]?.DeepClone();
         }
 
+        /// <summary>
+        /// Sets a value of the state by its dotted path ("models.user.durationItems", "payment") and
+        /// returns the old one; a model's version counts up, as when the real server's state changes.
+        /// </summary>
+        public static JsonNode Set(string path, string json)
+        {
+            lock (_data)
+            {
+                var names = path.Split('.');
+                JsonNode parent = _data;
+                foreach (var name in names.SkipLast(1))
+                    parent = parent[name];
+                var old = parent[names[^1]]?.DeepClone();
+                parent[names[^1]] = JsonNode.Parse(json);
+                if (parent["version"] != null)
+                    parent["version"] = (int)parent["version"] + 1;
+                return old;
+            }
+        }
+
         static async Task Socket(HttpContext context)
         {
             if (!context.WebSockets.IsWebSocketRequest)

@@ -2,8 +2,9 @@
 // (one WebSocket at /socket: first the socket id, then per request {id, action, fields, headers,
 // method} → {id, status, body}). It holds one player's state from gamestate.json and answers every
 // action with code 0, the result of the data file's "results" section, and the models; it
-// computes no game rules. initApp gets a token, modifyUser's value is stored, the requests are
-// kept for tests, and Payment's endpoint (POST /api/unity.php) answers with the data file's offer.
+// computes no game rules. initApp gets a token, modifyUser's value and setTownDefense's defense are
+// stored, the requests are kept for tests, and Payment's endpoint (POST /api/unity.php) answers with
+// the data file's offer.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -92,30 +93,24 @@ namespace GameServer
             lock (_sockets) _sockets.ForEach(socket => socket.Abort());
         }
 
+        /// <summary>
+        /// Replaces a model ("models", "user") or an action's result ("results", "getUser") and
+        /// returns the one it held (null for none), for a test to put back.
+        /// </summary>
+        public static JsonNode Set(string section, string name, JsonNode value)
+        {
+            lock (_data)
+            {
+                var old = _data[section][name]?.DeepClone();
+                _data[section][name] = value?.DeepClone();
+                return old;
+            }
+        }
+
         /// <summary>The current state of a model ("user", "town", …).</summary>
         public static JsonNode Model(string name)
         {
             lock (_data) return _data["models"][name]?.DeepClone();
-        }
-
-        /// <summary>
-        /// Sets a value of the state by its dotted path ("models.user.durationItems", "payment") and
-        /// returns the old one; a model's version counts up, as when the real server's state changes.
-        /// </summary>
-        public static JsonNode Set(string path, string json)
-        {
-            lock (_data)
-            {
-                var names = path.Split('.');
-                JsonNode parent = _data;
-                foreach (var name in names.SkipLast(1))
-                    parent = parent[name];
-                var old = parent[names[^1]]?.DeepClone();
-                parent[names[^1]] = JsonNode.Parse(json);
-                if (parent["version"] != null)
-                    parent["version"] = (int)parent["version"] + 1;
-                return old;
-            }
         }
 
         static async Task Socket(HttpContext context)
@@ -182,6 +177,8 @@ namespace GameServer
                     result["token"] = string.IsNullOrEmpty(request.fields.GetValueOrDefault("token")) ? Guid.NewGuid().ToString("N") : request.fields["token"];
                 if (request.action == "modifyUser")
                     SetUserValue(models["user"].AsObject(), request.fields["field"], request.fields["value"]);
+                if (request.action == "setTownDefense")
+                    SetTownDefense(models["town"].AsObject(), JsonNode.Parse(request.fields["params"]));
                 reply["result"] = result;
                 if (request.method != "GET")
                     foreach (var name in request.action == "initApp" ? ALL_MODELS : PLAYER_MODELS)
@@ -217,6 +214,17 @@ namespace GameServer
             else
                 user[field] = value;
             user["version"] = (int)user["version"] + 1;
+        }
+
+        /// <summary>The units, positions and boosters the defense was set to are the town's.</summary>
+        static void SetTownDefense(JsonObject town, JsonNode defense)
+        {
+            foreach (var unit in defense["units"].AsObject())
+                town["units"][unit.Key] = unit.Value.DeepClone();
+            foreach (var position in defense["positions"].AsObject())
+                town["defensePositions"][position.Key] = position.Value.DeepClone();
+            town["defenseBoosters"] = defense["boosters"].DeepClone();
+            town["version"] = (int)town["version"] + 1;
         }
 
         public static void Main(string[] args)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 using drataVio.models;
 using GameServer;
 using prefabs;
@@ -79,6 +80,17 @@ namespace Program.Tests
 			return errors;
 		}
 
+		/// <summary>Sets a field of the server's user, newer than the client's, and returns the old value.</summary>
+		static JsonNode SetUser(string field, string json)
+		{
+			var user = Server.Model("user");
+			var old = user[field];
+			user[field] = JsonNode.Parse(json);
+			user["version"] = (int)user["version"] + 1;
+			Server.Set("models", "user", user);
+			return old;
+		}
+
 		static int Sent(string action)
 		{
 			return Server.Requests().Count(r => r.action == action);
@@ -136,7 +148,7 @@ namespace Program.Tests
 			UiController.overlay.ShowShop("shop_items");
 			var tile = Tile<ShopItemDefault>("shop_items");
 			Assert.True(tile.priceContainer.activeSelf);
-			var old = Server.Set("models.user.premiumItems", "{\"jobExtra\": true}");
+			var old = SetUser("premiumItems", "{\"jobExtra\": true}");
 			try
 			{
 				tile.OnClick();
@@ -149,7 +161,7 @@ namespace Program.Tests
 			}
 			finally
 			{
-				Server.Set("models.user.premiumItems", old.ToJsonString());
+				SetUser("premiumItems", old.ToJsonString());
 			}
 		}
 
@@ -161,7 +173,7 @@ namespace Program.Tests
 			var tile = Tile<ShopItemDuration>("shop_duration");
 			Assert.False(tile.endDuration.gameObject.activeSelf);
 			var end = DateTime.UtcNow.AddSeconds(2).ToString("o");
-			var old = Server.Set("models.user.durationItems", "{\"production\": \"" + end + "\"}");
+			var old = SetUser("durationItems", "{\"production\": \"" + end + "\"}");
 			try
 			{
 				tile.OnClick();
@@ -185,7 +197,7 @@ namespace Program.Tests
 			}
 			finally
 			{
-				Server.Set("models.user.durationItems", old.ToJsonString());
+				SetUser("durationItems", old.ToJsonString());
 			}
 		}
 
@@ -231,19 +243,20 @@ namespace Program.Tests
 		{
 			var errors = Start();
 			var toggler = UiController.headUpDisplay.GetComponentInChildren<PaymentOfferToggler>();
-			var old = Server.Set("payment", "{\"offerID\": 8, \"type\": \"coins\", \"percent\": 30, \"dtEnd\": \"" + DateTime.UtcNow.AddSeconds(2).ToString("o") + "\"}");
+			var end = Server.Set("payment", "dtEnd", DateTime.UtcNow.AddSeconds(2));
+			JsonNode percent = null;
 			try
 			{
 				Payment.Refresh();
-				Assert.True(EngineLoop.RunUntil(() => Models.payment.offer.offerID == 8, 5));
+				Assert.True(EngineLoop.RunUntil(() => Models.payment.offer.dtEnd < DateTime.UtcNow.AddMinutes(1), 5));
 				Assert.True(toggler.offerButton.gameObject.activeSelf);
 				Assert.Matches("00m 0[12]s", toggler.offerCountdown.text);
 				toggler.ShowPaymentPopup();
 				var popup = UiController.overlay.paymentPopup;
 				Assert.True(popup.gameObject.activeSelf);
-				Assert.Matches("^30 ?% more coins$", popup.percent.text);
+				Assert.Matches("^20 ?% more coins$", popup.percent.text);
 
-				Server.Set("payment", "{\"offerID\": 0, \"type\": \"\", \"percent\": 0}");
+				percent = Server.Set("payment", "percent", 0);
 				Assert.True(EngineLoop.RunUntil(() => toggler.offerCountdown.text == "00m 00s", 5));
 				Assert.True(EngineLoop.RunUntil(() => !toggler.offerButton.gameObject.activeSelf, 6));
 				Assert.False(popup.gameObject.activeSelf);
@@ -251,7 +264,9 @@ namespace Program.Tests
 			}
 			finally
 			{
-				Server.Set("payment", old.ToJsonString());
+				Server.Set("payment", "dtEnd", end);
+				if (percent != null)
+					Server.Set("payment", "percent", percent);
 			}
 		}
 	}

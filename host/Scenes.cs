@@ -56,7 +56,8 @@ namespace Host {
 			return scroller;
 		}
 
-		static readonly GameObject prefabs = Root("Prefabs");
+		/// <summary>Made again for an engine that Reset (a test's fresh start) emptied.</summary>
+		static GameObject prefabs;
 
 		static GameObject Root(string name) {
 			var go = new GameObject(name);
@@ -80,6 +81,8 @@ namespace Host {
 
 		/// <summary>A prefab as Unity keeps it: outside the scene, inactive, instantiated by the program.</summary>
 		static T Prefab<T>(string name) where T : Component {
+			if (!prefabs)
+				prefabs = Root("Prefabs");
 			var prefab = Add<T>(prefabs, name);
 			UnityEngine.Object.DontDestroyOnLoad(prefabs);
 			return prefab;

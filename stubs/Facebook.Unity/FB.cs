@@ -1,6 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity), the sign-in service: plain stand-in
-// written from its callers in src/. Never logged in; Init calls its callback; every request
-// (login, app request, canvas pay, graph API) answers at once with a cancelled result carrying an error.
+// written from its callers in src/. Never logged in unless a test's own call signs in (FB.signedInToken);
+// Init calls its callback; every request (login, app request, canvas pay, graph API) answers at once
+// with a cancelled result carrying an error.
 using System.Collections.Generic;
 
 namespace Facebook.Unity
@@ -33,7 +34,7 @@ namespace Facebook.Unity
     public class AccessToken
     {
         public string TokenString { get; private set; }
-        public static AccessToken CurrentAccessToken { get { return null; } }
+        public static AccessToken CurrentAccessToken { get { return FB.signedInToken == null ? null : new AccessToken { TokenString = FB.signedInToken }; } }
     }
 
     public interface IAppRequestResult : IResult
@@ -54,7 +55,10 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        public static bool IsLoggedIn { get { return false; } }
+        /// <summary>Set by a test's own call: the session's token (null: not logged in).</summary>
+        public static string signedInToken;
+
+        public static bool IsLoggedIn { get { return signedInToken != null; } }
 
         public static void Init(InitDelegate onInitComplete = null)
         {

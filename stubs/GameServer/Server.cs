@@ -2,7 +2,8 @@
 // (one WebSocket at /socket: first the socket id, then per request {id, action, fields, headers,
 // method} → {id, status, body}). It holds one player's state from gamestate.json and answers every
 // action with code 0, the result of the data file's "results" section, and the models; it
-// computes no game rules. initApp gets a token, modifyUser's value is stored, the requests are
+// computes no game rules. initApp gets a token, modifyUser's value is stored, the data file's
+// "reply" section goes into every reply's root (isBlocked, needsUpdate), the requests are
 // kept for tests, and Payment's endpoint (POST /api/unity.php) answers with the data file's offer.
 using System;
 using System.Collections.Generic;
@@ -177,6 +178,8 @@ namespace GameServer
                 if (request.action == "modifyUser")
                     SetUserValue(models["user"].AsObject(), request.fields["field"], request.fields["value"]);
                 reply["result"] = result;
+                foreach (var field in _data["reply"].AsObject())
+                    reply[field.Key] = field.Value?.DeepClone();
                 if (request.method != "GET")
                     foreach (var name in request.action == "initApp" ? ALL_MODELS : PLAYER_MODELS)
                         if (models[name] != null)

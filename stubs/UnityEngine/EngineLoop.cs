@@ -46,6 +46,7 @@ namespace UnityEngine
 			Time.time = 0;
 			frameCount = 0;
 			quit = false;
+			Input.Reset();
 		}
 
 		public static void Frame()

@@ -123,7 +123,12 @@ namespace UnityEngine
 		public static bool anyKey { get { return false; } }
 		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException(nameof(index)); }
 		public static bool GetKey(KeyCode key) { return false; }
-		public static bool GetKeyUp(KeyCode key) { return false; }
+		static KeyCode released;
+		static int releasedFrame = -1;
+		/// <summary>A test releases a key: GetKeyUp answers true for it during the next frame only.</summary>
+		public static void ReleaseKey(KeyCode key) { released = key; releasedFrame = EngineLoop.frameCount + 1; }
+		internal static void Reset() { releasedFrame = -1; }
+		public static bool GetKeyUp(KeyCode key) { return key == released && EngineLoop.frameCount == releasedFrame; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
 		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }

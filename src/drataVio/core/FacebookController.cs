@@ -7,8 +7,8 @@ using UnityEngine;
 namespace drataVio.core {
 
 	/// <summary>
-	/// The Facebook sign-in, held by the App object of the scene. A token or currency the service
-	/// can't give (not logged in, cancelled) rejects the promise.
+	/// The Facebook sign-in, held by the App object of the scene. A login the service refuses
+	/// (cancelled, failed) gives a null token; a currency it can't give rejects the promise.
 	/// </summary>
 	public class FacebookController : MonoBehaviour {
 
@@ -30,10 +30,7 @@ namespace drataVio.core {
 				return promise;
 			}
 			FB.LogInWithReadPermissions(PERMISSIONS, result => {
-				if (result.Cancelled || !string.IsNullOrEmpty(result.Error))
-					promise.Reject(new Exception(result.Error));
-				else
-					promise.Resolve(result.AccessToken.TokenString);
+				promise.Resolve(result.Cancelled || !string.IsNullOrEmpty(result.Error) ? null : result.AccessToken.TokenString);
 			});
 			return promise;
 		}

@@ -58,6 +58,7 @@ namespace Host {
 			return scroller;
 		}
 
+		/// <summary>Made again for an engine that Reset (a test's fresh start) emptied.</summary>
 		static GameObject prefabs;
 
 		static GameObject Root(string name) {

@@ -3,8 +3,9 @@
 // method} → {id, status, body}). It holds one player's state from gamestate.json and answers every
 // action with code 0, the result of the data file's "results" section, and the models; it
 // computes no game rules. initApp gets a token, modifyUser's value and setTownDefense's defense are
-// stored, the requests are kept for tests, and Payment's endpoint (POST /api/unity.php) answers with
-// the data file's offer.
+// stored, the data file's "reply" section goes into every reply's root (isBlocked, needsUpdate), the
+// requests are kept for tests, and Payment's endpoint (POST /api/unity.php) answers with the data
+// file's offer.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -180,6 +181,8 @@ namespace GameServer
                 if (request.action == "setTownDefense")
                     SetTownDefense(models["town"].AsObject(), JsonNode.Parse(request.fields["params"]));
                 reply["result"] = result;
+                foreach (var field in _data["reply"].AsObject())
+                    reply[field.Key] = field.Value?.DeepClone();
                 if (request.method != "GET")
                     foreach (var name in request.action == "initApp" ? ALL_MODELS : PLAYER_MODELS)
                         if (models[name] != null)

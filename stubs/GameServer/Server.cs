@@ -92,6 +92,20 @@ namespace GameServer
             lock (_sockets) _sockets.ForEach(socket => socket.Abort());
         }
 
+        /// <summary>
+        /// Replaces a model ("models", "user") or an action's result ("results", "getUser") and
+        /// returns the one it held (null for none), for a test to put back.
+        /// </summary>
+        public static JsonNode Set(string section, string name, JsonNode value)
+        {
+            lock (_data)
+            {
+                var old = _data[section][name]?.DeepClone();
+                _data[section][name] = value?.DeepClone();
+                return old;
+            }
+        }
+
         /// <summary>The current state of a model ("user", "town", …).</summary>
         public static JsonNode Model(string name)
         {

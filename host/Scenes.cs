@@ -37,11 +37,13 @@ namespace Host {
 			overlay.dialog = Add<Dialog>(overlay.gameObject, "Dialog");
 			overlay.feedback = Add<FeedbackController>(overlay.gameObject, "Feedback");
 			overlay.feedback.tutorialFeedbackPrefab = Prefab<TutorialFeedback>("TutorialFeedback");
+			overlay.feedback.showContainer.SetActive(true);
 			var fullscreen = overlay.fullscreenWindow = Add<FullscreenWindowController>(overlay.gameObject, "FullscreenWindow");
 			Add<NameOrLogin>(fullscreen.gameObject, "NameOrLogin").gameObject.tag = "nameOrLogin";
 			fullscreen.gameObject.SetActive(false);
 			ui._content = Add<ContentController>(ui.gameObject, "Content");
 			ui._content.window = Add<Window>(ui._content.gameObject, "Window");
+			ui._content.window.content.SetActive(true);
 			var game = Add<GameController>(root, "GameController");
 			game.views = new AView[0];
 			game.chatOverlay = Add<ChatOverlay>(root, "ChatOverlay");
@@ -50,7 +52,7 @@ namespace Host {
 		}
 
 		/// <summary>A scroll view whose content is the scroller, with rows copied from one of TRow.</summary>
-		static TScroller Scroller<TScroller, TRow>(GameObject parent) where TScroller : Component where TRow : Component {
+		public static TScroller Scroller<TScroller, TRow>(GameObject parent) where TScroller : Component where TRow : Component {
 			var scroller = Add<TScroller>(Add<ScrollRect>(parent, "Scroll View").gameObject, "Content");
 			scroller.GetComponent<InfiniteScroll>().itemBase = Add<TRow>(scroller.gameObject, "Row").GetComponent<RectTransform>();
 			return scroller;

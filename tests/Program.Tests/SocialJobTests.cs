@@ -170,5 +170,58 @@ namespace Program.Tests
 			Assert.Equal(Models.i18n.Get("friends.errFbNotLoggedIn"), UiController.overlay.dialog.message.text);
 			Assert.Empty(_errors);
 		}
+
+		// ==[ player search ]==================================================
+
+		[Fact]
+		public void PlayerSearchFindsRivalWhoIsAddedAsFriendAndMessagedAndAnEmptySearchShowsTheHint()
+		{
+			PlayerSearchPage page = null;
+			Start(content =>
+			{
+				page = Page<PlayerSearchPage>(content, "playerSearch");
+				page.playerSearchScroller = Host.Scenes.Scroller<PlayerSearchScroller, PlayerSearchResultEntry>(page.gameObject);
+				Prefabs(page);
+			});
+			Window.Show("playerSearch");
+			Assert.True(page.noData.activeSelf);
+
+			int since = Server.Requests().Count;
+			page.searchTerm.text = "Riv";
+			page.StartSearch();
+			Assert.True(page.loadingHint.activeSelf);
+			Assert.Equal("Riv", Sent(since, "searchUsers").fields["name"]);
+			RunUntil(() => !page.loadingHint.activeSelf);
+			Assert.False(page.noData.activeSelf);
+			var row = page.playerSearchScroller.transform.Find("0").GetComponent<PlayerSearchResultEntry>();
+			Assert.Equal("Rival", row.userName.text);
+			Assert.True(row.addFriend.gameObject.activeSelf);
+			Assert.False(row.removeFriend.gameObject.activeSelf);
+
+			// The server answers with the asked player: the row offers to take the request back.
+			row.AddFriend();
+			Assert.Equal("1002", Sent(since, "addFriend").fields["userID"]);
+			RunUntil(() => row.removeFriend.gameObject.activeSelf);
+			Assert.False(row.addFriend.gameObject.activeSelf);
+			row.RemoveFriend();
+			Assert.Equal("1002", Sent(since, "removeFriend").fields["userID"]);
+			RunUntil(() => row.addFriend.gameObject.activeSelf);
+
+			row.StartSendMessage();
+			row.message.text = " Hello ";
+			row.SendMessage();
+			var message = Sent(since, "sendMessage").fields;
+			Assert.Equal("Hello", message["message"]);
+			Assert.Equal("[{\"id\":1002,\"type\":\"user\"}]", message["recipients"]);
+			RunUntil(() => !row.sendMessageContainer.activeSelf);
+
+			SetResult("searchUsers", "{\"users\": []}");
+			page.searchTerm.text = "nobody";
+			page.StartSearch();
+			RunUntil(() => !page.loadingHint.activeSelf);
+			Assert.True(page.noData.activeSelf);
+			Assert.False(page.playerSearchScroller.gameObject.activeSelf);
+			Assert.Empty(_errors);
+		}
 	}
 }

@@ -15,10 +15,16 @@ namespace drataVio.core {
 			};
 		}
 
-		/// <summary>Null when the text can't be parsed. A Result keeps the text for HandleResult.</summary>
+		/// <summary>
+		/// Null when the text can't be parsed. A Result keeps the text for HandleResult. A member that
+		/// doesn't fit (the reply's model "user" where the Result declares a profile "user", which
+		/// HandleResult reads from "result") is left out.
+		/// </summary>
 		public static T FromJson<T>(string json) where T : class {
 			try {
-				var value = JsonConvert.DeserializeObject<T>(json);
+				var value = JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings {
+					Error = (sender, e) => e.ErrorContext.Handled = e.ErrorContext.Member != null
+				});
 				var result = value as Result;
 				if (result != null)
 					result.rawJson = json;

@@ -16,14 +16,14 @@ namespace drataVio.core {
 		}
 
 		/// <summary>
-		/// Null when the text can't be parsed. A Result keeps the text for HandleResult. A member that
-		/// doesn't fit (the reply's model "user" where the Result declares a profile "user", which
-		/// HandleResult reads from "result") is left out.
+		/// Null when the text can't be parsed. A member that doesn't fit is skipped: the root of a
+		/// reply holds models under names a Result may use otherwise ("user" in GetUser.Result). A
+		/// Result keeps the text for HandleResult.
 		/// </summary>
 		public static T FromJson<T>(string json) where T : class {
 			try {
 				var value = JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings {
-					Error = (sender, e) => e.ErrorContext.Handled = e.ErrorContext.Member != null
+					Error = (sender, e) => e.ErrorContext.Handled = e.CurrentObject != null
 				});
 				var result = value as Result;
 				if (result != null)

@@ -58,7 +58,9 @@ namespace Host {
 			return scroller;
 		}
 
-		static readonly GameObject prefabs = Root("Prefabs");
+		static GameObject _prefabs;
+		/// <summary>Made again for a scene built after the engine's reset (tests) destroyed it.</summary>
+		static GameObject prefabs => _prefabs ? _prefabs : _prefabs = Root("Prefabs");
 
 		static GameObject Root(string name) {
 			var go = new GameObject(name);

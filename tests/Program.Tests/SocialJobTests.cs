@@ -28,11 +28,6 @@ namespace Program.Tests
 		readonly List<Action> _restore = new List<Action>();
 		readonly List<string> _errors = new List<string>();
 
-		public SocialJobTests()
-		{
-			Debug.logged += OnLogged;
-		}
-
 		public void Dispose()
 		{
 			Debug.logged -= OnLogged;
@@ -47,9 +42,10 @@ namespace Program.Tests
 
 		/// <summary>
 		/// The host's Game scene with the resources (sprites named as the models key them), every
-		/// unset prefab of the feedback popups, and what pages adds under the window's content.
+		/// unset prefab of the feedback popups, and what pages adds under the window's content;
+		/// from then on the log's exceptions are kept.
 		/// </summary>
-		static void Start(Action<GameObject> pages = null)
+		void Start(Action<GameObject> pages = null)
 		{
 			typeof(ResourceHolder).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			Scenes.StartApp(() =>
@@ -68,6 +64,7 @@ namespace Program.Tests
 				Prefabs(UiController.overlay.feedback);
 				pages?.Invoke(UiController.content.window.content);
 			});
+			Debug.logged += OnLogged;
 		}
 
 		/// <summary>

@@ -38,7 +38,9 @@ namespace Host {
 			overlay.feedback = Add<FeedbackController>(overlay.gameObject, "Feedback");
 			overlay.feedback.tutorialFeedbackPrefab = Prefab<TutorialFeedback>("TutorialFeedback");
 			var fullscreen = overlay.fullscreenWindow = Add<FullscreenWindowController>(overlay.gameObject, "FullscreenWindow");
-			Add<NameOrLogin>(fullscreen.gameObject, "NameOrLogin").gameObject.tag = "nameOrLogin";
+			var nameOrLogin = Add<NameOrLogin>(fullscreen.gameObject, "NameOrLogin").gameObject;
+			nameOrLogin.tag = "nameOrLogin";
+			nameOrLogin.SetActive(false);
 			fullscreen.gameObject.SetActive(false);
 			ui._content = Add<ContentController>(ui.gameObject, "Content");
 			ui._content.window = Add<Window>(ui._content.gameObject, "Window");

@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using drataVio.models;
+using GameServer;
+using prefabs;
+using scene;
+using scene.ui;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Program.Tests
+{
+	[Collection("Engine")]
+	public class GroupJobTests : IDisposable
+	{
+		const string RIVALS = "{\"groupID\":5,\"name\":\"Rivals\",\"tag\":\"RIV\",\"bossName\":\"Rival\",\"numMembers\":1,\"image\":\"1.1.1\"";
+		readonly List<string> _errors = new List<string>();
+		readonly List<(string, string, JsonNode)> _serverData = new List<(string, string, JsonNode)>();
+		GameObject _prefabs;
+
+		/// <summary>The stand-in's player has a name (no name prompt covers the windows).</summary>
+		public GroupJobTests()
+		{
+			var user = Server.Model("user");
+			user["name"] = "Player";
+			Put("models", "user", user);
+		}
+
+		/// <summary>Puts the server stand-in's data back.</summary>
+		public void Dispose()
+		{
+			foreach (var (section, name, old) in Enumerable.Reverse(_serverData))
+				Server.Set(section, name, old);
+		}
+
+		/// <summary>Sets a model or an action's result of the server stand-in for this test.</summary>
+		void Put(string section, string name, JsonNode value)
+		{
+			_serverData.Add((section, name, Server.Set(section, name, value)));
+		}
+
+		/// <summary>The last request of the action the server stand-in received.</summary>
+		static ReceivedRequest Sent(string action)
+		{
+			return Server.Requests().LastOrDefault(r => r.action == action);
+		}
+
+		/// <summary>A prefab as Unity keeps it: outside the scene, inactive.</summary>
+		T Prefab<T>() where T : Component
+		{
+			return Host.Scenes.Add<T>(_prefabs, typeof(T).Name);
+		}
+
+		/// <summary>A scroller as a scroll view's content, with rows copied from one of TRow.</summary>
+		static void InScrollView<TRow>(Component scroller) where TRow : Component
+		{
+			var view = Host.Scenes.Add<ScrollRect>(scroller.transform.parent.gameObject, "Scroll View");
+			scroller.transform.SetParent(view.transform, false);
+			scroller.GetComponent<InfiniteScroll>().itemBase = Host.Scenes.Add<TRow>(scroller.gameObject, "Row").GetComponent<RectTransform>();
+		}
+
+		/// <summary>Blank art, but the ranks and member states Constants looks up and the logo layers CreatePage draws from.</summary>
+		static void Resources()
+		{
+			typeof(ResourceHolder).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			var holder = new GameObject("Resources");
+			holder.SetActive(false);
+			var resources = holder.AddComponent<ResourceHolder>();
+			foreach (var field in typeof(ResourceHolder).GetFields().Where(f => f.FieldType.IsArray))
+				field.SetValue(resources, Array.CreateInstance(field.FieldType.GetElementType(), 0));
+			resources.ranks = Sprites(0, 6);
+			resources.groupMemberStatus = Sprites(0, 3);
+			resources.logoGroupBackground = Sprites(1, 15);
+			resources.logoGroupMiddle = resources.logoGroupForeground = Sprites(1, 7);
+			holder.SetActive(true);
+		}
+
+		static Sprite[] Sprites(int first, int count)
+		{
+			return Enumerable.Range(first, count).Select(i => new Sprite { name = i.ToString() }).ToArray();
+		}
+
+		/// <summary>The Game scene with the group window ("group") under the overlay's fullscreen windows.</summary>
+		GroupPagesController StartWithGroupWindow()
+		{
+			GroupPagesController group = null;
+			Debug.logged += (type, text) => { System.IO.File.AppendAllText("/tmp/j10/log.txt", type + ": " + text + "\n"); if (type == LogType.Exception || text.StartsWith("DEBUGJ10")) _errors.Add(text); };
+			Scenes.StartApp(() =>
+			{
+				Host.Scenes.BuildGame();
+				_prefabs = new GameObject("Prefabs");
+				_prefabs.SetActive(false);
+				Resources();
+				group = Host.Scenes.Add<GroupPagesController>(UiController.overlay.fullscreenWindow.gameObject, "Group");
+				group.gameObject.tag = "group";
+				group.gameObject.SetActive(false);
+				InScrollView<GroupListEntry>(group.searchPage.groupListScroller);
+				var result = group.searchPage.result;
+				result.memberPrefab = Prefab<GroupMember>();
+				result.acvPrefab = Prefab<GroupAchievement>();
+				result.acvPrefab.gameObject.AddComponent<Image>();
+				result.membersContainer.SetActive(true);
+				result.acvContainer.SetActive(true);
+				var simpleLogo = Prefab<SimpleLogo>();
+				var avatarLogo = Prefab<AvatarLogo>();
+				foreach (var logo in group.GetComponentsInChildren<Logo>(true).Concat(_prefabs.GetComponentsInChildren<Logo>(true)))
+				{
+					logo.simpleLogoPrefab = simpleLogo;
+					logo.avatarLogoPrefab = avatarLogo;
+					logo.button = logo.button ? logo.button : logo.gameObject.AddComponent<Button>();
+				}
+			});
+			return group;
+		}
+
+		[Fact]
+		public void SearchAndViewGroups()
+		{
+			var con = Server.Model("con");
+			con["achievements"]["7"] = JsonNode.Parse("{\"acvID\":7,\"stages\":[1,5],\"scores\":[1,2],\"coinRewards\":[0,0]}");
+			Put("models", "con", con);
+			Put("results", "getGroup", JsonNode.Parse("{\"group\":" + RIVALS + ",\"rankPoints\":1200,\"profileText\":\"Hi\",\"searching\":true,\"groupWarsTotal\":4,\"groupWarsWon\":3,"
+				+ "\"members\":{\"1002\":{\"userID\":1002,\"name\":\"Rival\",\"image\":\"1.1.1.1.0.0.0.0.0.1\",\"rank\":1,\"groupRank\":1}},\"achievements\":[{\"acvID\":7,\"stage\":2}]}}"));
+			Put("results", "searchGroups", JsonNode.Parse("{\"groups\":[" + RIVALS + ",\"score\":12345}]}"));
+			var search = StartWithGroupWindow().searchPage;
+
+			UiController.overlay.ShowFullscreen("group");
+			Assert.True(EngineLoop.RunUntil(() => !search.loadingHint.activeSelf, 5));
+			var row = search.groupListScroller.GetComponentsInChildren<GroupListEntry>().Single();
+			Assert.Equal(("Rivals", "123"), (row.groupName.text, row.groupScore.text));
+			row.ShowGroup();
+			var result = search.result;
+			Assert.True(EngineLoop.RunUntil(() => result.gameObject.activeSelf, 5));
+			Assert.Equal("5", Sent("getGroup").fields["groupID"]);
+			Assert.Equal("[RIV] Rivals", result.groupName.text);
+			Assert.Equal("Rival", result.membersContainer.GetComponentInChildren<GroupMember>().memberName.text);
+			Assert.Single(result.acvContainer.GetComponentsInChildren<GroupAchievement>());
+			Assert.Equal(("1", 0.75f), (result.gwLost.text, result.gwRatio.fillAmount));
+
+			// A search that finds nothing shows the no-data hint; the reset lists all groups again.
+			Put("results", "searchGroups", JsonNode.Parse("{\"groups\":[]}"));
+			search._searchTerm.text = "nothing";
+			search.Search();
+			Assert.True(EngineLoop.RunUntil(() => !search.loadingHint.activeSelf, 5));
+			Assert.True(search.noDataHint.activeSelf && !search.groupListScroller.gameObject.activeSelf);
+			Assert.Equal("nothing", Sent("searchGroups").fields["name"]);
+			search.ResetSearch();
+			Assert.True(EngineLoop.RunUntil(() => Sent("searchGroups").fields["name"] == "", 5));
+			Assert.Empty(_errors);
+		}
+	}
+}

@@ -58,7 +58,7 @@ namespace Host {
 			return scroller;
 		}
 
-		static readonly GameObject prefabs = Root("Prefabs");
+		static GameObject prefabs;
 
 		static GameObject Root(string name) {
 			var go = new GameObject(name);
@@ -82,6 +82,8 @@ namespace Host {
 
 		/// <summary>A prefab as Unity keeps it: outside the scene, inactive, instantiated by the program.</summary>
 		static T Prefab<T>(string name) where T : Component {
+			if (!prefabs) // none yet, or a fresh engine (EngineLoop.Reset) destroyed it
+				prefabs = Root("Prefabs");
 			var prefab = Add<T>(prefabs, name);
 			UnityEngine.Object.DontDestroyOnLoad(prefabs);
 			return prefab;

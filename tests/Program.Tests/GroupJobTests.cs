@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
 using drataVio.models;
+using drataVio.models.profiles;
 using GameServer;
 using prefabs;
 using scene;
@@ -33,6 +34,7 @@ namespace Program.Tests
 		/// <summary>Puts the server stand-in's data back.</summary>
 		public void Dispose()
 		{
+			Debug.logged -= Logged;
 			foreach (var (section, name, old) in Enumerable.Reverse(_serverData))
 				Server.Set(section, name, old);
 		}
@@ -88,10 +90,11 @@ namespace Program.Tests
 		GroupPagesController StartWithGroupWindow()
 		{
 			GroupPagesController group = null;
-			Debug.logged += (type, text) => { System.IO.File.AppendAllText("/tmp/j10/log.txt", type + ": " + text + "\n"); if (type == LogType.Exception || text.StartsWith("DEBUGJ10")) _errors.Add(text); };
 			Scenes.StartApp(() =>
 			{
 				Host.Scenes.BuildGame();
+				foreach (var pool in new[] { "_memberPool", "_acvPool" })
+					typeof(SearchResultGroup).GetField(pool, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 				_prefabs = new GameObject("Prefabs");
 				_prefabs.SetActive(false);
 				Resources();
@@ -114,7 +117,15 @@ namespace Program.Tests
 					logo.button = logo.button ? logo.button : logo.gameObject.AddComponent<Button>();
 				}
 			});
+			Debug.logged += Logged;
 			return group;
+		}
+
+		void Logged(LogType type, string text)
+		{
+			System.IO.File.AppendAllText("/tmp/j10/log.txt", type + ": " + text + "\n");
+			if (type == LogType.Exception || text.StartsWith("DEBUGJ10"))
+				_errors.Add(text);
 		}
 
 		[Fact]
@@ -150,6 +161,28 @@ namespace Program.Tests
 			Assert.Equal("nothing", Sent("searchGroups").fields["name"]);
 			search.ResetSearch();
 			Assert.True(EngineLoop.RunUntil(() => Sent("searchGroups").fields["name"] == "", 5));
+			Assert.Empty(_errors);
+		}
+
+		[Fact]
+		public void ApplyAndCancel()
+		{
+			var result = StartWithGroupWindow().searchPage.result;
+			GroupHelpers.DisplayProfile(5);
+			Assert.True(EngineLoop.RunUntil(() => result.gameObject.activeSelf, 5));
+			Assert.True(result.applicationStart.gameObject.activeSelf);
+
+			result.StartApplication();
+			result.applicationText.text = " Let me in ";
+			result.SubmitApplication();
+			Assert.True(EngineLoop.RunUntil(() => result.applicationCancel.gameObject.activeSelf, 5));
+			Assert.Equal(("5", "Let me in"), (Sent("addApplication").fields["groupID"], Sent("addApplication").fields["message"]));
+			Assert.False(result.applicationText.gameObject.activeSelf);
+
+			result.CancelApplication();
+			Assert.True(EngineLoop.RunUntil(() => result.applicationStart.gameObject.activeSelf, 5));
+			Assert.Equal("5", Sent("cancelApplication").fields["groupID"]);
+			Assert.False(result.applicationCancel.gameObject.activeSelf);
 			Assert.Empty(_errors);
 		}
 	}

@@ -19,6 +19,9 @@ namespace Program.Tests
 	public class GroupJobTests : IDisposable
 	{
 		const string RIVALS = "{\"groupID\":5,\"name\":\"Rivals\",\"tag\":\"RIV\",\"bossName\":\"Rival\",\"numMembers\":1,\"image\":\"1.1.1\"";
+		/// <summary>The player's own group, with all rights.</summary>
+		const string MY_GROUP = "{\"version\":2,\"groupID\":9,\"name\":\"New Order\",\"tag\":\"NEW\",\"image\":\"2.1.1\",\"bossName\":\"Player\",\"numMembers\":1,\"userRights\":31,"
+			+ "\"members\":{\"1001\":{\"userID\":1001,\"name\":\"Player\",\"image\":\"1.1.1.1.0.0.0.0.0.1\",\"groupRank\":1,\"online\":true}},\"applicants\":[],\"achievements\":[]}";
 		readonly List<string> _errors = new List<string>();
 		readonly List<(string, string, JsonNode)> _serverData = new List<(string, string, JsonNode)>();
 		GameObject _prefabs;
@@ -107,6 +110,10 @@ namespace Program.Tests
 				result.acvPrefab = Prefab<GroupAchievement>();
 				result.acvPrefab.gameObject.AddComponent<Image>();
 				result.membersContainer.SetActive(true);
+				group.myGroupPage.memberPrefab = result.memberPrefab;
+				group.myGroupPage.membersContainer.SetActive(true);
+				group.createPage = Host.Scenes.Add<CreatePage>(group.gameObject, "Create");
+				group.createPage.gameObject.SetActive(false);
 				result.acvContainer.SetActive(true);
 				var simpleLogo = Prefab<SimpleLogo>();
 				var avatarLogo = Prefab<AvatarLogo>();
@@ -183,6 +190,43 @@ namespace Program.Tests
 			Assert.True(EngineLoop.RunUntil(() => result.applicationStart.gameObject.activeSelf, 5));
 			Assert.Equal("5", Sent("cancelApplication").fields["groupID"]);
 			Assert.False(result.applicationCancel.gameObject.activeSelf);
+			Assert.Empty(_errors);
+		}
+
+		[Fact]
+		public void FoundAGroup()
+		{
+			var group = StartWithGroupWindow();
+			UiController.overlay.ShowFullscreen("group");
+			group.ShowCreate();
+			var create = group.createPage;
+			Assert.True(create.gameObject.activeSelf);
+
+			// A name or tag of the wrong length is refused before anything is sent.
+			create.nameInput.text = " No ";
+			create.tagInput.text = "NEW";
+			create.OnSubmit();
+			Assert.Equal("#group.create.nameLengthError", UiController.overlay.dialog.message.text);
+			create.nameInput.text = "New Order";
+			create.tagInput.text = "NEWER";
+			create.OnSubmit();
+			Assert.Equal("#group.create.tagLengthError", UiController.overlay.dialog.message.text);
+			Assert.Null(Sent("createGroup"));
+
+			create.tagInput.text = "NEW";
+			var logo = create.logo;
+			logo.background.SetActive(15);
+			logo.background.ShowNext();
+			logo.middle.ShowPrev();
+			Assert.StartsWith("1.", logo.GetCurrentImage());
+			Put("models", "group", JsonNode.Parse(MY_GROUP));
+			create.OnSubmit();
+			var myGroup = group.myGroupPage;
+			Assert.True(EngineLoop.RunUntil(() => myGroup.gameObject.activeSelf, 5));
+			var sent = Sent("createGroup").fields;
+			Assert.Equal(("New Order", "NEW", logo.GetCurrentImage()), (sent["name"], sent["tag"], sent["image"]));
+			Assert.Equal("[NEW] New Order", myGroup.groupName.text);
+			Assert.False(create.gameObject.activeSelf);
 			Assert.Empty(_errors);
 		}
 	}

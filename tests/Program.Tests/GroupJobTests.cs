@@ -19,9 +19,19 @@ namespace Program.Tests
 	public class GroupJobTests : IDisposable
 	{
 		const string RIVALS = "{\"groupID\":5,\"name\":\"Rivals\",\"tag\":\"RIV\",\"bossName\":\"Rival\",\"numMembers\":1,\"image\":\"1.1.1\"";
-		/// <summary>The player's own group, with all rights.</summary>
-		const string MY_GROUP = "{\"version\":2,\"groupID\":9,\"name\":\"New Order\",\"tag\":\"NEW\",\"image\":\"2.1.1\",\"bossName\":\"Player\",\"numMembers\":1,\"userRights\":31,"
-			+ "\"members\":{\"1001\":{\"userID\":1001,\"name\":\"Player\",\"image\":\"1.1.1.1.0.0.0.0.0.1\",\"groupRank\":1,\"online\":true}},\"applicants\":[],\"achievements\":[]}";
+		/// <summary>A member or applicant: the profile and the further fields given.</summary>
+		static string Person(int userID, string name, string more = "")
+		{
+			return "{\"userID\":" + userID + ",\"name\":\"" + name + "\",\"image\":\"1.1.1.1.0.0.0.0.0.1\"" + more + "}";
+		}
+
+		/// <summary>The player's own group with all rights: the player as boss, the further members and the applicants.</summary>
+		static JsonNode MyGroup(string members = "", string applicants = "")
+		{
+			return JsonNode.Parse("{\"version\":2,\"groupID\":9,\"name\":\"New Order\",\"tag\":\"NEW\",\"image\":\"2.1.1\",\"bossName\":\"Player\",\"numMembers\":1,\"userRights\":31,"
+				+ "\"members\":{\"1001\":" + Person(1001, "Player", ",\"groupRank\":1,\"online\":true") + members + "},\"applicants\":[" + applicants + "],\"achievements\":[]}");
+		}
+
 		readonly List<string> _errors = new List<string>();
 		readonly List<(string, string, JsonNode)> _serverData = new List<(string, string, JsonNode)>();
 		GameObject _prefabs;
@@ -219,7 +229,7 @@ namespace Program.Tests
 			logo.background.ShowNext();
 			logo.middle.ShowPrev();
 			Assert.StartsWith("1.", logo.GetCurrentImage());
-			Put("models", "group", JsonNode.Parse(MY_GROUP));
+			Put("models", "group", MyGroup());
 			create.OnSubmit();
 			var myGroup = group.myGroupPage;
 			Assert.True(EngineLoop.RunUntil(() => myGroup.gameObject.activeSelf, 5));
@@ -227,6 +237,32 @@ namespace Program.Tests
 			Assert.Equal(("New Order", "NEW", logo.GetCurrentImage()), (sent["name"], sent["tag"], sent["image"]));
 			Assert.Equal("[NEW] New Order", myGroup.groupName.text);
 			Assert.False(create.gameObject.activeSelf);
+			Assert.Empty(_errors);
+		}
+
+		[Fact]
+		public void AcceptAndRejectApplicants()
+		{
+			var newbie = ",\"1003\":" + Person(1003, "Newbie", ",\"groupRank\":5");
+			Put("models", "group", MyGroup("", Person(1003, "Newbie", ",\"message\":\"Hi\"") + "," + Person(1004, "Spammer")));
+			var page = StartWithGroupWindow().myGroupPage;
+			UiController.overlay.ShowFullscreen("group");
+			Assert.True(page.gameObject.activeSelf);
+			GroupMember Row(string name) => page.membersContainer.GetComponentsInChildren<GroupMember>().Single(m => m.memberName.text == name);
+			var dialog = UiController.overlay.dialog;
+
+			Put("models", "group", MyGroup(newbie, Person(1004, "Spammer")));
+			Row("Newbie").memberAction.onClick.Invoke();
+			Assert.Equal("Hi", dialog.message.text);
+			dialog.btn1.onClick.Invoke();
+			Assert.True(EngineLoop.RunUntil(() => page.memberCount.text == "2/20", 5));
+			Assert.Equal("1003", Sent("addMember").fields["userID"]);
+
+			Put("models", "group", MyGroup(newbie));
+			Row("Spammer").memberAction.onClick.Invoke();
+			dialog.btn2.onClick.Invoke();
+			Assert.True(EngineLoop.RunUntil(() => page.membersContainer.GetComponentsInChildren<GroupMember>().Length == 2, 5));
+			Assert.Equal("1004", Sent("rejectApplication").fields["userID"]);
 			Assert.Empty(_errors);
 		}
 	}

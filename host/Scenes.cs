@@ -40,7 +40,9 @@ namespace Host {
 			overlay.feedback.tutorialFeedbackPrefab = Prefab<TutorialFeedback>("TutorialFeedback");
 			overlay.feedback.showContainer.SetActive(true);
 			var fullscreen = overlay.fullscreenWindow = Add<FullscreenWindowController>(overlay.gameObject, "FullscreenWindow");
-			Add<NameOrLogin>(fullscreen.gameObject, "NameOrLogin").gameObject.tag = "nameOrLogin";
+			var nameOrLogin = Add<NameOrLogin>(fullscreen.gameObject, "NameOrLogin").gameObject;
+			nameOrLogin.tag = "nameOrLogin";
+			nameOrLogin.SetActive(false);
 			fullscreen.gameObject.SetActive(false);
 			ui._content = Add<ContentController>(ui.gameObject, "Content");
 			ui._content.window = Add<Window>(ui._content.gameObject, "Window");

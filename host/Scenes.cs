@@ -73,6 +73,11 @@ namespace Host {
 			var go = new GameObject(name);
 			go.transform.SetParent(parent.transform, false);
 			var component = go.AddComponent(type);
+			// As Unity's UI menu makes them: a button drawn by its own image, a slider with a fill image.
+			if (component is Selectable selectable)
+				selectable.targetGraphic = go.AddComponent<Image>();
+			if (component is Slider slider)
+				slider.fillRect = Add(typeof(Image), go, "Fill", 3).GetComponent<RectTransform>();
 			foreach (var added in go.GetComponents<Component>())
 				FillFields(added, depth);
 			return component;

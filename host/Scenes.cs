@@ -56,7 +56,7 @@ namespace Host {
 			return scroller;
 		}
 
-		static readonly GameObject prefabs = Root("Prefabs");
+		static GameObject prefabs;
 
 		static GameObject Root(string name) {
 			var go = new GameObject(name);
@@ -85,6 +85,8 @@ namespace Host {
 
 		/// <summary>A prefab as Unity keeps it: outside the scene, inactive, instantiated by the program.</summary>
 		static T Prefab<T>(string name) where T : Component {
+			if (!prefabs) // none yet, or the one of an engine the tests have reset
+				prefabs = Root("Prefabs");
 			var prefab = Add<T>(prefabs, name);
 			UnityEngine.Object.DontDestroyOnLoad(prefabs);
 			return prefab;

@@ -70,16 +70,28 @@ namespace Program.Tests
 
 		/// <summary>
 		/// Gives what a new process starts with to the static state that outlives EngineLoop.Reset:
-		/// App.Awake's once-only Payment.Init and Chat.Init, UiController's initialized flag, and the
-		/// server events' handlers left by controllers of destroyed scenes.
+		/// App.Awake's once-only Payment.Init and Chat.Init, UiController's initialized flag, the
+		/// server events' handlers left by controllers of destroyed scenes, the models with their
+		/// change handlers (a model of a newer version would keep the server's from loading),
+		/// NextModelManager and the timers.
 		/// </summary>
 		public static void ResetStatics()
 		{
 			const BindingFlags STATIC = BindingFlags.NonPublic | BindingFlags.Static;
 			var program = typeof(App).Assembly;
-			typeof(ChangeEventSource<Payment>).GetProperty("instance").SetValue(null, null);
 			program.GetType("drataVio.models.chat.Chat").GetField("_instance", STATIC).SetValue(null, null);
 			typeof(UiController).GetField("_isInitialized", STATIC).SetValue(null, false);
+			foreach (var model in program.GetTypes().Where(t => t.BaseType is { IsGenericType: true } && t.BaseType.GetGenericTypeDefinition() == typeof(ChangeEventSource<>)))
+			{
+				model.BaseType.GetProperty("instance").SetValue(null, null);
+				model.BaseType.GetField("_changed", STATIC).SetValue(null, null);
+			}
+			typeof(Models).GetField("_changed", STATIC).SetValue(null, null);
+			var mappings = typeof(Models).GetField("_changeHandlers", STATIC).GetValue(null);
+			mappings.GetType().GetMethod("Clear").Invoke(mappings, null);
+			typeof(drataVio.models.manager.NextModelManager).GetField("_instance", STATIC).SetValue(null, null);
+			foreach (var timers in typeof(TimerController).GetFields(STATIC).Where(f => f.Name.EndsWith("imers")))
+				((System.Collections.IList)timers.GetValue(null)).Clear();
 			foreach (var type in program.GetTypes().Where(t => typeof(IServerEvent).IsAssignableFrom(t)))
 				foreach (var handlers in type.GetFields(STATIC).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
 					handlers.SetValue(null, null);

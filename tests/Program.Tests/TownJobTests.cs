@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
+using drataVio.core.actions;
 using drataVio.models;
 using GameServer;
 using prefabs;
@@ -37,7 +38,7 @@ namespace Program.Tests
 		/// The host's Game scene, started, with window pages (each added under the window's content by
 		/// Host.Scenes.Add, tagged with its name, hidden).
 		/// </summary>
-		static void Start(params Func<GameObject, Component>[] pages)
+		void Start(params Func<GameObject, Component>[] pages)
 		{
 			Scenes.StartApp(() =>
 			{
@@ -51,7 +52,11 @@ namespace Program.Tests
 				}
 				content.SetActive(true);
 			});
+			_requests = Server.Requests().Count;
+			_errors.Clear(); // the earlier scene's teardown is no part of the job
 		}
+
+		static int _requests;
 
 		/// <summary>The server's model with a newer version and the change, sent as a modelsEvent with the next reply.</summary>
 		static void ServerChanges(string model, Action<JsonObject> change)
@@ -62,19 +67,34 @@ namespace Program.Tests
 			Server.AddEvent(new JsonObject { ["$type"] = "modelsEvent", [model] = now }.ToJsonString());
 		}
 
-		static JsonObject Next(int id, string clazz, string type, double seconds, int num = 1)
+		/// <summary>A job from started seconds ago (negative) to end seconds from now.</summary>
+		static JsonObject Next(int id, string clazz, string type, double end, int num = 1, double started = 0)
 		{
 			return new JsonObject
 			{
 				["nextID"] = id, ["clazz"] = clazz, ["type"] = type, ["num"] = num, ["total"] = num, ["completed"] = 0,
-				["dtStart"] = DateTime.UtcNow.ToString("o"), ["dtEnd"] = DateTime.UtcNow.AddSeconds(seconds).ToString("o")
+				["dtStart"] = DateTime.UtcNow.AddSeconds(started).ToString("o"), ["dtEnd"] = DateTime.UtcNow.AddSeconds(end).ToString("o")
 			};
+		}
+
+		/// <summary>A prefab as Unity keeps it: outside the scene, not started, copied by the program.</summary>
+		static T Prefab<T>() where T : Component
+		{
+			var prefabs = new GameObject("Prefabs");
+			prefabs.SetActive(false);
+			return Host.Scenes.Add<T>(prefabs, typeof(T).Name);
 		}
 
 		static ReceivedRequest Sent(string action, int count = 1)
 		{
-			Assert.True(EngineLoop.RunUntil(() => Server.Requests().Count(r => r.action == action) >= count, 10), action + " not sent");
-			return Server.Requests().Last(r => r.action == action);
+			Assert.True(EngineLoop.RunUntil(() => Requests().Count(r => r.action == action) >= count, 10), action + " not sent");
+			return Requests().Last(r => r.action == action);
+		}
+
+		/// <summary>The requests the client sent since the scene started.</summary>
+		static IEnumerable<ReceivedRequest> Requests()
+		{
+			return Server.Requests().Skip(_requests);
 		}
 
 		static void ConfirmDialog()
@@ -115,7 +135,35 @@ namespace Program.Tests
 			barracks.OnUpgradeButtonClick();
 			ConfirmDialog();
 			Assert.Equal("8", Sent("finishNext").fields["nextID"]);
-			Assert.DoesNotContain(Server.Requests(), r => r.action == "finishNext" && r.fields["nextID"] == "7");
+			Assert.DoesNotContain(Requests(), r => r.action == "finishNext" && r.fields["nextID"] == "7");
+			Assert.Empty(_errors);
+		}
+
+		[Fact]
+		public void TheJobQueueCountsDownTheRunningJobsCountsUnitsFinishedHereAndFinishesAJobWithCoins()
+		{
+			Start(c =>
+			{
+				var list = Host.Scenes.Add<NextListPage>(c, "nextList");
+				list.itemContainer = Host.Scenes.Add<GridLayoutGroup>(list.gameObject, "Items");
+				list.itemPrefab = Prefab<NextListItem>();
+				return list;
+			});
+			ServerChanges("town", town => town["next"] = new JsonObject { ["3"] = Next(3, "building", "main", 90), ["4"] = Next(4, "unitBattle", "trooper", 2, 10, -18) });
+			new Refresh().Run();
+			Sent("refresh");
+			Assert.True(EngineLoop.RunUntil(() => Models.town.next.Count == 2, 5));
+
+			Window.Show("nextList");
+			var items = UiController.content.window.content.GetComponentsInChildren<NextListItem>();
+			Assert.Equal(new[] { "Finish for 1", "1 units" }, new[] { items[0]._textComplete.text, items[1]._textValue.text });
+			var countdown = items[0]._textCountdown.text;
+			Assert.StartsWith("01m 2", countdown);
+			Assert.True(EngineLoop.RunUntil(() => items[1]._textValue.text == "0 units" && items[0]._textCountdown.text != countdown, 5));
+			Assert.Equal(10, Models.town.next[4].completed);
+
+			items[0].Complete();
+			Assert.Equal("3", Sent("finishNext").fields["nextID"]);
 			Assert.Empty(_errors);
 		}
 	}

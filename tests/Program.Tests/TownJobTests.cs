@@ -166,5 +166,35 @@ namespace Program.Tests
 			Assert.Equal("3", Sent("finishNext").fields["nextID"]);
 			Assert.Empty(_errors);
 		}
+
+		[Fact]
+		public void UnitsAreRecruitedBoughtAndStartedWhenMoneyIsShortAndFinishedWithCoins()
+		{
+			Start(c => Host.Scenes.Add<RecruitUnitsPage>(c, "barracks"));
+			Window.Show("barracks");
+			var page = UiController.content.window.content.GetComponentInChildren<RecruitUnitsPage>();
+			Assert.Equal(new[] { "Recruit", "10" }, new[] { page.btnRecruit.label.text, page.inputNum.text });
+
+			ServerChanges("town", town => town["wares"]["money"] = 100);
+			page.OnRecruitButtonClick();
+			var recruit = Sent("recruitUnits");
+			Assert.Equal(new[] { "battle", "10" }, new[] { recruit.fields["class"], recruit.fields["num"] });
+			Assert.True(EngineLoop.RunUntil(() => page.btnRecruit.label.text == "Start for 3 coins", 5));
+
+			ServerChanges("town", town =>
+			{
+				town["recruitableUnits"]["battle"] = 0;
+				town["next"] = new JsonObject { ["5"] = Next(5, "unitBattle", "trooper", 60, 10) };
+			});
+			page.OnRecruitButtonClick();
+			ConfirmDialog();
+			Assert.Equal("10", Sent("buyAndStartUnits").fields["num"]);
+			Assert.True(EngineLoop.RunUntil(() => page.btnRecruit.label.text == "Finish for 1 coins", 5));
+
+			page.OnRecruitButtonClick();
+			ConfirmDialog();
+			Assert.Equal("5", Sent("finishNext").fields["nextID"]);
+			Assert.Empty(_errors);
+		}
 	}
 }

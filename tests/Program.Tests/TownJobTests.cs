@@ -35,28 +35,45 @@ namespace Program.Tests
 		}
 
 		/// <summary>
-		/// The host's Game scene, started, with window pages (each added under the window's content by
-		/// Host.Scenes.Add, tagged with its name, hidden).
+		/// The host's Game scene with what build adds, started, for a player who has given his name
+		/// (the name prompt comes back with every change of a nameless player).
 		/// </summary>
-		void Start(params Func<GameObject, Component>[] pages)
+		void Start(Action build)
 		{
 			Scenes.StartApp(() =>
 			{
 				Host.Scenes.BuildGame();
-				var content = UiController.content.window.content;
-				foreach (var add in pages)
-				{
-					var page = add(content);
-					page.tag = page.name;
-					page.gameObject.SetActive(false);
-				}
-				content.SetActive(true);
+				build();
+				UiController.content.window.content.SetActive(true);
 			});
+			ServerChanges("user", user => user["name"] = "Mayor");
+			new Refresh().Run();
+			Assert.True(EngineLoop.RunUntil(() => Models.user.name == "Mayor", 5));
 			_requests = Server.Requests().Count;
 			_errors.Clear(); // the earlier scene's teardown is no part of the job
 		}
 
 		static int _requests;
+
+		/// <summary>A window page as the scene keeps it: under the window's content, tagged, hidden.</summary>
+		static T Page<T>(string tag) where T : Component
+		{
+			return Tagged<T>(UiController.content.window.content, tag);
+		}
+
+		/// <summary>A fullscreen window as the scene keeps it: under the overlay's controller, tagged, hidden.</summary>
+		static T Fullscreen<T>(string tag) where T : Component
+		{
+			return Tagged<T>(UiController.overlay.fullscreenWindow.gameObject, tag);
+		}
+
+		static T Tagged<T>(GameObject parent, string tag) where T : Component
+		{
+			var component = Host.Scenes.Add<T>(parent, tag);
+			component.tag = tag;
+			component.gameObject.SetActive(false);
+			return component;
+		}
 
 		/// <summary>The server's model with a newer version and the change, sent as a modelsEvent with the next reply.</summary>
 		static void ServerChanges(string model, Action<JsonObject> change)
@@ -87,7 +104,7 @@ namespace Program.Tests
 
 		static ReceivedRequest Sent(string action, int count = 1)
 		{
-			Assert.True(EngineLoop.RunUntil(() => Requests().Count(r => r.action == action) >= count, 10), action + " not sent");
+			Assert.True(EngineLoop.RunUntil(() => Requests().Count(r => r.action == action) >= count, 10), action + " not sent; sent: " + string.Join(", ", Requests().Select(r => r.action)));
 			return Requests().Last(r => r.action == action);
 		}
 
@@ -107,7 +124,7 @@ namespace Program.Tests
 		[Fact]
 		public void ABuildingIsUpgradedFromItsMenuBoughtAndStartedWhenTheSlotIsTakenAndFinishedWithCoins()
 		{
-			Start(c => Host.Scenes.Add<BuildingUpgradePage>(c, "buildingUpgrade"));
+			Start(() => Page<BuildingUpgradePage>("buildingUpgrade"));
 			UiController.headUpDisplay.ShowBuildingMenu("main");
 			UiController.headUpDisplay.buildingMenu._btnInfo.onClick.Invoke();
 			var page = UiController.content.window.content.GetComponentInChildren<BuildingUpgradePage>();
@@ -142,12 +159,11 @@ namespace Program.Tests
 		[Fact]
 		public void TheJobQueueCountsDownTheRunningJobsCountsUnitsFinishedHereAndFinishesAJobWithCoins()
 		{
-			Start(c =>
+			Start(() =>
 			{
-				var list = Host.Scenes.Add<NextListPage>(c, "nextList");
+				var list = Page<NextListPage>("nextList");
 				list.itemContainer = Host.Scenes.Add<GridLayoutGroup>(list.gameObject, "Items");
 				list.itemPrefab = Prefab<NextListItem>();
-				return list;
 			});
 			ServerChanges("town", town => town["next"] = new JsonObject { ["3"] = Next(3, "building", "main", 90), ["4"] = Next(4, "unitBattle", "trooper", 2, 10, -18) });
 			new Refresh().Run();
@@ -170,7 +186,7 @@ namespace Program.Tests
 		[Fact]
 		public void UnitsAreRecruitedBoughtAndStartedWhenMoneyIsShortAndFinishedWithCoins()
 		{
-			Start(c => Host.Scenes.Add<RecruitUnitsPage>(c, "barracks"));
+			Start(() => Page<RecruitUnitsPage>("barracks"));
 			Window.Show("barracks");
 			var page = UiController.content.window.content.GetComponentInChildren<RecruitUnitsPage>();
 			Assert.Equal(new[] { "Recruit", "10" }, new[] { page.btnRecruit.label.text, page.inputNum.text });
@@ -194,6 +210,50 @@ namespace Program.Tests
 			page.OnRecruitButtonClick();
 			ConfirmDialog();
 			Assert.Equal("5", Sent("finishNext").fields["nextID"]);
+			Assert.Empty(_errors);
+		}
+
+		[Fact]
+		public void TrainingChangesStayLocalUntilSavedAndAUnitsResetIsBoughtWithMoneyOrCoins()
+		{
+			Training training = null;
+			TrainingUnit trooper = null;
+			Start(() =>
+			{
+				training = Fullscreen<Training>("training");
+				training.skillManager.gameObject.SetActive(true);
+				trooper = Host.Scenes.Add<TrainingUnit>(training.gameObject, "trooper");
+				trooper.type = "trooper";
+				trooper.parent = training;
+				training.skillManager.navigation = new[] { trooper };
+				training.skillManager.unitDisplay.unit = Host.Scenes.Add<TrainingUnit>(training.skillManager.unitDisplay.gameObject, "Unit");
+			});
+			UiController.headUpDisplay.ShowBuildingMenu("training");
+			UiController.headUpDisplay.buildingMenu._btnTraining.onClick.Invoke();
+			var skills = training.skillManager;
+			trooper.OnClick();
+			skills.OnPowerUp();
+			skills.OnPowerUp();
+			Assert.Equal(new[] { "+2%", "+2%" }, new[] { skills.powerDisplay.text, trooper.powerBonus.text });
+			Assert.True(skills.saveButton.interactable);
+			Assert.DoesNotContain(Requests(), r => r.action == "setTraining");
+
+			ServerChanges("town", town => town["training"]["trooper"]["power"] = 2);
+			skills.OnClickSave();
+			Assert.Contains("\"trooper\":{\"power\":2,\"health\":0,\"medEvac\":0}", Sent("setTraining").fields["params"]);
+			Assert.True(EngineLoop.RunUntil(() => !skills.saveButton.interactable, 5));
+
+			// 8,000 money for the reset, 1,000 there: 42 coins.
+			Assert.True(skills.resetUnitButton.gameObject.activeSelf);
+			skills.OnClickResetUnit();
+			ConfirmDialog();
+			Assert.Equal("trooper", Sent("buyAndStartTrainingReset").fields["type"]);
+
+			ServerChanges("town", town => town["wares"]["money"] = 9000);
+			new Refresh().Run();
+			Assert.True(EngineLoop.RunUntil(() => Models.town.wares.money == 9000, 5));
+			skills.OnClickResetUnit();
+			Assert.Equal("trooper", Sent("buyTrainingReset").fields["type"]);
 			Assert.Empty(_errors);
 		}
 	}

@@ -256,5 +256,38 @@ namespace Program.Tests
 			Assert.Equal("trooper", Sent("buyTrainingReset").fields["type"]);
 			Assert.Empty(_errors);
 		}
+
+		[Fact]
+		public void DecorationsAreBoughtWithMoneyOrCoinsThenPutUpAndTakenDown()
+		{
+			DecorationPage page = null;
+			Start(() =>
+			{
+				var build = UiController.overlay.build;
+				Host.Scenes.Add<Button>(build.tabs.gameObject, "Decorations").tag = "decorations";
+				page = Tagged<DecorationPage>(build.pages.gameObject, "decorations");
+				page.prefab = Prefab<DecorationItem>();
+				page.container.SetActive(true);
+			});
+			UiController.overlay.ShowBuild("decorations");
+			var items = page.container.GetComponentsInChildren<DecorationItem>();
+			Assert.Equal(new[] { "Fountain", "Statue", "Tower" }, items.Select(i => i.titleText.text));
+			Assert.Equal(new[] { "Buy", "Buy for 24 coins" }, items.Take(2).Select(i => i.btnUpgrade.label.text));
+			Assert.Equal("Take down", items[2].btnActivateText.text);
+
+			ServerChanges("user", user => user["townDecorationInventory"] = new JsonObject { ["1"] = false, ["2"] = true });
+			items[0].OnClick();
+			Assert.Equal("2", Sent("buyTownDecoration").fields["id"]);
+			items[1].OnClick();
+			ConfirmDialog();
+			Assert.Equal("3", Sent("buyAndStartTownDecoration").fields["id"]);
+			Assert.Equal(new[] { "Take down", "Put up" }, new[] { items[0].btnActivateText.text, items[2].btnActivateText.text });
+
+			items[0].OnClick();
+			Assert.Equal("2", Sent("deactivateTownDecoration").fields["id"]);
+			items[2].OnClick();
+			Assert.Equal("1", Sent("activateTownDecoration").fields["id"]);
+			Assert.Empty(_errors);
+		}
 	}
 }

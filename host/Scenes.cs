@@ -35,13 +35,18 @@ namespace Host {
 			ui._headUpDisplay = Add<HeadUpDisplayController>(ui.gameObject, "HeadUpDisplay");
 			var overlay = ui._overlay = Add<OverlayController>(ui.gameObject, "Overlay");
 			overlay.dialog = Add<Dialog>(overlay.gameObject, "Dialog");
+			overlay.dialog.gameObject.SetActive(false);
 			overlay.feedback = Add<FeedbackController>(overlay.gameObject, "Feedback");
 			overlay.feedback.tutorialFeedbackPrefab = Prefab<TutorialFeedback>("TutorialFeedback");
+			overlay.feedback.showContainer.SetActive(true);
 			var fullscreen = overlay.fullscreenWindow = Add<FullscreenWindowController>(overlay.gameObject, "FullscreenWindow");
-			Add<NameOrLogin>(fullscreen.gameObject, "NameOrLogin").gameObject.tag = "nameOrLogin";
+			var nameOrLogin = Add<NameOrLogin>(fullscreen.gameObject, "NameOrLogin").gameObject;
+			nameOrLogin.tag = "nameOrLogin";
+			nameOrLogin.SetActive(false);
 			fullscreen.gameObject.SetActive(false);
 			ui._content = Add<ContentController>(ui.gameObject, "Content");
 			ui._content.window = Add<Window>(ui._content.gameObject, "Window");
+			ui._content.window.content.SetActive(true);
 			var game = Add<GameController>(root, "GameController");
 			game.views = new AView[0];
 			game.chatOverlay = Add<ChatOverlay>(root, "ChatOverlay");
@@ -50,13 +55,15 @@ namespace Host {
 		}
 
 		/// <summary>A scroll view whose content is the scroller, with rows copied from one of TRow.</summary>
-		static TScroller Scroller<TScroller, TRow>(GameObject parent) where TScroller : Component where TRow : Component {
+		public static TScroller Scroller<TScroller, TRow>(GameObject parent) where TScroller : Component where TRow : Component {
 			var scroller = Add<TScroller>(Add<ScrollRect>(parent, "Scroll View").gameObject, "Content");
 			scroller.GetComponent<InfiniteScroll>().itemBase = Add<TRow>(scroller.gameObject, "Row").GetComponent<RectTransform>();
 			return scroller;
 		}
 
-		static readonly GameObject prefabs = Root("Prefabs");
+		static GameObject _prefabs;
+		/// <summary>Made again for a scene built after the engine's reset (tests) destroyed it.</summary>
+		static GameObject prefabs => _prefabs ? _prefabs : _prefabs = Root("Prefabs");
 
 		static GameObject Root(string name) {
 			var go = new GameObject(name);
@@ -73,6 +80,11 @@ namespace Host {
 			var go = new GameObject(name);
 			go.transform.SetParent(parent.transform, false);
 			var component = go.AddComponent(type);
+			// As Unity's UI menu makes them: a button drawn by its own image, a slider with a fill image.
+			if (component is Selectable selectable)
+				selectable.targetGraphic = go.AddComponent<Image>();
+			if (component is Slider slider)
+				slider.fillRect = Add(typeof(Image), go, "Fill", 3).GetComponent<RectTransform>();
 			foreach (var added in go.GetComponents<Component>())
 				FillFields(added, depth);
 			return component;

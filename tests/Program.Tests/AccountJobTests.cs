@@ -6,6 +6,7 @@ using drataVio.core;
 using drataVio.models;
 using GameServer;
 using prefabs;
+using prefabs.profile;
 using scene;
 using scene.ui;
 using UnityEngine;
@@ -25,6 +26,21 @@ namespace Program.Tests
 		readonly List<string> errors = new List<string>();
 		readonly JsonNode user = Server.Model("user");
 		readonly int requestsBefore = Server.Requests().Count;
+
+		/// <summary>The stand-in's player as the data file has it: without a name yet.</summary>
+		public AccountJobTests()
+		{
+			SetUser(user => user["name"] = "");
+		}
+
+		/// <summary>Changes the server's player, in a newer version than the one the program holds.</summary>
+		static void SetUser(Action<JsonNode> change)
+		{
+			var user = Server.Model("user");
+			change(user);
+			user["version"] = (int)user["version"] + 1;
+			Server.Set("models", "user", user);
+		}
 
 		/// <summary>
 		/// The server's player goes back to what the other tests start with, in a newer version
@@ -109,10 +125,25 @@ namespace Program.Tests
 				Page<AddCredentialsWindow>(fullscreen, "addCredentials");
 				Page<UserBlocked>(fullscreen, "userBlocked");
 				Page<UpdateWarning>(fullscreen, "updateWarning");
-				Page<prefabs.profile.ProfilePagesController>(fullscreen, "profile");
 				content.SetActive(true);
 			});
 			Debug.logged += OnLog;
+		}
+
+		/// <summary>Each unset prefab field (…Prefab) under the object gets a prefab of its type, kept inactive.</summary>
+		static void Prefabs(GameObject root)
+		{
+			var holder = Host.Scenes.Add<Transform>(root, "Prefabs").gameObject;
+			holder.SetActive(false);
+			foreach (var component in root.GetComponentsInChildren<Component>(true))
+				foreach (var field in component.GetType().GetFields().Where(f => f.Name.EndsWith("Prefab") && f.GetValue(component) == null
+					&& typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract))
+					field.SetValue(component, typeof(Host.Scenes).GetMethod("Add").MakeGenericMethod(field.FieldType).Invoke(null, new object[] { holder, field.Name }));
+		}
+
+		static Sprite[] Sprites(int count)
+		{
+			return Enumerable.Range(0, count).Select(i => new Sprite { name = i.ToString() }).ToArray();
 		}
 
 		static T Page<T>(GameObject parent, string tag) where T : Component
@@ -376,40 +407,59 @@ namespace Program.Tests
 			Assert.Empty(errors);
 		}
 
+		/// <summary>
+		/// Runs on the Game scene with its town and map views (GameScene), with the menu, a
+		/// content page and the profile window added, for a player who has a name (the name
+		/// prompt comes back with each change of a nameless player).
+		/// </summary>
 		[Fact]
 		public void TheBackKeyClosesLayersInOrderThenOpensTheMenuWhoseButtonsNavigateAndLogOut()
 		{
-			Start();
-			Until(() => Fullscreen.activeTag == "nameOrLogin");
-			Input.ReleaseKey(KeyCode.Escape);
-			EngineLoop.RunFrames(1);
-			Assert.False(Fullscreen.IsVisible());
-			Assert.True(Window.IsVisible());
-			Input.ReleaseKey(KeyCode.Escape);
-			EngineLoop.RunFrames(1);
-			Assert.False(Window.IsVisible());
-			Input.ReleaseKey(KeyCode.Escape);
-			EngineLoop.RunFrames(1);
+			SetUser(user => user["name"] = "Rookie");
+			GameScene scene = null;
+			Scenes.StartApp(() =>
+			{
+				scene = new GameScene();
+				var pages = scene.root.GetComponentInChildren<Window>(true).content;
+				Page<MenuPage>(pages, "menu").gameController = scene.game;
+				Page<SettingsPage>(pages, "settings");
+				Prefabs(Page<ProfilePagesController>(scene.root.GetComponentInChildren<FullscreenWindowController>(true).gameObject, "profile").gameObject);
+				var resources = scene.root.GetComponentInChildren<ResourceHolder>(true);
+				resources.avatarItems = resources.avatarHands = resources.mapImages = Sprites(2);
+				scene.Build();
+			});
+			Debug.logged += OnLog;
+			Action back = () =>
+			{
+				Input.ReleaseKey(KeyCode.Escape);
+				EngineLoop.Frame();
+			};
+			back();
 			var menu = Find<MenuPage>();
 			Assert.True(menu.gameObject.activeInHierarchy);
-
-			menu.OnContentButtonClick("support");
-			Assert.True(Find<SupportPage>().gameObject.activeInHierarchy);
 			menu.ShowProfilePage();
-			Assert.Equal("profile", Fullscreen.activeTag);
+			var profile = Find<ProfilePagesController>();
+			Assert.True(profile.profilePage.gameObject.activeInHierarchy);
+			back();
+			Assert.False(Fullscreen.IsVisible());
+			Assert.True(Window.IsVisible());
+			back();
+			Assert.False(Window.IsVisible());
+			back();
+
+			menu.OnContentButtonClick("settings");
+			Assert.True(Find<SettingsPage>().gameObject.activeInHierarchy);
 			menu.ShowAchievementPage();
-			Assert.True(Find<prefabs.profile.ProfilePagesController>().achievementsPage.activeSelf);
+			Assert.True(profile.achievementsPage.activeInHierarchy);
 			menu.OpenExternalSite("facebook");
 			menu.OnShowImprintClick();
 			menu.OnShowLegalClick();
 			Assert.Equal(new[] { "https://www.facebook.com/examplegamestudio/?fref=ts", "http://www.game-studio.example/imprint", "http://www.game-studio.example/imprint/#Terms" }, Application.openedUrls.TakeLast(3));
 
-			var history = GameController.instance._stateHistory;
-			Assert.IsType<drataVio.town.TownController.DefaultState>(history.Peek());
-			GameController.instance.ToggleMap();
-			Until(() => history.Peek() is drataVio.map.MapController.DefaultState);
-			GameController.instance.ToggleMap();
-			Until(() => history.Peek() is drataVio.town.TownController.DefaultState);
+			scene.game.ToggleMap();
+			Until(() => scene.map.gameObject.activeSelf && !scene.town.gameObject.activeSelf);
+			scene.game.ToggleMap();
+			Until(() => scene.town.gameObject.activeSelf && !scene.map.gameObject.activeSelf);
 
 			menu.OnLogoutButtonClick();
 			Until(() => EngineLoop.quit);

@@ -33,23 +33,17 @@ namespace Program.Tests
 			SetUser(user => user["name"] = "");
 		}
 
-		/// <summary>Changes the server's player, in a newer version than the one the program holds.</summary>
 		static void SetUser(Action<JsonNode> change)
 		{
 			var user = Server.Model("user");
 			change(user);
-			user["version"] = (int)user["version"] + 1;
 			Server.Set("models", "user", user);
 		}
 
-		/// <summary>
-		/// The server's player goes back to what the other tests start with, in a newer version
-		/// than the one the program holds; the sign-in ends.
-		/// </summary>
+		/// <summary>The server's player goes back to what the other tests start with; the sign-in ends.</summary>
 		public void Dispose()
 		{
 			Debug.logged -= OnLog;
-			user["version"] = (int)Server.Model("user")["version"] + 1;
 			Server.Set("models", "user", user);
 			Facebook.Unity.FB.signedInToken = null;
 		}
@@ -234,6 +228,8 @@ namespace Program.Tests
 			Assert.Equal("loginWithCredentials", Fullscreen.activeTag);
 			var login = Find<LoginWithCredentials>();
 			login.usernameOrEmailInput.text = "abc";
+			login.OnUsernameOrEmailValueChanged();
+			Assert.Equal(Color.red, login.usernameOrEmailInput.GetComponent<Image>().color);
 			login.OnSendDevicePinClicked();
 			login.usernameOrEmailInput.text = "player@example.com";
 			login.OnSendDevicePinClicked();

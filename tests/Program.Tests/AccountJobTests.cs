@@ -109,7 +109,7 @@ namespace Program.Tests
 				Add<FacebookSettingEntity>(settings, "facebook");
 				Add<ResetAccountSettingEntity>(settings, "reset");
 				Add<DeleteAccountSettingEntity>(settings, "delete");
-				settings.deviceManager.deviceScroller = Scroller<DeviceScroller, DeviceEntry>(settings.deviceManager.gameObject);
+				settings.deviceManager.deviceScroller = Host.Scenes.Scroller<DeviceScroller, DeviceEntry>(settings.deviceManager.gameObject);
 				var support = Page<SupportPage>(content, "support")._categoryDropdown;
 				support.captionText = Host.Scenes.Add<Text>(support.gameObject, "Label");
 				Options(Page<SupportPageLB>(content, "supportLB")._ddlCategories);
@@ -161,14 +161,6 @@ namespace Program.Tests
 			box.optionPrefab.transform.parent.gameObject.SetActive(false);
 			Host.Scenes.Add<Text>(box.optionPrefab.gameObject, "Label");
 			box.options = names.Select((name, i) => new ListBox.Option { value = i, label = name, sprite = new Sprite { name = name } }).ToList();
-		}
-
-		/// <summary>A scroll view whose content is the scroller, with rows copied from one of TRow.</summary>
-		static TScroller Scroller<TScroller, TRow>(GameObject parent) where TScroller : Component where TRow : Component
-		{
-			var scroller = Host.Scenes.Add<TScroller>(Host.Scenes.Add<ScrollRect>(parent, "Scroll View").gameObject, "Content");
-			scroller.GetComponent<InfiniteScroll>().itemBase = Host.Scenes.Add<TRow>(scroller.gameObject, "Row").GetComponent<RectTransform>();
-			return scroller;
 		}
 
 		/// <summary>Taps a list box's option button.</summary>

@@ -73,8 +73,8 @@ namespace Program.Tests
 		/// App.Awake's once-only Payment.Init and Chat.Init, UiController's initialized flag, the models
 		/// (a model of a newer version would keep the server's from loading), NextModelManager, the
 		/// timers, and the static handlers (server events, Models' listeners) left by objects of
-		/// destroyed scenes. The model change events keep their handlers: Settings subscribe there once
-		/// for the life of the app.
+		/// destroyed scenes. The model change events keep the handlers of live objects: Settings subscribe
+		/// there once for the life of the app.
 		/// </summary>
 		public static void ResetStatics()
 		{
@@ -83,7 +83,12 @@ namespace Program.Tests
 			program.GetType("drataVio.models.chat.Chat").GetField("_instance", STATIC).SetValue(null, null);
 			typeof(UiController).GetField("_isInitialized", STATIC).SetValue(null, false);
 			foreach (var model in program.GetTypes().Where(t => t.BaseType is { IsGenericType: true } && t.BaseType.GetGenericTypeDefinition() == typeof(ChangeEventSource<>)))
+			{
 				model.BaseType.GetProperty("instance").SetValue(null, null);
+				var changed = model.BaseType.GetField("_changed", STATIC);
+				var live = ((Delegate)changed.GetValue(null))?.GetInvocationList().Where(h => !OfDestroyed(h.Target)).ToArray();
+				changed.SetValue(null, live == null ? null : Delegate.Combine(live));
+			}
 			var mappings = typeof(Models).GetField("_changeHandlers", STATIC).GetValue(null);
 			mappings.GetType().GetMethod("Clear").Invoke(mappings, null);
 			typeof(drataVio.models.manager.NextModelManager).GetField("_instance", STATIC).SetValue(null, null);
@@ -92,6 +97,15 @@ namespace Program.Tests
 			foreach (var type in program.GetTypes().Where(t => !t.ContainsGenericParameters))
 				foreach (var handlers in type.GetFields(STATIC).Where(f => !f.IsInitOnly && typeof(Delegate).IsAssignableFrom(f.FieldType)))
 					handlers.SetValue(null, null);
+		}
+
+		/// <summary>A handler of a destroyed object, or of a closure over one.</summary>
+		static bool OfDestroyed(object target)
+		{
+			if (target is UnityEngine.Object o)
+				return !o;
+			return target != null && target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.Any(f => f.GetValue(target) is UnityEngine.Object captured && !captured);
 		}
 
 		/// <summary>An inactive child object.</summary>

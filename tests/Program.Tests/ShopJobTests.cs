@@ -112,7 +112,7 @@ namespace Program.Tests
 			var errors = Start();
 			var overlay = UiController.overlay;
 			overlay.ShowCoinShop();
-			Assert.True(EngineLoop.RunUntil(() => Application.openedUrls.Contains("http://127.0.0.1/pay3"), 5));
+			Assert.True(EngineLoop.RunUntil(() => Application.openedUrls.Contains("https://pay.example/coins"), 5));
 
 			overlay.ShowShop("shop_store");
 			EngineLoop.RunFrames(2);

@@ -69,9 +69,13 @@ namespace Program.Tests
 
 		static T Tagged<T>(GameObject parent, string tag) where T : Component
 		{
+			// Built while its parent is hidden, so it wakes only when shown, with the links the test sets.
+			bool shown = parent.activeSelf;
+			parent.SetActive(false);
 			var component = Host.Scenes.Add<T>(parent, tag);
 			component.tag = tag;
 			component.gameObject.SetActive(false);
+			parent.SetActive(shown);
 			return component;
 		}
 

@@ -6,6 +6,7 @@ using drataVio.core;
 using drataVio.models;
 using GameServer;
 using prefabs;
+using prefabs.profile;
 using scene;
 using scene.ui;
 using UnityEngine;
@@ -26,14 +27,23 @@ namespace Program.Tests
 		readonly JsonNode user = Server.Model("user");
 		readonly int requestsBefore = Server.Requests().Count;
 
-		/// <summary>
-		/// The server's player goes back to what the other tests start with, in a newer version
-		/// than the one the program holds; the sign-in ends.
-		/// </summary>
+		/// <summary>The stand-in's player as the data file has it: without a name yet.</summary>
+		public AccountJobTests()
+		{
+			SetUser(user => user["name"] = "");
+		}
+
+		static void SetUser(Action<JsonNode> change)
+		{
+			var user = Server.Model("user");
+			change(user);
+			Server.Set("models", "user", user);
+		}
+
+		/// <summary>The server's player goes back to what the other tests start with; the sign-in ends.</summary>
 		public void Dispose()
 		{
 			Debug.logged -= OnLog;
-			user["version"] = (int)Server.Model("user")["version"] + 1;
 			Server.Set("models", "user", user);
 			Facebook.Unity.FB.signedInToken = null;
 		}
@@ -99,7 +109,7 @@ namespace Program.Tests
 				Add<FacebookSettingEntity>(settings, "facebook");
 				Add<ResetAccountSettingEntity>(settings, "reset");
 				Add<DeleteAccountSettingEntity>(settings, "delete");
-				settings.deviceManager.deviceScroller = Scroller<DeviceScroller, DeviceEntry>(settings.deviceManager.gameObject);
+				settings.deviceManager.deviceScroller = Host.Scenes.Scroller<DeviceScroller, DeviceEntry>(settings.deviceManager.gameObject);
 				var support = Page<SupportPage>(content, "support")._categoryDropdown;
 				support.captionText = Host.Scenes.Add<Text>(support.gameObject, "Label");
 				Options(Page<SupportPageLB>(content, "supportLB")._ddlCategories);
@@ -109,10 +119,25 @@ namespace Program.Tests
 				Page<AddCredentialsWindow>(fullscreen, "addCredentials");
 				Page<UserBlocked>(fullscreen, "userBlocked");
 				Page<UpdateWarning>(fullscreen, "updateWarning");
-				Page<prefabs.profile.ProfilePagesController>(fullscreen, "profile");
 				content.SetActive(true);
 			});
 			Debug.logged += OnLog;
+		}
+
+		/// <summary>Each unset prefab field (…Prefab) under the object gets a prefab of its type, kept inactive.</summary>
+		static void Prefabs(GameObject root)
+		{
+			var holder = Host.Scenes.Add<Transform>(root, "Prefabs").gameObject;
+			holder.SetActive(false);
+			foreach (var component in root.GetComponentsInChildren<Component>(true))
+				foreach (var field in component.GetType().GetFields().Where(f => f.Name.EndsWith("Prefab") && f.GetValue(component) == null
+					&& typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract))
+					field.SetValue(component, typeof(Host.Scenes).GetMethod("Add").MakeGenericMethod(field.FieldType).Invoke(null, new object[] { holder, field.Name }));
+		}
+
+		static Sprite[] Sprites(int count)
+		{
+			return Enumerable.Range(0, count).Select(i => new Sprite { name = i.ToString() }).ToArray();
 		}
 
 		static T Page<T>(GameObject parent, string tag) where T : Component
@@ -136,14 +161,6 @@ namespace Program.Tests
 			box.optionPrefab.transform.parent.gameObject.SetActive(false);
 			Host.Scenes.Add<Text>(box.optionPrefab.gameObject, "Label");
 			box.options = names.Select((name, i) => new ListBox.Option { value = i, label = name, sprite = new Sprite { name = name } }).ToList();
-		}
-
-		/// <summary>A scroll view whose content is the scroller, with rows copied from one of TRow.</summary>
-		static TScroller Scroller<TScroller, TRow>(GameObject parent) where TScroller : Component where TRow : Component
-		{
-			var scroller = Host.Scenes.Add<TScroller>(Host.Scenes.Add<ScrollRect>(parent, "Scroll View").gameObject, "Content");
-			scroller.GetComponent<InfiniteScroll>().itemBase = Host.Scenes.Add<TRow>(scroller.gameObject, "Row").GetComponent<RectTransform>();
-			return scroller;
 		}
 
 		/// <summary>Taps a list box's option button.</summary>
@@ -203,6 +220,8 @@ namespace Program.Tests
 			Assert.Equal("loginWithCredentials", Fullscreen.activeTag);
 			var login = Find<LoginWithCredentials>();
 			login.usernameOrEmailInput.text = "abc";
+			login.OnUsernameOrEmailValueChanged();
+			Assert.Equal(Color.red, login.usernameOrEmailInput.GetComponent<Image>().color);
 			login.OnSendDevicePinClicked();
 			login.usernameOrEmailInput.text = "player@example.com";
 			login.OnSendDevicePinClicked();
@@ -376,40 +395,59 @@ namespace Program.Tests
 			Assert.Empty(errors);
 		}
 
+		/// <summary>
+		/// Runs on the Game scene with its town and map views (GameScene), with the menu, a
+		/// content page and the profile window added, for a player who has a name (the name
+		/// prompt comes back with each change of a nameless player).
+		/// </summary>
 		[Fact]
 		public void TheBackKeyClosesLayersInOrderThenOpensTheMenuWhoseButtonsNavigateAndLogOut()
 		{
-			Start();
-			Until(() => Fullscreen.activeTag == "nameOrLogin");
-			Input.ReleaseKey(KeyCode.Escape);
-			EngineLoop.RunFrames(1);
-			Assert.False(Fullscreen.IsVisible());
-			Assert.True(Window.IsVisible());
-			Input.ReleaseKey(KeyCode.Escape);
-			EngineLoop.RunFrames(1);
-			Assert.False(Window.IsVisible());
-			Input.ReleaseKey(KeyCode.Escape);
-			EngineLoop.RunFrames(1);
+			SetUser(user => user["name"] = "Rookie");
+			GameScene scene = null;
+			Scenes.StartApp(() =>
+			{
+				scene = new GameScene();
+				var pages = scene.root.GetComponentInChildren<Window>(true).content;
+				Page<MenuPage>(pages, "menu").gameController = scene.game;
+				Page<SettingsPage>(pages, "settings");
+				Prefabs(Page<ProfilePagesController>(scene.root.GetComponentInChildren<FullscreenWindowController>(true).gameObject, "profile").gameObject);
+				var resources = scene.root.GetComponentInChildren<ResourceHolder>(true);
+				resources.avatarItems = resources.avatarHands = resources.mapImages = Sprites(2);
+				scene.Build();
+			});
+			Debug.logged += OnLog;
+			Action back = () =>
+			{
+				Input.ReleaseKey(KeyCode.Escape);
+				EngineLoop.Frame();
+			};
+			back();
 			var menu = Find<MenuPage>();
 			Assert.True(menu.gameObject.activeInHierarchy);
-
-			menu.OnContentButtonClick("support");
-			Assert.True(Find<SupportPage>().gameObject.activeInHierarchy);
 			menu.ShowProfilePage();
-			Assert.Equal("profile", Fullscreen.activeTag);
+			var profile = Find<ProfilePagesController>();
+			Assert.True(profile.profilePage.gameObject.activeInHierarchy);
+			back();
+			Assert.False(Fullscreen.IsVisible());
+			Assert.True(Window.IsVisible());
+			back();
+			Assert.False(Window.IsVisible());
+			back();
+
+			menu.OnContentButtonClick("settings");
+			Assert.True(Find<SettingsPage>().gameObject.activeInHierarchy);
 			menu.ShowAchievementPage();
-			Assert.True(Find<prefabs.profile.ProfilePagesController>().achievementsPage.activeSelf);
+			Assert.True(profile.achievementsPage.activeInHierarchy);
 			menu.OpenExternalSite("facebook");
 			menu.OnShowImprintClick();
 			menu.OnShowLegalClick();
 			Assert.Equal(new[] { "https://www.facebook.com/examplegamestudio/?fref=ts", "http://www.game-studio.example/imprint", "http://www.game-studio.example/imprint/#Terms" }, Application.openedUrls.TakeLast(3));
 
-			var history = GameController.instance._stateHistory;
-			Assert.IsType<drataVio.town.TownController.DefaultState>(history.Peek());
-			GameController.instance.ToggleMap();
-			Until(() => history.Peek() is drataVio.map.MapController.DefaultState);
-			GameController.instance.ToggleMap();
-			Until(() => history.Peek() is drataVio.town.TownController.DefaultState);
+			scene.game.ToggleMap();
+			Until(() => scene.map.gameObject.activeSelf && !scene.town.gameObject.activeSelf);
+			scene.game.ToggleMap();
+			Until(() => scene.town.gameObject.activeSelf && !scene.map.gameObject.activeSelf);
 
 			menu.OnLogoutButtonClick();
 			Until(() => EngineLoop.quit);

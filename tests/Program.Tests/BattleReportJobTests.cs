@@ -122,22 +122,14 @@ namespace Program.Tests
 			return request;
 		}
 
-		/// <summary>
-		/// A model ("models") or an action's result ("results") of the server changed for this test,
-		/// put back after it (a model as a newer version than the client holds by then).
-		/// </summary>
+		/// <summary>A model ("models") or an action's result ("results") of the server changed for this test.</summary>
 		void Change(string section, string name, Action<JsonObject> change)
 		{
 			var old = Server.Set(section, name, null);
+			_restore.Insert(0, () => Server.Set(section, name, old));
 			var changed = old.DeepClone().AsObject();
 			change(changed);
 			Server.Set(section, name, changed);
-			_restore.Insert(0, () =>
-			{
-				if (section == "models")
-					old["version"] = (int)Server.Model(name)["version"] + 1;
-				Server.Set(section, name, old);
-			});
 		}
 
 		/// <summary>A server event carried by the reply to the next request, which this sends.</summary>

@@ -108,12 +108,6 @@ namespace GameServer
             }
         }
 
-        /// <summary>Changes a model of the state ("user", "town", …); the next reply carries it.</summary>
-        public static void Edit(string name, Action<JsonObject> edit)
-        {
-            lock (_data) edit(_data["models"][name].AsObject());
-        }
-
         /// <summary>The current state of a model ("user", "town", …).</summary>
         public static JsonNode Model(string name)
         {

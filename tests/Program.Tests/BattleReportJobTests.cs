@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using drataVio.core.actions;
-using drataVio.map;
 using drataVio.models;
 using GameServer;
 using prefabs;

@@ -26,10 +26,10 @@ namespace Program.Tests
 		}
 
 		/// <summary>The player's own group with all rights: the player as boss, the further members and the applicants.</summary>
-		static JsonNode MyGroup(string members = "", string applicants = "")
+		static JsonNode MyGroup(string members = "", string applicants = "", string more = "")
 		{
-			return JsonNode.Parse("{\"version\":2,\"groupID\":9,\"name\":\"New Order\",\"tag\":\"NEW\",\"image\":\"2.1.1\",\"bossName\":\"Player\",\"numMembers\":1,\"userRights\":31,"
-				+ "\"members\":{\"1001\":" + Person(1001, "Player", ",\"groupRank\":1,\"online\":true") + members + "},\"applicants\":[" + applicants + "],\"achievements\":[]}");
+			return JsonNode.Parse("{\"version\":2,\"groupID\":9,\"name\":\"New Order\",\"tag\":\"NEW\",\"image\":\"2.1.1\",\"bossName\":\"Player\",\"numMembers\":3,\"userRights\":31,"
+				+ "\"members\":{\"1001\":" + Person(1001, "Player", ",\"groupRank\":1,\"online\":true") + members + "},\"applicants\":[" + applicants + "],\"achievements\":[]" + more + "}");
 		}
 
 		readonly List<string> _errors = new List<string>();
@@ -99,8 +99,12 @@ namespace Program.Tests
 			return Enumerable.Range(first, count).Select(i => new Sprite { name = i.ToString() }).ToArray();
 		}
 
-		/// <summary>The Game scene with the group window ("group") under the overlay's fullscreen windows.</summary>
-		GroupPagesController StartWithGroupWindow()
+		/// <summary>
+		/// The host's Game scene with the resources, the group window ("group") and the group war
+		/// result under the overlay's fullscreen windows, the war registration page in the content
+		/// window, and the GameController's war countdown and standings.
+		/// </summary>
+		GroupPagesController StartGame()
 		{
 			GroupPagesController group = null;
 			Scenes.StartApp(() =>
@@ -111,23 +115,29 @@ namespace Program.Tests
 				_prefabs = new GameObject("Prefabs");
 				_prefabs.SetActive(false);
 				Resources();
-				group = Host.Scenes.Add<GroupPagesController>(UiController.overlay.fullscreenWindow.gameObject, "Group");
-				group.gameObject.tag = "group";
-				group.gameObject.SetActive(false);
+				var fullscreen = UiController.overlay.fullscreenWindow.gameObject;
+				group = Hidden(Host.Scenes.Add<GroupPagesController>(fullscreen, "group"));
 				InScrollView<GroupListEntry>(group.searchPage.groupListScroller);
 				var result = group.searchPage.result;
-				result.memberPrefab = Prefab<GroupMember>();
+				result.memberPrefab = group.myGroupPage.memberPrefab = Prefab<GroupMember>();
 				result.acvPrefab = Prefab<GroupAchievement>();
 				result.acvPrefab.gameObject.AddComponent<Image>();
-				result.membersContainer.SetActive(true);
-				group.myGroupPage.memberPrefab = result.memberPrefab;
-				group.myGroupPage.membersContainer.SetActive(true);
-				group.createPage = Host.Scenes.Add<CreatePage>(group.gameObject, "Create");
-				group.createPage.gameObject.SetActive(false);
-				result.acvContainer.SetActive(true);
+				group.createPage = Hidden(Host.Scenes.Add<CreatePage>(group.gameObject, "Create"));
+				InScrollView<GroupWarListEntry>(group.myGroupPage.groupWarsPage.listScroller);
+				var war = UiController.overlay.groupWarResult = Hidden(Host.Scenes.Add<GroupWarResult>(fullscreen, "groupWarResult"));
+				war.details.entryPrefab = Prefab<GroupWarDetailsEntry>();
+				foreach (var container in new[] { result.membersContainer, result.acvContainer, group.myGroupPage.membersContainer, war.details.myMembers, war.details.opponentMembers })
+					container.SetActive(true);
+				var window = UiController.content.window;
+				window.content.SetActive(true);
+				var registration = Hidden(Host.Scenes.Add<GroupWarRegistrationPage>(window.content, "groupWarRegistration"));
+				registration.regText.transform.SetParent(Scenes.Child(registration.gameObject, "Status").transform, false);
+				var game = GameController.instance;
+				game.groupWarCountdown = Hidden(Host.Scenes.Add<GroupWarCountdown>(game.gameObject, "GroupWarCountdown")).gameObject;
+				game.groupWarStandings = Hidden(Host.Scenes.Add<GroupWarStandings>(game.gameObject, "GroupWarStandings")).gameObject;
 				var simpleLogo = Prefab<SimpleLogo>();
 				var avatarLogo = Prefab<AvatarLogo>();
-				foreach (var logo in group.GetComponentsInChildren<Logo>(true).Concat(_prefabs.GetComponentsInChildren<Logo>(true)))
+				foreach (var logo in game.transform.root.GetComponentsInChildren<Logo>(true).Concat(_prefabs.GetComponentsInChildren<Logo>(true)))
 				{
 					logo.simpleLogoPrefab = simpleLogo;
 					logo.avatarLogoPrefab = avatarLogo;
@@ -136,6 +146,14 @@ namespace Program.Tests
 			});
 			Debug.logged += Logged;
 			return group;
+		}
+
+		/// <summary>A page as the scene keeps it until the program shows it: hidden, tagged with its name.</summary>
+		static T Hidden<T>(T page) where T : Component
+		{
+			page.gameObject.tag = page.name;
+			page.gameObject.SetActive(false);
+			return page;
 		}
 
 		void Logged(LogType type, string text)
@@ -154,7 +172,7 @@ namespace Program.Tests
 			Put("results", "getGroup", JsonNode.Parse("{\"group\":" + RIVALS + ",\"rankPoints\":1200,\"profileText\":\"Hi\",\"searching\":true,\"groupWarsTotal\":4,\"groupWarsWon\":3,"
 				+ "\"members\":{\"1002\":{\"userID\":1002,\"name\":\"Rival\",\"image\":\"1.1.1.1.0.0.0.0.0.1\",\"rank\":1,\"groupRank\":1}},\"achievements\":[{\"acvID\":7,\"stage\":2}]}}"));
 			Put("results", "searchGroups", JsonNode.Parse("{\"groups\":[" + RIVALS + ",\"score\":12345}]}"));
-			var search = StartWithGroupWindow().searchPage;
+			var search = StartGame().searchPage;
 
 			UiController.overlay.ShowFullscreen("group");
 			Assert.True(EngineLoop.RunUntil(() => !search.loadingHint.activeSelf, 5));
@@ -184,7 +202,7 @@ namespace Program.Tests
 		[Fact]
 		public void ApplyAndCancel()
 		{
-			var result = StartWithGroupWindow().searchPage.result;
+			var result = StartGame().searchPage.result;
 			GroupHelpers.DisplayProfile(5);
 			Assert.True(EngineLoop.RunUntil(() => result.gameObject.activeSelf, 5));
 			Assert.True(result.applicationStart.gameObject.activeSelf);
@@ -206,7 +224,7 @@ namespace Program.Tests
 		[Fact]
 		public void FoundAGroup()
 		{
-			var group = StartWithGroupWindow();
+			var group = StartGame();
 			UiController.overlay.ShowFullscreen("group");
 			group.ShowCreate();
 			var create = group.createPage;
@@ -245,7 +263,7 @@ namespace Program.Tests
 		{
 			var newbie = ",\"1003\":" + Person(1003, "Newbie", ",\"groupRank\":5");
 			Put("models", "group", MyGroup("", Person(1003, "Newbie", ",\"message\":\"Hi\"") + "," + Person(1004, "Spammer")));
-			var page = StartWithGroupWindow().myGroupPage;
+			var page = StartGame().myGroupPage;
 			UiController.overlay.ShowFullscreen("group");
 			Assert.True(page.gameObject.activeSelf);
 			GroupMember Row(string name) => page.membersContainer.GetComponentsInChildren<GroupMember>().Single(m => m.memberName.text == name);
@@ -263,6 +281,37 @@ namespace Program.Tests
 			dialog.btn2.onClick.Invoke();
 			Assert.True(EngineLoop.RunUntil(() => page.membersContainer.GetComponentsInChildren<GroupMember>().Length == 2, 5));
 			Assert.Equal("1004", Sent("rejectApplication").fields["userID"]);
+			Assert.Empty(_errors);
+		}
+
+		/// <summary>The player's group registered for the next war by the player.</summary>
+		static JsonNode Registered()
+		{
+			return MyGroup(more: ",\"groupWarRegistration\":{\"member\":{\"$type\":\"user\",\"userID\":1001,\"name\":\"Player\",\"image\":\"1.1.1.1.0.0.0.0.0.1\"},"
+				+ "\"dt\":\"" + DateTime.UtcNow.ToString("o") + "\"}");
+		}
+
+		[Fact]
+		public void RegisterAndUnregisterForGroupWar()
+		{
+			Put("models", "group", MyGroup());
+			StartGame();
+			Window.Show("groupWarRegistration");
+			var page = UiController.content.window.content.GetComponentInChildren<GroupWarRegistrationPage>();
+			Assert.True(page.registerButton.activeSelf && !page.unregisterButton.activeSelf);
+
+			Put("models", "group", Registered());
+			page.Register();
+			Assert.True(EngineLoop.RunUntil(() => page.unregisterButton.activeSelf, 5));
+			Assert.NotNull(Sent("registerForGroupWar"));
+			Assert.Equal("#groupWar.registration.memberText", page.regText.text);
+			Assert.False(page.registerButton.activeSelf);
+
+			Put("models", "group", MyGroup());
+			page.Unregister();
+			Assert.True(EngineLoop.RunUntil(() => page.registerButton.activeSelf, 5));
+			Assert.NotNull(Sent("unregisterFromGroupWar"));
+			Assert.False(page.regText.transform.parent.gameObject.activeSelf);
 			Assert.Empty(_errors);
 		}
 	}

@@ -28,7 +28,7 @@ namespace Program.Tests
 		/// <summary>The player's own group with all rights: the player as boss, the further members and the applicants.</summary>
 		static JsonNode MyGroup(string members = "", string applicants = "", string more = "")
 		{
-			return JsonNode.Parse("{\"version\":2,\"groupID\":9,\"name\":\"New Order\",\"tag\":\"NEW\",\"image\":\"2.1.1\",\"bossName\":\"Player\",\"numMembers\":3,\"userRights\":31,"
+			return JsonNode.Parse("{\"version\":1,\"groupID\":9,\"name\":\"New Order\",\"tag\":\"NEW\",\"image\":\"2.1.1\",\"bossName\":\"Player\",\"numMembers\":3,\"userRights\":31,"
 				+ "\"members\":{\"1001\":" + Person(1001, "Player", ",\"groupRank\":1,\"online\":true") + members + "},\"applicants\":[" + applicants + "],\"achievements\":[]" + more + "}");
 		}
 
@@ -44,18 +44,25 @@ namespace Program.Tests
 			Put("models", "user", user);
 		}
 
-		/// <summary>Puts the server stand-in's data back.</summary>
+		/// <summary>Puts the server stand-in's data back, models in a version newer than the program holds.</summary>
 		public void Dispose()
 		{
 			Debug.logged -= Logged;
 			foreach (var (section, name, old) in Enumerable.Reverse(_serverData))
-				Server.Set(section, name, old);
+				Server.Set(section, name, Newer(section, name, old));
 		}
 
-		/// <summary>Sets a model or an action's result of the server stand-in for this test.</summary>
+		/// <summary>Sets a model (newer than the one the program holds) or an action's result of the server stand-in.</summary>
 		void Put(string section, string name, JsonNode value)
 		{
-			_serverData.Add((section, name, Server.Set(section, name, value)));
+			_serverData.Add((section, name, Server.Set(section, name, Newer(section, name, value))));
+		}
+
+		static JsonNode Newer(string section, string name, JsonNode value)
+		{
+			if (section == "models")
+				value["version"] = (int)Server.Model(name)["version"] + 1;
+			return value;
 		}
 
 		/// <summary>The last request of the action the server stand-in received.</summary>

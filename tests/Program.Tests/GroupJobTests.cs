@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
+using drataVio;
 using drataVio.models;
 using drataVio.models.profiles;
 using GameServer;
@@ -48,6 +49,7 @@ namespace Program.Tests
 		public void Dispose()
 		{
 			Debug.logged -= Logged;
+			Clock(TimeSpan.Zero);
 			foreach (var (section, name, old) in Enumerable.Reverse(_serverData))
 				Server.Set(section, name, Newer(section, name, old));
 		}
@@ -63,6 +65,12 @@ namespace Program.Tests
 			if (section == "models")
 				value["version"] = (int)Server.Model(name)["version"] + 1;
 			return value;
+		}
+
+		/// <summary>Sets the server time ahead of the device clock.</summary>
+		static void Clock(TimeSpan ahead)
+		{
+			typeof(App).GetField("serverTimeDelta", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, ahead);
 		}
 
 		/// <summary>The last request of the action the server stand-in received.</summary>
@@ -319,6 +327,29 @@ namespace Program.Tests
 			Assert.True(EngineLoop.RunUntil(() => page.registerButton.activeSelf, 5));
 			Assert.NotNull(Sent("unregisterFromGroupWar"));
 			Assert.False(page.regText.transform.parent.gameObject.activeSelf);
+			Assert.Empty(_errors);
+		}
+
+		[Fact]
+		public void TheGroupWarCountdownCountsToTheAssignmentThenRefreshes()
+		{
+			Put("models", "group", MyGroup());
+			StartGame();
+			Window.Show("groupWarRegistration");
+			// The server's clock stands 1.5 s before the full hour, when groups are assigned.
+			var now = DateTime.UtcNow;
+			Clock(now.Date.AddHours(now.Hour + 1).AddSeconds(-1.5) - now);
+			Put("models", "group", Registered());
+			UiController.content.window.content.GetComponentInChildren<GroupWarRegistrationPage>().Register();
+			var countdown = GameController.instance.groupWarCountdown.GetComponent<GroupWarCountdown>();
+			Assert.True(EngineLoop.RunUntil(() => countdown.gameObject.activeSelf && countdown.countdown.text != "", 5));
+			Assert.True(EngineLoop.RunUntil(() => countdown.countdown.text == "#groupWar.queue.assigning", 5));
+
+			// Ten seconds on, the assignment is done and the widget hides once the refresh shows no registration.
+			Put("models", "group", MyGroup());
+			Clock(now.Date.AddHours(now.Hour + 1).AddSeconds(10) - now);
+			Assert.True(EngineLoop.RunUntil(() => !countdown.gameObject.activeSelf, 5));
+			Assert.NotNull(Sent("refresh"));
 			Assert.Empty(_errors);
 		}
 	}

@@ -306,6 +306,22 @@ namespace Program.Tests
 				+ "\"dt\":\"" + DateTime.UtcNow.ToString("o") + "\"}");
 		}
 
+		/// <summary>The player's group at war with Rivals since ten minutes, with the sectors given.</summary>
+		static JsonNode AtWar(string sectors = "")
+		{
+			return MyGroup(more: ",\"groupWar\":{\"warID\":3,\"dtStart\":\"" + DateTime.UtcNow.AddMinutes(-10).ToString("o") + "\",\"opponent\":{\"$type\":\"group\","
+				+ RIVALS.Substring(1) + "},\"points\":120,\"opponentPoints\":80,\"sectors\":[" + sectors + "]}");
+		}
+
+		/// <summary>The info of that war, ended when dtEnd is given.</summary>
+		static JsonNode WarInfo(string dtEnd = null)
+		{
+			string Stats(int userID, string name, int groupID, int points) => "{\"profile\":" + Person(userID, name, ",\"rank\":1,\"group\":{\"$type\":\"group\",\"groupID\":"
+				+ groupID + ",\"image\":\"1.1.1\"}") + ",\"points\":" + points + ",\"killed\":2,\"lost\":1,\"ops\":3}";
+			return JsonNode.Parse("{\"warInfo\":{\"warID\":3,\"dtStart\":\"" + DateTime.UtcNow.AddMinutes(-10).ToString("o") + "\"," + (dtEnd == null ? "" : "\"dtEnd\":\"" + dtEnd + "\",")
+				+ "\"opponent\":" + RIVALS + "},\"points\":120,\"opponentPoints\":80,\"members\":[" + Stats(1001, "Player", 9, 120) + "],\"opponentMembers\":[" + Stats(1002, "Rival", 5, 80) + "]}}");
+		}
+
 		[Fact]
 		public void RegisterAndUnregisterForGroupWar()
 		{
@@ -350,6 +366,49 @@ namespace Program.Tests
 			Clock(now.Date.AddHours(now.Hour + 1).AddSeconds(10) - now);
 			Assert.True(EngineLoop.RunUntil(() => !countdown.gameObject.activeSelf, 5));
 			Assert.NotNull(Sent("refresh"));
+			Assert.Empty(_errors);
+		}
+
+		[Fact]
+		public void TheStandingsShowTheRunningWarAndItsDetails()
+		{
+			Put("models", "group", AtWar());
+			Put("results", "getGroupWarInfo", WarInfo());
+			StartGame();
+			var standings = GameController.instance.groupWarStandings.GetComponent<GroupWarStandings>();
+			Assert.True(EngineLoop.RunUntil(() => standings.gameObject.activeSelf && standings.warCountdown.text != "", 5));
+			Assert.Equal(("120", "Rivals", "80"), (standings.myPoints.text, standings.opponentName.text, standings.opponentPoints.text));
+
+			standings.ShowDetails();
+			var details = UiController.overlay.groupWarResult.details;
+			Assert.True(EngineLoop.RunUntil(() => details.gameObject.activeInHierarchy, 5));
+			Assert.Equal("3", Sent("getGroupWarInfo").fields["warID"]);
+			Assert.Equal("Rival", details.opponentMembers.GetComponentInChildren<GroupWarDetailsEntry>().memberName.text);
+			Assert.Empty(_errors);
+		}
+
+		[Fact]
+		public void TheGroupWarsPageListsTheWarsAndOpensAResult()
+		{
+			var ended = DateTime.UtcNow.ToString("o");
+			Put("models", "group", MyGroup());
+			Put("results", "getGroupWars", JsonNode.Parse("{\"groupWars\":[{\"warID\":3,\"opponent\":" + RIVALS + "},\"dtStart\":\"" + ended + "\",\"dtEnd\":\"" + ended
+				+ "\",\"points\":120,\"opponentPoints\":80}]}"));
+			Put("results", "getGroupWarInfo", WarInfo(ended));
+			var group = StartGame();
+			UiController.overlay.ShowFullscreen("group");
+			group.myGroupPage.ShowGroupWarsPage();
+			var wars = group.myGroupPage.groupWarsPage;
+			Assert.True(EngineLoop.RunUntil(() => !wars.loadingHint.activeSelf, 5));
+			var row = wars.listScroller.GetComponentsInChildren<GroupWarListEntry>().Single();
+			Assert.Equal(("120 : 80", "#win"), (row.score.text, row.result.text));
+
+			row.ShowResult();
+			var result = UiController.overlay.groupWarResult;
+			Assert.True(EngineLoop.RunUntil(() => result.overview.gameObject.activeInHierarchy, 5));
+			Assert.Equal(("Player", "#groupWarHofPoints"), (result.overview.bestName.text, result.overview.myHof.text));
+			result.HideOverview();
+			Assert.True(wars.gameObject.activeInHierarchy);
 			Assert.Empty(_errors);
 		}
 	}

@@ -30,6 +30,11 @@ namespace Host {
 		}
 
 		public static void BuildGame() {
+			BuildGame(null);
+		}
+
+		/// <summary>The Game scene; more adds to it (tests) before it wakes.</summary>
+		public static void BuildGame(Action<GameObject> more) {
 			var root = Root("Game");
 			var ui = Add<UiController>(root, "UI");
 			ui._headUpDisplay = Add<HeadUpDisplayController>(ui.gameObject, "HeadUpDisplay");
@@ -51,6 +56,7 @@ namespace Host {
 			game.views = new AView[0];
 			game.chatOverlay = Add<ChatOverlay>(root, "ChatOverlay");
 			game.chatOverlay.messageScroller = Scroller<ChatMessageScroller, ChatWindowMessage>(game.chatOverlay.gameObject);
+			more?.Invoke(root);
 			root.SetActive(true);
 		}
 

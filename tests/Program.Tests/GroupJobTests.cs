@@ -37,11 +37,12 @@ namespace Program.Tests
 		readonly List<(string, string, JsonNode)> _serverData = new List<(string, string, JsonNode)>();
 		GameObject _prefabs;
 
-		/// <summary>The stand-in's player has a name (no name prompt covers the windows).</summary>
+		/// <summary>The stand-in's player has a name and has been welcomed (no name prompt or tutorial covers the windows).</summary>
 		public GroupJobTests()
 		{
 			var user = Server.Model("user");
 			user["name"] = "Player";
+			user["tutorial"] = new JsonArray("welcome");
 			Put("models", "user", user);
 		}
 
@@ -122,51 +123,53 @@ namespace Program.Tests
 		GroupPagesController StartGame()
 		{
 			GroupPagesController group = null;
-			Scenes.StartApp(() =>
+			Scenes.StartApp(() => Host.Scenes.BuildGame(root =>
 			{
-				Host.Scenes.BuildGame();
 				foreach (var pool in new[] { "_memberPool", "_acvPool" })
 					typeof(SearchResultGroup).GetField(pool, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 				_prefabs = new GameObject("Prefabs");
 				_prefabs.SetActive(false);
 				Resources();
-				var fullscreen = UiController.overlay.fullscreenWindow.gameObject;
-				group = Hidden(Host.Scenes.Add<GroupPagesController>(fullscreen, "group"));
+				var ui = root.GetComponentInChildren<UiController>(true);
+				var overlay = ui._overlay;
+				var fullscreen = overlay.fullscreenWindow.gameObject;
+				group = Hidden<GroupPagesController>(fullscreen, "group");
 				InScrollView<GroupListEntry>(group.searchPage.groupListScroller);
 				var result = group.searchPage.result;
 				result.memberPrefab = group.myGroupPage.memberPrefab = Prefab<GroupMember>();
 				result.acvPrefab = Prefab<GroupAchievement>();
 				result.acvPrefab.gameObject.AddComponent<Image>();
-				group.createPage = Hidden(Host.Scenes.Add<CreatePage>(group.gameObject, "Create"));
+				group.createPage = Hidden<CreatePage>(group.gameObject, "Create");
 				InScrollView<GroupWarListEntry>(group.myGroupPage.groupWarsPage.listScroller);
-				var war = UiController.overlay.groupWarResult = Hidden(Host.Scenes.Add<GroupWarResult>(fullscreen, "groupWarResult"));
+				var war = overlay.groupWarResult = Hidden<GroupWarResult>(fullscreen, "groupWarResult");
 				war.details.entryPrefab = Prefab<GroupWarDetailsEntry>();
 				foreach (var container in new[] { result.membersContainer, result.acvContainer, group.myGroupPage.membersContainer, war.details.myMembers, war.details.opponentMembers })
 					container.SetActive(true);
-				var window = UiController.content.window;
+				var window = ui._content.window;
 				window.content.SetActive(true);
-				var registration = Hidden(Host.Scenes.Add<GroupWarRegistrationPage>(window.content, "groupWarRegistration"));
+				var registration = Hidden<GroupWarRegistrationPage>(window.content, "groupWarRegistration");
 				registration.regText.transform.SetParent(Scenes.Child(registration.gameObject, "Status").transform, false);
-				var game = GameController.instance;
-				game.groupWarCountdown = Hidden(Host.Scenes.Add<GroupWarCountdown>(game.gameObject, "GroupWarCountdown")).gameObject;
-				game.groupWarStandings = Hidden(Host.Scenes.Add<GroupWarStandings>(game.gameObject, "GroupWarStandings")).gameObject;
+				var game = root.GetComponentInChildren<GameController>(true);
+				game.groupWarCountdown = Hidden<GroupWarCountdown>(game.gameObject, "GroupWarCountdown").gameObject;
+				game.groupWarStandings = Hidden<GroupWarStandings>(game.gameObject, "GroupWarStandings").gameObject;
 				var simpleLogo = Prefab<SimpleLogo>();
 				var avatarLogo = Prefab<AvatarLogo>();
-				foreach (var logo in game.transform.root.GetComponentsInChildren<Logo>(true).Concat(_prefabs.GetComponentsInChildren<Logo>(true)))
+				foreach (var logo in root.GetComponentsInChildren<Logo>(true).Concat(_prefabs.GetComponentsInChildren<Logo>(true)))
 				{
 					logo.simpleLogoPrefab = simpleLogo;
 					logo.avatarLogoPrefab = avatarLogo;
 					logo.button = logo.button ? logo.button : logo.gameObject.AddComponent<Button>();
 				}
-			});
+			}));
 			Debug.logged += Logged;
 			return group;
 		}
 
 		/// <summary>A page as the scene keeps it until the program shows it: hidden, tagged with its name.</summary>
-		static T Hidden<T>(T page) where T : Component
+		static T Hidden<T>(GameObject parent, string name) where T : Component
 		{
-			page.gameObject.tag = page.name;
+			var page = Host.Scenes.Add<T>(parent, name);
+			page.gameObject.tag = name;
 			page.gameObject.SetActive(false);
 			return page;
 		}
@@ -409,6 +412,27 @@ namespace Program.Tests
 			Assert.Equal(("Player", "#groupWarHofPoints"), (result.overview.bestName.text, result.overview.myHof.text));
 			result.HideOverview();
 			Assert.True(wars.gameObject.activeInHierarchy);
+			Assert.Empty(_errors);
+		}
+
+		[Fact]
+		public void TheGroupWarEndEventShowsTheResult()
+		{
+			Put("models", "group", AtWar());
+			StartGame();
+			var standings = GameController.instance.groupWarStandings;
+			Assert.True(standings.activeSelf);
+
+			// The reply to the next request carries the end of the war.
+			Put("models", "group", MyGroup());
+			Server.AddEvent("{\"$type\":\"groupWarEndEvent\",\"groupWar\":" + WarInfo(DateTime.UtcNow.ToString("o"))["warInfo"].ToJsonString() + "}");
+			new drataVio.core.actions.Refresh().Run();
+			var result = UiController.overlay.groupWarResult;
+			Assert.True(EngineLoop.RunUntil(() => result.overview.gameObject.activeInHierarchy, 5));
+			Assert.Equal("120", result.overview.myScore.text);
+			Assert.False(standings.activeSelf);
+			result.HideOverview();
+			Assert.False(UiController.overlay.fullscreenWindow.IsVisible());
 			Assert.Empty(_errors);
 		}
 	}

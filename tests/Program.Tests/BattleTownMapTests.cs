@@ -36,6 +36,7 @@ namespace Program.Tests
 		public TownBattleController battle;
 		public NpcTownController npc;
 		public ChallengeTownController challenge;
+		public GroupWarTownController groupWar;
 		public MapController map;
 		public BoosterController attackBoosters, defenseBoosters;
 		public BattleReport report;
@@ -67,8 +68,10 @@ namespace Program.Tests
 						window.content = Child(window.gameObject, "Pages");
 						Add<BattleStartUnitPage>(window.content, "battleStartUnit", false, "battleStartUnit", p => UnitButtons(p, Models.con.battleUnits));
 						Add<BattleDefenseUnitPage>(window.content, "battleDefenseUnit", false, "battleDefenseUnit", p => UnitButtons(p, Models.con.defenseUnits));
-						Add<SectorDetailsPage>(window.content, "sectorDetails", false, "sectorDetails",
-							p => p._unitPrefab = Add<Image>(prefabs, "UnitImage").gameObject.AddComponent<UnitImage>().gameObject);
+						var unitImage = Add<Image>(prefabs, "UnitImage").gameObject.AddComponent<UnitImage>().gameObject;
+						Add<SectorDetailsPage>(window.content, "sectorDetails", false, "sectorDetails", p => p._unitPrefab = unitImage);
+						Add<GroupWarSectorDetailsPage>(window.content, "groupWarSectorDetails", false, "groupWarSectorDetails", p => p.unitPrefab = unitImage)
+							.startBattle.gameObject.AddComponent<CanvasGroup>();
 					}));
 			});
 			Add<TransferWaresAni>(root, "TransferWaresAni");
@@ -96,13 +99,19 @@ namespace Program.Tests
 						Views(b, c, out b.battlePlay, out b.battleStart);
 					});
 				});
+				g.groupWar = groupWar = Add<GroupWarTownController>(g.gameObject, "GroupWar", false, "Untagged", w =>
+				{
+					w.cameraController = ViewCamera<GroupWarTownCameraController>(w.gameObject);
+					w.battleController = Add<GroupWarBattleController>(w.gameObject, "Battle", true, "Untagged", b => Views(b, w, out b.battlePlay, out b.battleStart));
+				});
 				g.battle = Add<BattleController>(g.gameObject, "Battle", true, "Untagged", b =>
 				{
 					b.townBattle = battle;
 					b.npcBattle = npc.battleController;
 					b.challengeBattle = challenge.battleController;
+					b.groupWarBattle = groupWar.battleController;
 				});
-				g.views = new AView[] { g.town, g.map, g.npc, g.challenge };
+				g.views = new AView[] { g.town, g.map, g.npc, g.challenge, g.groupWar };
 				g.chatOverlay = Add<ChatOverlay>(g.gameObject, "ChatOverlay", false, "Untagged", c =>
 					c.messageScroller = Add<ChatMessageScroller>(Add<ScrollRect>(c.gameObject, "Scroll").gameObject, "Content", true, "Untagged",
 						m => m.GetComponent<InfiniteScroll>().itemBase = (RectTransform)Add<ChatWindowMessage>(m.gameObject, "Row").transform));
@@ -194,22 +203,36 @@ namespace Program.Tests
 				m.camera = ViewCamera<MapCameraController>(m.gameObject, c => c.boundingBox = Bounds(c.gameObject));
 				m.camera.camera.tag = "MainCamera";
 				m.transportPaths = new vTween[0];
-				m.groupWarRegion = Add<GroupWarRegionController>(m.gameObject, "GroupWar", false, "Untagged", g => g.sectors = new GroupWarSectorController[0]);
+				m.groupWarRegion = Add<GroupWarRegionController>(m.gameObject, "GroupWar", true, "Untagged", g =>
+				{
+					g.region = Add<Region>(g.gameObject, "Mesh", true, "groupWarRegion", r =>
+					{
+						r.transform.position = new Vector3(-6, 2.4f, 10);
+						r.gameObject.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f);
+					});
+					g.sectors = Sectors<GroupWarSectorController>(g.gameObject, -6, "groupWarSector");
+				});
 				m.transportIcons = m.transportIconsEmpty = m.transportPathDisplay = new GameObject[0];
 				region = Add<RegionController>(m.gameObject, "Region", true, "Untagged", r =>
 				{
 					r.regionID = 1;
 					r.region = Add<Region>(r.gameObject, "Mesh", true, "region", g => g.gameObject.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f));
-					r.sectors = new[] { -1, 1 }.Select(x => Add<drataVio.map.Sector>(r.gameObject, "Sector " + x, false, "sector", s =>
-					{
-						s.transform.position = new Vector3(6 + x, 2.4f, 10);
-						s.gameObject.AddComponent<BoxCollider>();
-						s.mesh = s.gameObject.AddComponent<MeshRenderer>();
-						s.mesh.material = new Material((Shader)null) { name = "mapsektor (Instance)" };
-					})).ToArray();
+					r.sectors = Sectors<drataVio.map.Sector>(r.gameObject, 6, "sector");
 				});
 				m.regions = new[] { region };
 			});
+		}
+
+		/// <summary>Two hidden sectors of a region, either side of x, as the map's mesh holds them.</summary>
+		static T[] Sectors<T>(GameObject region, float x, string tag) where T : drataVio.map.Sector
+		{
+			return new[] { -1, 1 }.Select(d => Add<T>(region, "Sector " + d, false, tag, s =>
+			{
+				s.transform.position = new Vector3(x + d, 2.4f, 10);
+				s.gameObject.AddComponent<BoxCollider>();
+				s.mesh = s.gameObject.AddComponent<MeshRenderer>();
+				s.mesh.material = new Material((Shader)null) { name = "mapsektor (Instance)" };
+			})).ToArray();
 		}
 
 		/// <summary>A view's camera.</summary>

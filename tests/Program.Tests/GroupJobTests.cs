@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
 using drataVio;
+using drataVio.map;
 using drataVio.models;
 using drataVio.models.profiles;
 using GameServer;
@@ -433,6 +434,36 @@ namespace Program.Tests
 			Assert.False(standings.activeSelf);
 			result.HideOverview();
 			Assert.False(UiController.overlay.fullscreenWindow.IsVisible());
+			Assert.Empty(_errors);
+		}
+
+		[Fact]
+		public void TheGroupWarRegionShowsItsSectorsWhoseDetailsStartABattle()
+		{
+			string Sector(int sectorID) => "{\"sectorID\":" + sectorID + ",\"owner\":{\"$type\":\"user\"," + Person(1002, "Rival", ",\"rank\":1,\"group\":{\"$type\":\"group\","
+				+ RIVALS.Substring(1) + "}").Substring(1) + ",\"state\":100,\"points\":10,\"unitBonus\":\"default\",\"unitSkin\":\"alpha\",\"units\":{\"trooper2\":3},\"positions\":{\"trooper2\":0},\"dtConquer\":\"" + DateTime.UtcNow.ToString("o") + "\"}";
+			Put("models", "group", AtWar(Sector(200) + "," + Sector(201)));
+			GameScene scene = null;
+			Scenes.StartApp(() => scene = new GameScene().Build());
+			Debug.logged += Logged;
+			scene.game.ToggleMap();
+			Assert.True(EngineLoop.RunUntil(() => scene.map.gameObject.activeSelf, 10));
+			var camera = Camera.main;
+			Vector2 OnScreen(Component c) => camera.WorldToScreenPoint(c.transform.position);
+			var region = scene.map.groupWarRegion;
+			// The map camera stands inside the current region's box here, which would take every tap.
+			scene.region.region.GetComponent<BoxCollider>().enabled = false;
+			scene.map.ProcessTouch(OnScreen(region.region));
+			Assert.True(EngineLoop.RunUntil(() => region.sectors[0].gameObject.activeSelf && !camera.GetComponent<MapCameraController>().IsAnimating(), 10));
+			Assert.False(region.region.gameObject.activeSelf);
+
+			scene.map.ProcessTouch(OnScreen(region.sectors[0]));
+			var page = UiController.content.window.content.GetComponentInChildren<GroupWarSectorDetailsPage>();
+			Assert.Equal(("Rival", "3"), (page.owner.text, page.unitCount.text));
+			page.OnStartBattle();
+			var start = scene.groupWar.battleController.battleStart;
+			Assert.True(EngineLoop.RunUntil(() => start.gameObject.activeInHierarchy, 10));
+			Assert.Equal(("100%", "trooper2"), (start.groupWarStateText.text, start.defenderPositions[0].unitModel.type));
 			Assert.Empty(_errors);
 		}
 	}

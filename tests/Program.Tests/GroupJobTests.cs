@@ -20,6 +20,7 @@ namespace Program.Tests
 	[Collection("Engine")]
 	public class GroupJobTests : IDisposable
 	{
+		/// <summary>Another group, as profiles carry it (the closing brace left to the caller).</summary>
 		const string RIVALS = "{\"groupID\":5,\"name\":\"Rivals\",\"tag\":\"RIV\",\"bossName\":\"Rival\",\"numMembers\":1,\"image\":\"1.1.1\"";
 		/// <summary>A member or applicant: the profile and the further fields given.</summary>
 		static string Person(int userID, string name, string more = "")
@@ -30,7 +31,7 @@ namespace Program.Tests
 		/// <summary>The player's own group with all rights: the player as boss, the further members and the applicants.</summary>
 		static JsonNode MyGroup(string members = "", string applicants = "", string more = "")
 		{
-			return JsonNode.Parse("{\"version\":1,\"groupID\":9,\"name\":\"New Order\",\"tag\":\"NEW\",\"image\":\"2.1.1\",\"bossName\":\"Player\",\"numMembers\":3,\"userRights\":31,"
+			return JsonNode.Parse("{\"groupID\":9,\"name\":\"New Order\",\"tag\":\"NEW\",\"image\":\"2.1.1\",\"bossName\":\"Player\",\"numMembers\":3,\"userRights\":31,"
 				+ "\"members\":{\"1001\":" + Person(1001, "Player", ",\"groupRank\":1,\"online\":true") + members + "},\"applicants\":[" + applicants + "],\"achievements\":[]" + more + "}");
 		}
 
@@ -47,26 +48,21 @@ namespace Program.Tests
 			Put("models", "user", user);
 		}
 
-		/// <summary>Puts the server stand-in's data back, models in a version newer than the program holds.</summary>
+		/// <summary>Puts the server stand-in's data and clock back.</summary>
 		public void Dispose()
 		{
 			Debug.logged -= Logged;
 			Clock(TimeSpan.Zero);
 			foreach (var (section, name, old) in Enumerable.Reverse(_serverData))
-				Server.Set(section, name, Newer(section, name, old));
+				Server.Set(section, name, old);
 		}
 
-		/// <summary>Sets a model (newer than the one the program holds) or an action's result of the server stand-in.</summary>
+		/// <summary>Sets an action's result or a model (newer than the one the program holds) of the server stand-in for this test.</summary>
 		void Put(string section, string name, JsonNode value)
-		{
-			_serverData.Add((section, name, Server.Set(section, name, Newer(section, name, value))));
-		}
-
-		static JsonNode Newer(string section, string name, JsonNode value)
 		{
 			if (section == "models")
 				value["version"] = (int)Server.Model(name)["version"] + 1;
-			return value;
+			_serverData.Add((section, name, Server.Set(section, name, value)));
 		}
 
 		/// <summary>Sets the server time ahead of the device clock.</summary>
@@ -177,8 +173,7 @@ namespace Program.Tests
 
 		void Logged(LogType type, string text)
 		{
-			System.IO.File.AppendAllText("/tmp/j10/log.txt", type + ": " + text + "\n");
-			if (type == LogType.Exception || text.StartsWith("DEBUGJ10"))
+			if (type == LogType.Exception)
 				_errors.Add(text);
 		}
 
@@ -189,7 +184,7 @@ namespace Program.Tests
 			con["achievements"]["7"] = JsonNode.Parse("{\"acvID\":7,\"stages\":[1,5],\"scores\":[1,2],\"coinRewards\":[0,0]}");
 			Put("models", "con", con);
 			Put("results", "getGroup", JsonNode.Parse("{\"group\":" + RIVALS + ",\"rankPoints\":1200,\"profileText\":\"Hi\",\"searching\":true,\"groupWarsTotal\":4,\"groupWarsWon\":3,"
-				+ "\"members\":{\"1002\":{\"userID\":1002,\"name\":\"Rival\",\"image\":\"1.1.1.1.0.0.0.0.0.1\",\"rank\":1,\"groupRank\":1}},\"achievements\":[{\"acvID\":7,\"stage\":2}]}}"));
+				+ "\"members\":{\"1002\":" + Person(1002, "Rival", ",\"rank\":1,\"groupRank\":1") + "},\"achievements\":[{\"acvID\":7,\"stage\":2}]}}"));
 			Put("results", "searchGroups", JsonNode.Parse("{\"groups\":[" + RIVALS + ",\"score\":12345}]}"));
 			var search = StartGame().searchPage;
 

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
+using drataVio;
+using drataVio.map;
 using drataVio.models;
 using drataVio.models.profiles;
 using GameServer;
@@ -18,6 +20,7 @@ namespace Program.Tests
 	[Collection("Engine")]
 	public class GroupJobTests : IDisposable
 	{
+		/// <summary>Another group, as profiles carry it (the closing brace left to the caller).</summary>
 		const string RIVALS = "{\"groupID\":5,\"name\":\"Rivals\",\"tag\":\"RIV\",\"bossName\":\"Rival\",\"numMembers\":1,\"image\":\"1.1.1\"";
 		/// <summary>A member or applicant: the profile and the further fields given.</summary>
 		static string Person(int userID, string name, string more = "")
@@ -26,36 +29,46 @@ namespace Program.Tests
 		}
 
 		/// <summary>The player's own group with all rights: the player as boss, the further members and the applicants.</summary>
-		static JsonNode MyGroup(string members = "", string applicants = "")
+		static JsonNode MyGroup(string members = "", string applicants = "", string more = "")
 		{
-			return JsonNode.Parse("{\"version\":2,\"groupID\":9,\"name\":\"New Order\",\"tag\":\"NEW\",\"image\":\"2.1.1\",\"bossName\":\"Player\",\"numMembers\":1,\"userRights\":31,"
-				+ "\"members\":{\"1001\":" + Person(1001, "Player", ",\"groupRank\":1,\"online\":true") + members + "},\"applicants\":[" + applicants + "],\"achievements\":[]}");
+			return JsonNode.Parse("{\"groupID\":9,\"name\":\"New Order\",\"tag\":\"NEW\",\"image\":\"2.1.1\",\"bossName\":\"Player\",\"numMembers\":3,\"userRights\":31,"
+				+ "\"members\":{\"1001\":" + Person(1001, "Player", ",\"groupRank\":1,\"online\":true") + members + "},\"applicants\":[" + applicants + "],\"achievements\":[]" + more + "}");
 		}
 
 		readonly List<string> _errors = new List<string>();
 		readonly List<(string, string, JsonNode)> _serverData = new List<(string, string, JsonNode)>();
 		GameObject _prefabs;
 
-		/// <summary>The stand-in's player has a name (no name prompt covers the windows).</summary>
+		/// <summary>The stand-in's player has a name and has been welcomed (no name prompt or tutorial covers the windows).</summary>
 		public GroupJobTests()
 		{
 			var user = Server.Model("user");
 			user["name"] = "Player";
+			user["tutorial"] = new JsonArray("welcome");
 			Put("models", "user", user);
 		}
 
-		/// <summary>Puts the server stand-in's data back.</summary>
+		/// <summary>Puts the server stand-in's data and clock back.</summary>
 		public void Dispose()
 		{
 			Debug.logged -= Logged;
+			Clock(TimeSpan.Zero);
 			foreach (var (section, name, old) in Enumerable.Reverse(_serverData))
 				Server.Set(section, name, old);
 		}
 
-		/// <summary>Sets a model or an action's result of the server stand-in for this test.</summary>
+		/// <summary>Sets an action's result or a model (newer than the one the program holds) of the server stand-in for this test.</summary>
 		void Put(string section, string name, JsonNode value)
 		{
+			if (section == "models")
+				value["version"] = (int)Server.Model(name)["version"] + 1;
 			_serverData.Add((section, name, Server.Set(section, name, value)));
+		}
+
+		/// <summary>Sets the server time ahead of the device clock.</summary>
+		static void Clock(TimeSpan ahead)
+		{
+			typeof(App).GetField("serverTimeDelta", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, ahead);
 		}
 
 		/// <summary>The last request of the action the server stand-in received.</summary>
@@ -99,49 +112,68 @@ namespace Program.Tests
 			return Enumerable.Range(first, count).Select(i => new Sprite { name = i.ToString() }).ToArray();
 		}
 
-		/// <summary>The Game scene with the group window ("group") under the overlay's fullscreen windows.</summary>
-		GroupPagesController StartWithGroupWindow()
+		/// <summary>
+		/// The host's Game scene with the resources, the group window ("group") and the group war
+		/// result under the overlay's fullscreen windows, the war registration page in the content
+		/// window, and the GameController's war countdown and standings.
+		/// </summary>
+		GroupPagesController StartGame()
 		{
 			GroupPagesController group = null;
-			Scenes.StartApp(() =>
+			Scenes.StartApp(() => Host.Scenes.BuildGame(root =>
 			{
-				Host.Scenes.BuildGame();
 				foreach (var pool in new[] { "_memberPool", "_acvPool" })
 					typeof(SearchResultGroup).GetField(pool, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 				_prefabs = new GameObject("Prefabs");
 				_prefabs.SetActive(false);
 				Resources();
-				group = Host.Scenes.Add<GroupPagesController>(UiController.overlay.fullscreenWindow.gameObject, "Group");
-				group.gameObject.tag = "group";
-				group.gameObject.SetActive(false);
+				var ui = root.GetComponentInChildren<UiController>(true);
+				var overlay = ui._overlay;
+				var fullscreen = overlay.fullscreenWindow.gameObject;
+				group = Hidden<GroupPagesController>(fullscreen, "group");
 				InScrollView<GroupListEntry>(group.searchPage.groupListScroller);
 				var result = group.searchPage.result;
-				result.memberPrefab = Prefab<GroupMember>();
+				result.memberPrefab = group.myGroupPage.memberPrefab = Prefab<GroupMember>();
 				result.acvPrefab = Prefab<GroupAchievement>();
 				result.acvPrefab.gameObject.AddComponent<Image>();
-				result.membersContainer.SetActive(true);
-				group.myGroupPage.memberPrefab = result.memberPrefab;
-				group.myGroupPage.membersContainer.SetActive(true);
-				group.createPage = Host.Scenes.Add<CreatePage>(group.gameObject, "Create");
-				group.createPage.gameObject.SetActive(false);
-				result.acvContainer.SetActive(true);
+				group.createPage = Hidden<CreatePage>(group.gameObject, "Create");
+				InScrollView<GroupWarListEntry>(group.myGroupPage.groupWarsPage.listScroller);
+				var war = overlay.groupWarResult = Hidden<GroupWarResult>(fullscreen, "groupWarResult");
+				war.details.entryPrefab = Prefab<GroupWarDetailsEntry>();
+				foreach (var container in new[] { result.membersContainer, result.acvContainer, group.myGroupPage.membersContainer, war.details.myMembers, war.details.opponentMembers })
+					container.SetActive(true);
+				var window = ui._content.window;
+				window.content.SetActive(true);
+				var registration = Hidden<GroupWarRegistrationPage>(window.content, "groupWarRegistration");
+				registration.regText.transform.SetParent(Scenes.Child(registration.gameObject, "Status").transform, false);
+				var game = root.GetComponentInChildren<GameController>(true);
+				game.groupWarCountdown = Hidden<GroupWarCountdown>(game.gameObject, "GroupWarCountdown").gameObject;
+				game.groupWarStandings = Hidden<GroupWarStandings>(game.gameObject, "GroupWarStandings").gameObject;
 				var simpleLogo = Prefab<SimpleLogo>();
 				var avatarLogo = Prefab<AvatarLogo>();
-				foreach (var logo in group.GetComponentsInChildren<Logo>(true).Concat(_prefabs.GetComponentsInChildren<Logo>(true)))
+				foreach (var logo in root.GetComponentsInChildren<Logo>(true).Concat(_prefabs.GetComponentsInChildren<Logo>(true)))
 				{
 					logo.simpleLogoPrefab = simpleLogo;
 					logo.avatarLogoPrefab = avatarLogo;
 					logo.button = logo.button ? logo.button : logo.gameObject.AddComponent<Button>();
 				}
-			});
+			}));
 			Debug.logged += Logged;
 			return group;
 		}
 
+		/// <summary>A page as the scene keeps it until the program shows it: hidden, tagged with its name.</summary>
+		static T Hidden<T>(GameObject parent, string name) where T : Component
+		{
+			var page = Host.Scenes.Add<T>(parent, name);
+			page.gameObject.tag = name;
+			page.gameObject.SetActive(false);
+			return page;
+		}
+
 		void Logged(LogType type, string text)
 		{
-			System.IO.File.AppendAllText("/tmp/j10/log.txt", type + ": " + text + "\n");
-			if (type == LogType.Exception || text.StartsWith("DEBUGJ10"))
+			if (type == LogType.Exception)
 				_errors.Add(text);
 		}
 
@@ -152,9 +184,9 @@ namespace Program.Tests
 			con["achievements"]["7"] = JsonNode.Parse("{\"acvID\":7,\"stages\":[1,5],\"scores\":[1,2],\"coinRewards\":[0,0]}");
 			Put("models", "con", con);
 			Put("results", "getGroup", JsonNode.Parse("{\"group\":" + RIVALS + ",\"rankPoints\":1200,\"profileText\":\"Hi\",\"searching\":true,\"groupWarsTotal\":4,\"groupWarsWon\":3,"
-				+ "\"members\":{\"1002\":{\"userID\":1002,\"name\":\"Rival\",\"image\":\"1.1.1.1.0.0.0.0.0.1\",\"rank\":1,\"groupRank\":1}},\"achievements\":[{\"acvID\":7,\"stage\":2}]}}"));
+				+ "\"members\":{\"1002\":" + Person(1002, "Rival", ",\"rank\":1,\"groupRank\":1") + "},\"achievements\":[{\"acvID\":7,\"stage\":2}]}}"));
 			Put("results", "searchGroups", JsonNode.Parse("{\"groups\":[" + RIVALS + ",\"score\":12345}]}"));
-			var search = StartWithGroupWindow().searchPage;
+			var search = StartGame().searchPage;
 
 			UiController.overlay.ShowFullscreen("group");
 			Assert.True(EngineLoop.RunUntil(() => !search.loadingHint.activeSelf, 5));
@@ -184,7 +216,7 @@ namespace Program.Tests
 		[Fact]
 		public void ApplyAndCancel()
 		{
-			var result = StartWithGroupWindow().searchPage.result;
+			var result = StartGame().searchPage.result;
 			GroupHelpers.DisplayProfile(5);
 			Assert.True(EngineLoop.RunUntil(() => result.gameObject.activeSelf, 5));
 			Assert.True(result.applicationStart.gameObject.activeSelf);
@@ -206,7 +238,7 @@ namespace Program.Tests
 		[Fact]
 		public void FoundAGroup()
 		{
-			var group = StartWithGroupWindow();
+			var group = StartGame();
 			UiController.overlay.ShowFullscreen("group");
 			group.ShowCreate();
 			var create = group.createPage;
@@ -245,7 +277,7 @@ namespace Program.Tests
 		{
 			var newbie = ",\"1003\":" + Person(1003, "Newbie", ",\"groupRank\":5");
 			Put("models", "group", MyGroup("", Person(1003, "Newbie", ",\"message\":\"Hi\"") + "," + Person(1004, "Spammer")));
-			var page = StartWithGroupWindow().myGroupPage;
+			var page = StartGame().myGroupPage;
 			UiController.overlay.ShowFullscreen("group");
 			Assert.True(page.gameObject.activeSelf);
 			GroupMember Row(string name) => page.membersContainer.GetComponentsInChildren<GroupMember>().Single(m => m.memberName.text == name);
@@ -263,6 +295,170 @@ namespace Program.Tests
 			dialog.btn2.onClick.Invoke();
 			Assert.True(EngineLoop.RunUntil(() => page.membersContainer.GetComponentsInChildren<GroupMember>().Length == 2, 5));
 			Assert.Equal("1004", Sent("rejectApplication").fields["userID"]);
+			Assert.Empty(_errors);
+		}
+
+		/// <summary>The player's group registered for the next war by the player.</summary>
+		static JsonNode Registered()
+		{
+			return MyGroup(more: ",\"groupWarRegistration\":{\"member\":{\"$type\":\"user\",\"userID\":1001,\"name\":\"Player\",\"image\":\"1.1.1.1.0.0.0.0.0.1\"},"
+				+ "\"dt\":\"" + DateTime.UtcNow.ToString("o") + "\"}");
+		}
+
+		/// <summary>The player's group at war with Rivals since ten minutes, with the sectors given.</summary>
+		static JsonNode AtWar(string sectors = "")
+		{
+			return MyGroup(more: ",\"groupWar\":{\"warID\":3,\"dtStart\":\"" + DateTime.UtcNow.AddMinutes(-10).ToString("o") + "\",\"opponent\":{\"$type\":\"group\","
+				+ RIVALS.Substring(1) + "},\"points\":120,\"opponentPoints\":80,\"sectors\":[" + sectors + "]}");
+		}
+
+		/// <summary>The info of that war, ended when dtEnd is given.</summary>
+		static JsonNode WarInfo(string dtEnd = null)
+		{
+			string Stats(int userID, string name, int groupID, int points) => "{\"profile\":" + Person(userID, name, ",\"rank\":1,\"group\":{\"$type\":\"group\",\"groupID\":"
+				+ groupID + ",\"image\":\"1.1.1\"}") + ",\"points\":" + points + ",\"killed\":2,\"lost\":1,\"ops\":3}";
+			return JsonNode.Parse("{\"warInfo\":{\"warID\":3,\"dtStart\":\"" + DateTime.UtcNow.AddMinutes(-10).ToString("o") + "\"," + (dtEnd == null ? "" : "\"dtEnd\":\"" + dtEnd + "\",")
+				+ "\"opponent\":" + RIVALS + "},\"points\":120,\"opponentPoints\":80,\"members\":[" + Stats(1001, "Player", 9, 120) + "],\"opponentMembers\":[" + Stats(1002, "Rival", 5, 80) + "]}}");
+		}
+
+		[Fact]
+		public void RegisterAndUnregisterForGroupWar()
+		{
+			Put("models", "group", MyGroup());
+			StartGame();
+			Window.Show("groupWarRegistration");
+			var page = UiController.content.window.content.GetComponentInChildren<GroupWarRegistrationPage>();
+			Assert.True(page.registerButton.activeSelf && !page.unregisterButton.activeSelf);
+
+			Put("models", "group", Registered());
+			page.Register();
+			Assert.True(EngineLoop.RunUntil(() => page.unregisterButton.activeSelf, 5));
+			Assert.NotNull(Sent("registerForGroupWar"));
+			Assert.Equal("#groupWar.registration.memberText", page.regText.text);
+			Assert.False(page.registerButton.activeSelf);
+
+			Put("models", "group", MyGroup());
+			page.Unregister();
+			Assert.True(EngineLoop.RunUntil(() => page.registerButton.activeSelf, 5));
+			Assert.NotNull(Sent("unregisterFromGroupWar"));
+			Assert.False(page.regText.transform.parent.gameObject.activeSelf);
+			Assert.Empty(_errors);
+		}
+
+		[Fact]
+		public void TheGroupWarCountdownCountsToTheAssignmentThenRefreshes()
+		{
+			Put("models", "group", MyGroup());
+			StartGame();
+			Window.Show("groupWarRegistration");
+			// The server's clock stands 1.5 s before the full hour, when groups are assigned.
+			var now = DateTime.UtcNow;
+			Clock(now.Date.AddHours(now.Hour + 1).AddSeconds(-1.5) - now);
+			Put("models", "group", Registered());
+			UiController.content.window.content.GetComponentInChildren<GroupWarRegistrationPage>().Register();
+			var countdown = GameController.instance.groupWarCountdown.GetComponent<GroupWarCountdown>();
+			Assert.True(EngineLoop.RunUntil(() => countdown.gameObject.activeSelf && countdown.countdown.text != "", 5));
+			Assert.True(EngineLoop.RunUntil(() => countdown.countdown.text == "#groupWar.queue.assigning", 5));
+
+			// Ten seconds on, the assignment is done and the widget hides once the refresh shows no registration.
+			Put("models", "group", MyGroup());
+			Clock(now.Date.AddHours(now.Hour + 1).AddSeconds(10) - now);
+			Assert.True(EngineLoop.RunUntil(() => !countdown.gameObject.activeSelf, 5));
+			Assert.NotNull(Sent("refresh"));
+			Assert.Empty(_errors);
+		}
+
+		[Fact]
+		public void TheStandingsShowTheRunningWarAndItsDetails()
+		{
+			Put("models", "group", AtWar());
+			Put("results", "getGroupWarInfo", WarInfo());
+			StartGame();
+			var standings = GameController.instance.groupWarStandings.GetComponent<GroupWarStandings>();
+			Assert.True(EngineLoop.RunUntil(() => standings.gameObject.activeSelf && standings.warCountdown.text != "", 5));
+			Assert.Equal(("120", "Rivals", "80"), (standings.myPoints.text, standings.opponentName.text, standings.opponentPoints.text));
+
+			standings.ShowDetails();
+			var details = UiController.overlay.groupWarResult.details;
+			Assert.True(EngineLoop.RunUntil(() => details.gameObject.activeInHierarchy, 5));
+			Assert.Equal("3", Sent("getGroupWarInfo").fields["warID"]);
+			Assert.Equal("Rival", details.opponentMembers.GetComponentInChildren<GroupWarDetailsEntry>().memberName.text);
+			Assert.Empty(_errors);
+		}
+
+		[Fact]
+		public void TheGroupWarsPageListsTheWarsAndOpensAResult()
+		{
+			var ended = DateTime.UtcNow.ToString("o");
+			Put("models", "group", MyGroup());
+			Put("results", "getGroupWars", JsonNode.Parse("{\"groupWars\":[{\"warID\":3,\"opponent\":" + RIVALS + "},\"dtStart\":\"" + ended + "\",\"dtEnd\":\"" + ended
+				+ "\",\"points\":120,\"opponentPoints\":80}]}"));
+			Put("results", "getGroupWarInfo", WarInfo(ended));
+			var group = StartGame();
+			UiController.overlay.ShowFullscreen("group");
+			group.myGroupPage.ShowGroupWarsPage();
+			var wars = group.myGroupPage.groupWarsPage;
+			Assert.True(EngineLoop.RunUntil(() => !wars.loadingHint.activeSelf, 5));
+			var row = wars.listScroller.GetComponentsInChildren<GroupWarListEntry>().Single();
+			Assert.Equal(("120 : 80", "#win"), (row.score.text, row.result.text));
+
+			row.ShowResult();
+			var result = UiController.overlay.groupWarResult;
+			Assert.True(EngineLoop.RunUntil(() => result.overview.gameObject.activeInHierarchy, 5));
+			Assert.Equal(("Player", "#groupWarHofPoints"), (result.overview.bestName.text, result.overview.myHof.text));
+			result.HideOverview();
+			Assert.True(wars.gameObject.activeInHierarchy);
+			Assert.Empty(_errors);
+		}
+
+		[Fact]
+		public void TheGroupWarEndEventShowsTheResult()
+		{
+			Put("models", "group", AtWar());
+			StartGame();
+			var standings = GameController.instance.groupWarStandings;
+			Assert.True(standings.activeSelf);
+
+			// The reply to the next request carries the end of the war.
+			Put("models", "group", MyGroup());
+			Server.AddEvent("{\"$type\":\"groupWarEndEvent\",\"groupWar\":" + WarInfo(DateTime.UtcNow.ToString("o"))["warInfo"].ToJsonString() + "}");
+			new drataVio.core.actions.Refresh().Run();
+			var result = UiController.overlay.groupWarResult;
+			Assert.True(EngineLoop.RunUntil(() => result.overview.gameObject.activeInHierarchy, 5));
+			Assert.Equal("120", result.overview.myScore.text);
+			Assert.False(standings.activeSelf);
+			result.HideOverview();
+			Assert.False(UiController.overlay.fullscreenWindow.IsVisible());
+			Assert.Empty(_errors);
+		}
+
+		[Fact]
+		public void TheGroupWarRegionShowsItsSectorsWhoseDetailsStartABattle()
+		{
+			string Sector(int sectorID) => "{\"sectorID\":" + sectorID + ",\"owner\":{\"$type\":\"user\"," + Person(1002, "Rival", ",\"rank\":1,\"group\":{\"$type\":\"group\","
+				+ RIVALS.Substring(1) + "}").Substring(1) + ",\"state\":100,\"points\":10,\"unitBonus\":\"default\",\"unitSkin\":\"alpha\",\"units\":{\"trooper2\":3},\"positions\":{\"trooper2\":0},\"dtConquer\":\"" + DateTime.UtcNow.ToString("o") + "\"}";
+			Put("models", "group", AtWar(Sector(200) + "," + Sector(201)));
+			GameScene scene = null;
+			Scenes.StartApp(() => scene = new GameScene().Build());
+			Debug.logged += Logged;
+			scene.game.ToggleMap();
+			Assert.True(EngineLoop.RunUntil(() => scene.map.gameObject.activeSelf, 10));
+			var camera = Camera.main;
+			Vector2 OnScreen(Component c) => camera.WorldToScreenPoint(c.transform.position);
+			var region = scene.map.groupWarRegion;
+			// The map camera stands inside the current region's box here, which would take every tap.
+			scene.region.region.GetComponent<BoxCollider>().enabled = false;
+			scene.map.ProcessTouch(OnScreen(region.region));
+			Assert.True(EngineLoop.RunUntil(() => region.sectors[0].gameObject.activeSelf && !camera.GetComponent<MapCameraController>().IsAnimating(), 10));
+			Assert.False(region.region.gameObject.activeSelf);
+
+			scene.map.ProcessTouch(OnScreen(region.sectors[0]));
+			var page = UiController.content.window.content.GetComponentInChildren<GroupWarSectorDetailsPage>();
+			Assert.Equal(("Rival", "3"), (page.owner.text, page.unitCount.text));
+			page.OnStartBattle();
+			var start = scene.groupWar.battleController.battleStart;
+			Assert.True(EngineLoop.RunUntil(() => start.gameObject.activeInHierarchy, 10));
+			Assert.Equal(("100%", "trooper2"), (start.groupWarStateText.text, start.defenderPositions[0].unitModel.type));
 			Assert.Empty(_errors);
 		}
 	}

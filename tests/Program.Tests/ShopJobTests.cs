@@ -96,6 +96,12 @@ namespace Program.Tests
 			return Server.Requests().Count(r => r.action == action);
 		}
 
+		static bool OpensThePay3Address()
+		{
+			int opened = Application.openedUrls.Count;
+			return EngineLoop.RunUntil(() => Application.openedUrls.Count > opened, 5) && Application.openedUrls.Last() == "http://127.0.0.1/pay3";
+		}
+
 		/// <summary>The confirmation dialog's yes, then frames until the action is sent and the page shows its reply.</summary>
 		static void Confirm(string action, Func<bool> shows = null)
 		{
@@ -112,7 +118,7 @@ namespace Program.Tests
 			var errors = Start();
 			var overlay = UiController.overlay;
 			overlay.ShowCoinShop();
-			Assert.True(EngineLoop.RunUntil(() => Application.openedUrls.Contains("http://127.0.0.1/pay3"), 5));
+			Assert.True(OpensThePay3Address());
 
 			overlay.ShowShop("shop_store");
 			EngineLoop.RunFrames(2);
@@ -121,18 +127,18 @@ namespace Program.Tests
 			Assert.Equal(new[] { "coin_s", "coin_m", "coin_l", "coin_xl", "coin_xxl" }, tiles.Select(t => t._product.GetProductID()));
 			Assert.Equal("#starter", overlay.shop.GetComponentInChildren<ShopPageCoins>().starterPackItem._txtName.text);
 
-			int coins = Models.user.coin;
+			int coins = Models.user.coin, paid = Sent("payApplePayment");
 			tiles[0].OnClick();
 			EngineLoop.RunFrames(10);
-			Assert.Equal(0, Sent("payApplePayment"));
+			Assert.Equal(paid, Sent("payApplePayment"));
 			Assert.Equal(coins, Models.user.coin);
-			Assert.Contains(errors, e => e.Contains("couldn't purchase coin_s"));
+			Assert.Equal("couldn't purchase coin_s because of 'PurchasingUnavailable'", Assert.Single(errors));
 
 			UnityPurchasing.TestPurchasesPaid = true;
 			try
 			{
 				tiles[0].OnClick();
-				Assert.True(EngineLoop.RunUntil(() => Sent("payApplePayment") == 1, 5));
+				Assert.True(EngineLoop.RunUntil(() => Sent("payApplePayment") > paid, 5));
 			}
 			finally
 			{
@@ -232,7 +238,7 @@ namespace Program.Tests
 			int before = Server.Requests().Count;
 			UiController.overlay.ShowShop("shop_unitSkins");
 			Tile<ShopItemUnitSkin>("shop_unitSkins", t => t.buyCaption.text == "400").OnClick();
-			Assert.True(EngineLoop.RunUntil(() => Sent("getPay3Url") > 0 && Application.openedUrls.Count > 0, 5));
+			Assert.True(OpensThePay3Address());
 			Assert.DoesNotContain(Server.Requests().Skip(before), r => r.action == "buyUnitSkin");
 			Assert.False(UiController.overlay.dialog.gameObject.activeSelf);
 			Assert.Empty(errors);

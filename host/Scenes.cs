@@ -40,10 +40,13 @@ namespace Host {
 			overlay.feedback.tutorialFeedbackPrefab = Prefab<TutorialFeedback>("TutorialFeedback");
 			overlay.feedback.showContainer.SetActive(true);
 			var fullscreen = overlay.fullscreenWindow = Add<FullscreenWindowController>(overlay.gameObject, "FullscreenWindow");
-			Add<NameOrLogin>(fullscreen.gameObject, "NameOrLogin").gameObject.tag = "nameOrLogin";
+			var nameOrLogin = Add<NameOrLogin>(fullscreen.gameObject, "NameOrLogin").gameObject;
+			nameOrLogin.tag = "nameOrLogin";
+			nameOrLogin.SetActive(false);
 			fullscreen.gameObject.SetActive(false);
 			ui._content = Add<ContentController>(ui.gameObject, "Content");
 			ui._content.window = Add<Window>(ui._content.gameObject, "Window");
+			ui._content.window.content.SetActive(true);
 			var game = Add<GameController>(root, "GameController");
 			game.views = new AView[0];
 			game.chatOverlay = Add<ChatOverlay>(root, "ChatOverlay");
@@ -52,13 +55,15 @@ namespace Host {
 		}
 
 		/// <summary>A scroll view whose content is the scroller, with rows copied from one of TRow.</summary>
-		static TScroller Scroller<TScroller, TRow>(GameObject parent) where TScroller : Component where TRow : Component {
+		public static TScroller Scroller<TScroller, TRow>(GameObject parent) where TScroller : Component where TRow : Component {
 			var scroller = Add<TScroller>(Add<ScrollRect>(parent, "Scroll View").gameObject, "Content");
 			scroller.GetComponent<InfiniteScroll>().itemBase = Add<TRow>(scroller.gameObject, "Row").GetComponent<RectTransform>();
 			return scroller;
 		}
 
-		static GameObject prefabs;
+		static GameObject _prefabs;
+		/// <summary>Made again for a scene built after the engine's reset (tests) destroyed it.</summary>
+		static GameObject prefabs => _prefabs ? _prefabs : _prefabs = Root("Prefabs");
 
 		static GameObject Root(string name) {
 			var go = new GameObject(name);
@@ -82,8 +87,6 @@ namespace Host {
 
 		/// <summary>A prefab as Unity keeps it: outside the scene, inactive, instantiated by the program.</summary>
 		static T Prefab<T>(string name) where T : Component {
-			if (!prefabs)
-				prefabs = Root("Prefabs");
 			var prefab = Add<T>(prefabs, name);
 			UnityEngine.Object.DontDestroyOnLoad(prefabs);
 			return prefab;

@@ -70,18 +70,25 @@ namespace Program.Tests
 
 		/// <summary>
 		/// Gives what a new process starts with to the static state that outlives EngineLoop.Reset:
-		/// App.Awake's once-only Payment.Init and Chat.Init, UiController's initialized flag, and the
-		/// static handlers (server events, Models' listeners) left by objects of destroyed scenes. The
-		/// model change events keep theirs: Settings subscribe there once for the life of the app.
+		/// App.Awake's once-only Payment.Init and Chat.Init, UiController's initialized flag, the models
+		/// (a model of a newer version would keep the server's from loading), NextModelManager, the
+		/// timers, and the static handlers (server events, Models' listeners) left by objects of
+		/// destroyed scenes. The model change events keep their handlers: Settings subscribe there once
+		/// for the life of the app.
 		/// </summary>
 		public static void ResetStatics()
 		{
 			const BindingFlags STATIC = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
 			var program = typeof(App).Assembly;
-			typeof(ChangeEventSource<Payment>).GetProperty("instance").SetValue(null, null);
 			program.GetType("drataVio.models.chat.Chat").GetField("_instance", STATIC).SetValue(null, null);
 			typeof(UiController).GetField("_isInitialized", STATIC).SetValue(null, false);
-			typeof(Models).GetField("_changeHandlers", STATIC).FieldType.GetMethod("Clear").Invoke(typeof(Models).GetField("_changeHandlers", STATIC).GetValue(null), null);
+			foreach (var model in program.GetTypes().Where(t => t.BaseType is { IsGenericType: true } && t.BaseType.GetGenericTypeDefinition() == typeof(ChangeEventSource<>)))
+				model.BaseType.GetProperty("instance").SetValue(null, null);
+			var mappings = typeof(Models).GetField("_changeHandlers", STATIC).GetValue(null);
+			mappings.GetType().GetMethod("Clear").Invoke(mappings, null);
+			typeof(drataVio.models.manager.NextModelManager).GetField("_instance", STATIC).SetValue(null, null);
+			foreach (var timers in typeof(TimerController).GetFields(STATIC).Where(f => f.Name.EndsWith("imers")))
+				((System.Collections.IList)timers.GetValue(null)).Clear();
 			foreach (var type in program.GetTypes().Where(t => !t.ContainsGenericParameters))
 				foreach (var handlers in type.GetFields(STATIC).Where(f => !f.IsInitOnly && typeof(Delegate).IsAssignableFrom(f.FieldType)))
 					handlers.SetValue(null, null);

@@ -99,7 +99,7 @@ namespace Program.Tests
 		static bool OpensThePay3Address()
 		{
 			int opened = Application.openedUrls.Count;
-			return EngineLoop.RunUntil(() => Application.openedUrls.Count > opened, 5) && Application.openedUrls.Last() == "http://127.0.0.1/pay3";
+			return EngineLoop.RunUntil(() => Application.openedUrls.Count > opened, 5) && Application.openedUrls.Last() == "https://pay.example/coins";
 		}
 
 		/// <summary>The confirmation dialog's yes, then frames until the action is sent and the page shows its reply.</summary>

@@ -254,7 +254,7 @@ namespace Program.Tests
 			try
 			{
 				Payment.Refresh();
-				Assert.True(EngineLoop.RunUntil(() => Models.payment.offer.dtEnd < DateTime.UtcNow.AddMinutes(1), 5));
+				Assert.True(EngineLoop.RunUntil(() => Math.Abs((Models.payment.offer.dtEnd - DateTime.UtcNow).TotalMinutes) < 1, 5));
 				Assert.True(toggler.offerButton.gameObject.activeSelf);
 				Assert.Matches("00m 0[12]s", toggler.offerCountdown.text);
 				toggler.ShowPaymentPopup();

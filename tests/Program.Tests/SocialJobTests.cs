@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
+using drataVio;
 using drataVio.models;
+using drataVio.models.profiles;
 using GameServer;
 using prefabs;
+using prefabs.profile;
 using scene;
 using scene.ui;
 using UnityEngine;
@@ -61,26 +64,33 @@ namespace Program.Tests
 					field.SetValue(resources, Enumerable.Range(0, 6).Select(i => new Sprite { name = i.ToString() }).ToArray());
 				resources.transform.SetParent(null);
 				resources.gameObject.SetActive(true);
-				Prefabs(UiController.overlay.feedback);
+				Complete(UiController.overlay.feedback);
 				pages?.Invoke(UiController.content.window.content);
 			});
 			Debug.logged += OnLogged;
 		}
 
 		/// <summary>
-		/// The unset prefab fields of its components and their children's get prefabs, built as
-		/// the host builds its objects.
+		/// Its components' and their children's unset links, past the host's few levels: a prefab
+		/// field gets a prefab, any other object field a child, built as the host builds them.
 		/// </summary>
-		static T Prefabs<T>(T component) where T : Component
+		static T Complete<T>(T component) where T : Component
 		{
 			foreach (var c in component.GetComponentsInChildren<Component>(true))
-				foreach (var field in c.GetType().GetFields().Where(f => f.Name.EndsWith("Prefab") && f.GetValue(c) == null))
-					field.SetValue(c, field.FieldType == typeof(GameObject) ? Host.Scenes.Add<Transform>(_prefabs, field.Name).gameObject
-						: (object)Prefabs(Add(field.FieldType, _prefabs, field.Name)));
+				foreach (var field in c.GetType().GetFields().Where(f => f.GetValue(c) == null && !f.FieldType.IsAbstract
+					&& (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
+				{
+					bool prefab = field.Name.EndsWith("Prefab");
+					var added = Add(field.FieldType == typeof(GameObject) ? typeof(Transform) : field.FieldType, prefab ? _prefabs : c.gameObject, field.Name);
+					field.SetValue(c, field.FieldType == typeof(GameObject) ? added.gameObject : (object)(prefab ? Complete(added) : added));
+				}
 			return component;
 		}
 
-		/// <summary>A child object built while hidden (its Awake after its links are set).</summary>
+		/// <summary>
+		/// A child built hidden, so that its Awake comes after its links; as the host keeps them,
+		/// objects and the program's components stay hidden.
+		/// </summary>
 		static T Add<T>(GameObject parent, string name) where T : Component
 		{
 			return (T)Add(typeof(T), parent, name);
@@ -91,13 +101,14 @@ namespace Program.Tests
 			var component = (Component)typeof(Host.Scenes).GetMethod("Add").MakeGenericMethod(type).Invoke(null, new object[] { _prefabs, name });
 			component.gameObject.SetActive(false);
 			component.transform.SetParent(parent.transform, false);
+			component.gameObject.SetActive(type != typeof(Transform) && type.Assembly != typeof(App).Assembly);
 			return component;
 		}
 
 		/// <summary>A hidden window page tagged as Window.Show finds it.</summary>
 		static T Page<T>(GameObject content, string tag) where T : Component
 		{
-			var page = Prefabs(Add<T>(content, tag));
+			var page = Complete(Add<T>(content, tag));
 			page.tag = tag;
 			return page;
 		}
@@ -148,7 +159,7 @@ namespace Program.Tests
 				page = Page<FriendlistPage>(content, "friends");
 				page.friendlistScroller = Host.Scenes.Scroller<FriendlistScroller, FriendlistRowEntity>(page.gameObject);
 				var row = page.friendlistScroller.GetComponent<InfiniteScroll>().itemBase.GetComponent<FriendlistRowEntity>();
-				row.friendlistItems = Enumerable.Range(0, 5).Select(i => Prefabs(Add<FriendlistItem>(row.gameObject, "Item" + i))).ToArray();
+				row.friendlistItems = Enumerable.Range(0, 5).Select(i => Complete(Add<FriendlistItem>(row.gameObject, "Item" + i))).ToArray();
 			});
 
 			Window.Show("friends");
@@ -178,7 +189,7 @@ namespace Program.Tests
 			{
 				page = Page<PlayerSearchPage>(content, "playerSearch");
 				page.playerSearchScroller = Host.Scenes.Scroller<PlayerSearchScroller, PlayerSearchResultEntry>(page.gameObject);
-				Prefabs(page);
+				Complete(page);
 			});
 			Window.Show("playerSearch");
 			Assert.True(page.noData.activeSelf);
@@ -218,6 +229,65 @@ namespace Program.Tests
 			RunUntil(() => !page.loadingHint.activeSelf);
 			Assert.True(page.noData.activeSelf);
 			Assert.False(page.playerSearchScroller.gameObject.activeSelf);
+			Assert.Empty(_errors);
+		}
+
+		// ==[ another player's profile ]=======================================
+
+		[Fact]
+		public void TheProfileSavesTheOwnNameAndOfAnotherPlayerSendsMailOpensTheGroupAndVisitsTheTown()
+		{
+			SetModel("user", user => user["name"] = "Me");
+			SetResult("getUser", "{\"user\":{\"$type\":\"userProfile\",\"userID\":1002,\"name\":\"Rival\",\"image\":\"" + IMAGE + "\",\"rank\":1,"
+				+ "\"group\":{\"$type\":\"group\",\"groupID\":5,\"name\":\"Rivals\",\"tag\":\"RIV\",\"image\":\"1.1.1\"},\"groupRank\":1,"
+				+ "\"latestAchievements\":[],\"friendStatus\":\"none\",\"iteration\":2,\"townDecorations\":[],\"townVisits\":{},\"builtBuildings\":[\"main\"]}}");
+			ProfilePagesController window = null;
+			GroupPagesController group = null;
+			Scenes.StartApp(() =>
+			{
+				var scene = new GameScene();
+				_prefabs = scene.prefabs;
+				var fullscreen = scene.root.GetComponentInChildren<FullscreenWindowController>(true).gameObject;
+				window = Page<ProfilePagesController>(fullscreen, "profile");
+				window.medalsPage.medalPrefab.gameObject.AddComponent<CanvasGroup>();
+				group = Page<GroupPagesController>(fullscreen, "group");
+				scene.Build();
+			});
+			Debug.logged += OnLogged;
+			var page = window.profilePage;
+
+			UserHelpers.DisplayProfile(Models.user.userID);
+			Assert.Equal("profile", UiController.overlay.fullscreenWindow.activeTag);
+			page.ShowNameEditor();
+			page.usernameInput.text = " Neo ";
+			int since = Server.Requests().Count;
+			page.SaveUsername();
+			RunUntil(() => page.usernameText.text == "Neo");
+			Assert.Contains(Server.Requests().Skip(since), r => r.action == "modifyUser" && r.fields["field"] == "name" && r.fields["value"] == "Neo");
+			page.ShowMedals();
+			Assert.True(window.medalsPage.gameObject.activeSelf);
+
+			UserHelpers.DisplayProfile(1002);
+			RunUntil(() => page.usernameText.text == "Rival" && page.gameObject.activeSelf);
+			Assert.Equal("[RIV] Rivals", page.groupName.text);
+			page.ShowSendMailBox();
+			page.sendMailInput.text = "Hi";
+			page.SendMail();
+			Assert.Equal("[{\"id\":1002,\"type\":\"user\"}]", Sent(since, "sendMessage").fields["recipients"]);
+			RunUntil(() => !page.sendMailBox.activeSelf);
+
+			page.SwitchToGroup();
+			Assert.Equal("5", Sent(since, "getGroup").fields["groupID"]);
+			RunUntil(() => UiController.overlay.fullscreenWindow.activeTag == "group");
+
+			UserHelpers.DisplayProfile(1002);
+			RunUntil(() => UiController.overlay.fullscreenWindow.activeTag == "profile");
+			page.ShowTown();
+			RunUntil(() => Controllers.town.GetOwner()?.userID == 1002);
+			Assert.Equal(string.Empty, UiController.overlay.fullscreenWindow.activeTag);
+			// Back in the own town, the visited player's profile opens again.
+			GameController.instance.ViewBackInstant();
+			RunUntil(() => UiController.overlay.fullscreenWindow.activeTag == "profile");
 			Assert.Empty(_errors);
 		}
 	}

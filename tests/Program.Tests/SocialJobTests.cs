@@ -290,5 +290,79 @@ namespace Program.Tests
 			RunUntil(() => UiController.overlay.fullscreenWindow.activeTag == "profile");
 			Assert.Empty(_errors);
 		}
+
+		// ==[ rankings and hall of fame ]======================================
+
+		static RankingEntry Entry(GameObject parent, string name)
+		{
+			var entry = Complete(Add<RankingEntry>(parent, name));
+			entry._positionSprites = Enumerable.Range(1, 4).Select(i => new Sprite { name = "position" + i }).ToArray();
+			return entry;
+		}
+
+		static T Ranking<T>(GameObject content, string tag, Action<T> set) where T : Component
+		{
+			var page = Page<T>(content, tag);
+			var scroller = Host.Scenes.Scroller<RankingScroller, RankingEntry>(page.gameObject);
+			scroller.GetComponent<InfiniteScroll>().itemBase.GetComponent<RankingEntry>()._positionSprites = Entry(page.gameObject, "Sprites")._positionSprites;
+			page.GetType().GetField("rankingScroller").SetValue(page, scroller);
+			set(page);
+			return Complete(page);
+		}
+
+		[Fact]
+		public void RankingsLoadTheirTypeAndRangeAndTheHallOfFameTheMonthPickedInItsList()
+		{
+			const string RANK = "{\"$type\":\"userRank\",\"userID\":1002,\"name\":\"Rival\",\"image\":\"" + IMAGE + "\",\"rank\":1,\"position\":1,\"score\":900}";
+			SetResult("getRanking", "{\"ranking\":[" + RANK + "],\"player\":" + RANK.Replace("1002", "1001").Replace("position\":1", "position\":7") + ",\"leaders\":[" + RANK + "],"
+				+ "\"yearMonthIndex\":0,\"yearMonth\":[\"2024-02\",\"2024-01\"]}");
+			RankingsPage rankings = null;
+			HofPage hof = null, groupHof = null;
+			Start(content =>
+			{
+				rankings = Ranking<RankingsPage>(content, "rankings", p => { p.rankingType = "battle"; p._myRank = Entry(p.gameObject, "MyRank"); });
+				foreach (var type in new[] { "hof", "groupHof" })
+				{
+					var page = Ranking<HofPage>(content, type, p =>
+					{
+						p.rankingType = type;
+						p.myRank = Entry(p.gameObject, "MyRank");
+						p.myRankToggle = Entry(p.gameObject, "MyRankToggle");
+						p.leaders = Enumerable.Range(0, 3).Select(i => Add<HofLeader>(p.gameObject, "Leader" + i)).ToArray();
+						Host.Scenes.Add<Text>(p._ddlMonth.optionPrefab.gameObject, "Label");
+						p._ddlMonth.gameObject.SetActive(true);
+					});
+					if (type == "hof") hof = page; else groupHof = page;
+				}
+			});
+
+			int since = Server.Requests().Count;
+			Window.Show("rankings");
+			var request = Sent(since, "getRanking").fields;
+			Assert.Equal(new[] { "battle", "0", "0" }, new[] { request["type"], request["showPlayerRange"], request["yearMonthIndex"] });
+			RunUntil(() => !rankings.loadingHint.activeSelf);
+			var row = rankings.rankingScroller.transform.Find("0").GetComponent<RankingEntry>();
+			Assert.Equal(new[] { "1", "Rival" }, new[] { row._textPosition.text, row._textTop.text });
+			Assert.Equal("7", rankings._myRank.GetComponent<RankingEntry>()._textPosition.text);
+			since = Server.Requests().Count;
+			rankings.ToggleMyRange();
+			Assert.True(rankings.highlighter.activeSelf);
+			Assert.Equal("1", Sent(since, "getRanking").fields["showPlayerRange"]);
+
+			since = Server.Requests().Count;
+			Window.Show("hof");
+			Assert.Equal("hof", Sent(since, "getRanking").fields["type"]);
+			RunUntil(() => hof.leaders[0].textTop.text == "Rival");
+			Assert.False(hof.leaders[1].gameObject.activeSelf);
+			since = Server.Requests().Count;
+			hof._ddlMonth.optionContainer.GetChild(1).GetComponent<Button>().onClick.Invoke();
+			Assert.Equal("1", Sent(since, "getRanking").fields["yearMonthIndex"]);
+			RunUntil(() => !hof.loadingHint.activeSelf);
+
+			since = Server.Requests().Count;
+			Window.Show("groupHof");
+			Assert.Equal("groupHof", Sent(since, "getRanking").fields["type"]);
+			Assert.Empty(_errors);
+		}
 	}
 }

@@ -35,11 +35,14 @@ namespace Host {
 			ui._headUpDisplay = Add<HeadUpDisplayController>(ui.gameObject, "HeadUpDisplay");
 			var overlay = ui._overlay = Add<OverlayController>(ui.gameObject, "Overlay");
 			overlay.dialog = Add<Dialog>(overlay.gameObject, "Dialog");
+			overlay.dialog.gameObject.SetActive(false);
 			overlay.feedback = Add<FeedbackController>(overlay.gameObject, "Feedback");
 			overlay.feedback.tutorialFeedbackPrefab = Prefab<TutorialFeedback>("TutorialFeedback");
 			overlay.feedback.showContainer.SetActive(true);
 			var fullscreen = overlay.fullscreenWindow = Add<FullscreenWindowController>(overlay.gameObject, "FullscreenWindow");
-			Add<NameOrLogin>(fullscreen.gameObject, "NameOrLogin").gameObject.tag = "nameOrLogin";
+			var nameOrLogin = Add<NameOrLogin>(fullscreen.gameObject, "NameOrLogin").gameObject;
+			nameOrLogin.tag = "nameOrLogin";
+			nameOrLogin.SetActive(false);
 			fullscreen.gameObject.SetActive(false);
 			ui._content = Add<ContentController>(ui.gameObject, "Content");
 			ui._content.window = Add<Window>(ui._content.gameObject, "Window");
@@ -77,6 +80,11 @@ namespace Host {
 			var go = new GameObject(name);
 			go.transform.SetParent(parent.transform, false);
 			var component = go.AddComponent(type);
+			// As Unity's UI menu makes them: a button drawn by its own image, a slider with a fill image.
+			if (component is Selectable selectable)
+				selectable.targetGraphic = go.AddComponent<Image>();
+			if (component is Slider slider)
+				slider.fillRect = Add(typeof(Image), go, "Fill", 3).GetComponent<RectTransform>();
 			foreach (var added in go.GetComponents<Component>())
 				FillFields(added, depth);
 			return component;

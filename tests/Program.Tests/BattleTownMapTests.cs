@@ -25,17 +25,17 @@ namespace Program.Tests
 {
 	/// <summary>
 	/// The Game scene's town, battle and map objects as the scene holds them. Every object field
-	/// left unset gets an object of its own (a prefab field an inactive one outside the scene);
-	/// what the program looks up by tag, by array or by position is placed here.
+	/// left unset gets an object of its own; what the program looks up by tag, by array or by
+	/// position, and the prefabs it copies, are placed here.
 	/// </summary>
 	sealed class GameScene
 	{
-		static readonly string[] UNIT_STATES = { "shooting", "dead", "running" };
-
 		public readonly GameObject root = new GameObject("Game"), prefabs = new GameObject("Prefabs");
 		public GameController game;
 		public TownController town;
 		public TownBattleController battle;
+		public NpcTownController npc;
+		public ChallengeTownController challenge;
 		public MapController map;
 		public BoosterController attackBoosters, defenseBoosters;
 		public BattleReport report;
@@ -65,8 +65,8 @@ namespace Program.Tests
 					content.window = Add<Window>(content.gameObject, "Window", false, "Untagged", window =>
 					{
 						window.content = Child(window.gameObject, "Pages");
-						Add<BattleStartUnitPage>(window.content, "battleStartUnit", false, "battleStartUnit", UnitButtons);
-						Add<BattleDefenseUnitPage>(window.content, "battleDefenseUnit", false, "battleDefenseUnit", UnitButtons);
+						Add<BattleStartUnitPage>(window.content, "battleStartUnit", false, "battleStartUnit", p => UnitButtons(p, Models.con.battleUnits));
+						Add<BattleDefenseUnitPage>(window.content, "battleDefenseUnit", false, "battleDefenseUnit", p => UnitButtons(p, Models.con.defenseUnits));
 						Add<SectorDetailsPage>(window.content, "sectorDetails", false, "sectorDetails",
 							p => p._unitPrefab = Add<Image>(prefabs, "UnitImage").gameObject.AddComponent<UnitImage>().gameObject);
 					}));
@@ -78,8 +78,31 @@ namespace Program.Tests
 			{
 				g.town = Town(g.gameObject);
 				g.map = Map(g.gameObject);
-				g.battle = Add<BattleController>(g.gameObject, "Battle", true, "Untagged", b => b.townBattle = battle);
-				g.views = new AView[] { g.town, g.map };
+				g.npc = npc = Add<NpcTownController>(g.gameObject, "Npc", false, "Untagged", n =>
+				{
+					n.cameraController = ViewCamera<NpcTownCameraController>(n.gameObject);
+					n.battleController = Add<NpcBattleController>(n.gameObject, "Battle", true, "Untagged", b =>
+					{
+						b.unitNpcPrefabs = Units("NpcUnit");
+						Views(b, n, out b.battlePlay, out b.battleStart);
+					});
+				});
+				g.challenge = challenge = Add<ChallengeTownController>(g.gameObject, "Challenge", false, "Untagged", c =>
+				{
+					c.cameraController = ViewCamera<ChallengeTownCameraController>(c.gameObject);
+					c.battleController = Add<ChallengeBattleController>(c.gameObject, "Battle", true, "Untagged", b =>
+					{
+						b.unitNpcPrefabs = Units("NpcUnit");
+						Views(b, c, out b.battlePlay, out b.battleStart);
+					});
+				});
+				g.battle = Add<BattleController>(g.gameObject, "Battle", true, "Untagged", b =>
+				{
+					b.townBattle = battle;
+					b.npcBattle = npc.battleController;
+					b.challengeBattle = challenge.battleController;
+				});
+				g.views = new AView[] { g.town, g.map, g.npc, g.challenge };
 				g.chatOverlay = Add<ChatOverlay>(g.gameObject, "ChatOverlay", false, "Untagged", c =>
 					c.messageScroller = Add<ChatMessageScroller>(Add<ScrollRect>(c.gameObject, "Scroll").gameObject, "Content", true, "Untagged",
 						m => m.GetComponent<InfiniteScroll>().itemBase = (RectTransform)Add<ChatWindowMessage>(m.gameObject, "Row").transform));
@@ -94,10 +117,10 @@ namespace Program.Tests
 			return this;
 		}
 
-		/// <summary>Empty art, but the rank sprite and the member states Constants looks up.</summary>
+		/// <summary>Empty art, but the rank sprites and the member states Constants looks up.</summary>
 		void Resources()
 		{
-			var holder = Add<ResourceHolder>(root, "Resources", true, "Untagged", h =>
+			Add<ResourceHolder>(root, "Resources", true, "Untagged", h =>
 			{
 				foreach (var f in h.GetType().GetFields().Where(f => f.FieldType.IsArray))
 					f.SetValue(h, Array.CreateInstance(f.FieldType.GetElementType(), 0));
@@ -122,10 +145,11 @@ namespace Program.Tests
 			});
 		}
 
-		static void UnitButtons(BattleUnitPage page)
+		/// <summary>A button a unit of the page's class, named by its type.</summary>
+		static void UnitButtons(BattleUnitPage page, Constants.Unit[] units)
 		{
 			page.unitContainer = Child(page.gameObject, "Units").transform;
-			foreach (var unit in Models.con.battleUnits.Concat(Models.con.defenseUnits))
+			foreach (var unit in units)
 				Add<Button>(page.unitContainer.gameObject, unit.type).gameObject.AddComponent<Image>();
 		}
 
@@ -133,40 +157,10 @@ namespace Program.Tests
 		{
 			return town = Add<TownController>(parent, "Town", false, "Untagged", t =>
 			{
-				t.cameraController = Add<TownCameraController>(t.gameObject, "Camera", true, "Untagged", c =>
-				{
-					c.camera = c.gameObject.AddComponent<Camera>();
-					c.boundingBox = Bounds(c.gameObject);
-				});
+				t.cameraController = ViewCamera<TownCameraController>(t.gameObject, c => c.boundingBox = Bounds(c.gameObject));
 				battle = t.battleController = Add<TownBattleController>(t.gameObject, "Battle", true, "Untagged", b =>
 				{
-					b.view = t;
-					b.unitPrefabs = Units("Unit");
-					b.unitNpcPrefabs = Units("NpcUnit");
-					b.attackerSpawnPoint = Point(b.gameObject, "AttackerSpawn", -10);
-					b.defenderSpawnPoint = Point(b.gameObject, "DefenderSpawn", 10);
-					var ui = UnitUi();
-					b.battlePlay = Add<BattlePlayController>(b.gameObject, "Play", false, "Untagged", p =>
-					{
-						p.battleController = b;
-						p.attackerStages = Stages(p.gameObject, -1);
-						p.defenderStages = Stages(p.gameObject, 1);
-						p.unitUiAttackerPrefab = p.unitUiDefenderPrefab = ui;
-						p.attackerSpawnPoint = b.attackerSpawnPoint.transform;
-						p.defenderSpawnPoint = b.defenderSpawnPoint.transform;
-						p.ownNamePlate = NamePlate(p.gameObject);
-						p.opponentNamePlate = NamePlate(p.gameObject);
-					});
-					b.battleStart = Add<BattleStartController>(b.gameObject, "Start", false, "Untagged", s =>
-					{
-						s.battleController = b;
-						s.booster = attackBoosters;
-						s.attackerPositions = Slots<StartPositionController>(s.gameObject, -1);
-						s.defenderPositions = Slots<PositionController>(s.gameObject, 1);
-						s.unitUiAttackerPrefab = s.unitUiDefenderPrefab = ui;
-						s.ownNamePlate = NamePlate(s.gameObject);
-						s.opponentNamePlate = NamePlate(s.gameObject);
-					});
+					var ui = Views(b, t, out b.battlePlay, out b.battleStart);
 					b.battleDefense = Add<BattleDefenseController>(b.gameObject, "Defense", false, "Untagged", d =>
 					{
 						d.battleController = b;
@@ -189,6 +183,7 @@ namespace Program.Tests
 					d.waresIcon = Add<DecorationWaresIcon>(d.gameObject, "WaresIcon", false, "decorationWaresIcon", w => w.decorationController = d);
 				});
 				t.townDecorations = new[] { decoration };
+				Add<MuteDuringVisitTown>(t.gameObject, "Ambience", true, "Untagged", a => a.audioSouce = a.gameObject.AddComponent<AudioSource>());
 			});
 		}
 
@@ -196,11 +191,7 @@ namespace Program.Tests
 		{
 			return map = Add<MapController>(parent, "Map", false, "Untagged", m =>
 			{
-				m.camera = Add<MapCameraController>(m.gameObject, "Camera", true, "MainCamera", c =>
-				{
-					c.camera = c.gameObject.AddComponent<Camera>();
-					c.boundingBox = Bounds(c.gameObject);
-				});
+				m.camera = ViewCamera<MapCameraController>(m.gameObject, c => c.boundingBox = Bounds(c.gameObject));
 				m.camera.camera.tag = "MainCamera";
 				m.transportPaths = new vTween[0];
 				m.groupWarRegion = Add<GroupWarRegionController>(m.gameObject, "GroupWar", false, "Untagged", g => g.sectors = new GroupWarSectorController[0]);
@@ -221,6 +212,16 @@ namespace Program.Tests
 			});
 		}
 
+		/// <summary>A view's camera.</summary>
+		static T ViewCamera<T>(GameObject view, Action<T> set = null) where T : ACameraController
+		{
+			return Add<T>(view, "Camera", true, "Untagged", c =>
+			{
+				c.camera = c.gameObject.AddComponent<Camera>();
+				set?.Invoke(c);
+			});
+		}
+
 		/// <summary>A camera's bounds, on the layer raycasts ignore.</summary>
 		static BoxCollider Bounds(GameObject camera)
 		{
@@ -230,6 +231,39 @@ namespace Program.Tests
 			return bounds;
 		}
 
+		/// <summary>A battle controller's units and spawn points, its play and start views; returns their unit ui.</summary>
+		UnitUiController Views(ABattleController b, AView view, out BattlePlayController play, out BattleStartController start)
+		{
+			b.view = view;
+			b.unitPrefabs = Units("Unit");
+			b.attackerSpawnPoint = Point(b.gameObject, "AttackerSpawn", -10);
+			b.defenderSpawnPoint = Point(b.gameObject, "DefenderSpawn", 10);
+			var ui = UnitUi();
+			play = Add<BattlePlayController>(b.gameObject, "Play", false, "Untagged", p =>
+			{
+				p.battleController = b;
+				p.attackerStages = Stages(p.gameObject, -1);
+				p.defenderStages = Stages(p.gameObject, 1);
+				p.unitUiAttackerPrefab = p.unitUiDefenderPrefab = ui;
+				p.attackerSpawnPoint = b.attackerSpawnPoint.transform;
+				p.defenderSpawnPoint = b.defenderSpawnPoint.transform;
+				p.ownNamePlate = NamePlate(p.gameObject);
+				p.opponentNamePlate = NamePlate(p.gameObject);
+			});
+			start = Add<BattleStartController>(b.gameObject, "Start", false, "Untagged", s =>
+			{
+				s.battleController = b;
+				s.booster = attackBoosters;
+				s.attackerPositions = Slots<StartPositionController>(s.gameObject, -1);
+				s.defenderPositions = Slots<PositionController>(s.gameObject, 1);
+				s.unitUiAttackerPrefab = s.unitUiDefenderPrefab = ui;
+				s.ownNamePlate = NamePlate(s.gameObject);
+				s.opponentNamePlate = NamePlate(s.gameObject);
+			});
+			return ui;
+		}
+
+		/// <summary>A unit prefab a unit type, its animator holding the states the program plays.</summary>
 		GameObject[] Units(string name)
 		{
 			return Models.con.battleUnits.Select(u => Add<UnitController>(prefabs, name + " " + u.type, true, "Untagged", c =>
@@ -271,7 +305,9 @@ namespace Program.Tests
 		{
 			return new BattlePlayController.PositionStages
 			{
-				stage0 = Slots<PositionController>(parent, side), stage1 = Slots<PositionController>(parent, side * 2), stage2 = Slots<PositionController>(parent, side * 3)
+				stage0 = Slots<PositionController>(parent, side),
+				stage1 = Slots<PositionController>(parent, side * 2),
+				stage2 = Slots<PositionController>(parent, side * 3)
 			};
 		}
 
@@ -305,7 +341,7 @@ namespace Program.Tests
 		/// Each unset object field gets a child with that component, down to a few levels; the
 		/// program's own components start hidden, as the scene keeps them until they are shown.
 		/// </summary>
-		static void Fill(Component component, int depth = 0)
+		public static void Fill(Component component, int depth = 0)
 		{
 			if (depth >= 3)
 				return;
@@ -361,6 +397,22 @@ namespace Program.Tests
 			return request;
 		}
 
+		/// <summary>Changes the server's town; the next reply carries it.</summary>
+		static void EditTown(Action<System.Text.Json.Nodes.JsonNode> edit)
+		{
+			var town = Server.Model("town");
+			edit(town);
+			Server.Set("models", "town", town);
+		}
+
+		static IProfile Rival()
+		{
+			IUserProfileable rival = null;
+			new GetUser(1002).Run(r => rival = r.user);
+			Assert.True(EngineLoop.RunUntil(() => rival != null, 10));
+			return (IProfile)rival;
+		}
+
 		static T Page<T>() where T : Page
 		{
 			return UiController.content.window.content.transform.Cast<Transform>().Select(t => t.GetComponent<T>()).First(p => p);
@@ -405,10 +457,7 @@ namespace Program.Tests
 		public void TheBattleStartSendsTheUnitsOnTheSlotsAndTheActiveBoosters()
 		{
 			var scene = Start();
-			IUserProfileable rival = null;
-			new GetUser(1002).Run(r => rival = r.user);
-			Assert.True(EngineLoop.RunUntil(() => rival != null, 10));
-			Transitions.InstantTo(new TownController.BattleStartState(new BattleTargetModel(500, (IProfile)rival,
+			Transitions.InstantTo(new TownController.BattleStartState(new BattleTargetModel(500, Rival(),
 				new System.Collections.Generic.Dictionary<string, int> { { "trooper2", 4 } }, new System.Collections.Generic.Dictionary<string, int> { { "trooper2", 2 } }, "default", "alpha")));
 			var start = scene.battle.battleStart;
 			Assert.True(EngineLoop.RunUntil(() => start.gameObject.activeInHierarchy, 10));
@@ -459,7 +508,7 @@ namespace Program.Tests
 
 				defense.positions[0].OnClick();
 				var page = Page<BattleDefenseUnitPage>();
-				Assert.Equal(new[] { "trooper2", "support2", "assault2", "sniper", "response" }, Offered(page).Intersect(Models.con.defenseUnits.Select(u => u.type)));
+				Assert.Equal(new[] { "trooper2", "support2", "assault2", "sniper", "response" }, Offered(page));
 				Assert.Equal(5, page.sliderNum.maxValue);
 				Place(page, "trooper2", 3);
 				Assert.False(defense.saveStateImage.activeSelf);
@@ -477,7 +526,7 @@ namespace Program.Tests
 			}
 			finally
 			{
-				Server.Edit("town", town =>
+				EditTown(town =>
 				{
 					town["units"]["trooper2"] = 5;
 					town["units"]["gunner"] = 3;
@@ -503,7 +552,7 @@ namespace Program.Tests
 		[Fact]
 		public void TheTownShowsBuildingLevelsAndTheUpgradeCountdown()
 		{
-			Server.Edit("town", town =>
+			EditTown(town =>
 			{
 				town["buildings"]["factory"]["level"] = 0;
 				town["next"] = System.Text.Json.Nodes.JsonNode.Parse("{\"5\": {\"nextID\": 5, \"clazz\": \"building\", \"type\": \"main\", \"num\": 1, \"total\": 1, \"completed\": 0, \"dtStart\": \""
@@ -520,12 +569,24 @@ namespace Program.Tests
 			}
 			finally
 			{
-				Server.Edit("town", town =>
+				EditTown(town =>
 				{
 					town["buildings"]["factory"]["level"] = 1;
 					town["next"] = new System.Text.Json.Nodes.JsonObject();
 				});
 			}
+		}
+
+		[Fact]
+		public void AVisitedTownMutesTheSoundsOfTheLayerItHides()
+		{
+			var scene = Start();
+			var sound = scene.town.GetComponentInChildren<MuteDuringVisitTown>().audioSouce;
+			Assert.False(sound.mute);
+			Transitions.InstantTo(new TownController.VisitState(Rival()));
+			Assert.True(EngineLoop.RunUntil(() => sound.mute, 10));
+			scene.game.ViewBackInstant();
+			Assert.True(EngineLoop.RunUntil(() => !sound.mute, 10));
 		}
 
 		[Fact]

@@ -364,5 +364,38 @@ namespace Program.Tests
 			Assert.Equal("groupHof", Sent(since, "getRanking").fields["type"]);
 			Assert.Empty(_errors);
 		}
+
+		// ==[ news ]===========================================================
+
+		[Fact]
+		public void UnreadNewsOpenWithTheirHtmlAsTextBlocksAndLinkedImages()
+		{
+			SetModel("user", user => user["numUnreadNews"] = 1);
+			SetResult("getNews", "{\"news\":{\"title\":\"Patch\",\"dt\":\"2024-01-01T00:00:00Z\",\"message\":"
+				+ "\"<p>New <strong>units</strong> &amp; <span style=\\\"color: #f00;\\\">maps</span></p><a href=\\\"http://127.0.0.1:1/shop\\\"><img src=\\\"http://127.0.0.1:1/a.png\\\" width=\\\"80\\\"></a><ol><li>one</li><li>two</li></ol>\"}}");
+			NewsPage page = null;
+			Start(content =>
+			{
+				page = Page<NewsPage>(content, "news");
+				page.contentContainer.SetActive(true);
+				// The block and image are prefabs: active, outside the scene.
+				page.textElement = Add<Text>(_prefabs, "Text");
+				page.imageElement = Add<NewsImage>(_prefabs, "NewsImage");
+				page.imageElement.gameObject.SetActive(true);
+			});
+
+			RunUntil(() => page._textHeadline.text == "Patch");
+			var blocks = page.contentContainer.transform.Cast<Transform>().ToList();
+			Assert.Equal(3, blocks.Count);
+			Assert.Equal("\nNew <b>units</b> & <color=#f00>maps</color>\n", blocks[0].GetComponent<Text>().text);
+			Assert.Equal("\n  1. one\n  2. two\n", blocks[2].GetComponent<Text>().text);
+			// The image (its download fails here) takes the width asked for; it opens the link's address.
+			var image = blocks[1].GetComponent<NewsImage>();
+			RunUntil(() => image.img.sprite != null);
+			Assert.Equal(80, image.GetComponent<LayoutElement>().preferredWidth);
+			image.GetComponent<Button>().onClick.Invoke();
+			Assert.Equal("http://127.0.0.1:1/shop", Application.openedUrls.Last());
+			Assert.Empty(_errors);
+		}
 	}
 }

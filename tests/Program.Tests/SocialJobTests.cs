@@ -397,5 +397,78 @@ namespace Program.Tests
 			Assert.Equal("http://127.0.0.1:1/shop", Application.openedUrls.Last());
 			Assert.Empty(_errors);
 		}
+
+		// ==[ quests ]=========================================================
+
+		/// <summary>
+		/// The player, named, through the tutorial (its popups would queue first), and the constants'
+		/// quest 1 paying coins, daily quest 2 paying achievement 7.
+		/// </summary>
+		void Player(Action<JsonObject> change = null)
+		{
+			SetModel("con", con =>
+			{
+				con["quests"] = JsonNode.Parse("{\"1\":{\"questID\":1,\"awards\":{\"1\":50}},\"2\":{\"questID\":2,\"acvID\":7,\"isDaily\":true,\"isLevel\":false}}");
+				con["achievements"] = JsonNode.Parse("{\"7\":{\"acvID\":7,\"clazz\":\"user\",\"stages\":[10,50],\"scores\":[5,10],\"coinRewards\":[2,5]}}");
+			});
+			SetModel("user", user =>
+			{
+				user["name"] = "Me";
+				user["tutorial"] = new JsonArray(typeof(App).Assembly.GetTypes().Where(t => t.Namespace == "drataVio.tutorial")
+					.Select(t => t.GetField("stepName")?.GetValue(null)).OfType<string>().Select(n => (JsonNode)n).ToArray());
+				change?.Invoke(user);
+			});
+		}
+
+		static string Quest(int id, int progress, int required, DateTime? end = null)
+		{
+			return "{\"questID\":" + id + ",\"level\":1,\"progress\":" + progress + ",\"required\":" + required
+				+ (end.HasValue ? ",\"dtEnd\":\"" + end.Value.ToString("o") + "\"" : "") + "}";
+		}
+
+		static T Shown<T>() where T : Component
+		{
+			var show = UiController.overlay.feedback.showContainer.transform;
+			return show.childCount > 0 ? show.GetChild(0).GetComponent<T>() : null;
+		}
+
+		[Fact]
+		public void QuestsListWithCountdownsAreMarkedReadAndTheirEventsShowTheirPopups()
+		{
+			Player(user =>
+			{
+				user["numUnreadQuests"] = 1;
+				user["quests"] = JsonNode.Parse("{\"1\":" + Quest(1, 3, 12) + ",\"2\":" + Quest(2, 0, 5, DateTime.UtcNow.AddSeconds(90)) + "}");
+			});
+			QuestsPage page = null;
+			Start(content =>
+			{
+				page = Page<QuestsPage>(content, "quests");
+				page.questScroller = Host.Scenes.Scroller<QuestScroller, QuestEntity>(page.gameObject);
+				Complete(page).questScroller.GetComponentInChildren<QuestEntity>(true)._progress.maxValue = 100;
+			});
+			Server.AddEvent("{\"$type\":\"questEvent\",\"quest\":" + Quest(1, 12, 12) + "}");
+			Server.AddEvent("{\"$type\":\"questDailyEvent\",\"quest\":" + Quest(2, 0, 5, DateTime.UtcNow.AddSeconds(90)) + "}");
+
+			int since = Server.Requests().Count;
+			Window.Show("quests");
+			Sent(since, "markQuestsRead");
+			var rows = new[] { "0", "1" }.Select(n => page.questScroller.transform.Find(n).GetComponent<QuestEntity>()).ToArray();
+			Assert.Equal(Models.con.quests[1].GetTitle(1), rows[0]._textTitle.text);
+			Assert.Equal(25, rows[0]._progress.value);
+			Assert.Equal("50", rows[0]._textRewardVal.text);
+			Assert.False(rows[0]._timerText.gameObject.activeSelf);
+			Assert.False(rows[1]._textRewardVal.gameObject.activeSelf);
+			var countdown = rows[1]._timerText.text;
+			Assert.StartsWith("01m", countdown);
+			RunUntil(() => rows[1]._timerText.text != countdown);
+
+			RunUntil(() => Shown<QuestFeedback>() != null);
+			Assert.Equal(Models.con.quests[1].GetTitle(1), Shown<QuestFeedback>().header.text);
+			UiController.overlay.feedback.Next();
+			EngineLoop.Frame();
+			Assert.StartsWith("01m", Shown<QuestDailyFeedback>().iconTimerText.text);
+			Assert.Empty(_errors);
+		}
 	}
 }

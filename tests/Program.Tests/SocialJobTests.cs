@@ -470,5 +470,43 @@ namespace Program.Tests
 			Assert.StartsWith("01m", Shown<QuestDailyFeedback>().iconTimerText.text);
 			Assert.Empty(_errors);
 		}
+
+		// ==[ Christmas event ]================================================
+
+		[Fact]
+		public void TheChristmasRewardIsClaimedWithAllStarsAndTheDecorationsFollowTheStars()
+		{
+			const string STARS = "{\"stars\":5,\"starsNeeded\":5}";
+			Player(user => user["xmasEvent"] = JsonNode.Parse(STARS));
+			XmasEventPage page = null;
+			SpecialEventsController special = null;
+			Start(content =>
+			{
+				page = Page<XmasEventPage>(content, "xmasEvent");
+				special = Add<SpecialEventsController>(content.transform.root.gameObject, "SpecialEvents");
+				special.gameObject.SetActive(true);
+			});
+			EngineLoop.Frame();
+			Assert.True(special.xmasContainer.activeSelf);
+			Assert.True(special.xmasRewardIndicator.activeSelf);
+
+			Window.Show("xmasEvent");
+			Assert.Equal("5 / 5", page.progressText.text);
+			Assert.True(page.claimReward.interactable);
+
+			// The server answers the claim with the reward's event and the stars taken.
+			Server.AddEvent("{\"$type\":\"xmasRewardEvent\",\"eventType\":\"xmasReward\",\"clazz\":\"ware\",\"type\":\"gold\",\"num\":500}");
+			SetModel("user", user => user["xmasEvent"] = JsonNode.Parse(STARS.Replace(":5,", ":0,")));
+			int since = Server.Requests().Count;
+			page.OnClaimRewardClick();
+			Assert.False(page.claimReward.interactable);
+			Sent(since, "claimXmasReward");
+			RunUntil(() => Shown<XmasRewardFeedback>() != null);
+			Assert.Equal(Models.i18n.Get("feedback.message.xmasReward", "reward", Models.i18n.Get("ware.gold", "num", 500).Bold()), Shown<XmasRewardFeedback>().text.text);
+			Assert.Equal("0 / 5", page.progressText.text);
+			Assert.False(page.claimReward.interactable);
+			Assert.False(special.xmasRewardIndicator.activeSelf);
+			Assert.Empty(_errors);
+		}
 	}
 }

@@ -38,8 +38,9 @@ namespace drataVio.core {
 		/// <summary>
 		/// Builds the Response from the reply with the action's binder and hands it to the action:
 		/// OnSuccess for code 0, OnError for any other code, OnJsonError when the reply doesn't
-		/// parse; OnComplete in every case. The root's values (code, message, flags, times) go
-		/// into the result.
+		/// parse; OnComplete in every case, before OnSuccess and OnError so that the button it enables
+		/// takes the state the new models give it. The root's values (code, message, flags, times)
+		/// go into the result.
 		/// </summary>
 		public void HandleResult<T>(RequestAction<T> action) where T : Result {
 			Response<T> response;
@@ -60,11 +61,11 @@ namespace drataVio.core {
 			response.result.time = time;
 			response.result.server = server;
 			response.result.client = client;
+			action.OnComplete();
 			if (code == 0)
 				action.OnSuccess(response);
 			else
 				action.OnError(response);
-			action.OnComplete();
 		}
 	}
 

@@ -508,5 +508,76 @@ namespace Program.Tests
 			Assert.False(special.xmasRewardIndicator.activeSelf);
 			Assert.Empty(_errors);
 		}
+
+		// ==[ server event popups ]============================================
+
+		[Fact]
+		public void ServerEventsQueueTheirPopupsInOrderWhichWaitForTheBattleAndTheMapsLiberation()
+		{
+			string future = "\"" + DateTime.UtcNow.AddMinutes(5).ToString("o") + "\"", rival = "{\"$type\":\"user\",\"userID\":1002,\"name\":\"Rival\",\"image\":\"" + IMAGE + "\"}";
+			var group = "\"tag\":\"RIV\",\"name\":\"Rivals\"";
+			var events = new (string type, string fields, Type popup)[]
+			{
+				("questEvent", "\"quest\":" + Quest(1, 12, 12), typeof(QuestFeedback)),
+				("questDailyEvent", "\"quest\":" + Quest(2, 0, 5, DateTime.UtcNow.AddHours(1)), typeof(QuestDailyFeedback)),
+				("achievementEvent", "\"achievement\":{\"acvID\":7,\"stage\":1}", typeof(AchievementFeedback)),
+				("rankUpEvent", "\"newRank\":2", typeof(RankUpFeedback)),
+				("battleStartEvent", "\"battleStart\":{\"battleID\":3,\"dtEnd\":" + future + "}", typeof(UnderAttackFeedback)),
+				("battleStartEvent", "\"battleStart\":{\"battleID\":2,\"dtEnd\":\"2024-01-01T00:00:00Z\"}", null),
+				("hasBeenAttackedEvent", "\"x\":0", typeof(MessageFeedback)),
+				("groupJoinedEvent", group, typeof(MessageFeedback)),
+				("deleteGroupEvent", group, typeof(MessageFeedback)),
+				("dismissedFromGroupEvent", group, typeof(MessageFeedback)),
+				("groupRankChangedEvent", "\"changeType\":\"promote\"", typeof(MessageFeedback)),
+				("transportPatrolEvent", "\"wareType\":\"gold\",\"amount\":10", typeof(PatrolFeedback)),
+				("transportRazziaEvent", "\"wareType\":\"oil\",\"amount\":20", typeof(RazziaFeedback)),
+				("unlockUnitEvent", "\"unitType\":\"trooper\"", typeof(UnlockUnitFeedback)),
+				("xmasStarsEvent", "\"stars\":3,\"needed\":5", typeof(XmasStarFeedback)),
+				("xmasRewardEvent", "\"eventType\":\"xmasReward\",\"clazz\":\"ware\",\"type\":\"gold\",\"num\":5", typeof(XmasRewardFeedback)),
+				("userHofEvent", "\"place\":2,\"coins\":300,\"messageID\":\"hof.user\"", typeof(UserHofFeedback)),
+				("groupHofEvent", "\"place\":5,\"coins\":100,\"messageID\":\"hof.group\"", typeof(GroupHofFeedback)),
+				("happeningStartEvent", "\"type\":\"battle\",\"dtEnd\":" + future, typeof(HappeningStartFeedback)),
+				("happeningEndEvent", "\"type\":\"battle\",\"winner\":" + rival + ",\"winnerScore\":9", typeof(HappeningEndFeedback)),
+				("happeningWinEvent", "\"type\":\"battle\",\"pos\":3,\"coins\":50,\"score\":7", typeof(HappeningWinFeedback)),
+				("durationItemExpiredEvent", "\"type\":\"shield\",\"dtEnd\":" + future, typeof(DurationItemExpiredFeedback)),
+				("soldDecorationWareEvent", "\"buyer\":" + rival + ",\"wareType\":\"tree\"", typeof(SoldDecorationWareFeedback)),
+				("challengeRankUpEvent", "\"newRank\":12", typeof(ChallengeRankUpFeedback)),
+				("unlockChallengeEvent", "\"changeType\":\"unlock\"", typeof(UnlockChallengeFeedback)),
+				("clearMapEvent", "\"townMapStats\":{\"iteration\":1,\"ops\":4,\"rewards\":{}}", null),
+			};
+			Player();
+			SetModel("all", all => all["happening"] = JsonNode.Parse("{\"id\":1,\"type\":\"battle\",\"status\":\"cooldown\",\"dtEnd\":" + future + "}"));
+			Start(content =>
+			{
+				var liberation = UiController.overlay.sectorLiberation = Add<SectorLiberation>(UiController.overlay.fullscreenWindow.gameObject, "sectorLiberation");
+				liberation.tag = "sectorLiberation";
+				liberation.rewards = new LiberationRewardItem[0];
+			});
+			var feedback = UiController.overlay.feedback;
+			var battle = Controllers.battle.townBattle.battlePlay.gameObject;
+			battle.SetActive(true);
+
+			foreach (var e in events)
+				Server.AddEvent("{\"$type\":\"" + e.type + "\"," + e.fields + "}");
+			new drataVio.core.actions.Refresh().Run();
+			var popups = events.Where(e => e.popup != null).Select(e => e.popup).ToList();
+			RunUntil(() => feedback.queueContainer.transform.childCount == popups.Count);
+			Assert.Equal(0, feedback.showContainer.transform.childCount);
+			Assert.False(UiController.overlay.fullscreenWindow.IsVisible());
+
+			// The battle over, the liberated map comes first, then the popups as they came.
+			battle.SetActive(false);
+			feedback.Continue();
+			Assert.Equal("sectorLiberation", UiController.overlay.fullscreenWindow.activeTag);
+			var shown = new List<Type>();
+			for (feedback.Next(); feedback.gameObject.activeSelf; feedback.Next())
+			{
+				EngineLoop.Frame();
+				shown.Add(feedback.showContainer.transform.GetChild(0).GetComponents<Component>().Last().GetType());
+			}
+			Assert.Equal(popups, shown);
+			Assert.Equal(string.Empty, UiController.overlay.fullscreenWindow.activeTag);
+			Assert.Empty(_errors);
+		}
 	}
 }

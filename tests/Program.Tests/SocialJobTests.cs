@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
+using drataVio;
 using drataVio.models;
+using drataVio.models.profiles;
 using GameServer;
 using prefabs;
+using prefabs.profile;
 using scene;
 using scene.ui;
 using UnityEngine;
@@ -61,26 +64,33 @@ namespace Program.Tests
 					field.SetValue(resources, Enumerable.Range(0, 6).Select(i => new Sprite { name = i.ToString() }).ToArray());
 				resources.transform.SetParent(null);
 				resources.gameObject.SetActive(true);
-				Prefabs(UiController.overlay.feedback);
+				Complete(UiController.overlay.feedback);
 				pages?.Invoke(UiController.content.window.content);
 			});
 			Debug.logged += OnLogged;
 		}
 
 		/// <summary>
-		/// The unset prefab fields of its components and their children's get prefabs, built as
-		/// the host builds its objects.
+		/// Its components' and their children's unset links, past the host's few levels: a prefab
+		/// field gets a prefab, any other object field a child, built as the host builds them.
 		/// </summary>
-		static T Prefabs<T>(T component) where T : Component
+		static T Complete<T>(T component) where T : Component
 		{
 			foreach (var c in component.GetComponentsInChildren<Component>(true))
-				foreach (var field in c.GetType().GetFields().Where(f => f.Name.EndsWith("Prefab") && f.GetValue(c) == null))
-					field.SetValue(c, field.FieldType == typeof(GameObject) ? Host.Scenes.Add<Transform>(_prefabs, field.Name).gameObject
-						: (object)Prefabs(Add(field.FieldType, _prefabs, field.Name)));
+				foreach (var field in c.GetType().GetFields().Where(f => f.GetValue(c) == null && !f.FieldType.IsAbstract
+					&& (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
+				{
+					bool prefab = field.Name.EndsWith("Prefab");
+					var added = Add(field.FieldType == typeof(GameObject) ? typeof(Transform) : field.FieldType, prefab ? _prefabs : c.gameObject, field.Name);
+					field.SetValue(c, field.FieldType == typeof(GameObject) ? added.gameObject : (object)(prefab ? Complete(added) : added));
+				}
 			return component;
 		}
 
-		/// <summary>A child object built while hidden (its Awake after its links are set).</summary>
+		/// <summary>
+		/// A child built hidden, so that its Awake comes after its links; as the host keeps them,
+		/// objects and the program's components stay hidden.
+		/// </summary>
 		static T Add<T>(GameObject parent, string name) where T : Component
 		{
 			return (T)Add(typeof(T), parent, name);
@@ -91,13 +101,14 @@ namespace Program.Tests
 			var component = (Component)typeof(Host.Scenes).GetMethod("Add").MakeGenericMethod(type).Invoke(null, new object[] { _prefabs, name });
 			component.gameObject.SetActive(false);
 			component.transform.SetParent(parent.transform, false);
+			component.gameObject.SetActive(type != typeof(Transform) && type.Assembly != typeof(App).Assembly);
 			return component;
 		}
 
 		/// <summary>A hidden window page tagged as Window.Show finds it.</summary>
 		static T Page<T>(GameObject content, string tag) where T : Component
 		{
-			var page = Prefabs(Add<T>(content, tag));
+			var page = Complete(Add<T>(content, tag));
 			page.tag = tag;
 			return page;
 		}
@@ -148,7 +159,7 @@ namespace Program.Tests
 				page = Page<FriendlistPage>(content, "friends");
 				page.friendlistScroller = Host.Scenes.Scroller<FriendlistScroller, FriendlistRowEntity>(page.gameObject);
 				var row = page.friendlistScroller.GetComponent<InfiniteScroll>().itemBase.GetComponent<FriendlistRowEntity>();
-				row.friendlistItems = Enumerable.Range(0, 5).Select(i => Prefabs(Add<FriendlistItem>(row.gameObject, "Item" + i))).ToArray();
+				row.friendlistItems = Enumerable.Range(0, 5).Select(i => Complete(Add<FriendlistItem>(row.gameObject, "Item" + i))).ToArray();
 			});
 
 			Window.Show("friends");
@@ -178,7 +189,7 @@ namespace Program.Tests
 			{
 				page = Page<PlayerSearchPage>(content, "playerSearch");
 				page.playerSearchScroller = Host.Scenes.Scroller<PlayerSearchScroller, PlayerSearchResultEntry>(page.gameObject);
-				Prefabs(page);
+				Complete(page);
 			});
 			Window.Show("playerSearch");
 			Assert.True(page.noData.activeSelf);
@@ -218,6 +229,354 @@ namespace Program.Tests
 			RunUntil(() => !page.loadingHint.activeSelf);
 			Assert.True(page.noData.activeSelf);
 			Assert.False(page.playerSearchScroller.gameObject.activeSelf);
+			Assert.Empty(_errors);
+		}
+
+		// ==[ another player's profile ]=======================================
+
+		[Fact]
+		public void TheProfileSavesTheOwnNameAndOfAnotherPlayerSendsMailOpensTheGroupAndVisitsTheTown()
+		{
+			SetModel("user", user => user["name"] = "Me");
+			SetResult("getUser", "{\"user\":{\"$type\":\"userProfile\",\"userID\":1002,\"name\":\"Rival\",\"image\":\"" + IMAGE + "\",\"rank\":1,"
+				+ "\"group\":{\"$type\":\"group\",\"groupID\":5,\"name\":\"Rivals\",\"tag\":\"RIV\",\"image\":\"1.1.1\"},\"groupRank\":1,"
+				+ "\"latestAchievements\":[],\"friendStatus\":\"none\",\"iteration\":2,\"townDecorations\":[],\"townVisits\":{},\"builtBuildings\":[\"main\"]}}");
+			ProfilePagesController window = null;
+			GroupPagesController group = null;
+			Scenes.StartApp(() =>
+			{
+				var scene = new GameScene();
+				_prefabs = scene.prefabs;
+				var fullscreen = scene.root.GetComponentInChildren<FullscreenWindowController>(true).gameObject;
+				window = Page<ProfilePagesController>(fullscreen, "profile");
+				window.medalsPage.medalPrefab.gameObject.AddComponent<CanvasGroup>();
+				group = Page<GroupPagesController>(fullscreen, "group");
+				scene.Build();
+			});
+			Debug.logged += OnLogged;
+			var page = window.profilePage;
+
+			UserHelpers.DisplayProfile(Models.user.userID);
+			Assert.Equal("profile", UiController.overlay.fullscreenWindow.activeTag);
+			page.ShowNameEditor();
+			page.usernameInput.text = " Neo ";
+			int since = Server.Requests().Count;
+			page.SaveUsername();
+			RunUntil(() => page.usernameText.text == "Neo");
+			Assert.Contains(Server.Requests().Skip(since), r => r.action == "modifyUser" && r.fields["field"] == "name" && r.fields["value"] == "Neo");
+			page.ShowMedals();
+			Assert.True(window.medalsPage.gameObject.activeSelf);
+
+			UserHelpers.DisplayProfile(1002);
+			RunUntil(() => page.usernameText.text == "Rival" && page.gameObject.activeSelf);
+			Assert.Equal("[RIV] Rivals", page.groupName.text);
+			page.ShowSendMailBox();
+			page.sendMailInput.text = "Hi";
+			page.SendMail();
+			Assert.Equal("[{\"id\":1002,\"type\":\"user\"}]", Sent(since, "sendMessage").fields["recipients"]);
+			RunUntil(() => !page.sendMailBox.activeSelf);
+
+			page.SwitchToGroup();
+			Assert.Equal("5", Sent(since, "getGroup").fields["groupID"]);
+			RunUntil(() => UiController.overlay.fullscreenWindow.activeTag == "group");
+
+			UserHelpers.DisplayProfile(1002);
+			RunUntil(() => UiController.overlay.fullscreenWindow.activeTag == "profile");
+			page.ShowTown();
+			RunUntil(() => Controllers.town.GetOwner()?.userID == 1002);
+			Assert.Equal(string.Empty, UiController.overlay.fullscreenWindow.activeTag);
+			// Back in the own town, the visited player's profile opens again.
+			GameController.instance.ViewBackInstant();
+			RunUntil(() => UiController.overlay.fullscreenWindow.activeTag == "profile");
+			Assert.Empty(_errors);
+		}
+
+		// ==[ rankings and hall of fame ]======================================
+
+		static RankingEntry Entry(GameObject parent, string name)
+		{
+			var entry = Complete(Add<RankingEntry>(parent, name));
+			entry._positionSprites = Enumerable.Range(1, 4).Select(i => new Sprite { name = "position" + i }).ToArray();
+			return entry;
+		}
+
+		static T Ranking<T>(GameObject content, string tag, Action<T> set) where T : Component
+		{
+			var page = Page<T>(content, tag);
+			var scroller = Host.Scenes.Scroller<RankingScroller, RankingEntry>(page.gameObject);
+			scroller.GetComponent<InfiniteScroll>().itemBase.GetComponent<RankingEntry>()._positionSprites = Entry(page.gameObject, "Sprites")._positionSprites;
+			page.GetType().GetField("rankingScroller").SetValue(page, scroller);
+			set(page);
+			return Complete(page);
+		}
+
+		[Fact]
+		public void RankingsLoadTheirTypeAndRangeAndTheHallOfFameTheMonthPickedInItsList()
+		{
+			const string RANK = "{\"$type\":\"userRank\",\"userID\":1002,\"name\":\"Rival\",\"image\":\"" + IMAGE + "\",\"rank\":1,\"position\":1,\"score\":900}";
+			SetResult("getRanking", "{\"ranking\":[" + RANK + "],\"player\":" + RANK.Replace("1002", "1001").Replace("position\":1", "position\":7") + ",\"leaders\":[" + RANK + "],"
+				+ "\"yearMonthIndex\":0,\"yearMonth\":[\"2024-02\",\"2024-01\"]}");
+			RankingsPage rankings = null;
+			HofPage hof = null, groupHof = null;
+			Start(content =>
+			{
+				rankings = Ranking<RankingsPage>(content, "rankings", p => { p.rankingType = "battle"; p._myRank = Entry(p.gameObject, "MyRank"); });
+				foreach (var type in new[] { "hof", "groupHof" })
+				{
+					var page = Ranking<HofPage>(content, type, p =>
+					{
+						p.rankingType = type;
+						p.myRank = Entry(p.gameObject, "MyRank");
+						p.myRankToggle = Entry(p.gameObject, "MyRankToggle");
+						p.leaders = Enumerable.Range(0, 3).Select(i => Add<HofLeader>(p.gameObject, "Leader" + i)).ToArray();
+						Host.Scenes.Add<Text>(p._ddlMonth.optionPrefab.gameObject, "Label");
+						p._ddlMonth.gameObject.SetActive(true);
+					});
+					if (type == "hof") hof = page; else groupHof = page;
+				}
+			});
+
+			int since = Server.Requests().Count;
+			Window.Show("rankings");
+			var request = Sent(since, "getRanking").fields;
+			Assert.Equal(new[] { "battle", "0", "0" }, new[] { request["type"], request["showPlayerRange"], request["yearMonthIndex"] });
+			RunUntil(() => !rankings.loadingHint.activeSelf);
+			var row = rankings.rankingScroller.transform.Find("0").GetComponent<RankingEntry>();
+			Assert.Equal(new[] { "1", "Rival" }, new[] { row._textPosition.text, row._textTop.text });
+			Assert.Equal("7", rankings._myRank.GetComponent<RankingEntry>()._textPosition.text);
+			since = Server.Requests().Count;
+			rankings.ToggleMyRange();
+			Assert.True(rankings.highlighter.activeSelf);
+			Assert.Equal("1", Sent(since, "getRanking").fields["showPlayerRange"]);
+
+			since = Server.Requests().Count;
+			Window.Show("hof");
+			Assert.Equal("hof", Sent(since, "getRanking").fields["type"]);
+			RunUntil(() => hof.leaders[0].textTop.text == "Rival");
+			Assert.False(hof.leaders[1].gameObject.activeSelf);
+			since = Server.Requests().Count;
+			hof._ddlMonth.optionContainer.GetChild(1).GetComponent<Button>().onClick.Invoke();
+			Assert.Equal("1", Sent(since, "getRanking").fields["yearMonthIndex"]);
+			RunUntil(() => !hof.loadingHint.activeSelf);
+
+			since = Server.Requests().Count;
+			Window.Show("groupHof");
+			Assert.Equal("groupHof", Sent(since, "getRanking").fields["type"]);
+			Assert.Empty(_errors);
+		}
+
+		// ==[ news ]===========================================================
+
+		[Fact]
+		public void UnreadNewsOpenWithTheirHtmlAsTextBlocksAndLinkedImages()
+		{
+			SetModel("user", user => user["numUnreadNews"] = 1);
+			SetResult("getNews", "{\"news\":{\"title\":\"Patch\",\"dt\":\"2024-01-01T00:00:00Z\",\"message\":"
+				+ "\"<p>New <strong>units</strong> &amp; <span style=\\\"color: #f00;\\\">maps</span></p><a href=\\\"http://127.0.0.1:1/shop\\\"><img src=\\\"http://127.0.0.1:1/a.png\\\" width=\\\"80\\\"></a><ol><li>one</li><li>two</li></ol>\"}}");
+			NewsPage page = null;
+			Start(content =>
+			{
+				page = Page<NewsPage>(content, "news");
+				page.contentContainer.SetActive(true);
+				// The block and image are prefabs: active, outside the scene.
+				page.textElement = Add<Text>(_prefabs, "Text");
+				page.imageElement = Add<NewsImage>(_prefabs, "NewsImage");
+				page.imageElement.gameObject.SetActive(true);
+			});
+
+			RunUntil(() => page._textHeadline.text == "Patch");
+			var blocks = page.contentContainer.transform.Cast<Transform>().ToList();
+			Assert.Equal(3, blocks.Count);
+			Assert.Equal("\nNew <b>units</b> & <color=#f00>maps</color>\n", blocks[0].GetComponent<Text>().text);
+			Assert.Equal("\n  1. one\n  2. two\n", blocks[2].GetComponent<Text>().text);
+			// The image (its download fails here) takes the width asked for; it opens the link's address.
+			var image = blocks[1].GetComponent<NewsImage>();
+			RunUntil(() => image.img.sprite != null);
+			Assert.Equal(80, image.GetComponent<LayoutElement>().preferredWidth);
+			image.GetComponent<Button>().onClick.Invoke();
+			Assert.Equal("http://127.0.0.1:1/shop", Application.openedUrls.Last());
+			Assert.Empty(_errors);
+		}
+
+		// ==[ quests ]=========================================================
+
+		/// <summary>
+		/// The player, named, through the tutorial (its popups would queue first), and the constants'
+		/// quest 1 paying coins, daily quest 2 paying achievement 7.
+		/// </summary>
+		void Player(Action<JsonObject> change = null)
+		{
+			SetModel("con", con =>
+			{
+				con["quests"] = JsonNode.Parse("{\"1\":{\"questID\":1,\"awards\":{\"1\":50}},\"2\":{\"questID\":2,\"acvID\":7,\"isDaily\":true,\"isLevel\":false}}");
+				con["achievements"] = JsonNode.Parse("{\"7\":{\"acvID\":7,\"clazz\":\"user\",\"stages\":[10,50],\"scores\":[5,10],\"coinRewards\":[2,5]}}");
+			});
+			SetModel("user", user =>
+			{
+				user["name"] = "Me";
+				user["tutorial"] = new JsonArray(typeof(App).Assembly.GetTypes().Where(t => t.Namespace == "drataVio.tutorial")
+					.Select(t => t.GetField("stepName")?.GetValue(null)).OfType<string>().Select(n => (JsonNode)n).ToArray());
+				change?.Invoke(user);
+			});
+		}
+
+		static string Quest(int id, int progress, int required, DateTime? end = null)
+		{
+			return "{\"questID\":" + id + ",\"level\":1,\"progress\":" + progress + ",\"required\":" + required
+				+ (end.HasValue ? ",\"dtEnd\":\"" + end.Value.ToString("o") + "\"" : "") + "}";
+		}
+
+		static T Shown<T>() where T : Component
+		{
+			var show = UiController.overlay.feedback.showContainer.transform;
+			return show.childCount > 0 ? show.GetChild(0).GetComponent<T>() : null;
+		}
+
+		[Fact]
+		public void QuestsListWithCountdownsAreMarkedReadAndTheirEventsShowTheirPopups()
+		{
+			Player(user =>
+			{
+				user["numUnreadQuests"] = 1;
+				user["quests"] = JsonNode.Parse("{\"1\":" + Quest(1, 3, 12) + ",\"2\":" + Quest(2, 0, 5, DateTime.UtcNow.AddSeconds(90)) + "}");
+			});
+			QuestsPage page = null;
+			Start(content =>
+			{
+				page = Page<QuestsPage>(content, "quests");
+				page.questScroller = Host.Scenes.Scroller<QuestScroller, QuestEntity>(page.gameObject);
+				Complete(page).questScroller.GetComponentInChildren<QuestEntity>(true)._progress.maxValue = 100;
+			});
+			Server.AddEvent("{\"$type\":\"questEvent\",\"quest\":" + Quest(1, 12, 12) + "}");
+			Server.AddEvent("{\"$type\":\"questDailyEvent\",\"quest\":" + Quest(2, 0, 5, DateTime.UtcNow.AddSeconds(90)) + "}");
+
+			int since = Server.Requests().Count;
+			Window.Show("quests");
+			Sent(since, "markQuestsRead");
+			var rows = new[] { "0", "1" }.Select(n => page.questScroller.transform.Find(n).GetComponent<QuestEntity>()).ToArray();
+			Assert.Equal(Models.con.quests[1].GetTitle(1), rows[0]._textTitle.text);
+			Assert.Equal(25, rows[0]._progress.value);
+			Assert.Equal("50", rows[0]._textRewardVal.text);
+			Assert.False(rows[0]._timerText.gameObject.activeSelf);
+			Assert.False(rows[1]._textRewardVal.gameObject.activeSelf);
+			var countdown = rows[1]._timerText.text;
+			Assert.StartsWith("01m", countdown);
+			RunUntil(() => rows[1]._timerText.text != countdown);
+
+			RunUntil(() => Shown<QuestFeedback>() != null);
+			Assert.Equal(Models.con.quests[1].GetTitle(1), Shown<QuestFeedback>().header.text);
+			UiController.overlay.feedback.Next();
+			EngineLoop.Frame();
+			Assert.StartsWith("01m", Shown<QuestDailyFeedback>().iconTimerText.text);
+			Assert.Empty(_errors);
+		}
+
+		// ==[ Christmas event ]================================================
+
+		[Fact]
+		public void TheChristmasRewardIsClaimedWithAllStarsAndTheDecorationsFollowTheStars()
+		{
+			const string STARS = "{\"stars\":5,\"starsNeeded\":5}";
+			Player(user => user["xmasEvent"] = JsonNode.Parse(STARS));
+			XmasEventPage page = null;
+			SpecialEventsController special = null;
+			Start(content =>
+			{
+				page = Page<XmasEventPage>(content, "xmasEvent");
+				special = Add<SpecialEventsController>(content.transform.root.gameObject, "SpecialEvents");
+				special.gameObject.SetActive(true);
+			});
+			EngineLoop.Frame();
+			Assert.True(special.xmasContainer.activeSelf);
+			Assert.True(special.xmasRewardIndicator.activeSelf);
+
+			Window.Show("xmasEvent");
+			Assert.Equal("5 / 5", page.progressText.text);
+			Assert.True(page.claimReward.interactable);
+
+			// The server answers the claim with the reward's event and the stars taken.
+			Server.AddEvent("{\"$type\":\"xmasRewardEvent\",\"eventType\":\"xmasReward\",\"clazz\":\"ware\",\"type\":\"gold\",\"num\":500}");
+			SetModel("user", user => user["xmasEvent"] = JsonNode.Parse(STARS.Replace(":5,", ":0,")));
+			int since = Server.Requests().Count;
+			page.OnClaimRewardClick();
+			Assert.False(page.claimReward.interactable);
+			Sent(since, "claimXmasReward");
+			RunUntil(() => Shown<XmasRewardFeedback>() != null);
+			Assert.Equal(Models.i18n.Get("feedback.message.xmasReward", "reward", Models.i18n.Get("ware.gold", "num", 500).Bold()), Shown<XmasRewardFeedback>().text.text);
+			Assert.Equal("0 / 5", page.progressText.text);
+			Assert.False(page.claimReward.interactable);
+			Assert.False(special.xmasRewardIndicator.activeSelf);
+			Assert.Empty(_errors);
+		}
+
+		// ==[ server event popups ]============================================
+
+		[Fact]
+		public void ServerEventsQueueTheirPopupsInOrderWhichWaitForTheBattleAndTheMapsLiberation()
+		{
+			string future = "\"" + DateTime.UtcNow.AddMinutes(5).ToString("o") + "\"", rival = "{\"$type\":\"user\",\"userID\":1002,\"name\":\"Rival\",\"image\":\"" + IMAGE + "\"}";
+			var group = "\"tag\":\"RIV\",\"name\":\"Rivals\"";
+			var events = new (string type, string fields, Type popup)[]
+			{
+				("questEvent", "\"quest\":" + Quest(1, 12, 12), typeof(QuestFeedback)),
+				("questDailyEvent", "\"quest\":" + Quest(2, 0, 5, DateTime.UtcNow.AddHours(1)), typeof(QuestDailyFeedback)),
+				("achievementEvent", "\"achievement\":{\"acvID\":7,\"stage\":1}", typeof(AchievementFeedback)),
+				("rankUpEvent", "\"newRank\":2", typeof(RankUpFeedback)),
+				("battleStartEvent", "\"battleStart\":{\"battleID\":3,\"dtEnd\":" + future + "}", typeof(UnderAttackFeedback)),
+				("battleStartEvent", "\"battleStart\":{\"battleID\":2,\"dtEnd\":\"2024-01-01T00:00:00Z\"}", null),
+				("hasBeenAttackedEvent", "\"x\":0", typeof(MessageFeedback)),
+				("groupJoinedEvent", group, typeof(MessageFeedback)),
+				("deleteGroupEvent", group, typeof(MessageFeedback)),
+				("dismissedFromGroupEvent", group, typeof(MessageFeedback)),
+				("groupRankChangedEvent", "\"changeType\":\"promote\"", typeof(MessageFeedback)),
+				("transportPatrolEvent", "\"wareType\":\"gold\",\"amount\":10", typeof(PatrolFeedback)),
+				("transportRazziaEvent", "\"wareType\":\"oil\",\"amount\":20", typeof(RazziaFeedback)),
+				("unlockUnitEvent", "\"unitType\":\"trooper\"", typeof(UnlockUnitFeedback)),
+				("xmasStarsEvent", "\"stars\":3,\"needed\":5", typeof(XmasStarFeedback)),
+				("xmasRewardEvent", "\"eventType\":\"xmasReward\",\"clazz\":\"ware\",\"type\":\"gold\",\"num\":5", typeof(XmasRewardFeedback)),
+				("userHofEvent", "\"place\":2,\"coins\":300,\"messageID\":\"hof.user\"", typeof(UserHofFeedback)),
+				("groupHofEvent", "\"place\":5,\"coins\":100,\"messageID\":\"hof.group\"", typeof(GroupHofFeedback)),
+				("happeningStartEvent", "\"type\":\"battle\",\"dtEnd\":" + future, typeof(HappeningStartFeedback)),
+				("happeningEndEvent", "\"type\":\"battle\",\"winner\":" + rival + ",\"winnerScore\":9", typeof(HappeningEndFeedback)),
+				("happeningWinEvent", "\"type\":\"battle\",\"pos\":3,\"coins\":50,\"score\":7", typeof(HappeningWinFeedback)),
+				("durationItemExpiredEvent", "\"type\":\"shield\",\"dtEnd\":" + future, typeof(DurationItemExpiredFeedback)),
+				("soldDecorationWareEvent", "\"buyer\":" + rival + ",\"wareType\":\"tree\"", typeof(SoldDecorationWareFeedback)),
+				("challengeRankUpEvent", "\"newRank\":12", typeof(ChallengeRankUpFeedback)),
+				("unlockChallengeEvent", "\"changeType\":\"unlock\"", typeof(UnlockChallengeFeedback)),
+				("clearMapEvent", "\"townMapStats\":{\"iteration\":1,\"ops\":4,\"rewards\":{}}", null),
+			};
+			Player();
+			SetModel("all", all => all["happening"] = JsonNode.Parse("{\"id\":1,\"type\":\"battle\",\"status\":\"cooldown\",\"dtEnd\":" + future + "}"));
+			Start(content =>
+			{
+				var liberation = UiController.overlay.sectorLiberation = Add<SectorLiberation>(UiController.overlay.fullscreenWindow.gameObject, "sectorLiberation");
+				liberation.tag = "sectorLiberation";
+				liberation.rewards = new LiberationRewardItem[0];
+			});
+			var feedback = UiController.overlay.feedback;
+			var battle = Controllers.battle.townBattle.battlePlay.gameObject;
+			battle.SetActive(true);
+
+			foreach (var e in events)
+				Server.AddEvent("{\"$type\":\"" + e.type + "\"," + e.fields + "}");
+			new drataVio.core.actions.Refresh().Run();
+			var popups = events.Where(e => e.popup != null).Select(e => e.popup).ToList();
+			RunUntil(() => feedback.queueContainer.transform.childCount == popups.Count);
+			Assert.Equal(0, feedback.showContainer.transform.childCount);
+			Assert.False(UiController.overlay.fullscreenWindow.IsVisible());
+
+			// The battle over, the liberated map comes first, then the popups as they came.
+			battle.SetActive(false);
+			feedback.Continue();
+			Assert.Equal("sectorLiberation", UiController.overlay.fullscreenWindow.activeTag);
+			var shown = new List<Type>();
+			for (feedback.Next(); feedback.gameObject.activeSelf; feedback.Next())
+			{
+				EngineLoop.Frame();
+				shown.Add(feedback.showContainer.transform.GetChild(0).GetComponents<Component>().Last().GetType());
+			}
+			Assert.Equal(popups, shown);
+			Assert.Equal(string.Empty, UiController.overlay.fullscreenWindow.activeTag);
 			Assert.Empty(_errors);
 		}
 	}

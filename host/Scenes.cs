@@ -50,7 +50,7 @@ namespace Host {
 		}
 
 		/// <summary>A scroll view whose content is the scroller, with rows copied from one of TRow.</summary>
-		static TScroller Scroller<TScroller, TRow>(GameObject parent) where TScroller : Component where TRow : Component {
+		public static TScroller Scroller<TScroller, TRow>(GameObject parent) where TScroller : Component where TRow : Component {
 			var scroller = Add<TScroller>(Add<ScrollRect>(parent, "Scroll View").gameObject, "Content");
 			scroller.GetComponent<InfiniteScroll>().itemBase = Add<TRow>(scroller.gameObject, "Row").GetComponent<RectTransform>();
 			return scroller;

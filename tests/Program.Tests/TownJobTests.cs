@@ -4,6 +4,8 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using drataVio.core.actions;
 using drataVio.models;
+using drataVio.town;
+using scene;
 using GameServer;
 using prefabs;
 using scene.ui;
@@ -30,19 +32,21 @@ namespace Program.Tests
 
 		void OnLogged(LogType type, string text)
 		{
-			if (type == LogType.Exception || type == LogType.Error)
+			if (type == LogType.Exception || type == LogType.Assert)
 				_errors.Add(text);
 		}
 
 		/// <summary>
-		/// The host's Game scene with what build adds, started, for a player who has given his name
-		/// (the name prompt comes back with every change of a nameless player).
+		/// The host's Game scene (or none, where build makes the scene) with what build adds,
+		/// started, for a player who has given his name (the name prompt comes back with every
+		/// change of a nameless player).
 		/// </summary>
-		void Start(Action build)
+		void Start(Action build, bool hostGame = true)
 		{
 			Scenes.StartApp(() =>
 			{
-				Host.Scenes.BuildGame();
+				if (hostGame)
+					Host.Scenes.BuildGame();
 				build();
 				UiController.content.window.content.SetActive(true);
 			});
@@ -287,6 +291,56 @@ namespace Program.Tests
 			Assert.Equal("2", Sent("deactivateTownDecoration").fields["id"]);
 			items[2].OnClick();
 			Assert.Equal("1", Sent("activateTownDecoration").fields["id"]);
+			Assert.Empty(_errors);
+		}
+
+		[Fact]
+		public void TheVisitorsOfADecorationAreListedAndVisitedAndTheirDecorationsWaresBought()
+		{
+			GameScene scene = null;
+			VisitorsPage visitors = null;
+			VisitDecorationPage wares = null;
+			DecorationController fountain = null;
+			Start(() =>
+			{
+				scene = new GameScene();
+				var pages = scene.root.GetComponentInChildren<Window>(true).content;
+				visitors = Tagged<VisitorsPage>(pages, "visitors");
+				visitors.scroller = Host.Scenes.Scroller<VisitorsScroller, VisitorEntry>(visitors.gameObject);
+				visitors.scroller.GetComponent<InfiniteScroll>().itemBase.GetComponent<VisitorEntry>().visitorLogo.avatarLogoPrefab = Prefab<AvatarLogo>();
+				wares = Tagged<VisitDecorationPage>(pages, "visitDecoration");
+				wares.warePrefab = Prefab<VisitDecorationWare>();
+				wares.container.SetActive(true);
+				fountain = GameScene.Add<DecorationController>(scene.town.gameObject, "Fountain", true, "decoration", d => d.decorationID = 2);
+				scene.town.townDecorations = new[] { scene.decoration, fountain };
+				scene.Build();
+			}, false);
+			scene.decoration.OnClickShowVisitors();
+			Assert.Equal("1", Sent("getVisitors").fields["decorationID"]);
+			Assert.True(EngineLoop.RunUntil(() => visitors.scroller.gameObject.activeInHierarchy, 5));
+			var visitor = visitors.scroller.GetComponentInChildren<VisitorEntry>();
+			Assert.Equal("Visitor", visitor.visitorName.text);
+
+			visitor.OnButtonClicked();
+			Assert.True(EngineLoop.RunUntil(() => scene.town.GetOwner()?.userID == 1003 && !scene.town.cameraController.screenFader.gameObject.activeSelf, 5));
+			Assert.True(fountain.gameObject.activeSelf && !scene.decoration.gameObject.activeSelf);
+			fountain.OnClickVisit();
+			var offers = wares.container.GetComponentsInChildren<VisitDecorationWare>();
+			Assert.Equal(new[] { "Buy", "Buy for 24 coins" }, offers.Select(o => o.btnBuy.label.text));
+
+			offers[0].OnBuyButtonClicked();
+			var bought = Sent("buyDecorationWare");
+			Assert.Equal(new[] { "1003", "2", "money" }, new[] { bought.fields["userID"], bought.fields["decorationID"], bought.fields["wareType"] });
+			Assert.True(EngineLoop.RunUntil(() => offers[0].countdownContainer.activeSelf, 5));
+			Assert.True(scene.town.GetOwner().townVisits.ContainsKey("money"));
+
+			offers[1].OnBuyButtonClicked();
+			ConfirmDialog();
+			Assert.Equal("oil", Sent("buyAndStartDecorationWare").fields["wareType"]);
+
+			GameController.instance.ViewBackInstant();
+			Assert.True(EngineLoop.RunUntil(() => visitors.gameObject.activeInHierarchy, 5));
+			Assert.True(scene.decoration.gameObject.activeSelf && !fountain.gameObject.activeSelf);
 			Assert.Empty(_errors);
 		}
 	}

@@ -343,5 +343,42 @@ namespace Program.Tests
 			Assert.True(scene.decoration.gameObject.activeSelf && !fountain.gameObject.activeSelf);
 			Assert.Empty(_errors);
 		}
+
+		[Fact]
+		public void TheMoneyOverviewShowsProductionStorageAndTheProducersAndTheBarsFollowTheModels()
+		{
+			GameScene scene = null;
+			MoneyPage money = null;
+			ResourceBar resources = null;
+			RankBar rank = null;
+			Start(() =>
+			{
+				scene = new GameScene();
+				money = Tagged<MoneyPage>(scene.root.GetComponentInChildren<Window>(true).content, "moneyOverview");
+				money.moneyInfoPrefab = Prefab<MoneyInfoItem>();
+				var hud = scene.root.GetComponentInChildren<HeadUpDisplayController>(true).main;
+				resources = Host.Scenes.Add<ResourceBar>(hud, "ResourceBar");
+				rank = Host.Scenes.Add<RankBar>(hud, "RankBar");
+				rank.slider.maxValue = 100; // the rank's progress in percent
+				scene.Build();
+			}, false);
+			Assert.Equal(new[] { "1.00k", "100" }, new[] { resources.money.text, resources.coins.text });
+
+			Window.Show("moneyOverview");
+			var energy = Models.town.GetEnergyLevel().ToString("P0");
+			Assert.Equal(new[] { "100 / h", energy, "1,000 / 5,000", 0.2f.ToString("P0") },
+				new[] { money.productionText.text, money.productionPercent.text, money.storageText.text, money.storagePercent.text });
+			var producer = money.moneyInfoContainer.GetComponentInChildren<MoneyInfoItem>();
+			Assert.Equal(new[] { "1", "100 / h", "50 / 100" }, new[] { producer.levelText.text, producer.productionDisplay.text, producer.storageText.text });
+			Assert.Single(money.moneyInfoContainer.GetComponentsInChildren<MoneyInfoItem>());
+
+			ServerChanges("town", town => town["wares"]["money"] = 400);
+			ServerChanges("user", user => { user["coin"] = 90; user["rankPoints"] = 50; user["name"] = "Mayor"; });
+			new Refresh().Run();
+			Assert.True(EngineLoop.RunUntil(() => resources.money.text == "400", 5));
+			Assert.Equal(new[] { "-600", "90", "400 / 5,000" }, new[] { resources.moneyFlyer.flyerText.text, resources.coins.text, money.storageText.text });
+			Assert.Equal(50, rank.slider.value);
+			Assert.Empty(_errors);
+		}
 	}
 }

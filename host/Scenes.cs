@@ -35,13 +35,18 @@ namespace Host {
 			ui._headUpDisplay = Add<HeadUpDisplayController>(ui.gameObject, "HeadUpDisplay");
 			var overlay = ui._overlay = Add<OverlayController>(ui.gameObject, "Overlay");
 			overlay.dialog = Add<Dialog>(overlay.gameObject, "Dialog");
+			overlay.dialog.gameObject.SetActive(false);
 			overlay.feedback = Add<FeedbackController>(overlay.gameObject, "Feedback");
 			overlay.feedback.tutorialFeedbackPrefab = Prefab<TutorialFeedback>("TutorialFeedback");
+			overlay.feedback.showContainer.SetActive(true);
 			var fullscreen = overlay.fullscreenWindow = Add<FullscreenWindowController>(overlay.gameObject, "FullscreenWindow");
-			Add<NameOrLogin>(fullscreen.gameObject, "NameOrLogin").gameObject.tag = "nameOrLogin";
+			var nameOrLogin = Add<NameOrLogin>(fullscreen.gameObject, "NameOrLogin").gameObject;
+			nameOrLogin.tag = "nameOrLogin";
+			nameOrLogin.SetActive(false);
 			fullscreen.gameObject.SetActive(false);
 			ui._content = Add<ContentController>(ui.gameObject, "Content");
 			ui._content.window = Add<Window>(ui._content.gameObject, "Window");
+			ui._content.window.content.SetActive(true);
 			var game = Add<GameController>(root, "GameController");
 			game.views = new AView[0];
 			game.chatOverlay = Add<ChatOverlay>(root, "ChatOverlay");
@@ -56,7 +61,9 @@ namespace Host {
 			return scroller;
 		}
 
-		static GameObject prefabs;
+		static GameObject _prefabs;
+		/// <summary>Made again for a scene built after the engine's reset (tests) destroyed it.</summary>
+		static GameObject prefabs => _prefabs ? _prefabs : _prefabs = Root("Prefabs");
 
 		static GameObject Root(string name) {
 			var go = new GameObject(name);
@@ -85,8 +92,6 @@ namespace Host {
 
 		/// <summary>A prefab as Unity keeps it: outside the scene, inactive, instantiated by the program.</summary>
 		static T Prefab<T>(string name) where T : Component {
-			if (!prefabs) // none yet, or the one of an engine the tests have reset
-				prefabs = Root("Prefabs");
 			var prefab = Add<T>(prefabs, name);
 			UnityEngine.Object.DontDestroyOnLoad(prefabs);
 			return prefab;

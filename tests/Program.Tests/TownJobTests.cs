@@ -48,7 +48,6 @@ namespace Program.Tests
 				if (hostGame)
 					Host.Scenes.BuildGame();
 				build();
-				UiController.content.window.content.SetActive(true);
 			});
 			ServerChanges("user", user => user["name"] = "Mayor");
 			new Refresh().Run();
@@ -71,11 +70,15 @@ namespace Program.Tests
 			return Tagged<T>(UiController.overlay.fullscreenWindow.gameObject, tag);
 		}
 
+		/// <summary>Added while the parent is inactive, so nothing starts before the scene shows it.</summary>
 		static T Tagged<T>(GameObject parent, string tag) where T : Component
 		{
+			bool active = parent.activeSelf;
+			parent.SetActive(false);
 			var component = Host.Scenes.Add<T>(parent, tag);
 			component.tag = tag;
 			component.gameObject.SetActive(false);
+			parent.SetActive(active);
 			return component;
 		}
 
@@ -128,7 +131,17 @@ namespace Program.Tests
 		[Fact]
 		public void ABuildingIsUpgradedFromItsMenuBoughtAndStartedWhenTheSlotIsTakenAndFinishedWithCoins()
 		{
-			Start(() => Page<BuildingUpgradePage>("buildingUpgrade"));
+			BuildItem walls = null, barracks = null;
+			Start(() =>
+			{
+				Page<BuildingUpgradePage>("buildingUpgrade");
+				var build = UiController.overlay.build;
+				Host.Scenes.Add<Button>(build.tabs.gameObject, "Buildings").tag = "buildings";
+				var items = Tagged<BuildPageItems>(build.pages.gameObject, "buildings");
+				walls = Host.Scenes.Add<BuildItem>(items.gameObject, "wall");
+				barracks = Host.Scenes.Add<BuildItem>(items.gameObject, "barracks");
+				items.buildItems = new[] { walls, barracks };
+			});
 			UiController.headUpDisplay.ShowBuildingMenu("main");
 			UiController.headUpDisplay.buildingMenu._btnInfo.onClick.Invoke();
 			var page = UiController.content.window.content.GetComponentInChildren<BuildingUpgradePage>();
@@ -142,17 +155,14 @@ namespace Program.Tests
 			// 120 coins are more than the player's 100: the coin shop opens instead.
 			page.OnUpgradeButtonClick();
 			Sent("getPay3Url");
-			Assert.True(EngineLoop.RunUntil(() => Application.openedUrls.Contains("https://pay.example/coins"), 5));
+			Assert.True(EngineLoop.RunUntil(() => Application.openedUrls.Contains("http://127.0.0.1/pay3"), 5));
 
-			var walls = Host.Scenes.Add<BuildItem>(UiController.overlay.gameObject, "wall");
-			walls.Init(Models.town.buildings["wall"]);
+			UiController.overlay.ShowBuild("buildings");
 			Assert.Equal("Start for 10 coins", walls.btnUpgrade.label.text);
 			walls.OnUpgradeButtonClick();
 			ConfirmDialog();
 			Assert.Equal("wall", Sent("buyAndStartBuilding").fields["type"]);
 
-			var barracks = Host.Scenes.Add<BuildItem>(UiController.overlay.gameObject, "barracks");
-			barracks.Init(Models.town.buildings["barracks"]);
 			barracks.OnUpgradeButtonClick();
 			ConfirmDialog();
 			Assert.Equal("8", Sent("finishNext").fields["nextID"]);

@@ -155,7 +155,7 @@ namespace Program.Tests
 			// 120 coins are more than the player's 100: the coin shop opens instead.
 			page.OnUpgradeButtonClick();
 			Sent("getPay3Url");
-			Assert.True(EngineLoop.RunUntil(() => Application.openedUrls.Contains("http://127.0.0.1/pay3"), 5));
+			Assert.True(EngineLoop.RunUntil(() => Application.openedUrls.Contains("https://pay.example/coins"), 5));
 
 			UiController.overlay.ShowBuild("buildings");
 			Assert.Equal("Start for 10 coins", walls.btnUpgrade.label.text);

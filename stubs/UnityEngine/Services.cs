@@ -1,6 +1,6 @@
 // Stand-in for Unity's engine services (Time, Debug, PlayerPrefs, Application, SystemInfo, Input,
 // Screen) and attributes: plain, written from the callers in src/. Debug writes to the console;
-// PlayerPrefs are kept in a file under Application.persistentDataPath.
+// PlayerPrefs are kept in a file under Application.persistentDataPath; Input reports the host's taps and keys.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -115,24 +115,28 @@ namespace UnityEngine
 		public TouchPhase phase;
 	}
 
-	/// <summary>Nothing is ever pressed or touched.</summary>
+	/// <summary>Nothing is touched; the mouse is pressed where the host taps, and a key is released where it asks.</summary>
 	public static class Input
 	{
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		static Vector3 mouse;
+		static int pressedFrame = -1;
+		/// <summary>The host taps the screen: the mouse moves there, its button is down during the next frame and up during the one after.</summary>
+		public static void Tap(Vector3 position) { mouse = new Vector3(position.x, position.y, 0); pressedFrame = EngineLoop.frameCount + 1; }
+		public static Vector3 mousePosition { get { return mouse; } }
 		public static int touchCount { get { return 0; } }
 		public static bool anyKey { get { return false; } }
 		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException(nameof(index)); }
 		public static bool GetKey(KeyCode key) { return false; }
 		static KeyCode released;
 		static int releasedFrame = -1;
-		/// <summary>A test releases a key: GetKeyUp answers true for it during the next frame only.</summary>
+		/// <summary>The host or a test releases a key: GetKeyUp answers true for it during the next frame only.</summary>
 		public static void ReleaseKey(KeyCode key) { released = key; releasedFrame = EngineLoop.frameCount + 1; }
-		internal static void Reset() { releasedFrame = -1; }
+		internal static void Reset() { releasedFrame = -1; pressedFrame = -1; mouse = Vector3.zero; }
 		public static bool GetKeyUp(KeyCode key) { return key == released && EngineLoop.frameCount == releasedFrame; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButton(int button) { return button == 0 && EngineLoop.frameCount == pressedFrame; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && EngineLoop.frameCount == pressedFrame; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && EngineLoop.frameCount == pressedFrame + 1; }
 		public static float GetAxis(string axisName) { return 0f; }
 	}
 

@@ -208,6 +208,7 @@ namespace Host {
 					})
 				};
 				Add<MuteDuringVisitTown>(t.gameObject, "Ambience", "Untagged", true, a => a.audioSouce = a.gameObject.AddComponent<AudioSource>());
+				SpecialEvents(t.gameObject);
 			});
 		}
 

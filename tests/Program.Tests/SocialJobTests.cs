@@ -27,7 +27,6 @@ namespace Program.Tests
 	{
 		const string IMAGE = "1.1.1.1.0.0.0.0.0.1";
 
-		static GameObject _prefabs;
 		readonly List<Action> _restore = new List<Action>();
 		readonly List<string> _errors = new List<string>();
 
@@ -43,74 +42,29 @@ namespace Program.Tests
 				_errors.Add(message);
 		}
 
-		/// <summary>
-		/// The host's Game scene with the resources (sprites named as the models key them), every
-		/// unset prefab of the feedback popups, and what pages adds under the window's content;
-		/// from then on the log's exceptions are kept.
-		/// </summary>
-		void Start(Action<GameObject> pages = null)
+		/// <summary>The host's Game scene, started; from then on the log's exceptions are kept.</summary>
+		void Start()
 		{
-			typeof(ResourceHolder).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			Scenes.StartApp(() =>
-			{
-				Host.Scenes.BuildGame();
-				_prefabs = new GameObject("Prefabs");
-				_prefabs.SetActive(false);
-				var resources = Scenes.Child(_prefabs, "Resources").AddComponent<ResourceHolder>();
-				foreach (var field in typeof(ResourceHolder).GetFields().Where(f => f.FieldType.IsArray))
-					field.SetValue(resources, Array.CreateInstance(field.FieldType.GetElementType(), 0));
-				foreach (var field in typeof(ResourceHolder).GetFields().Where(f => f.FieldType == typeof(Sprite[])
-					&& typeof(ResourceHolder).GetField(f.Name + "Named")?.FieldType != typeof(ResourceHolder.Bundle<string, Sprite>)))
-					field.SetValue(resources, Enumerable.Range(0, 6).Select(i => new Sprite { name = i.ToString() }).ToArray());
-				resources.transform.SetParent(null);
-				resources.gameObject.SetActive(true);
-				Complete(UiController.overlay.feedback);
-				pages?.Invoke(UiController.content.window.content);
-			});
+			Scenes.StartApp(Host.Scenes.BuildGame);
 			Debug.logged += OnLogged;
 		}
 
-		/// <summary>
-		/// Its components' and their children's unset links, past the host's few levels: a prefab
-		/// field gets a prefab, any other object field a child, built as the host builds them.
-		/// </summary>
-		static T Complete<T>(T component) where T : Component
+		/// <summary>A page of the content window.</summary>
+		static T Page<T>(string tag) where T : Component
 		{
-			foreach (var c in component.GetComponentsInChildren<Component>(true))
-				foreach (var field in c.GetType().GetFields().Where(f => f.GetValue(c) == null && !f.FieldType.IsAbstract
-					&& (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
-				{
-					bool prefab = field.Name.EndsWith("Prefab");
-					var added = Add(field.FieldType == typeof(GameObject) ? typeof(Transform) : field.FieldType, prefab ? _prefabs : c.gameObject, field.Name);
-					field.SetValue(c, field.FieldType == typeof(GameObject) ? added.gameObject : (object)(prefab ? Complete(added) : added));
-				}
-			return component;
+			return UiController.content.window.content.transform.Find(tag).GetComponent<T>();
 		}
 
-		/// <summary>
-		/// A child built hidden, so that its Awake comes after its links; as the host keeps them,
-		/// objects and the program's components stay hidden.
-		/// </summary>
-		static T Add<T>(GameObject parent, string name) where T : Component
+		/// <summary>A tap on the button of that name under the object.</summary>
+		static void Tap(GameObject parent, string button)
 		{
-			return (T)Add(typeof(T), parent, name);
+			parent.transform.Find(button).GetComponent<Button>().onClick.Invoke();
 		}
 
-		static Component Add(Type type, GameObject parent, string name)
+		/// <summary>A tap on the HUD's button that opens the page of the tag.</summary>
+		static void Open(string tag)
 		{
-			var component = (Component)typeof(Host.Scenes).GetMethod("Add").MakeGenericMethod(type).Invoke(null, new object[] { _prefabs, name });
-			component.gameObject.SetActive(false);
-			component.transform.SetParent(parent.transform, false);
-			component.gameObject.SetActive(type != typeof(Transform) && type.Assembly != typeof(App).Assembly);
-			return component;
-		}
-
-		/// <summary>A hidden window page tagged as Window.Show finds it.</summary>
-		static T Page<T>(GameObject content, string tag) where T : Component
-		{
-			var page = Complete(Add<T>(content, tag));
-			page.tag = tag;
-			return page;
+			Tap(UiController.headUpDisplay.main, "Window " + tag);
 		}
 
 		/// <summary>Changes a model of the server stand-in, newer than the one the client holds.</summary>
@@ -153,16 +107,10 @@ namespace Program.Tests
 			SetModel("user", user => user["friendList"] = JsonNode.Parse(
 				"[{\"userID\":1002,\"name\":\"Rival\",\"image\":\"" + IMAGE + "\",\"rank\":1,\"online\":true,\"status\":\"active\"}," +
 				"{\"userID\":1003,\"name\":\"Asked\",\"image\":\"" + IMAGE + "\",\"rank\":2,\"online\":false,\"status\":\"pending\"}]"));
-			FriendlistPage page = null;
-			Start(content =>
-			{
-				page = Page<FriendlistPage>(content, "friends");
-				page.friendlistScroller = Host.Scenes.Scroller<FriendlistScroller, FriendlistRowEntity>(page.gameObject);
-				var row = page.friendlistScroller.GetComponent<InfiniteScroll>().itemBase.GetComponent<FriendlistRowEntity>();
-				row.friendlistItems = Enumerable.Range(0, 5).Select(i => Complete(Add<FriendlistItem>(row.gameObject, "Item" + i))).ToArray();
-			});
+			Start();
+			var page = Page<FriendlistPage>("friends");
 
-			Window.Show("friends");
+			Open("friends");
 			EngineLoop.Frame();
 
 			var first = page.friendlistScroller.transform.Find("0").GetComponent<FriendlistRowEntity>();
@@ -171,10 +119,10 @@ namespace Program.Tests
 			Assert.False(first.friendlistItems[0]._pendingLayer.activeSelf);
 			Assert.True(first.friendlistItems[1]._pendingLayer.activeSelf);
 
-			page.ShowInvitationPopup();
+			first.addFriendButton.GetComponent<Button>().onClick.Invoke();
 			Assert.StartsWith("mailto:?subject=", Application.openedUrls.Last());
 			// Facebook's stand-in is never logged in: the request ends in the error dialog.
-			page.invitationPopup.SendFacebookInvitation();
+			page.invitationPopup._btnFacebook.onClick.Invoke();
 			Assert.Equal(Models.i18n.Get("friends.errFbNotLoggedIn"), UiController.overlay.dialog.message.text);
 			Assert.Empty(_errors);
 		}
@@ -184,19 +132,14 @@ namespace Program.Tests
 		[Fact]
 		public void PlayerSearchFindsRivalWhoIsAddedAsFriendAndMessagedAndAnEmptySearchShowsTheHint()
 		{
-			PlayerSearchPage page = null;
-			Start(content =>
-			{
-				page = Page<PlayerSearchPage>(content, "playerSearch");
-				page.playerSearchScroller = Host.Scenes.Scroller<PlayerSearchScroller, PlayerSearchResultEntry>(page.gameObject);
-				Complete(page);
-			});
-			Window.Show("playerSearch");
+			Start();
+			var page = Page<PlayerSearchPage>("playerSearch");
+			Open("playerSearch");
 			Assert.True(page.noData.activeSelf);
 
 			int since = Server.Requests().Count;
 			page.searchTerm.text = "Riv";
-			page.StartSearch();
+			Tap(page.gameObject, "Search");
 			Assert.True(page.loadingHint.activeSelf);
 			Assert.Equal("Riv", Sent(since, "searchUsers").fields["name"]);
 			RunUntil(() => !page.loadingHint.activeSelf);
@@ -207,17 +150,17 @@ namespace Program.Tests
 			Assert.False(row.removeFriend.gameObject.activeSelf);
 
 			// The server answers with the asked player: the row offers to take the request back.
-			row.AddFriend();
+			row.addFriend.onClick.Invoke();
 			Assert.Equal("1002", Sent(since, "addFriend").fields["userID"]);
 			RunUntil(() => row.removeFriend.gameObject.activeSelf);
 			Assert.False(row.addFriend.gameObject.activeSelf);
-			row.RemoveFriend();
+			row.removeFriend.onClick.Invoke();
 			Assert.Equal("1002", Sent(since, "removeFriend").fields["userID"]);
 			RunUntil(() => row.addFriend.gameObject.activeSelf);
 
-			row.StartSendMessage();
+			Tap(row.gameObject, "StartSendMessage");
 			row.message.text = " Hello ";
-			row.SendMessage();
+			Tap(row.sendMessageContainer, "Send");
 			var message = Sent(since, "sendMessage").fields;
 			Assert.Equal("Hello", message["message"]);
 			Assert.Equal("[{\"id\":1002,\"type\":\"user\"}]", message["recipients"]);
@@ -225,7 +168,7 @@ namespace Program.Tests
 
 			SetResult("searchUsers", "{\"users\": []}");
 			page.searchTerm.text = "nobody";
-			page.StartSearch();
+			Tap(page.gameObject, "Search");
 			RunUntil(() => !page.loadingHint.activeSelf);
 			Assert.True(page.noData.activeSelf);
 			Assert.False(page.playerSearchScroller.gameObject.activeSelf);
@@ -291,24 +234,39 @@ namespace Program.Tests
 			Assert.Empty(_errors);
 		}
 
+		// The profile and group windows are not in the host's scene yet: this test builds them as before.
+		static GameObject _prefabs;
+
+		static T Complete<T>(T component) where T : Component
+		{
+			foreach (var c in component.GetComponentsInChildren<Component>(true))
+				foreach (var field in c.GetType().GetFields().Where(f => f.GetValue(c) == null && !f.FieldType.IsAbstract
+					&& (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
+				{
+					bool prefab = field.Name.EndsWith("Prefab");
+					var added = Add(field.FieldType == typeof(GameObject) ? typeof(Transform) : field.FieldType, prefab ? _prefabs : c.gameObject, field.Name);
+					field.SetValue(c, field.FieldType == typeof(GameObject) ? added.gameObject : (object)(prefab ? Complete(added) : added));
+				}
+			return component;
+		}
+
+		static Component Add(Type type, GameObject parent, string name)
+		{
+			var component = (Component)typeof(Host.Scenes).GetMethod("Add", new[] { typeof(GameObject), typeof(string) }).MakeGenericMethod(type).Invoke(null, new object[] { _prefabs, name });
+			component.gameObject.SetActive(false);
+			component.transform.SetParent(parent.transform, false);
+			component.gameObject.SetActive(type != typeof(Transform) && type.Assembly != typeof(App).Assembly);
+			return component;
+		}
+
+		static T Page<T>(GameObject content, string tag) where T : Component
+		{
+			var page = Complete((T)Add(typeof(T), content, tag));
+			page.tag = tag;
+			return page;
+		}
+
 		// ==[ rankings and hall of fame ]======================================
-
-		static RankingEntry Entry(GameObject parent, string name)
-		{
-			var entry = Complete(Add<RankingEntry>(parent, name));
-			entry._positionSprites = Enumerable.Range(1, 4).Select(i => new Sprite { name = "position" + i }).ToArray();
-			return entry;
-		}
-
-		static T Ranking<T>(GameObject content, string tag, Action<T> set) where T : Component
-		{
-			var page = Page<T>(content, tag);
-			var scroller = Host.Scenes.Scroller<RankingScroller, RankingEntry>(page.gameObject);
-			scroller.GetComponent<InfiniteScroll>().itemBase.GetComponent<RankingEntry>()._positionSprites = Entry(page.gameObject, "Sprites")._positionSprites;
-			page.GetType().GetField("rankingScroller").SetValue(page, scroller);
-			set(page);
-			return Complete(page);
-		}
 
 		[Fact]
 		public void RankingsLoadTheirTypeAndRangeAndTheHallOfFameTheMonthPickedInItsList()
@@ -316,28 +274,12 @@ namespace Program.Tests
 			const string RANK = "{\"$type\":\"userRank\",\"userID\":1002,\"name\":\"Rival\",\"image\":\"" + IMAGE + "\",\"rank\":1,\"position\":1,\"score\":900}";
 			SetResult("getRanking", "{\"ranking\":[" + RANK + "],\"player\":" + RANK.Replace("1002", "1001").Replace("position\":1", "position\":7") + ",\"leaders\":[" + RANK + "],"
 				+ "\"yearMonthIndex\":0,\"yearMonth\":[\"2024-02\",\"2024-01\"]}");
-			RankingsPage rankings = null;
-			HofPage hof = null, groupHof = null;
-			Start(content =>
-			{
-				rankings = Ranking<RankingsPage>(content, "rankings", p => { p.rankingType = "battle"; p._myRank = Entry(p.gameObject, "MyRank"); });
-				foreach (var type in new[] { "hof", "groupHof" })
-				{
-					var page = Ranking<HofPage>(content, type, p =>
-					{
-						p.rankingType = type;
-						p.myRank = Entry(p.gameObject, "MyRank");
-						p.myRankToggle = Entry(p.gameObject, "MyRankToggle");
-						p.leaders = Enumerable.Range(0, 3).Select(i => Add<HofLeader>(p.gameObject, "Leader" + i)).ToArray();
-						Host.Scenes.Add<Text>(p._ddlMonth.optionPrefab.gameObject, "Label");
-						p._ddlMonth.gameObject.SetActive(true);
-					});
-					if (type == "hof") hof = page; else groupHof = page;
-				}
-			});
+			Start();
+			var rankings = Page<RankingsPage>("rankings");
+			var hof = Page<HofPage>("hof");
 
 			int since = Server.Requests().Count;
-			Window.Show("rankings");
+			Open("rankings");
 			var request = Sent(since, "getRanking").fields;
 			Assert.Equal(new[] { "battle", "0", "0" }, new[] { request["type"], request["showPlayerRange"], request["yearMonthIndex"] });
 			RunUntil(() => !rankings.loadingHint.activeSelf);
@@ -345,12 +287,12 @@ namespace Program.Tests
 			Assert.Equal(new[] { "1", "Rival" }, new[] { row._textPosition.text, row._textTop.text });
 			Assert.Equal("7", rankings._myRank.GetComponent<RankingEntry>()._textPosition.text);
 			since = Server.Requests().Count;
-			rankings.ToggleMyRange();
+			rankings._myRank.GetComponent<Button>().onClick.Invoke();
 			Assert.True(rankings.highlighter.activeSelf);
 			Assert.Equal("1", Sent(since, "getRanking").fields["showPlayerRange"]);
 
 			since = Server.Requests().Count;
-			Window.Show("hof");
+			Open("hof");
 			Assert.Equal("hof", Sent(since, "getRanking").fields["type"]);
 			RunUntil(() => hof.leaders[0].textTop.text == "Rival");
 			Assert.False(hof.leaders[1].gameObject.activeSelf);
@@ -360,7 +302,7 @@ namespace Program.Tests
 			RunUntil(() => !hof.loadingHint.activeSelf);
 
 			since = Server.Requests().Count;
-			Window.Show("groupHof");
+			Open("groupHof");
 			Assert.Equal("groupHof", Sent(since, "getRanking").fields["type"]);
 			Assert.Empty(_errors);
 		}
@@ -373,16 +315,8 @@ namespace Program.Tests
 			SetModel("user", user => user["numUnreadNews"] = 1);
 			SetResult("getNews", "{\"news\":{\"title\":\"Patch\",\"dt\":\"2024-01-01T00:00:00Z\",\"message\":"
 				+ "\"<p>New <strong>units</strong> &amp; <span style=\\\"color: #f00;\\\">maps</span></p><a href=\\\"http://127.0.0.1:1/shop\\\"><img src=\\\"http://127.0.0.1:1/a.png\\\" width=\\\"80\\\"></a><ol><li>one</li><li>two</li></ol>\"}}");
-			NewsPage page = null;
-			Start(content =>
-			{
-				page = Page<NewsPage>(content, "news");
-				page.contentContainer.SetActive(true);
-				// The block and image are prefabs: active, outside the scene.
-				page.textElement = Add<Text>(_prefabs, "Text");
-				page.imageElement = Add<NewsImage>(_prefabs, "NewsImage");
-				page.imageElement.gameObject.SetActive(true);
-			});
+			Start();
+			var page = Page<NewsPage>("news");
 
 			RunUntil(() => page._textHeadline.text == "Patch");
 			var blocks = page.contentContainer.transform.Cast<Transform>().ToList();
@@ -440,18 +374,13 @@ namespace Program.Tests
 				user["numUnreadQuests"] = 1;
 				user["quests"] = JsonNode.Parse("{\"1\":" + Quest(1, 3, 12) + ",\"2\":" + Quest(2, 0, 5, DateTime.UtcNow.AddSeconds(90)) + "}");
 			});
-			QuestsPage page = null;
-			Start(content =>
-			{
-				page = Page<QuestsPage>(content, "quests");
-				page.questScroller = Host.Scenes.Scroller<QuestScroller, QuestEntity>(page.gameObject);
-				Complete(page).questScroller.GetComponentInChildren<QuestEntity>(true)._progress.maxValue = 100;
-			});
+			Start();
+			var page = Page<QuestsPage>("quests");
 			Server.AddEvent("{\"$type\":\"questEvent\",\"quest\":" + Quest(1, 12, 12) + "}");
 			Server.AddEvent("{\"$type\":\"questDailyEvent\",\"quest\":" + Quest(2, 0, 5, DateTime.UtcNow.AddSeconds(90)) + "}");
 
 			int since = Server.Requests().Count;
-			Window.Show("quests");
+			Open("quests");
 			Sent(since, "markQuestsRead");
 			var rows = new[] { "0", "1" }.Select(n => page.questScroller.transform.Find(n).GetComponent<QuestEntity>()).ToArray();
 			Assert.Equal(Models.con.quests[1].GetTitle(1), rows[0]._textTitle.text);
@@ -465,7 +394,7 @@ namespace Program.Tests
 
 			RunUntil(() => Shown<QuestFeedback>() != null);
 			Assert.Equal(Models.con.quests[1].GetTitle(1), Shown<QuestFeedback>().header.text);
-			UiController.overlay.feedback.Next();
+			Tap(UiController.overlay.feedback.gameObject, "Next");
 			EngineLoop.Frame();
 			Assert.StartsWith("01m", Shown<QuestDailyFeedback>().iconTimerText.text);
 			Assert.Empty(_errors);
@@ -478,19 +407,16 @@ namespace Program.Tests
 		{
 			const string STARS = "{\"stars\":5,\"starsNeeded\":5}";
 			Player(user => user["xmasEvent"] = JsonNode.Parse(STARS));
-			XmasEventPage page = null;
-			SpecialEventsController special = null;
-			Start(content =>
-			{
-				page = Page<XmasEventPage>(content, "xmasEvent");
-				special = Add<SpecialEventsController>(content.transform.root.gameObject, "SpecialEvents");
-				special.gameObject.SetActive(true);
-			});
+			Start();
+			var page = Page<XmasEventPage>("xmasEvent");
+			var special = GameController.instance.town.GetComponentInChildren<SpecialEventsController>();
 			EngineLoop.Frame();
 			Assert.True(special.xmasContainer.activeSelf);
 			Assert.True(special.xmasRewardIndicator.activeSelf);
 
-			Window.Show("xmasEvent");
+			// A tap on the town's Christmas tree opens the event's page.
+			Input.Tap(Camera.main.WorldToScreenPoint(special.xmasContainer.transform.Find("Tree").position));
+			RunUntil(() => page.gameObject.activeInHierarchy);
 			Assert.Equal("5 / 5", page.progressText.text);
 			Assert.True(page.claimReward.interactable);
 
@@ -498,7 +424,7 @@ namespace Program.Tests
 			Server.AddEvent("{\"$type\":\"xmasRewardEvent\",\"eventType\":\"xmasReward\",\"clazz\":\"ware\",\"type\":\"gold\",\"num\":500}");
 			SetModel("user", user => user["xmasEvent"] = JsonNode.Parse(STARS.Replace(":5,", ":0,")));
 			int since = Server.Requests().Count;
-			page.OnClaimRewardClick();
+			page.claimReward.onClick.Invoke();
 			Assert.False(page.claimReward.interactable);
 			Sent(since, "claimXmasReward");
 			RunUntil(() => Shown<XmasRewardFeedback>() != null);
@@ -547,12 +473,7 @@ namespace Program.Tests
 			};
 			Player();
 			SetModel("all", all => all["happening"] = JsonNode.Parse("{\"id\":1,\"type\":\"battle\",\"status\":\"cooldown\",\"dtEnd\":" + future + "}"));
-			Start(content =>
-			{
-				var liberation = UiController.overlay.sectorLiberation = Add<SectorLiberation>(UiController.overlay.fullscreenWindow.gameObject, "sectorLiberation");
-				liberation.tag = "sectorLiberation";
-				liberation.rewards = new LiberationRewardItem[0];
-			});
+			Start();
 			var feedback = UiController.overlay.feedback;
 			var battle = Controllers.battle.townBattle.battlePlay.gameObject;
 			battle.SetActive(true);
@@ -570,7 +491,7 @@ namespace Program.Tests
 			feedback.Continue();
 			Assert.Equal("sectorLiberation", UiController.overlay.fullscreenWindow.activeTag);
 			var shown = new List<Type>();
-			for (feedback.Next(); feedback.gameObject.activeSelf; feedback.Next())
+			for (Tap(feedback.gameObject, "Next"); feedback.gameObject.activeSelf; Tap(feedback.gameObject, "Next"))
 			{
 				EngineLoop.Frame();
 				shown.Add(feedback.showContainer.transform.GetChild(0).GetComponents<Component>().Last().GetType());

@@ -228,7 +228,10 @@ namespace Host {
 				m.regions = new[] {
 					Add<RegionController>(m.gameObject, "Region", "Untagged", true, r => {
 						r.regionID = 1;
-						r.region = Add<Region>(r.gameObject, "Mesh", "region", true, g => g.gameObject.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f));
+						r.region = Add<Region>(r.gameObject, "Mesh", "region", true, g => {
+							g.transform.position = new Vector3(6, 2.4f, 10);
+							g.gameObject.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f);
+						});
 						r.sectors = Sectors<drataVio.map.Sector>(r.gameObject, 6, "sector");
 					})
 				};

@@ -37,7 +37,6 @@ namespace Program.Tests
 
 		readonly List<string> _errors = new List<string>();
 		readonly List<(string, string, JsonNode)> _serverData = new List<(string, string, JsonNode)>();
-		GameObject _prefabs;
 
 		/// <summary>The stand-in's player has a name and has been welcomed (no name prompt or tutorial covers the windows).</summary>
 		public GroupJobTests()
@@ -77,98 +76,29 @@ namespace Program.Tests
 			return Server.Requests().LastOrDefault(r => r.action == action);
 		}
 
-		/// <summary>A prefab as Unity keeps it: outside the scene, inactive.</summary>
-		T Prefab<T>() where T : Component
-		{
-			return Host.Scenes.Add<T>(_prefabs, typeof(T).Name);
-		}
-
-		/// <summary>A scroller as a scroll view's content, with rows copied from one of TRow.</summary>
-		static void InScrollView<TRow>(Component scroller) where TRow : Component
-		{
-			var view = Host.Scenes.Add<ScrollRect>(scroller.transform.parent.gameObject, "Scroll View");
-			scroller.transform.SetParent(view.transform, false);
-			scroller.GetComponent<InfiniteScroll>().itemBase = Host.Scenes.Add<TRow>(scroller.gameObject, "Row").GetComponent<RectTransform>();
-		}
-
-		/// <summary>Blank art, but the ranks and member states Constants looks up and the logo layers CreatePage draws from.</summary>
-		static void Resources()
-		{
-			typeof(ResourceHolder).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			var holder = new GameObject("Resources");
-			holder.SetActive(false);
-			var resources = holder.AddComponent<ResourceHolder>();
-			foreach (var field in typeof(ResourceHolder).GetFields().Where(f => f.FieldType.IsArray))
-				field.SetValue(resources, Array.CreateInstance(field.FieldType.GetElementType(), 0));
-			resources.ranks = Sprites(0, 6);
-			resources.groupMemberStatus = Sprites(0, 3);
-			resources.logoGroupBackground = Sprites(1, 15);
-			resources.logoGroupMiddle = resources.logoGroupForeground = Sprites(1, 7);
-			holder.SetActive(true);
-		}
-
-		static Sprite[] Sprites(int first, int count)
-		{
-			return Enumerable.Range(first, count).Select(i => new Sprite { name = i.ToString() }).ToArray();
-		}
-
 		/// <summary>
-		/// The host's Game scene with the resources, the group window ("group") and the group war
-		/// result under the overlay's fullscreen windows, the war registration page in the content
-		/// window, and the GameController's war countdown and standings.
+		/// The host's Game scene, with the group window ("group") under the overlay's fullscreen
+		/// windows; the log's exceptions are kept from then on. A profile's pools of member and
+		/// achievement rows are static and hold the prefabs of the first scene that used them.
 		/// </summary>
 		GroupPagesController StartGame()
 		{
-			GroupPagesController group = null;
-			Scenes.StartApp(() => Host.Scenes.BuildGame(root =>
-			{
-				foreach (var pool in new[] { "_memberPool", "_acvPool" })
-					typeof(SearchResultGroup).GetField(pool, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-				_prefabs = new GameObject("Prefabs");
-				_prefabs.SetActive(false);
-				Resources();
-				var ui = root.GetComponentInChildren<UiController>(true);
-				var overlay = ui._overlay;
-				var fullscreen = overlay.fullscreenWindow.gameObject;
-				group = Hidden<GroupPagesController>(fullscreen, "group");
-				InScrollView<GroupListEntry>(group.searchPage.groupListScroller);
-				var result = group.searchPage.result;
-				result.memberPrefab = group.myGroupPage.memberPrefab = Prefab<GroupMember>();
-				result.acvPrefab = Prefab<GroupAchievement>();
-				result.acvPrefab.gameObject.AddComponent<Image>();
-				group.createPage = Hidden<CreatePage>(group.gameObject, "Create");
-				InScrollView<GroupWarListEntry>(group.myGroupPage.groupWarsPage.listScroller);
-				var war = overlay.groupWarResult = Hidden<GroupWarResult>(fullscreen, "groupWarResult");
-				war.details.entryPrefab = Prefab<GroupWarDetailsEntry>();
-				foreach (var container in new[] { result.membersContainer, result.acvContainer, group.myGroupPage.membersContainer, war.details.myMembers, war.details.opponentMembers })
-					container.SetActive(true);
-				var window = ui._content.window;
-				window.content.SetActive(true);
-				var registration = Hidden<GroupWarRegistrationPage>(window.content, "groupWarRegistration");
-				registration.regText.transform.SetParent(Scenes.Child(registration.gameObject, "Status").transform, false);
-				var game = root.GetComponentInChildren<GameController>(true);
-				game.groupWarCountdown = Hidden<GroupWarCountdown>(game.gameObject, "GroupWarCountdown").gameObject;
-				game.groupWarStandings = Hidden<GroupWarStandings>(game.gameObject, "GroupWarStandings").gameObject;
-				var simpleLogo = Prefab<SimpleLogo>();
-				var avatarLogo = Prefab<AvatarLogo>();
-				foreach (var logo in root.GetComponentsInChildren<Logo>(true).Concat(_prefabs.GetComponentsInChildren<Logo>(true)))
-				{
-					logo.simpleLogoPrefab = simpleLogo;
-					logo.avatarLogoPrefab = avatarLogo;
-					logo.button = logo.button ? logo.button : logo.gameObject.AddComponent<Button>();
-				}
-			}));
+			foreach (var pool in new[] { "_memberPool", "_acvPool" })
+				typeof(SearchResultGroup).GetField(pool, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			Scenes.StartApp(Host.Scenes.BuildGame);
 			Debug.logged += Logged;
-			return group;
+			return UiController.overlay.fullscreenWindow.GetComponentInChildren<GroupPagesController>(true);
 		}
 
-		/// <summary>A page as the scene keeps it until the program shows it: hidden, tagged with its name.</summary>
-		static T Hidden<T>(GameObject parent, string name) where T : Component
+		/// <summary>A tap on the button of that name under the object.</summary>
+		static void Tap(Component under, string button)
 		{
-			var page = Host.Scenes.Add<T>(parent, name);
-			page.gameObject.tag = name;
-			page.gameObject.SetActive(false);
-			return page;
+			under.transform.Find(button).GetComponent<Button>().onClick.Invoke();
+		}
+
+		static GroupWarRegistrationPage RegistrationPage()
+		{
+			return UiController.content.window.content.GetComponentInChildren<GroupWarRegistrationPage>();
 		}
 
 		void Logged(LogType type, string text)
@@ -204,11 +134,11 @@ namespace Program.Tests
 			// A search that finds nothing shows the no-data hint; the reset lists all groups again.
 			Put("results", "searchGroups", JsonNode.Parse("{\"groups\":[]}"));
 			search._searchTerm.text = "nothing";
-			search.Search();
+			Tap(search, "Search");
 			Assert.True(EngineLoop.RunUntil(() => !search.loadingHint.activeSelf, 5));
 			Assert.True(search.noDataHint.activeSelf && !search.groupListScroller.gameObject.activeSelf);
 			Assert.Equal("nothing", Sent("searchGroups").fields["name"]);
-			search.ResetSearch();
+			Tap(search, "ResetSearch");
 			Assert.True(EngineLoop.RunUntil(() => Sent("searchGroups").fields["name"] == "", 5));
 			Assert.Empty(_errors);
 		}
@@ -221,14 +151,14 @@ namespace Program.Tests
 			Assert.True(EngineLoop.RunUntil(() => result.gameObject.activeSelf, 5));
 			Assert.True(result.applicationStart.gameObject.activeSelf);
 
-			result.StartApplication();
+			result.applicationStart.onClick.Invoke();
 			result.applicationText.text = " Let me in ";
-			result.SubmitApplication();
+			result.applicationSubmit.onClick.Invoke();
 			Assert.True(EngineLoop.RunUntil(() => result.applicationCancel.gameObject.activeSelf, 5));
 			Assert.Equal(("5", "Let me in"), (Sent("addApplication").fields["groupID"], Sent("addApplication").fields["message"]));
 			Assert.False(result.applicationText.gameObject.activeSelf);
 
-			result.CancelApplication();
+			result.applicationCancel.onClick.Invoke();
 			Assert.True(EngineLoop.RunUntil(() => result.applicationStart.gameObject.activeSelf, 5));
 			Assert.Equal("5", Sent("cancelApplication").fields["groupID"]);
 			Assert.False(result.applicationCancel.gameObject.activeSelf);
@@ -240,29 +170,29 @@ namespace Program.Tests
 		{
 			var group = StartGame();
 			UiController.overlay.ShowFullscreen("group");
-			group.ShowCreate();
+			group.searchPage.createGroup.onClick.Invoke();
 			var create = group.createPage;
 			Assert.True(create.gameObject.activeSelf);
 
 			// A name or tag of the wrong length is refused before anything is sent.
 			create.nameInput.text = " No ";
 			create.tagInput.text = "NEW";
-			create.OnSubmit();
+			Tap(create, "Submit");
 			Assert.Equal("#group.create.nameLengthError", UiController.overlay.dialog.message.text);
 			create.nameInput.text = "New Order";
 			create.tagInput.text = "NEWER";
-			create.OnSubmit();
+			Tap(create, "Submit");
 			Assert.Equal("#group.create.tagLengthError", UiController.overlay.dialog.message.text);
 			Assert.Null(Sent("createGroup"));
 
 			create.tagInput.text = "NEW";
 			var logo = create.logo;
 			logo.background.SetActive(15);
-			logo.background.ShowNext();
-			logo.middle.ShowPrev();
+			Tap(logo.background, "Next");
+			Tap(logo.middle, "Prev");
 			Assert.StartsWith("1.", logo.GetCurrentImage());
 			Put("models", "group", MyGroup());
-			create.OnSubmit();
+			Tap(create, "Submit");
 			var myGroup = group.myGroupPage;
 			Assert.True(EngineLoop.RunUntil(() => myGroup.gameObject.activeSelf, 5));
 			var sent = Sent("createGroup").fields;
@@ -327,18 +257,18 @@ namespace Program.Tests
 			Put("models", "group", MyGroup());
 			StartGame();
 			Window.Show("groupWarRegistration");
-			var page = UiController.content.window.content.GetComponentInChildren<GroupWarRegistrationPage>();
+			var page = RegistrationPage();
 			Assert.True(page.registerButton.activeSelf && !page.unregisterButton.activeSelf);
 
 			Put("models", "group", Registered());
-			page.Register();
+			page.registerButton.GetComponent<Button>().onClick.Invoke();
 			Assert.True(EngineLoop.RunUntil(() => page.unregisterButton.activeSelf, 5));
 			Assert.NotNull(Sent("registerForGroupWar"));
 			Assert.Equal("#groupWar.registration.memberText", page.regText.text);
 			Assert.False(page.registerButton.activeSelf);
 
 			Put("models", "group", MyGroup());
-			page.Unregister();
+			page.unregisterButton.GetComponent<Button>().onClick.Invoke();
 			Assert.True(EngineLoop.RunUntil(() => page.registerButton.activeSelf, 5));
 			Assert.NotNull(Sent("unregisterFromGroupWar"));
 			Assert.False(page.regText.transform.parent.gameObject.activeSelf);
@@ -355,7 +285,7 @@ namespace Program.Tests
 			var now = DateTime.UtcNow;
 			Clock(now.Date.AddHours(now.Hour + 1).AddSeconds(-1.5) - now);
 			Put("models", "group", Registered());
-			UiController.content.window.content.GetComponentInChildren<GroupWarRegistrationPage>().Register();
+			RegistrationPage().registerButton.GetComponent<Button>().onClick.Invoke();
 			var countdown = GameController.instance.groupWarCountdown.GetComponent<GroupWarCountdown>();
 			Assert.True(EngineLoop.RunUntil(() => countdown.gameObject.activeSelf && countdown.countdown.text != "", 5));
 			Assert.True(EngineLoop.RunUntil(() => countdown.countdown.text == "#groupWar.queue.assigning", 5));
@@ -378,7 +308,7 @@ namespace Program.Tests
 			Assert.True(EngineLoop.RunUntil(() => standings.gameObject.activeSelf && standings.warCountdown.text != "", 5));
 			Assert.Equal(("120", "Rivals", "80"), (standings.myPoints.text, standings.opponentName.text, standings.opponentPoints.text));
 
-			standings.ShowDetails();
+			Tap(standings, "Details");
 			var details = UiController.overlay.groupWarResult.details;
 			Assert.True(EngineLoop.RunUntil(() => details.gameObject.activeInHierarchy, 5));
 			Assert.Equal("3", Sent("getGroupWarInfo").fields["warID"]);
@@ -396,7 +326,7 @@ namespace Program.Tests
 			Put("results", "getGroupWarInfo", WarInfo(ended));
 			var group = StartGame();
 			UiController.overlay.ShowFullscreen("group");
-			group.myGroupPage.ShowGroupWarsPage();
+			Tap(group.myGroupPage.groupPage.transform, "GroupWars");
 			var wars = group.myGroupPage.groupWarsPage;
 			Assert.True(EngineLoop.RunUntil(() => !wars.loadingHint.activeSelf, 5));
 			var row = wars.listScroller.GetComponentsInChildren<GroupWarListEntry>().Single();
@@ -406,7 +336,7 @@ namespace Program.Tests
 			var result = UiController.overlay.groupWarResult;
 			Assert.True(EngineLoop.RunUntil(() => result.overview.gameObject.activeInHierarchy, 5));
 			Assert.Equal(("Player", "#groupWarHofPoints"), (result.overview.bestName.text, result.overview.myHof.text));
-			result.HideOverview();
+			Tap(result.overview, "Continue");
 			Assert.True(wars.gameObject.activeInHierarchy);
 			Assert.Empty(_errors);
 		}
@@ -427,7 +357,7 @@ namespace Program.Tests
 			Assert.True(EngineLoop.RunUntil(() => result.overview.gameObject.activeInHierarchy, 5));
 			Assert.Equal("120", result.overview.myScore.text);
 			Assert.False(standings.activeSelf);
-			result.HideOverview();
+			Tap(result.overview, "Continue");
 			Assert.False(UiController.overlay.fullscreenWindow.IsVisible());
 			Assert.Empty(_errors);
 		}
@@ -438,25 +368,22 @@ namespace Program.Tests
 			string Sector(int sectorID) => "{\"sectorID\":" + sectorID + ",\"owner\":{\"$type\":\"user\"," + Person(1002, "Rival", ",\"rank\":1,\"group\":{\"$type\":\"group\","
 				+ RIVALS.Substring(1) + "}").Substring(1) + ",\"state\":100,\"points\":10,\"unitBonus\":\"default\",\"unitSkin\":\"alpha\",\"units\":{\"trooper2\":3},\"positions\":{\"trooper2\":0},\"dtConquer\":\"" + DateTime.UtcNow.ToString("o") + "\"}";
 			Put("models", "group", AtWar(Sector(200) + "," + Sector(201)));
-			GameScene scene = null;
-			Scenes.StartApp(() => scene = new GameScene().Build());
-			Debug.logged += Logged;
-			scene.game.ToggleMap();
-			Assert.True(EngineLoop.RunUntil(() => scene.map.gameObject.activeSelf, 10));
+			StartGame();
+			var game = GameController.instance;
+			game.ToggleMap();
+			Assert.True(EngineLoop.RunUntil(() => game.map.gameObject.activeSelf, 10));
 			var camera = Camera.main;
 			Vector2 OnScreen(Component c) => camera.WorldToScreenPoint(c.transform.position);
-			var region = scene.map.groupWarRegion;
-			// The map camera stands inside the current region's box here, which would take every tap.
-			scene.region.region.GetComponent<BoxCollider>().enabled = false;
-			scene.map.ProcessTouch(OnScreen(region.region));
+			var region = game.map.groupWarRegion;
+			game.map.ProcessTouch(OnScreen(region.region));
 			Assert.True(EngineLoop.RunUntil(() => region.sectors[0].gameObject.activeSelf && !camera.GetComponent<MapCameraController>().IsAnimating(), 10));
 			Assert.False(region.region.gameObject.activeSelf);
 
-			scene.map.ProcessTouch(OnScreen(region.sectors[0]));
+			game.map.ProcessTouch(OnScreen(region.sectors[0]));
 			var page = UiController.content.window.content.GetComponentInChildren<GroupWarSectorDetailsPage>();
 			Assert.Equal(("Rival", "3"), (page.owner.text, page.unitCount.text));
 			page.OnStartBattle();
-			var start = scene.groupWar.battleController.battleStart;
+			var start = game.groupWar.battleController.battleStart;
 			Assert.True(EngineLoop.RunUntil(() => start.gameObject.activeInHierarchy, 10));
 			Assert.Equal(("100%", "trooper2"), (start.groupWarStateText.text, start.defenderPositions[0].unitModel.type));
 			Assert.Empty(_errors);

@@ -94,11 +94,6 @@ namespace Host {
 			});
 		}
 
-		/// <summary>The row a scroller copies.</summary>
-		static T Row<T>(Component scroller) where T : Component {
-			return scroller.GetComponent<InfiniteScroll>().itemBase.GetComponent<T>();
-		}
-
 		/// <summary>A ranking list; its row's medals for the places 1 to 3 and the rest.</summary>
 		static RankingScroller Rankings(GameObject page) {
 			var scroller = Scroller<RankingScroller, RankingEntry>(page);

@@ -224,14 +224,27 @@ namespace Host {
 					});
 					g.sectors = Sectors<GroupWarSectorController>(g.gameObject, -6, "groupWarSector");
 				});
+				m.happeningRegion = Add<HappeningRegionController>(m.gameObject, "Happening", "Untagged", true, h => h.region = MapRegion(h.gameObject, "happeningRegion", -0.9f));
+				m.challengeRegion = Add<ChallengeRegionController>(m.gameObject, "Challenge", "Untagged", true, c => c.region = MapRegion(c.gameObject, "challengeRegion", 0.9f));
 				m.transportIcons = m.transportIconsEmpty = m.transportPathDisplay = new GameObject[0];
 				m.regions = new[] {
 					Add<RegionController>(m.gameObject, "Region", "Untagged", true, r => {
 						r.regionID = 1;
-						r.region = Add<Region>(r.gameObject, "Mesh", "region", true, g => g.gameObject.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f));
+						r.region = Add<Region>(r.gameObject, "Mesh", "region", true, g => {
+							g.transform.position = new Vector3(0, 0, 10);
+							g.gameObject.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f);
+						});
 						r.sectors = Sectors<drataVio.map.Sector>(r.gameObject, 6, "sector");
 					})
 				};
+			});
+		}
+
+		/// <summary>A region's mesh in view above or below the map's region, tagged as a tap on it finds it.</summary>
+		static Region MapRegion(GameObject parent, string tag, float y) {
+			return Add<Region>(parent, "Mesh", tag, true, r => {
+				r.transform.position = new Vector3(0, y, 10);
+				r.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.1f);
 			});
 		}
 

@@ -6,6 +6,7 @@ using drataVio.core.actions;
 using drataVio.models;
 using GameServer;
 using prefabs;
+using scene;
 using scene.ui;
 using UnityEngine;
 using UnityEngine.UI;
@@ -22,7 +23,6 @@ namespace Program.Tests
 	{
 		readonly List<string> _exceptions = new List<string>();
 		readonly List<Action> _restore = new List<Action>();
-		GameScene _scene;
 		int _since;
 
 		void OnLogged(LogType type, string text)
@@ -39,73 +39,22 @@ namespace Program.Tests
 			Assert.True(_exceptions.Count == 0, string.Join("\n", _exceptions));
 		}
 
-		/// <summary>
-		/// The Game scene with the windows these jobs open as the scene holds them: pages tagged under
-		/// the window's content, fullscreen windows tagged under the overlay's controller, the shown
-		/// feedback's container; their links below the scene's depth get objects too.
-		/// </summary>
-		GameScene Start()
+		/// <summary>The host's Game scene, started; the log is read from then on.</summary>
+		GameController Start()
 		{
 			_since = Server.Requests().Count;
 			Scenes.StartApp(() =>
 			{
 				Debug.logged += OnLogged;
-				_scene = new GameScene();
-				var content = _scene.root.GetComponentInChildren<Window>(true).content;
-				var reports = Page<PageCollection>(content, "battleReports");
-				var battles = Page<BattleReportsPage>(reports.gameObject, "battleReports.battles");
-				battles.reportScroller = Scroller<BattleReportScroller, BattleEntry>(battles.gameObject, row => row._page = battles);
-				var revenges = Page<RevengesPage>(reports.gameObject, "battleReports.revenges");
-				revenges.revengeScroller = Scroller<RevengeScroller, RevengeEntry>(revenges.gameObject);
-				Page<RevengeDetailsPage>(content, "revengeDetails").unitPrefab = UnitImage();
-				Page<PvPDetailsPage>(content, "pvpDetails")._unitPrefab = UnitImage();
-				reports.tabs = new[] { battles, (TabPage)revenges }.Select(p => new PageCollection.Tab { page = p, button = GameScene.Add<TabButton>(reports.gameObject, "Tab", true, "Untagged", t => t.gameObject.AddComponent<Button>()) }).ToArray();
-				Page<HappeningWarmupPage>(content, "happeningWarmup");
-				var ranking = Page<HappeningRankingPage>(content, "happeningRanking");
-				ranking.leaders = Enumerable.Range(0, 3).Select(i => GameScene.Add<HofLeader>(ranking.gameObject, "Leader")).ToArray();
-				ranking.rankingScroller = Scroller<RankingScroller, RankingEntry>(ranking._scrollArea);
-				var fullscreen = _scene.report.transform.parent.gameObject;
-				var liberation = _scene.root.GetComponentInChildren<OverlayController>(true).sectorLiberation = Page<SectorLiberation>(fullscreen, "sectorLiberation");
-				liberation.rewards = new[] { "rankPoints", "coins", "gold" }.Select(type => GameScene.Add<LiberationRewardItem>(liberation.gameObject, type, true, "Untagged", r => r.type = type)).ToArray();
-				var challenge = Page<Challenge>(fullscreen, "challenge");
-				challenge.rankingTopThree = Enumerable.Range(0, 3).Select(i => GameScene.Add<RankingChallengeEntry>(challenge.gameObject, "Top")).ToArray();
-				challenge.rankingMyRange = Enumerable.Range(0, 3).Select(i => GameScene.Add<RankingChallengeEntry>(challenge.gameObject, "Range")).ToArray();
-				challenge.units = Enumerable.Range(0, 2).Select(i => GameScene.Add<ChallengeUnit>(challenge.gameObject, "Unit")).ToArray();
-				challenge.levelSlider.onValueChanged.AddListener(value => challenge.OnSliderChanged());
-				foreach (var root in new[] { content, fullscreen, _scene.map.gameObject })
-					foreach (var component in root.GetComponentsInChildren<Component>(true))
-						Link(component);
-				_scene.map.happeningRegion.gameObject.SetActive(true);
-				_scene.Build();
-				UiController.overlay.feedback.showContainer.SetActive(true);
+				Host.Scenes.BuildGame();
 			});
-			return _scene;
+			return GameController.instance;
 		}
 
-		GameObject UnitImage()
+		/// <summary>A tap on the named button under the object.</summary>
+		static void Tap(Component parent, string name)
 		{
-			return GameScene.Add<Image>(_scene.prefabs, "UnitImage").gameObject.AddComponent<UnitImage>().gameObject;
-		}
-
-		static T Page<T>(GameObject parent, string tag) where T : Component
-		{
-			return GameScene.Add<T>(parent, tag, false, tag);
-		}
-
-		/// <summary>A scroll view whose content is the scroller, with rows copied from one of TRow.</summary>
-		static TScroller Scroller<TScroller, TRow>(GameObject parent, Action<TRow> row = null) where TScroller : Component where TRow : Component
-		{
-			var scroller = GameScene.Add<TScroller>(GameScene.Add<ScrollRect>(parent, "Scroll View").gameObject, "Content");
-			scroller.GetComponent<InfiniteScroll>().itemBase = (RectTransform)GameScene.Add(scroller.gameObject, "Row", true, "Untagged", row).transform;
-			return scroller;
-		}
-
-		/// <summary>Unset links get objects as GameScene gives them, unset sprite lists a few blank sprites.</summary>
-		static void Link(Component component)
-		{
-			GameScene.Fill(component);
-			foreach (var field in component.GetType().GetFields().Where(f => f.FieldType == typeof(Sprite[]) && f.GetValue(component) == null))
-				field.SetValue(component, Enumerable.Range(0, 12).Select(i => new Sprite()).ToArray());
+			parent.transform.Find(name).GetComponent<Button>().onClick.Invoke();
 		}
 
 		void Run(Func<bool> done)
@@ -160,9 +109,9 @@ namespace Program.Tests
 		[Fact]
 		public void HappeningRegionFollowsThePhasesAndOpensTheirPages()
 		{
-			var scene = Start();
-			scene.game.ToggleMap();
-			var region = scene.map.happeningRegion;
+			var game = Start();
+			game.ToggleMap();
+			var region = game.map.happeningRegion;
 			Run(() => region.isActiveAndEnabled);
 			var dtEnd = DateTime.UtcNow.AddHours(2).ToString("o");
 			// Version 0 is always taken, and the next start's models replace it again.
@@ -170,11 +119,11 @@ namespace Program.Tests
 
 			Assert.True(region.icon.activeSelf && region.countdown.gameObject.activeSelf);
 			Assert.Equal("01h 59m", region.countdown.text);
-			region.HandleClick();
+			game.map.ProcessTouch(Camera.main.WorldToScreenPoint(region.region.transform.position));
 			Assert.Contains("01h 59m", Shown<HappeningWarmupPage>().description.text);
 
 			Push("{\"$type\":\"modelsEvent\",\"all\":{\"version\":0,\"happening\":{\"id\":1,\"type\":\"battle\",\"status\":\"active\",\"dtEnd\":\"" + dtEnd + "\"}}}");
-			region.HandleClick();
+			game.map.ProcessTouch(Camera.main.WorldToScreenPoint(region.region.transform.position));
 			var ranking = Shown<HappeningRankingPage>();
 			Run(() => ranking.rankingScroller.gameObject.activeSelf);
 			Assert.Equal("happening", Sent("getRanking").fields["type"]);
@@ -189,11 +138,11 @@ namespace Program.Tests
 		public void UnreadBattlesArePromptedAndMarkedReadAndTheListOpensTheReportOrTheRunningBattle()
 		{
 			Change("models", "user", user => user["numUnreadBattles"] = 2);
-			var scene = Start();
+			var game = Start();
 			Sent("markBattlesRead");
 			Assert.Contains(Models.i18n.Get("feedback.battleReports.unread"), UiController.overlay.feedback.showContainer.GetComponentsInChildren<Text>().Select(t => t.text));
 
-			Window.Show("battleReports");
+			Tap(UiController.headUpDisplay.main.transform, "BattleReports");
 			var page = Shown<BattleReportsPage>();
 			Run(() => page.reportScroller.gameObject.activeSelf);
 			Assert.False(page.loadingHint.activeSelf);
@@ -201,23 +150,25 @@ namespace Program.Tests
 			Assert.Equal("Rival", row.opponentName.text);
 			Assert.Equal(Models.i18n.Get("win"), row.stateButtonText.text);
 
-			row.OnButtonClicked();
+			row.stateButtonImage.GetComponent<Button>().onClick.Invoke();
 			Assert.Equal("77", Sent("getBattleInfo").fields["battleID"]);
-			Run(() => scene.report.gameObject.activeInHierarchy);
-			Assert.Equal(77, scene.report.battleID);
-			Assert.Equal("Rival", scene.report.defenderName.text);
+			var report = UiController.overlay.battleReport;
+			Run(() => report.gameObject.activeInHierarchy);
+			Assert.Equal(77, report.battleID);
+			Assert.Equal("Rival", report.defenderName.text);
 
 			Change("results", "getBattleInfo", r => r["winner"] = "none");
-			row.OnButtonClicked();
-			Run(() => scene.battle.battlePlay.gameObject.activeSelf);
+			row.stateButtonImage.GetComponent<Button>().onClick.Invoke();
+			Run(() => game.town.battleController.battlePlay.gameObject.activeSelf);
 		}
 
 		[Fact]
 		public void ARevengeRowCountsDownAndOpensTheOpponentWhoseDetailsStartTheBattle()
 		{
 			Change("results", "getPossibleRevenges", r => r["battles"][0]["dtRevengeEnd"] = DateTime.UtcNow.AddSeconds(30).ToString("o"));
-			var scene = Start();
-			Window.Show("battleReports.revenges");
+			var game = Start();
+			Window.Show("battleReports");
+			Shown<BattleReportPages>().tabs[1].button.GetComponent<Button>().onClick.Invoke();
 			var page = Shown<RevengesPage>();
 			Run(() => page.revengeScroller.gameObject.activeSelf);
 			Assert.False(page.noDataHint.activeSelf);
@@ -227,7 +178,7 @@ namespace Program.Tests
 			Assert.StartsWith("00m ", time);
 			Run(() => row.timeText.text != time);
 
-			row.OnButtonClicked();
+			Tap(row, "Revenge");
 			Assert.Equal("78", Sent("getRevengeOpponent").fields["battleID"]);
 			Run(() => Shown<RevengeDetailsPage>());
 			var details = Shown<RevengeDetailsPage>();
@@ -235,16 +186,17 @@ namespace Program.Tests
 			Assert.Equal("4", details.txtUnitNum.text);
 
 			details.btnStartBattle.onClick.Invoke();
-			Run(() => scene.battle.battleStart.gameObject.activeInHierarchy);
-			Assert.Equal(4, scene.battle.battleStart.defenderPositions[2].unitModel.amount);
+			var start = game.town.battleController.battleStart;
+			Run(() => start.gameObject.activeInHierarchy);
+			Assert.Equal(4, start.defenderPositions[2].unitModel.amount);
 		}
 
 		[Fact]
 		public void TheDuelOpensItsOpponentChangesItWithATokenOrCoinsAndStartsTheBattle()
 		{
 			Change("models", "user", user => user["changeOpponentToken"] = 1);
-			var scene = Start();
-			scene.game.ShowPvPDetails();
+			var game = Start();
+			game.pvpButton.onClick.Invoke();
 			Sent("getDuelOpponent");
 			Run(() => Shown<PvPDetailsPage>());
 			var page = Shown<PvPDetailsPage>();
@@ -265,8 +217,9 @@ namespace Program.Tests
 			Run(() => page.money.value.text == "40");
 
 			page._btnStartBattle.onClick.Invoke();
-			Run(() => scene.battle.battleStart.gameObject.activeInHierarchy);
-			Assert.Equal("sniper", scene.battle.battleStart.defenderPositions[0].unitModel.type);
+			var start = game.town.battleController.battleStart;
+			Run(() => start.gameObject.activeInHierarchy);
+			Assert.Equal("sniper", start.defenderPositions[0].unitModel.type);
 		}
 
 		[Fact]
@@ -277,8 +230,8 @@ namespace Program.Tests
 				map["sectors"][0]["units"] = JsonNode.Parse("{\"trooper2\": 15}");
 				map["sectors"][0]["positions"] = JsonNode.Parse("{\"trooper2\": 0}");
 			});
-			var scene = Start();
-			scene.map.ShowSectorDetails(0);
+			var game = Start();
+			game.map.ShowSectorDetails(0);
 			var page = Shown<SectorDetailsPage>();
 			Assert.Equal("15", page._txtUnitNum.text);
 			Assert.True(page._btnChangeOpponent.interactable);
@@ -292,7 +245,7 @@ namespace Program.Tests
 			Run(() => page._txtUnitNum.text == "16");
 
 			page._btnStartBattle.onClick.Invoke();
-			var start = scene.npc.battleController.battleStart;
+			var start = game.npc.battleController.battleStart;
 			Run(() => start.gameObject.activeInHierarchy);
 			Assert.Equal(16, start.defenderPositions[0].unitModel.amount);
 
@@ -301,7 +254,7 @@ namespace Program.Tests
 			Push("{\"$type\":\"clearMapEvent\",\"townMapStats\":{\"iteration\":1,\"killed\":40,\"lost\":7,\"ops\":12,\"duration\":3600,\"rankPoints\":30,\"rewards\":{\"coins\":5}}}");
 			var liberation = UiController.overlay.sectorLiberation;
 			Assert.False(liberation.gameObject.activeInHierarchy);
-			scene.game.ViewBackInstant();
+			game.ViewBackInstant();
 			UiController.overlay.feedback.Next();
 			Run(() => liberation.gameObject.activeInHierarchy);
 			Assert.Equal("sectorLiberation", UiController.overlay.fullscreenWindow.activeTag);
@@ -312,8 +265,8 @@ namespace Program.Tests
 		[Fact]
 		public void TheChallengeRegionOpensTheChallengeWithItsRankingWhoseStartEntersTheBattleAndARankUpShowsItsPopup()
 		{
-			var scene = Start();
-			scene.map.challengeRegion.HandleClick();
+			var game = Start();
+			game.map.challengeRegion.HandleClick();
 			var challenge = Shown<Challenge>();
 			Assert.Equal("challenge", UiController.overlay.fullscreenWindow.activeTag);
 			Sent("getRankingChallenge");
@@ -322,13 +275,13 @@ namespace Program.Tests
 			Assert.False(challenge.rankingTopThree[1].gameObject.activeSelf);
 			Assert.Equal("5", challenge.units[0].unitNumText.text);
 
-			challenge.OnStartClicked();
-			var start = scene.challenge.battleController.battleStart;
+			Tap(challenge, "Start");
+			var start = game.challenge.battleController.battleStart;
 			Run(() => start.gameObject.activeInHierarchy);
 			Assert.Equal(new[] { "trooper2", "gunner" }, start.defenderPositions.Skip(4).Select(p => p.unitModel.type));
 
 			Push("{\"$type\":\"challengeRankUpEvent\",\"newRank\":3}");
-			scene.game.ViewBackInstant();
+			game.ViewBackInstant();
 			Assert.Equal("3", Popup<ChallengeRankUpFeedback>().rankText.text);
 		}
 	}

@@ -224,6 +224,8 @@ namespace Host {
 					});
 					g.sectors = Sectors<GroupWarSectorController>(g.gameObject, -6, "groupWarSector");
 				});
+				m.happeningRegion = Add<HappeningRegionController>(m.gameObject, "Happening", "Untagged", true, h => h.region = MapRegion(h.gameObject, "happeningRegion", -0.9f));
+				m.challengeRegion = Add<ChallengeRegionController>(m.gameObject, "Challenge", "Untagged", true, c => c.region = MapRegion(c.gameObject, "challengeRegion", 0.9f));
 				m.transportIcons = m.transportIconsEmpty = m.transportPathDisplay = new GameObject[0];
 				m.regions = new[] {
 					Add<RegionController>(m.gameObject, "Region", "Untagged", true, r => {
@@ -235,6 +237,14 @@ namespace Host {
 						r.sectors = Sectors<drataVio.map.Sector>(r.gameObject, 6, "sector");
 					})
 				};
+			});
+		}
+
+		/// <summary>A region's mesh in view above or below the map's region, tagged as a tap on it finds it.</summary>
+		static Region MapRegion(GameObject parent, string tag, float y) {
+			return Add<Region>(parent, "Mesh", tag, true, r => {
+				r.transform.position = new Vector3(0, y, 10);
+				r.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.1f);
 			});
 		}
 

@@ -56,12 +56,13 @@ namespace Host {
 			Resources(root);
 			var ui = Add<UiController>(root, "UI");
 			hud = ui._headUpDisplay = Add<HeadUpDisplayController>(ui.gameObject, "HeadUpDisplay", "Untagged", true, h => {
+				h.main = Child(h.gameObject, "main");
 				attackBoosters = Boosters(h.battleStart = Child(h.gameObject, "battleStart", false), false);
 				defenseBoosters = Boosters(h.battleDefence = Child(h.gameObject, "battleDefence", false), true);
 			});
 			overlay = ui._overlay = Add<OverlayController>(ui.gameObject, "Overlay");
-			overlay.dialog = Add<Dialog>(overlay.gameObject, "Dialog");
-			overlay.dialog.gameObject.SetActive(false);
+			overlay.dialog = Add<Dialog>(overlay.gameObject, "Dialog", "Untagged", false, d => States(d.bgAnimator = d.gameObject.AddComponent<Animator>(), "DialogFade", "MaybeHide"));
+			States(overlay.dialog.contentAnimator, "DialogSlide");
 			overlay.feedback = Add<FeedbackController>(overlay.gameObject, "Feedback");
 			overlay.feedback.showContainer.SetActive(true);
 			var fullscreen = overlay.fullscreenWindow = Add<FullscreenWindowController>(overlay.gameObject, "FullscreenWindow");

@@ -35,7 +35,8 @@ namespace UnityEngine
 	/// Stands in for an animator controller: the scene (host or test) adds states with AddState. A state
 	/// is entered by Play or SetTrigger with its name, or while the bool parameter of its name is true
 	/// (the first such state added wins); otherwise the animator idles in no state. Each frame the
-	/// current state's time advances and its behaviours get OnStateUpdate.
+	/// current state's time advances and its behaviours get OnStateUpdate; when it reaches the state's
+	/// length, the function its clip calls at its end (an animation event) runs on the animator's object.
 	/// </summary>
 	public class Animator : Behaviour, ITicked
 	{
@@ -44,6 +45,7 @@ namespace UnityEngine
 			internal string name;
 			internal float length;
 			internal StateMachineBehaviour[] behaviours;
+			internal string endEvent;
 		}
 
 		readonly List<State> states = new List<State>();
@@ -55,13 +57,19 @@ namespace UnityEngine
 
 		public void AddState(string name, float length, params StateMachineBehaviour[] behaviours)
 		{
-			states.Add(new State { name = name, length = Mathf.Max(length, 0.01f), behaviours = behaviours });
+			AddState(name, length, null, behaviours);
+		}
+
+		/// <summary>A state whose clip ends by calling the function of that name, as SendMessage with an AnimationEvent.</summary>
+		public void AddState(string name, float length, string endEvent, params StateMachineBehaviour[] behaviours)
+		{
+			states.Add(new State { name = name, length = Mathf.Max(length, 0.01f), behaviours = behaviours, endEvent = endEvent });
 		}
 
 		/// <summary>An instantiated copy gets the states with behaviours of its own, as each animator has in Unity.</summary>
 		internal void CopyStatesTo(Animator copy)
 		{
-			foreach (var s in states) copy.AddState(s.name, s.length, s.behaviours.Select(b => Instantiate(b)).ToArray());
+			foreach (var s in states) copy.AddState(s.name, s.length, s.endEvent, s.behaviours.Select(b => Instantiate(b)).ToArray());
 		}
 
 		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
@@ -105,8 +113,12 @@ namespace UnityEngine
 		{
 			time += Time.deltaTime;
 			if (current == null) return;
+			var state = current;
+			bool ending = stateTime < state.length && stateTime + Time.deltaTime >= state.length;
 			stateTime += Time.deltaTime;
 			foreach (var b in current.behaviours.ToList()) if (enabled) b.OnStateUpdate(this, Info(), 0);
+			if (ending && state.endEvent != null && current == state)
+				gameObject.SendMessage(state.endEvent, new AnimationEvent { animatorStateInfo = Info() });
 		}
 	}
 

@@ -86,7 +86,7 @@ namespace UnityEngine
 
 		static object Remap(object value, Dictionary<Object, Object> map)
 		{
-			if (value is Events.UnityEventBase) return Activator.CreateInstance(value.GetType());
+			if (value is Events.UnityEventBase e) return e.Copy(v => Remap(v, map));
 			if (value is Object o) return o != null && map.TryGetValue(o, out var m) ? m : value;
 			if (value is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
 			{

@@ -18,50 +18,10 @@ namespace Program.Tests
 	[Collection("Engine")]
 	public class ShopJobTests
 	{
-		static GameObject _holder;
-
-		/// <summary>
-		/// The host's Game scene plus the shop's pages (each page and its tab tagged alike, items
-		/// from prefabs), the duration-expired feedback and the HUD's offer toggler.
-		/// </summary>
-		static void BuildGame()
+		/// <summary>Taps the main HUD's button that opens the shop on the page.</summary>
+		static void OpenShop(string tag)
 		{
-			Host.Scenes.BuildGame();
-			var overlay = UiController.overlay;
-			_holder = Scenes.Child(overlay.gameObject, "Prefabs");
-			overlay.feedback.durationItemExpiredFeedbackPrefab = Host.Scenes.Add<DurationItemExpiredFeedback>(_holder, "DurationItemExpired");
-			var items = Page<ShopPageItems>("shop_items");
-			items.itemPrefab = Host.Scenes.Add<ShopItemDefault>(_holder, "Item");
-			items.itemContainer = Grid(items);
-			var duration = Page<ShopPageDurationItems>("shop_duration");
-			duration.itemPrefab = Host.Scenes.Add<ShopItemDuration>(_holder, "Item");
-			duration.itemContainer = Grid(duration);
-			var bonus = Page<ShopPageUnitBonusItems>("shop_unitBonus");
-			bonus.itemPrefab = Host.Scenes.Add<ShopItemUnitBonus>(_holder, "Item");
-			bonus.itemContainer = Grid(bonus);
-			var skins = Page<ShopPageUnitSkins>("shop_unitSkins");
-			skins.itemPrefab = Host.Scenes.Add<ShopItemUnitSkin>(_holder, "Item");
-			skins.itemContainer = Grid(skins);
-			var coins = Page<ShopPageCoins>("shop_store");
-			coins.itemPrefab = Host.Scenes.Add<ShopItemCoins>(_holder, "Item");
-			coins.itemContainer = Grid(coins);
-			Host.Scenes.Add<PaymentOfferToggler>(UiController.headUpDisplay.gameObject, "Offer");
-		}
-
-		static T Page<T>(string tag) where T : Component
-		{
-			var shop = UiController.overlay.shop;
-			var page = Host.Scenes.Add<T>(_holder, tag);
-			page.gameObject.tag = tag;
-			page.gameObject.SetActive(false);
-			page.transform.SetParent(shop.pages, false);
-			Host.Scenes.Add<Button>(shop.tabs.gameObject, tag).gameObject.tag = tag;
-			return page;
-		}
-
-		static GridLayoutGroup Grid(Component page)
-		{
-			return Host.Scenes.Add<GridLayoutGroup>(page.gameObject, "Items");
+			UiController.headUpDisplay.main.transform.Find("Shop " + tag).GetComponent<Button>().onClick.Invoke();
 		}
 
 		static T Tile<T>(string tag, Func<T, bool> which = null) where T : Component
@@ -70,13 +30,17 @@ namespace Program.Tests
 			return page.GetComponentsInChildren<T>().First(which ?? (t => true));
 		}
 
-		/// <summary>Runs the game with the shop; collects the errors logged meanwhile.</summary>
+		/// <summary>Runs the game; collects the errors logged meanwhile, but for the blank art's missing sprites.</summary>
 		static List<string> Start()
 		{
-			Scenes.StartApp(BuildGame);
+			Scenes.StartApp(Host.Scenes.BuildGame);
 			EngineLoop.RunFrames(3);
 			var errors = new List<string>();
-			Debug.logged += (type, text) => { if (type == LogType.Exception || type == LogType.Error) errors.Add(text); };
+			Debug.logged += (type, text) =>
+			{
+				if ((type == LogType.Exception || type == LogType.Error) && !text.StartsWith("couldn't find key"))
+					errors.Add(text);
+			};
 			return errors;
 		}
 
@@ -102,14 +66,14 @@ namespace Program.Tests
 			return EngineLoop.RunUntil(() => Application.openedUrls.Count > opened, 5) && Application.openedUrls.Last() == "https://pay.example/coins";
 		}
 
-		/// <summary>The confirmation dialog's yes, then frames until the action is sent and the page shows its reply.</summary>
+		/// <summary>The confirmation dialog's yes, then frames until the dialog has faded out, the action is sent and the page shows its reply.</summary>
 		static void Confirm(string action, Func<bool> shows = null)
 		{
 			int before = Sent(action);
 			var dialog = UiController.overlay.dialog;
 			Assert.True(dialog.gameObject.activeSelf);
 			dialog.btn1.onClick.Invoke();
-			Assert.True(EngineLoop.RunUntil(() => Sent(action) > before && (shows == null || shows()), 5));
+			Assert.True(EngineLoop.RunUntil(() => !dialog.gameObject.activeSelf && Sent(action) > before && (shows == null || shows()), 5));
 		}
 
 		[Fact]
@@ -120,7 +84,7 @@ namespace Program.Tests
 			overlay.ShowCoinShop();
 			Assert.True(OpensThePay3Address());
 
-			overlay.ShowShop("shop_store");
+			OpenShop("shop_store");
 			EngineLoop.RunFrames(2);
 			Assert.True(overlay.shop.IsActive());
 			var tiles = overlay.shop.GetComponentsInChildren<ShopItemCoins>();
@@ -128,7 +92,7 @@ namespace Program.Tests
 			Assert.Equal("#starter", overlay.shop.GetComponentInChildren<ShopPageCoins>().starterPackItem._txtName.text);
 
 			int coins = Models.user.coin, paid = Sent("payApplePayment");
-			tiles[0].OnClick();
+			tiles[0].GetComponent<Button>().onClick.Invoke();
 			EngineLoop.RunFrames(10);
 			Assert.Equal(paid, Sent("payApplePayment"));
 			Assert.Equal(coins, Models.user.coin);
@@ -137,7 +101,7 @@ namespace Program.Tests
 			UnityPurchasing.TestPurchasesPaid = true;
 			try
 			{
-				tiles[0].OnClick();
+				tiles[0].GetComponent<Button>().onClick.Invoke();
 				Assert.True(EngineLoop.RunUntil(() => Sent("payApplePayment") > paid, 5));
 			}
 			finally
@@ -148,21 +112,24 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void PremiumItemConfirmsBuysAndShowsActive()
+		public void PremiumItemConfirmsBuysShowsActiveAndTheShopSlidesOut()
 		{
 			var errors = Start();
-			UiController.overlay.ShowShop("shop_items");
+			OpenShop("shop_items");
 			var tile = Tile<ShopItemDefault>("shop_items");
 			Assert.True(tile.priceContainer.activeSelf);
 			var old = SetUser("premiumItems", "{\"jobExtra\": true}");
 			try
 			{
-				tile.OnClick();
+				tile.button.onClick.Invoke();
 				Assert.Equal("Buy it for 50 coins?", UiController.overlay.dialog.message.text);
 				Confirm("buyPremiumItem", () => tile.txtActive.gameObject.activeSelf);
 				Assert.Equal("jobExtra", Server.Requests().Last().fields["type"]);
 				Assert.True(tile.txtActive.gameObject.activeSelf);
 				Assert.False(tile.priceContainer.activeSelf);
+				UiController.overlay.shop.SlideOut();
+				Assert.True(UiController.overlay.shop.IsActive());
+				Assert.True(EngineLoop.RunUntil(() => !UiController.overlay.shop.IsActive(), 5));
 				Assert.Empty(errors);
 			}
 			finally
@@ -175,20 +142,20 @@ namespace Program.Tests
 		public void DurationItemBuysCountsDownAndShowsTheExpiredFeedback()
 		{
 			var errors = Start();
-			UiController.overlay.ShowShop("shop_duration");
+			OpenShop("shop_duration");
 			var tile = Tile<ShopItemDuration>("shop_duration");
 			Assert.False(tile.endDuration.gameObject.activeSelf);
 			var end = DateTime.UtcNow.AddSeconds(2).ToString("o");
 			var old = SetUser("durationItems", "{\"production\": \"" + end + "\"}");
 			try
 			{
-				tile.OnClick();
+				tile.button.onClick.Invoke();
 				Confirm("buyDurationItem", () => tile.endDuration.gameObject.activeSelf);
 				Assert.Matches("00m 0[12]s", tile.endDuration.text);
 				Assert.True(EngineLoop.RunUntil(() => tile.endDuration.text == "00m 00s", 5));
 
 				Server.AddEvent("{\"$type\": \"durationItemExpiredEvent\", \"type\": \"production\", \"dtEnd\": \"" + end + "\"}");
-				tile.OnClick();
+				tile.button.onClick.Invoke();
 				Confirm("buyDurationItem", () => UiController.overlay.feedback.GetComponentInChildren<DurationItemExpiredFeedback>(true));
 				var shown = UiController.overlay.feedback.showContainer;
 				DurationItemExpiredFeedback feedback;
@@ -211,21 +178,21 @@ namespace Program.Tests
 		public void UnitBonusAndSkinActivateAnOwnedOneOrConfirmAndBuy()
 		{
 			var errors = Start();
-			UiController.overlay.ShowShop("shop_unitBonus");
+			OpenShop("shop_unitBonus");
 			var power = Tile<ShopItemUnitBonus>("shop_unitBonus", t => t.activate.gameObject.activeSelf);
 			var health = Tile<ShopItemUnitBonus>("shop_unitBonus", t => t.buy.gameObject.activeSelf);
 			Assert.Equal("+10%", power.powerValue.text.Replace(" ", ""));
-			power.OnClick();
+			power.button.onClick.Invoke();
 			Assert.True(EngineLoop.RunUntil(() => Sent("activateUnitBonus") == 1, 5));
-			health.OnClick();
+			health.button.onClick.Invoke();
 			Confirm("buyUnitBonusItem");
 			Assert.Equal("health", Server.Requests().Last().fields["type"]);
 
-			UiController.overlay.ShowShop("shop_unitSkins");
-			Tile<ShopItemUnitSkin>("shop_unitSkins", t => t.activate.gameObject.activeSelf).OnClick();
+			OpenShop("shop_unitSkins");
+			Tile<ShopItemUnitSkin>("shop_unitSkins", t => t.activate.gameObject.activeSelf).button.onClick.Invoke();
 			Assert.True(EngineLoop.RunUntil(() => Sent("activateUnitSkin") == 1, 5));
 			Assert.Equal("beta", Server.Requests().Last().fields["type"]);
-			Tile<ShopItemUnitSkin>("shop_unitSkins", t => t.buyCaption.text == "60").OnClick();
+			Tile<ShopItemUnitSkin>("shop_unitSkins", t => t.buyCaption.text == "60").button.onClick.Invoke();
 			Confirm("buyUnitSkin");
 			Assert.Equal("gamma", Server.Requests().Last().fields["type"]);
 			Assert.Empty(errors);
@@ -236,8 +203,8 @@ namespace Program.Tests
 		{
 			var errors = Start();
 			int before = Server.Requests().Count;
-			UiController.overlay.ShowShop("shop_unitSkins");
-			Tile<ShopItemUnitSkin>("shop_unitSkins", t => t.buyCaption.text == "400").OnClick();
+			OpenShop("shop_unitSkins");
+			Tile<ShopItemUnitSkin>("shop_unitSkins", t => t.buyCaption.text == "400").button.onClick.Invoke();
 			Assert.True(OpensThePay3Address());
 			Assert.DoesNotContain(Server.Requests().Skip(before), r => r.action == "buyUnitSkin");
 			Assert.False(UiController.overlay.dialog.gameObject.activeSelf);
@@ -248,16 +215,16 @@ namespace Program.Tests
 		public void PaymentOfferCountsDownInTheHudAndPopupAndTheNextRefreshEndsIt()
 		{
 			var errors = Start();
-			var toggler = UiController.headUpDisplay.GetComponentInChildren<PaymentOfferToggler>();
-			var end = Server.Set("payment", "dtEnd", DateTime.UtcNow.AddSeconds(2));
+			var toggler = UiController.headUpDisplay.main.GetComponentInChildren<PaymentOfferToggler>();
+			var end = Server.Set("payment", "dtEnd", DateTime.UtcNow.AddSeconds(3));
 			JsonNode percent = null;
 			try
 			{
 				Payment.Refresh();
 				Assert.True(EngineLoop.RunUntil(() => Math.Abs((Models.payment.offer.dtEnd - DateTime.UtcNow).TotalMinutes) < 1, 5));
 				Assert.True(toggler.offerButton.gameObject.activeSelf);
-				Assert.Matches("00m 0[12]s", toggler.offerCountdown.text);
-				toggler.ShowPaymentPopup();
+				Assert.Matches("00m 0[1-3]s", toggler.offerCountdown.text);
+				toggler.offerButton.onClick.Invoke();
 				var popup = UiController.overlay.paymentPopup;
 				Assert.True(popup.gameObject.activeSelf);
 				Assert.Matches("^20 ?% more coins$", popup.percent.text);

@@ -32,7 +32,7 @@ namespace UnityEngine.UI
 	public class Button : Selectable
 	{
 		public class ButtonClickedEvent : UnityEvent { }
-		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+		[field: SerializeField] public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 	}
 
 	public class Slider : Selectable

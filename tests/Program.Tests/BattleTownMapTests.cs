@@ -214,8 +214,8 @@ namespace Program.Tests
 			var icon = Building(game, "factory").waresIcon;
 			Assert.True(icon.gameObject.activeSelf);
 			icon.OnClick(Vector2.zero);
-			Assert.Equal("factory", Sent("transferWares").fields["type"]);
 			Assert.False(icon.gameObject.activeSelf);
+			Assert.Equal("factory", Sent("transferWares").fields["type"]);
 
 			game.town.townDecorations[0].waresIcon.OnClick(Vector2.zero);
 			Assert.Equal("2", Sent("transferDecorationWares").fields["decorationPosition"]);

@@ -195,18 +195,22 @@ namespace Host {
 						w.gameObject.AddComponent<BoxCollider>();
 					});
 				})).ToArray();
-				t.townDecorations = new[] {
-					Add<DecorationController>(t.gameObject, "Decoration", "decoration", true, d => {
-						d.decorationID = 1;
-						d.transform.position = new Vector3(0, -3, 10);
+				t.townDecorations = Models.con.townDecorations.Keys.OrderBy(id => id).Select(id =>
+					Add<DecorationController>(t.gameObject, "Decoration " + id, "decoration", true, d => {
+						d.decorationID = id;
+						d.transform.position = new Vector3(3 - 3 * id, -3, 10);
 						d.gameObject.AddComponent<BoxCollider>();
 						d.waresIcon = Add<DecorationWaresIcon>(d.gameObject, "WaresIcon", "decorationWaresIcon", false, w => {
 							w.decorationController = d;
 							w.transform.position = d.transform.position + new Vector3(0, 0, -2);
 							w.gameObject.AddComponent<BoxCollider>();
 						});
-					})
-				};
+						d.visitIcon = Add<VisitIcon>(d.gameObject, "VisitIcon", "visitIcon", false, v => {
+							v.decorationController = d;
+							v.transform.position = d.transform.position + new Vector3(0, 0, -2);
+							v.gameObject.AddComponent<BoxCollider>();
+						}).gameObject;
+					})).ToArray();
 				Add<MuteDuringVisitTown>(t.gameObject, "Ambience", "Untagged", true, a => a.audioSouce = a.gameObject.AddComponent<AudioSource>());
 			});
 		}

@@ -37,18 +37,12 @@ namespace Program.Tests
 		}
 
 		/// <summary>
-		/// The host's Game scene (or none, where build makes the scene) with what build adds,
-		/// started, for a player who has given his name (the name prompt comes back with every
-		/// change of a nameless player).
+		/// The host's Game scene, started, for a player who has given his name (the name prompt
+		/// comes back with every change of a nameless player).
 		/// </summary>
-		void Start(Action build, bool hostGame = true)
+		void Start()
 		{
-			Scenes.StartApp(() =>
-			{
-				if (hostGame)
-					Host.Scenes.BuildGame();
-				build();
-			});
+			Scenes.StartApp(Host.Scenes.BuildGame);
 			ServerChanges("user", user => user["name"] = "Mayor");
 			new Refresh().Run();
 			Assert.True(EngineLoop.RunUntil(() => Models.user.name == "Mayor", 5));
@@ -58,28 +52,20 @@ namespace Program.Tests
 
 		static int _requests;
 
-		/// <summary>A window page as the scene keeps it: under the window's content, tagged, hidden.</summary>
+		/// <summary>A child of the parent by its name (pages and tabs are named by their tag), with its T.</summary>
+		static T Find<T>(Component parent, string name) where T : Component
+		{
+			return parent.transform.Find(name).GetComponent<T>();
+		}
+
 		static T Page<T>(string tag) where T : Component
 		{
-			return Tagged<T>(UiController.content.window.content, tag);
+			return Find<T>(UiController.content.window.content.transform, tag);
 		}
 
-		/// <summary>A fullscreen window as the scene keeps it: under the overlay's controller, tagged, hidden.</summary>
-		static T Fullscreen<T>(string tag) where T : Component
+		static void Tap(Component parent, string button)
 		{
-			return Tagged<T>(UiController.overlay.fullscreenWindow.gameObject, tag);
-		}
-
-		/// <summary>Added while the parent is inactive, so nothing starts before the scene shows it.</summary>
-		static T Tagged<T>(GameObject parent, string tag) where T : Component
-		{
-			bool active = parent.activeSelf;
-			parent.SetActive(false);
-			var component = Host.Scenes.Add<T>(parent, tag);
-			component.tag = tag;
-			component.gameObject.SetActive(false);
-			parent.SetActive(active);
-			return component;
+			Find<Button>(parent, button).onClick.Invoke();
 		}
 
 		/// <summary>The server's model with a newer version and the change, sent as a modelsEvent with the next reply.</summary>
@@ -99,14 +85,6 @@ namespace Program.Tests
 				["nextID"] = id, ["clazz"] = clazz, ["type"] = type, ["num"] = num, ["total"] = num, ["completed"] = 0,
 				["dtStart"] = DateTime.UtcNow.AddSeconds(started).ToString("o"), ["dtEnd"] = DateTime.UtcNow.AddSeconds(end).ToString("o")
 			};
-		}
-
-		/// <summary>A prefab as Unity keeps it: outside the scene, not started, copied by the program.</summary>
-		static T Prefab<T>() where T : Component
-		{
-			var prefabs = new GameObject("Prefabs");
-			prefabs.SetActive(false);
-			return Host.Scenes.Add<T>(prefabs, typeof(T).Name);
 		}
 
 		static ReceivedRequest Sent(string action, int count = 1)
@@ -131,39 +109,34 @@ namespace Program.Tests
 		[Fact]
 		public void ABuildingIsUpgradedFromItsMenuBoughtAndStartedWhenTheSlotIsTakenAndFinishedWithCoins()
 		{
-			BuildItem walls = null, barracks = null;
-			Start(() =>
-			{
-				Page<BuildingUpgradePage>("buildingUpgrade");
-				var build = UiController.overlay.build;
-				Host.Scenes.Add<Button>(build.tabs.gameObject, "Buildings").tag = "buildings";
-				var items = Tagged<BuildPageItems>(build.pages.gameObject, "buildings");
-				walls = Host.Scenes.Add<BuildItem>(items.gameObject, "wall");
-				barracks = Host.Scenes.Add<BuildItem>(items.gameObject, "barracks");
-				items.buildItems = new[] { walls, barracks };
-			});
-			UiController.headUpDisplay.ShowBuildingMenu("main");
-			UiController.headUpDisplay.buildingMenu._btnInfo.onClick.Invoke();
-			var page = UiController.content.window.content.GetComponentInChildren<BuildingUpgradePage>();
+			Start();
+			var hud = UiController.headUpDisplay;
+			hud.ShowBuildingMenu("main");
+			hud.buildingMenu._btnInfo.onClick.Invoke();
+			var page = Page<BuildingUpgradePage>("buildingUpgrade");
+			Assert.True(page.gameObject.activeInHierarchy);
 			Assert.Equal("Upgrade", page.btnUpgrade.label.text);
 
 			ServerChanges("town", town => town["next"] = new JsonObject { ["7"] = Next(7, "building", "main", 36000), ["8"] = Next(8, "building", "barracks", 60) });
-			page.OnUpgradeButtonClick();
+			page.btnUpgrade.button.onClick.Invoke();
 			Assert.Equal("main", Sent("upgradeBuilding").fields["type"]);
 			Assert.True(EngineLoop.RunUntil(() => page.btnUpgrade.label.text == "Finish for 120 coins", 5));
 
 			// 120 coins are more than the player's 100: the coin shop opens instead.
-			page.OnUpgradeButtonClick();
+			page.btnUpgrade.button.onClick.Invoke();
 			Sent("getPay3Url");
 			Assert.True(EngineLoop.RunUntil(() => Application.openedUrls.Contains("https://pay.example/coins"), 5));
 
-			UiController.overlay.ShowBuild("buildings");
+			Tap(hud.main.transform, "Build");
+			var cards = Find<Transform>(UiController.overlay.build.pages, "buildings");
+			Assert.True(cards.gameObject.activeInHierarchy);
+			var walls = Find<BuildItem>(cards, "wall");
 			Assert.Equal("Start for 10 coins", walls.btnUpgrade.label.text);
-			walls.OnUpgradeButtonClick();
+			walls.btnUpgrade.button.onClick.Invoke();
 			ConfirmDialog();
 			Assert.Equal("wall", Sent("buyAndStartBuilding").fields["type"]);
 
-			barracks.OnUpgradeButtonClick();
+			Find<BuildItem>(cards, "barracks").btnUpgrade.button.onClick.Invoke();
 			ConfirmDialog();
 			Assert.Equal("8", Sent("finishNext").fields["nextID"]);
 			Assert.DoesNotContain(Requests(), r => r.action == "finishNext" && r.fields["nextID"] == "7");
@@ -173,26 +146,21 @@ namespace Program.Tests
 		[Fact]
 		public void TheJobQueueCountsDownTheRunningJobsCountsUnitsFinishedHereAndFinishesAJobWithCoins()
 		{
-			Start(() =>
-			{
-				var list = Page<NextListPage>("nextList");
-				list.itemContainer = Host.Scenes.Add<GridLayoutGroup>(list.gameObject, "Items");
-				list.itemPrefab = Prefab<NextListItem>();
-			});
+			Start();
 			ServerChanges("town", town => town["next"] = new JsonObject { ["3"] = Next(3, "building", "main", 90), ["4"] = Next(4, "unitBattle", "trooper", 2, 10, -18) });
 			new Refresh().Run();
 			Sent("refresh");
 			Assert.True(EngineLoop.RunUntil(() => Models.town.next.Count == 2, 5));
 
-			Window.Show("nextList");
-			var items = UiController.content.window.content.GetComponentsInChildren<NextListItem>();
+			Tap(UiController.headUpDisplay.main.transform, "NextList");
+			var items = Page<NextListPage>("nextList").GetComponentsInChildren<NextListItem>();
 			Assert.Equal(new[] { "Finish for 1", "1 units" }, new[] { items[0]._textComplete.text, items[1]._textValue.text });
 			var countdown = items[0]._textCountdown.text;
 			Assert.StartsWith("01m 2", countdown);
 			Assert.True(EngineLoop.RunUntil(() => items[1]._textValue.text == "0 units" && items[0]._textCountdown.text != countdown, 5));
 			Assert.Equal(10, Models.town.next[4].completed);
 
-			items[0].Complete();
+			items[0]._buttonComplete.onClick.Invoke();
 			Assert.Equal("3", Sent("finishNext").fields["nextID"]);
 			Assert.Empty(_errors);
 		}
@@ -200,13 +168,16 @@ namespace Program.Tests
 		[Fact]
 		public void UnitsAreRecruitedBoughtAndStartedWhenMoneyIsShortAndFinishedWithCoins()
 		{
-			Start(() => Page<RecruitUnitsPage>("barracks"));
-			Window.Show("barracks");
-			var page = UiController.content.window.content.GetComponentInChildren<RecruitUnitsPage>();
+			Start();
+			var hud = UiController.headUpDisplay;
+			hud.ShowBuildingMenu("barracks");
+			hud.buildingMenu._btnBarracks.onClick.Invoke();
+			var page = Page<RecruitUnitsPage>("barracks");
+			Assert.True(page.gameObject.activeInHierarchy);
 			Assert.Equal(new[] { "Recruit", "10" }, new[] { page.btnRecruit.label.text, page.inputNum.text });
 
 			ServerChanges("town", town => town["wares"]["money"] = 100);
-			page.OnRecruitButtonClick();
+			page.btnRecruit.button.onClick.Invoke();
 			var recruit = Sent("recruitUnits");
 			Assert.Equal(new[] { "battle", "10" }, new[] { recruit.fields["class"], recruit.fields["num"] });
 			Assert.True(EngineLoop.RunUntil(() => page.btnRecruit.label.text == "Start for 3 coins", 5));
@@ -216,12 +187,12 @@ namespace Program.Tests
 				town["recruitableUnits"]["battle"] = 0;
 				town["next"] = new JsonObject { ["5"] = Next(5, "unitBattle", "trooper", 60, 10) };
 			});
-			page.OnRecruitButtonClick();
+			page.btnRecruit.button.onClick.Invoke();
 			ConfirmDialog();
 			Assert.Equal("10", Sent("buyAndStartUnits").fields["num"]);
 			Assert.True(EngineLoop.RunUntil(() => page.btnRecruit.label.text == "Finish for 1 coins", 5));
 
-			page.OnRecruitButtonClick();
+			page.btnRecruit.button.onClick.Invoke();
 			ConfirmDialog();
 			Assert.Equal("5", Sent("finishNext").fields["nextID"]);
 			Assert.Empty(_errors);
@@ -230,43 +201,35 @@ namespace Program.Tests
 		[Fact]
 		public void TrainingChangesStayLocalUntilSavedAndAUnitsResetIsBoughtWithMoneyOrCoins()
 		{
-			Training training = null;
-			TrainingUnit trooper = null;
-			Start(() =>
-			{
-				training = Fullscreen<Training>("training");
-				training.skillManager.gameObject.SetActive(true);
-				trooper = Host.Scenes.Add<TrainingUnit>(training.gameObject, "trooper");
-				trooper.type = "trooper";
-				trooper.parent = training;
-				training.skillManager.navigation = new[] { trooper };
-				training.skillManager.unitDisplay.unit = Host.Scenes.Add<TrainingUnit>(training.skillManager.unitDisplay.gameObject, "Unit");
-			});
-			UiController.headUpDisplay.ShowBuildingMenu("training");
-			UiController.headUpDisplay.buildingMenu._btnTraining.onClick.Invoke();
-			var skills = training.skillManager;
-			trooper.OnClick();
-			skills.OnPowerUp();
-			skills.OnPowerUp();
+			Start();
+			var hud = UiController.headUpDisplay;
+			hud.ShowBuildingMenu("training");
+			hud.buildingMenu._btnTraining.onClick.Invoke();
+			var skills = Find<Training>(UiController.overlay.fullscreenWindow, "training").skillManager;
+			Assert.True(skills.gameObject.activeInHierarchy);
+			var trooper = skills.navigation.Single(u => u.type == "trooper");
+			trooper.GetComponent<Button>().onClick.Invoke();
+			skills.powerUp.onClick.Invoke();
+			skills.powerUp.onClick.Invoke();
 			Assert.Equal(new[] { "+2%", "+2%" }, new[] { skills.powerDisplay.text, trooper.powerBonus.text });
 			Assert.True(skills.saveButton.interactable);
 			Assert.DoesNotContain(Requests(), r => r.action == "setTraining");
 
 			ServerChanges("town", town => town["training"]["trooper"]["power"] = 2);
-			skills.OnClickSave();
+			skills.saveButton.onClick.Invoke();
 			Assert.Contains("\"trooper\":{\"power\":2,\"health\":0,\"medEvac\":0}", Sent("setTraining").fields["params"]);
 			Assert.True(EngineLoop.RunUntil(() => !skills.saveButton.interactable, 5));
 
 			// 8,000 money for the reset, 1,000 there: 42 coins.
 			Assert.True(skills.resetUnitButton.gameObject.activeSelf);
-			skills.OnClickResetUnit();
+			skills.resetUnitButton.button.onClick.Invoke();
 			ConfirmDialog();
 			Assert.Equal("trooper", Sent("buyAndStartTrainingReset").fields["type"]);
 
 			ServerChanges("town", town => town["wares"]["money"] = 9000);
 			new Refresh().Run();
 			Assert.True(EngineLoop.RunUntil(() => Models.town.wares.money == 9000, 5));
-			skills.OnClickResetUnit();
+			skills.resetUnitButton.button.onClick.Invoke();
 			Assert.Equal("trooper", Sent("buyTrainingReset").fields["type"]);
 			Assert.Empty(_errors);
 		}
@@ -274,32 +237,28 @@ namespace Program.Tests
 		[Fact]
 		public void DecorationsAreBoughtWithMoneyOrCoinsThenPutUpAndTakenDown()
 		{
-			DecorationPage page = null;
-			Start(() =>
-			{
-				var build = UiController.overlay.build;
-				Host.Scenes.Add<Button>(build.tabs.gameObject, "Decorations").tag = "decorations";
-				page = Tagged<DecorationPage>(build.pages.gameObject, "decorations");
-				page.prefab = Prefab<DecorationItem>();
-				page.container.SetActive(true);
-			});
-			UiController.overlay.ShowBuild("decorations");
+			Start();
+			var build = UiController.overlay.build;
+			Tap(UiController.headUpDisplay.main.transform, "Build");
+			Tap(build.tabs, "decorations");
+			var page = Find<DecorationPage>(build.pages, "decorations");
+			Assert.True(page.gameObject.activeInHierarchy);
 			var items = page.container.GetComponentsInChildren<DecorationItem>();
 			Assert.Equal(new[] { "Fountain", "Statue", "Tower" }, items.Select(i => i.titleText.text));
 			Assert.Equal(new[] { "Buy", "Buy for 24 coins" }, items.Take(2).Select(i => i.btnUpgrade.label.text));
 			Assert.Equal("Take down", items[2].btnActivateText.text);
 
 			ServerChanges("user", user => user["townDecorationInventory"] = new JsonObject { ["1"] = false, ["2"] = true });
-			items[0].OnClick();
+			items[0].GetComponent<Button>().onClick.Invoke();
 			Assert.Equal("2", Sent("buyTownDecoration").fields["id"]);
-			items[1].OnClick();
+			items[1].GetComponent<Button>().onClick.Invoke();
 			ConfirmDialog();
 			Assert.Equal("3", Sent("buyAndStartTownDecoration").fields["id"]);
 			Assert.Equal(new[] { "Take down", "Put up" }, new[] { items[0].btnActivateText.text, items[2].btnActivateText.text });
 
-			items[0].OnClick();
+			items[0].GetComponent<Button>().onClick.Invoke();
 			Assert.Equal("2", Sent("deactivateTownDecoration").fields["id"]);
-			items[2].OnClick();
+			items[2].GetComponent<Button>().onClick.Invoke();
 			Assert.Equal("1", Sent("activateTownDecoration").fields["id"]);
 			Assert.Empty(_errors);
 		}
@@ -307,74 +266,50 @@ namespace Program.Tests
 		[Fact]
 		public void TheVisitorsOfADecorationAreListedAndVisitedAndTheirDecorationsWaresBought()
 		{
-			GameScene scene = null;
-			VisitorsPage visitors = null;
-			VisitDecorationPage wares = null;
-			DecorationController fountain = null;
-			Start(() =>
-			{
-				scene = new GameScene();
-				var pages = scene.root.GetComponentInChildren<Window>(true).content;
-				visitors = Tagged<VisitorsPage>(pages, "visitors");
-				visitors.scroller = Host.Scenes.Scroller<VisitorsScroller, VisitorEntry>(visitors.gameObject);
-				visitors.scroller.GetComponent<InfiniteScroll>().itemBase.GetComponent<VisitorEntry>().visitorLogo.avatarLogoPrefab = Prefab<AvatarLogo>();
-				wares = Tagged<VisitDecorationPage>(pages, "visitDecoration");
-				wares.warePrefab = Prefab<VisitDecorationWare>();
-				wares.container.SetActive(true);
-				fountain = GameScene.Add<DecorationController>(scene.town.gameObject, "Fountain", true, "decoration", d => d.decorationID = 2);
-				scene.town.townDecorations = new[] { scene.decoration, fountain };
-				scene.Build();
-			}, false);
-			scene.decoration.OnClickShowVisitors();
+			Start();
+			var town = GameController.instance.town;
+			DecorationController own = town.townDecorations[0], fountain = town.townDecorations[1];
+			own.OnClickShowVisitors();
 			Assert.Equal("1", Sent("getVisitors").fields["decorationID"]);
+			var visitors = Page<VisitorsPage>("visitors");
 			Assert.True(EngineLoop.RunUntil(() => visitors.scroller.gameObject.activeInHierarchy, 5));
 			var visitor = visitors.scroller.GetComponentInChildren<VisitorEntry>();
 			Assert.Equal("Visitor", visitor.visitorName.text);
 
-			visitor.OnButtonClicked();
-			Assert.True(EngineLoop.RunUntil(() => scene.town.GetOwner()?.userID == 1003 && !scene.town.cameraController.screenFader.gameObject.activeSelf, 5));
-			Assert.True(fountain.gameObject.activeSelf && !scene.decoration.gameObject.activeSelf);
+			visitor.GetComponent<Button>().onClick.Invoke();
+			Assert.True(EngineLoop.RunUntil(() => town.GetOwner()?.userID == 1003 && !town.cameraController.screenFader.gameObject.activeSelf, 5));
+			Assert.True(fountain.gameObject.activeSelf && !own.gameObject.activeSelf);
 			fountain.OnClickVisit();
-			var offers = wares.container.GetComponentsInChildren<VisitDecorationWare>();
+			var offers = Page<VisitDecorationPage>("visitDecoration").container.GetComponentsInChildren<VisitDecorationWare>();
 			Assert.Equal(new[] { "Buy", "Buy for 24 coins" }, offers.Select(o => o.btnBuy.label.text));
 
-			offers[0].OnBuyButtonClicked();
+			offers[0].btnBuy.button.onClick.Invoke();
 			var bought = Sent("buyDecorationWare");
 			Assert.Equal(new[] { "1003", "2", "money" }, new[] { bought.fields["userID"], bought.fields["decorationID"], bought.fields["wareType"] });
 			Assert.True(EngineLoop.RunUntil(() => offers[0].countdownContainer.activeSelf, 5));
-			Assert.True(scene.town.GetOwner().townVisits.ContainsKey("money"));
+			Assert.True(town.GetOwner().townVisits.ContainsKey("money"));
 
-			offers[1].OnBuyButtonClicked();
+			offers[1].btnBuy.button.onClick.Invoke();
 			ConfirmDialog();
 			Assert.Equal("oil", Sent("buyAndStartDecorationWare").fields["wareType"]);
 
 			GameController.instance.ViewBackInstant();
 			Assert.True(EngineLoop.RunUntil(() => visitors.gameObject.activeInHierarchy, 5));
-			Assert.True(scene.decoration.gameObject.activeSelf && !fountain.gameObject.activeSelf);
+			Assert.True(own.gameObject.activeSelf && !fountain.gameObject.activeSelf);
 			Assert.Empty(_errors);
 		}
 
 		[Fact]
 		public void TheMoneyOverviewShowsProductionStorageAndTheProducersAndTheBarsFollowTheModels()
 		{
-			GameScene scene = null;
-			MoneyPage money = null;
-			ResourceBar resources = null;
-			RankBar rank = null;
-			Start(() =>
-			{
-				scene = new GameScene();
-				money = Tagged<MoneyPage>(scene.root.GetComponentInChildren<Window>(true).content, "moneyOverview");
-				money.moneyInfoPrefab = Prefab<MoneyInfoItem>();
-				var hud = scene.root.GetComponentInChildren<HeadUpDisplayController>(true).main;
-				resources = Host.Scenes.Add<ResourceBar>(hud, "ResourceBar");
-				rank = Host.Scenes.Add<RankBar>(hud, "RankBar");
-				rank.slider.maxValue = 100; // the rank's progress in percent
-				scene.Build();
-			}, false);
+			Start();
+			var main = UiController.headUpDisplay.main;
+			var resources = main.GetComponentInChildren<ResourceBar>(true);
+			var rank = main.GetComponentInChildren<RankBar>(true);
 			Assert.Equal(new[] { "1.00k", "100" }, new[] { resources.money.text, resources.coins.text });
 
-			Window.Show("moneyOverview");
+			Tap(resources, "Money");
+			var money = Page<MoneyPage>("moneyOverview");
 			var energy = Models.town.GetEnergyLevel().ToString("P0");
 			Assert.Equal(new[] { "100 / h", energy, "1,000 / 5,000", 0.2f.ToString("P0") },
 				new[] { money.productionText.text, money.productionPercent.text, money.storageText.text, money.storagePercent.text });

@@ -1,0 +1,139 @@
+// The Game scene's town pages: the building menu's pages (upgrade, recruit, training), the job queue, the money
+// overview, a decoration's visitors and wares, the build panel, and the HUD's main bar that opens them.
+using System.Linq;
+using drataVio.models;
+using prefabs;
+using scene.ui;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace Host {
+	public static partial class Scenes {
+		static partial void TownPages() {
+			// The building menu (hud.buildingMenu) wires its own buttons when shown: upgrade, barracks,
+			// defense, training, outpost, group.
+			UpgradePage();
+			RecruitPage("barracks", Models.con.battleUnits);
+			var defense = RecruitPage("defense", Models.con.defenseUnits);
+			Click(Add<Button>(defense.gameObject, "ChangeDefense"), defense.OnChangeDefenseClicked);
+			TrainingWindow();
+			NextList();
+			Page<MoneyPage>("moneyOverview");
+			Visits();
+			BuildPanel();
+			MainBar();
+		}
+
+		/// <summary>A button on the object itself, as a card or row that is tapped as a whole.</summary>
+		static Button Tap(Component target, UnityAction handler) {
+			var button = target.GetComponent<Button>() ?? target.gameObject.AddComponent<Button>();
+			Selectable(button);
+			Click(button, handler);
+			return button;
+		}
+
+		// ---- A building's upgrade page; its hint opens the outpost that unlocks it.
+
+		static void UpgradePage() {
+			var page = Page<BuildingUpgradePage>("buildingUpgrade");
+			Click(page.btnUpgrade.button, page.OnUpgradeButtonClick);
+			Tap(page.unlockHint.transform, page.OnUnlockHintClick);
+		}
+
+		// ---- A recruit page a unit class (its tag), with an image a unit of the class, named by its type.
+
+		static RecruitUnitsPage RecruitPage(string tag, Constants.Unit[] units) {
+			var page = Page<RecruitUnitsPage>(tag);
+			foreach (var unit in units)
+				Add<Image>(page.unitContainer.gameObject, unit.type);
+			Changed(page.sliderNum, page.OnSliderChanged);
+			Changed(page.inputNum, page.OnInputValueChanged);
+			Click(page.btnRecruit.button, page.OnRecruitButtonClick);
+			return page;
+		}
+
+		// ---- Training: a card a unit type to pick, the picked unit's skills, their resets and saving.
+
+		static void TrainingWindow() {
+			var training = Fullscreen<Training>("training", t => t.skillManager = Add<SkillManager>(t.gameObject, "Skills", "Untagged", true, s => {
+				s.unitDisplay = Add<UnitDisplay>(s.gameObject, "UnitDisplay", "Untagged", false,
+					d => d.unit = Add<TrainingUnit>(d.gameObject, "Unit", "Untagged", true, u => u.parent = t));
+				var cards = Child(t.gameObject, "Units");
+				s.navigation = Models.con.units.Keys.Select(type => Add<TrainingUnit>(cards, type, "Untagged", true, u => {
+					u.type = type;
+					u.parent = t;
+				})).ToArray();
+			}));
+			var skills = training.skillManager;
+			foreach (var card in skills.navigation)
+				Tap(card, card.OnClick);
+			Click(skills.powerUp, skills.OnPowerUp);
+			Click(skills.powerDown, skills.OnPowerDown);
+			Click(skills.healthUp, skills.OnHealthUp);
+			Click(skills.healthDown, skills.OnHealthDown);
+			Click(skills.medEvacUp, skills.OnMedEvacUp);
+			Click(skills.medEvacDown, skills.OnMedEvacDown);
+			Click(Add<Button>(skills.gameObject, "RevertAll"), skills.OnClickRevertAll);
+			Click(Add<Button>(skills.gameObject, "RevertUnit"), skills.OnClickRevertUnit);
+			Click(skills.resetAllButton.button, skills.OnClickResetAll);
+			Click(skills.resetUnitButton.button, skills.OnClickResetUnit);
+			Click(skills.saveButton, skills.OnClickSave);
+		}
+
+		// ---- The job queue: a row a running job, with its icon by class (building, units) and its finish button.
+
+		static void NextList() {
+			var item = Prefab<NextListItem>("NextListItem", i => i._nextListIcons = new[] { Sprite("building"), Sprite("units") });
+			Click(item._buttonComplete, item.Complete);
+			Page<NextListPage>("nextList", p => {
+				p.itemPrefab = item;
+				p.itemContainer = Add<GridLayoutGroup>(p.gameObject, "Items");
+			});
+		}
+
+		// ---- A decoration's visitors, a row each, and the wares of a visited decoration.
+
+		static void Visits() {
+			var visitors = Page<VisitorsPage>("visitors", p => p.scroller = Scroller<VisitorsScroller, VisitorEntry>(p.gameObject));
+			var row = visitors.scroller.GetComponent<InfiniteScroll>().itemBase.GetComponent<VisitorEntry>();
+			Tap(row, row.OnButtonClicked);
+			var ware = Prefab<VisitDecorationWare>("VisitDecorationWare");
+			Click(ware.btnBuy.button, ware.OnBuyButtonClicked);
+			Page<VisitDecorationPage>("visitDecoration", p => p.warePrefab = ware).container.SetActive(true);
+		}
+
+		// ---- The build panel: a tab and a page for buildings (a card a building) and decorations (a card a decoration).
+
+		static void BuildPanel() {
+			var build = overlay.build;
+			foreach (var tag in new[] { "buildings", "decorations" })
+				Click(Add<Button>(build.tabs.gameObject, tag, tag), () => overlay.ShowBuild(tag));
+			var cards = Add<BuildPageItems>(build.pages.gameObject, "buildings", "buildings", false, p =>
+				p.buildItems = Models.town.buildings.Keys.Select(type => Add<BuildItem>(p.gameObject, type)).ToArray());
+			foreach (var card in cards.buildItems) {
+				Click(card.btnUpgrade.button, card.OnUpgradeButtonClick);
+				Tap(card.lockPane.transform, card.OnLockPaneClick);
+			}
+			var decoration = Prefab<DecorationItem>("DecorationItem");
+			Tap(decoration, decoration.OnClick);
+			Add<DecorationPage>(build.pages.gameObject, "decorations", "decorations", false, p => p.prefab = decoration).container.SetActive(true);
+		}
+
+		// ---- The HUD's main bar: resources (a ware opens its outpost's sales, money its overview), rank, build, jobs.
+
+		static void MainBar() {
+			hud.main.SetActive(true); // shown from the start, as the town is
+			var resources = Add<ResourceBar>(hud.main, "ResourceBar");
+			foreach (var (container, type) in new[] { (resources.oilContainer, "oil"), (resources.cobaltContainer, "cobalt"),
+				(resources.goldContainer, "gold"), (resources.uraniumContainer, "uranium") })
+				Tap(container.transform, () => resources.OnWareClicked(type));
+			var content = window.GetComponentInParent<ContentController>();
+			Click(Add<Button>(resources.gameObject, "Money"), () => content.ShowWindow("moneyOverview"));
+			Add<RankBar>(hud.main, "RankBar").slider.maxValue = 100; // the rank's progress in percent
+			Click(Add<Button>(hud.main, "Build"), () => overlay.ShowBuild("buildings"));
+			Click(Add<Button>(hud.main, "NextList"), () => content.ShowWindow("nextList"));
+			Click(Add<Button>(hud.battleDefence, "RecruitDefense"), () => content.ShowWindow("defense"));
+		}
+	}
+}

@@ -107,6 +107,7 @@ namespace Host {
 
 		static void BuildPanel() {
 			var build = overlay.build;
+			Click(Add<Button>(build.gameObject, "Close"), build.Hide);
 			foreach (var tag in new[] { "buildings", "decorations" })
 				Click(Add<Button>(build.tabs.gameObject, tag, tag), () => overlay.ShowBuild(tag));
 			var cards = Add<BuildPageItems>(build.pages.gameObject, "buildings", "buildings", false, p =>
@@ -123,7 +124,6 @@ namespace Host {
 		// ---- The HUD's main bar: resources (a ware opens its outpost's sales, money its overview), rank, build, jobs.
 
 		static void MainBar() {
-			hud.main.SetActive(true); // shown from the start, as the town is
 			var resources = Add<ResourceBar>(hud.main, "ResourceBar");
 			foreach (var (container, type) in new[] { (resources.oilContainer, "oil"), (resources.cobaltContainer, "cobalt"),
 				(resources.goldContainer, "gold"), (resources.uraniumContainer, "uranium") })

@@ -5,7 +5,6 @@ using drataVio.models;
 using prefabs;
 using scene.ui;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Host {
@@ -25,20 +24,12 @@ namespace Host {
 			MainBar();
 		}
 
-		/// <summary>A button on the object itself, as a card or row that is tapped as a whole.</summary>
-		static Button Tap(Component target, UnityAction handler) {
-			var button = target.GetComponent<Button>() ?? target.gameObject.AddComponent<Button>();
-			Selectable(button);
-			Click(button, handler);
-			return button;
-		}
-
 		// ---- A building's upgrade page; its hint opens the outpost that unlocks it.
 
 		static void UpgradePage() {
 			var page = Page<BuildingUpgradePage>("buildingUpgrade");
 			Click(page.btnUpgrade.button, page.OnUpgradeButtonClick);
-			Tap(page.unlockHint.transform, page.OnUnlockHintClick);
+			Click(ButtonOn(page.unlockHint.transform), page.OnUnlockHintClick);
 		}
 
 		// ---- A recruit page a unit class (its tag), with an image a unit of the class, named by its type.
@@ -67,7 +58,7 @@ namespace Host {
 			}));
 			var skills = training.skillManager;
 			foreach (var card in skills.navigation)
-				Tap(card, card.OnClick);
+				Click(ButtonOn(card), card.OnClick);
 			Click(skills.powerUp, skills.OnPowerUp);
 			Click(skills.powerDown, skills.OnPowerDown);
 			Click(skills.healthUp, skills.OnHealthUp);
@@ -97,7 +88,7 @@ namespace Host {
 		static void Visits() {
 			var visitors = Page<VisitorsPage>("visitors", p => p.scroller = Scroller<VisitorsScroller, VisitorEntry>(p.gameObject));
 			var row = visitors.scroller.GetComponent<InfiniteScroll>().itemBase.GetComponent<VisitorEntry>();
-			Tap(row, row.OnButtonClicked);
+			Click(ButtonOn(row), row.OnButtonClicked);
 			var ware = Prefab<VisitDecorationWare>("VisitDecorationWare");
 			Click(ware.btnBuy.button, ware.OnBuyButtonClicked);
 			Page<VisitDecorationPage>("visitDecoration", p => p.warePrefab = ware).container.SetActive(true);
@@ -114,10 +105,10 @@ namespace Host {
 				p.buildItems = Models.town.buildings.Keys.Select(type => Add<BuildItem>(p.gameObject, type)).ToArray());
 			foreach (var card in cards.buildItems) {
 				Click(card.btnUpgrade.button, card.OnUpgradeButtonClick);
-				Tap(card.lockPane.transform, card.OnLockPaneClick);
+				Click(ButtonOn(card.lockPane.transform), card.OnLockPaneClick);
 			}
 			var decoration = Prefab<DecorationItem>("DecorationItem");
-			Tap(decoration, decoration.OnClick);
+			Click(ButtonOn(decoration), decoration.OnClick);
 			Add<DecorationPage>(build.pages.gameObject, "decorations", "decorations", false, p => p.prefab = decoration).container.SetActive(true);
 		}
 
@@ -127,7 +118,7 @@ namespace Host {
 			var resources = Add<ResourceBar>(hud.main, "ResourceBar");
 			foreach (var (container, type) in new[] { (resources.oilContainer, "oil"), (resources.cobaltContainer, "cobalt"),
 				(resources.goldContainer, "gold"), (resources.uraniumContainer, "uranium") })
-				Tap(container.transform, () => resources.OnWareClicked(type));
+				Click(ButtonOn(container.transform), () => resources.OnWareClicked(type));
 			var content = window.GetComponentInParent<ContentController>();
 			Click(Add<Button>(resources.gameObject, "Money"), () => content.ShowWindow("moneyOverview"));
 			Add<RankBar>(hud.main, "RankBar").slider.maxValue = 100; // the rank's progress in percent

@@ -28,7 +28,7 @@ namespace Host {
 				p.rankingScroller = Rankings(p.gameObject);
 				p._myRank = OwnRank(p.gameObject, "MyRank");
 			});
-			Click(OwnButton(rankings._myRank.gameObject), rankings.ToggleMyRange);
+			Click(ButtonOn(rankings._myRank), rankings.ToggleMyRange);
 			foreach (var type in new[] { "hof", "groupHof" }) {
 				var hof = Page<HofPage>(type, p => {
 					p.rankingType = type;
@@ -39,7 +39,7 @@ namespace Host {
 				});
 				hof._ddlMonth.optionPrefab = Prefab<Button>("MonthOption", b => Add<Text>(b.gameObject, "Label"));
 				hof._ddlMonth.gameObject.SetActive(true);
-				Click(OwnButton(hof.myRankToggle.gameObject), hof.ToggleMyRange);
+				Click(ButtonOn(hof.myRankToggle), hof.ToggleMyRange);
 				Click(Add<Button>(hof.gameObject, "CurrentRanking"), hof.ShowCurrentRanking);
 			}
 
@@ -47,7 +47,7 @@ namespace Host {
 			var friends = Page<FriendlistPage>("friends", p => p.friendlistScroller = Scroller<FriendlistScroller, FriendlistRowEntity>(p.gameObject));
 			var friendRow = Row<FriendlistRowEntity>(friends.friendlistScroller);
 			friendRow.friendlistItems = Enumerable.Range(0, 5).Select(i => Add<FriendlistItem>(friendRow.gameObject, "Friend " + i)).ToArray();
-			Click(OwnButton(friendRow.addFriendButton), friends.ShowInvitationPopup);
+			Click(ButtonOn(friendRow.addFriendButton.transform), friends.ShowInvitationPopup);
 			friends.invitationPopup.gameObject.SetActive(true);
 
 			// ---- The player search: a search button; a result row's friend buttons and its message box.
@@ -72,12 +72,14 @@ namespace Host {
 			// ---- The chat: the HUD's toggle, the channel tabs, the send button; a message's writer and report button.
 			var chat = game.chatOverlay;
 			Click(Add<Button>(hud.main, "Chat"), chat.ToggleChat);
-			Click(OwnButton(chat.globalTab), () => chat.ShowChannel("global"));
-			Click(OwnButton(chat.groupTab), () => chat.ShowChannel("group"));
+			Click(ButtonOn(chat.globalTab.transform), () => chat.ShowChannel("global"));
+			Click(ButtonOn(chat.groupTab.transform), () => chat.ShowChannel("group"));
 			Click(Add<Button>(chat.chatWindow, "Send"), chat.Send);
 			var message = Row<ChatWindowMessage>(chat.messageScroller);
-			Click(OwnButton(message.writerName.gameObject), message.OnWriterClicked);
-			Click(OwnButton(message.reportButton), message.OnReportClicked);
+			var writer = message.writerName.gameObject.AddComponent<Button>();
+			writer.targetGraphic = message.writerName;
+			Click(writer, message.OnWriterClicked);
+			Click(ButtonOn(message.reportButton.transform), message.OnReportClicked);
 
 			// ---- The feedback popups: a tap on the shown one moves on to the next.
 			Click(Add<Button>(overlay.feedback.gameObject, "Next"), overlay.feedback.Next);
@@ -107,14 +109,6 @@ namespace Host {
 
 		static Sprite[] PositionSprites() {
 			return Enumerable.Range(1, 4).Select(i => Sprite("position" + i)).ToArray();
-		}
-
-		/// <summary>A button on the object itself, drawn by its own text or image.</summary>
-		static Button OwnButton(GameObject on) {
-			var button = on.AddComponent<Button>();
-			button.targetGraphic = on.GetComponent<Graphic>();
-			Selectable(button);
-			return button;
 		}
 	}
 }

@@ -67,31 +67,17 @@ namespace Program.Tests
 			}
 		}
 
-		static GameObject _blocked, _update;
-
-		/// <summary>The part of "Game" the error screens need: the overlay's fullscreen windows.</summary>
-		static void BuildOverlay()
+		/// <summary>The host's Game scene's fullscreen window of the tag.</summary>
+		static GameObject Fullscreen(string tag)
 		{
-			var root = new GameObject("Ui");
-			root.SetActive(false);
-			var ui = root.AddComponent<UiController>();
-			var overlay = Scenes.Child(root, "Overlay");
-			overlay.SetActive(true);
-			ui._overlay = overlay.AddComponent<OverlayController>();
-			var windows = Scenes.Child(overlay, "FullscreenWindows");
-			ui._overlay.fullscreenWindow = windows.AddComponent<FullscreenWindowController>();
-			_blocked = Scenes.Child(windows, "userBlocked", "userBlocked");
-			_blocked.AddComponent<FullscreenWindow>();
-			_update = Scenes.Child(windows, "updateWarning", "updateWarning");
-			_update.AddComponent<FullscreenWindow>();
-			root.SetActive(true);
+			return UiController.overlay.fullscreenWindow.transform.Cast<Transform>().Single(t => t.CompareTag(tag)).gameObject;
 		}
 
 		[Fact]
 		public void ErrorCodesShowTheBlockedUpdateAndJsonErrorScreens()
 		{
-			var app = Scenes.StartApp(BuildOverlay);
-			var screens = new Dictionary<int, GameObject> { { 4, _blocked }, { 5, _update }, { 1, app.errorController.internalJson } };
+			var app = Scenes.StartApp(Host.Scenes.BuildGame);
+			var screens = new Dictionary<int, GameObject> { { 4, Fullscreen("userBlocked") }, { 5, Fullscreen("updateWarning") }, { 1, app.errorController.internalJson } };
 			bool ended = false, succeeded = false;
 			App.EndRequestDelegate onEnd = () => ended = true;
 			App.OnEndRequest += onEnd;

@@ -185,7 +185,7 @@ namespace Host {
 					});
 				});
 				int x = 0;
-				t.buildingList = Models.con.buildings.Keys.Select(type => Add<BuildingController>(t.gameObject, type, type, true, b => {
+				t.buildingList = Models.con.buildings.Keys.Where(InTown).Select(type => Add<BuildingController>(t.gameObject, type, type, true, b => {
 					b._renderers = new Renderer[0];
 					b.transform.position = new Vector3(x += 3, 0, 10);
 					Add<Transform>(Child(b.gameObject, "Model"), "Collider", "building").gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
@@ -216,7 +216,7 @@ namespace Host {
 		static MapController Map(GameObject parent) {
 			return Add<MapController>(parent, "Map", "Untagged", false, m => {
 				m.camera = ViewCamera<MapCameraController>(m.gameObject, c => c.boundingBox = Bounds(c.gameObject));
-				m.transportPaths = new vTween[0];
+				Transports(m);
 				m.groupWarRegion = Add<GroupWarRegionController>(m.gameObject, "GroupWar", "Untagged", true, g => {
 					g.region = Add<Region>(g.gameObject, "Mesh", "groupWarRegion", true, r => {
 						r.transform.position = new Vector3(-6, 2.4f, 10);
@@ -224,7 +224,6 @@ namespace Host {
 					});
 					g.sectors = Sectors<GroupWarSectorController>(g.gameObject, -6, "groupWarSector");
 				});
-				m.transportIcons = m.transportIconsEmpty = m.transportPathDisplay = new GameObject[0];
 				m.regions = new[] {
 					Add<RegionController>(m.gameObject, "Region", "Untagged", true, r => {
 						r.regionID = 1;

@@ -261,7 +261,7 @@ namespace prefabs
         /// </summary>
         public FeedbackController AddTutorialStep(ATutorialStep step)
         {
-            if (step.IsCompleted() || !step.Init())
+            if (step.IsCompleted() || IsQueued(step) || !step.Init())
                 return this;
 
             var tutorialFeedback = queueContainer.AddInstance(tutorialFeedbackPrefab);
@@ -272,6 +272,20 @@ namespace prefabs
             if (successor != null)
                 AddTutorialStep(successor);
             return this;
+        }
+
+        /// <summary>
+        /// A popup of the step or of a step after it in its chain is queued or shown: the chain is
+        /// not queued again.
+        /// </summary>
+        bool IsQueued(ATutorialStep step)
+        {
+            var queued = queueContainer.GetComponentsInChildren<TutorialFeedback>(true)
+                .Concat(showContainer.GetComponentsInChildren<TutorialFeedback>(true)).Select(f => f.step).ToList();
+            for (; step != null; step = step.GetSuccessor())
+                if (queued.Contains(step))
+                    return true;
+            return false;
         }
 
         public void OnQuestEvent(QuestEvent e)

@@ -16,6 +16,7 @@ namespace prefabs
 		public Button button;
 
 		private ATutorialStep _step;
+		public ATutorialStep step { get { return _step; } }
 
 		void Awake()
 		{

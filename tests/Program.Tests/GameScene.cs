@@ -186,7 +186,9 @@ namespace Program.Tests
 					b._renderers = new Renderer[0];
 					b.waresIcon = Add<WaresIcon>(b.gameObject, "WaresIcon", false, "waresIcon", w => w.buildingType = "factory");
 				});
-				t.buildingList = new[] { main, factory };
+				t.buildingList = new[] { main, factory, Add<BuildingController>(t.gameObject, "oil", true, "oil", b => {
+					b._renderers = new Renderer[0];
+					b.waresIcon = Add<WaresIcon>(b.gameObject, "WaresIcon", false, "waresIcon", w => w.buildingType = "oil"); }) };
 				decoration = Add<DecorationController>(t.gameObject, "Decoration", true, "Untagged", d =>
 				{
 					d.decorationID = 1;
@@ -203,7 +205,7 @@ namespace Program.Tests
 			{
 				m.camera = ViewCamera<MapCameraController>(m.gameObject, c => c.boundingBox = Bounds(c.gameObject));
 				m.camera.camera.tag = "MainCamera";
-				m.transportPaths = new vTween[0];
+				Host.Scenes.Transports(m);
 				m.groupWarRegion = Add<GroupWarRegionController>(m.gameObject, "GroupWar", true, "Untagged", g =>
 				{
 					g.region = Add<Region>(g.gameObject, "Mesh", true, "groupWarRegion", r =>
@@ -213,7 +215,6 @@ namespace Program.Tests
 					});
 					g.sectors = Sectors<GroupWarSectorController>(g.gameObject, -6, "groupWarSector");
 				});
-				m.transportIcons = m.transportIconsEmpty = m.transportPathDisplay = new GameObject[0];
 				region = Add<RegionController>(m.gameObject, "Region", true, "Untagged", r =>
 				{
 					r.regionID = 1;

@@ -56,12 +56,13 @@ namespace Host {
 			Resources(root);
 			var ui = Add<UiController>(root, "UI");
 			hud = ui._headUpDisplay = Add<HeadUpDisplayController>(ui.gameObject, "HeadUpDisplay", "Untagged", true, h => {
+				h.main = Child(h.gameObject, "main");
 				attackBoosters = Boosters(h.battleStart = Child(h.gameObject, "battleStart", false), false);
 				defenseBoosters = Boosters(h.battleDefence = Child(h.gameObject, "battleDefence", false), true);
 			});
 			overlay = ui._overlay = Add<OverlayController>(ui.gameObject, "Overlay");
-			overlay.dialog = Add<Dialog>(overlay.gameObject, "Dialog");
-			overlay.dialog.gameObject.SetActive(false);
+			overlay.dialog = Add<Dialog>(overlay.gameObject, "Dialog", "Untagged", false, d => States(d.bgAnimator = d.gameObject.AddComponent<Animator>(), "DialogFade", "MaybeHide"));
+			States(overlay.dialog.contentAnimator, "DialogSlide");
 			overlay.feedback = Add<FeedbackController>(overlay.gameObject, "Feedback");
 			overlay.feedback.showContainer.SetActive(true);
 			var fullscreen = overlay.fullscreenWindow = Add<FullscreenWindowController>(overlay.gameObject, "FullscreenWindow");
@@ -224,13 +225,26 @@ namespace Host {
 					});
 					g.sectors = Sectors<GroupWarSectorController>(g.gameObject, -6, "groupWarSector");
 				});
+				m.happeningRegion = Add<HappeningRegionController>(m.gameObject, "Happening", "Untagged", true, h => h.region = MapRegion(h.gameObject, "happeningRegion", -0.9f));
+				m.challengeRegion = Add<ChallengeRegionController>(m.gameObject, "Challenge", "Untagged", true, c => c.region = MapRegion(c.gameObject, "challengeRegion", 0.9f));
 				m.regions = new[] {
 					Add<RegionController>(m.gameObject, "Region", "Untagged", true, r => {
 						r.regionID = 1;
-						r.region = Add<Region>(r.gameObject, "Mesh", "region", true, g => g.gameObject.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f));
+						r.region = Add<Region>(r.gameObject, "Mesh", "region", true, g => {
+							g.transform.position = new Vector3(6, 2.4f, 10);
+							g.gameObject.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f);
+						});
 						r.sectors = Sectors<drataVio.map.Sector>(r.gameObject, 6, "sector");
 					})
 				};
+			});
+		}
+
+		/// <summary>A region's mesh in view above or below the map's region, tagged as a tap on it finds it.</summary>
+		static Region MapRegion(GameObject parent, string tag, float y) {
+			return Add<Region>(parent, "Mesh", tag, true, r => {
+				r.transform.position = new Vector3(0, y, 10);
+				r.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.1f);
 			});
 		}
 

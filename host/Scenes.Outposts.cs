@@ -13,7 +13,8 @@ namespace Host {
 		/// <summary>The trade wares, in the order of the outpost tabs.</summary>
 		static readonly string[] TRADE_WARES = { "oil", "uranium", "gold", "cobalt" };
 
-		// ---- The outpost window: a tab a trade ware, the map's button to the first outpost.
+		// ---- The outpost window: a tab a trade ware, the map's button to the first outpost; the HUD's button between the
+		// town and the map, where the transports run.
 
 		static partial void OutpostPages() {
 			var outposts = Page<OutpostPages>("outpost", c => c.tabs = TRADE_WARES.Select(ware => new PageCollection.Tab {
@@ -22,6 +23,7 @@ namespace Host {
 				icon = Sprite(ware)
 			}).ToArray());
 			Click(Add<Button>(hud.map, "Outposts"), outposts.ShowFirstOutpost);
+			Click(Add<Button>(hud.main, "Map"), () => game.ToggleMap());
 		}
 
 		/// <summary>A ware's tab, tagged "outpost.{ware}": its sections, shown one at a time, and the buttons between them.</summary>

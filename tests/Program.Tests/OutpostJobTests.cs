@@ -9,6 +9,7 @@ using prefabs;
 using scene;
 using scene.ui;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Program.Tests
@@ -88,6 +89,12 @@ namespace Program.Tests
 			Assert.True(EngineLoop.RunUntil(condition, 10));
 		}
 
+		/// <summary>A tap on the parent's button of that name.</summary>
+		static void Tap(GameObject parent, string button)
+		{
+			parent.transform.Find(button).GetComponent<Button>().onClick.Invoke();
+		}
+
 		/// <summary>The outpost page of a ware, under the outpost window.</summary>
 		static OutpostPage Outpost(string ware)
 		{
@@ -97,7 +104,7 @@ namespace Program.Tests
 		/// <summary>Taps the page's button to that section and returns the section.</summary>
 		static T Go<T>(OutpostPage page) where T : AOutpostSection
 		{
-			page.navigations.Single(n => n.target is T).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			page.navigations.Single(n => n.target is T).GetComponent<Button>().onClick.Invoke();
 			var section = (T)page.sections.Single(s => s is T);
 			Assert.True(section.gameObject.activeInHierarchy);
 			return section;
@@ -155,7 +162,7 @@ namespace Program.Tests
 			Assert.Equal("oil", Sent("startTransport").fields["wareType"]);
 
 			Window.Hide(true);
-			game.ToggleMap();
+			Tap(hud.main, "Map");
 			var truck = game.map.transportIcons[0];
 			Until(() => truck.activeSelf);
 			var at = truck.transform.localPosition;
@@ -174,7 +181,7 @@ namespace Program.Tests
 			Assert.Equal("#town.storage.full.title", UiController.overlay.dialog.title.text);
 			UiController.overlay.dialog.btn1.onClick.Invoke();
 
-			game.ToggleMap();
+			Tap(hud.main, "Map");
 			Edit("town", town => town["maxWares"]["oil"] = 100);
 			new Refresh().Run();
 			Sent("refresh");
@@ -200,7 +207,7 @@ namespace Program.Tests
 			Assert.Equal("oil", Sent("getTransports").fields["wareType"]);
 			Until(() => oil.GetComponentsInChildren<TransportEntry>().Any(e => e.resultText.text == "#outpost.list.result.arrival"));
 
-			oil.GetComponentInParent<OutpostPages>().tabs[2].button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			oil.GetComponentInParent<OutpostPages>().tabs[2].button.GetComponent<Button>().onClick.Invoke();
 			var hint = (OutpostSectionHint)Outpost("gold").sections[4];
 			Assert.True(hint.gameObject.activeInHierarchy && hint.btnStart.interactable);
 			hint.btnStart.onClick.Invoke();
@@ -219,7 +226,7 @@ namespace Program.Tests
 			Until(() => Completed().Contains("welcome"));
 			// With the welcome done, the factory's wares get their step.
 			Assert.Equal(new[] { "training", "radomeReady", "transferWares" }, new[] { Continue(), Continue(), Continue() });
-			game.ToggleMap();
+			Tap(UiController.headUpDisplay.main, "Map");
 			Assert.Equal("mapView", Continue());
 			// A step is sent again when its popup is continued (ATutorialStep.Complete).
 			var completed = Completed().Distinct();
@@ -227,7 +234,7 @@ namespace Program.Tests
 
 			Forget(completed);
 			game = Start();
-			game.ToggleMap();
+			Tap(UiController.headUpDisplay.main, "Map");
 			Until(() => game.map.gameObject.activeSelf);
 			EngineLoop.RunFrames(30);
 			Assert.Empty(Tutorials());

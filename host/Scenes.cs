@@ -186,7 +186,7 @@ namespace Host {
 					});
 				});
 				int x = 0;
-				t.buildingList = Models.con.buildings.Keys.Select(type => Add<BuildingController>(t.gameObject, type, type, true, b => {
+				t.buildingList = Models.con.buildings.Keys.Where(InTown).Select(type => Add<BuildingController>(t.gameObject, type, type, true, b => {
 					b._renderers = new Renderer[0];
 					b.transform.position = new Vector3(x += 3, 0, 10);
 					Add<Transform>(Child(b.gameObject, "Model"), "Collider", "building").gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
@@ -221,7 +221,7 @@ namespace Host {
 		static MapController Map(GameObject parent) {
 			return Add<MapController>(parent, "Map", "Untagged", false, m => {
 				m.camera = ViewCamera<MapCameraController>(m.gameObject, c => c.boundingBox = Bounds(c.gameObject));
-				m.transportPaths = new vTween[0];
+				Transports(m);
 				m.groupWarRegion = Add<GroupWarRegionController>(m.gameObject, "GroupWar", "Untagged", true, g => {
 					g.region = Add<Region>(g.gameObject, "Mesh", "groupWarRegion", true, r => {
 						r.transform.position = new Vector3(-6, 2.4f, 10);
@@ -231,7 +231,6 @@ namespace Host {
 				});
 				m.happeningRegion = Add<HappeningRegionController>(m.gameObject, "Happening", "Untagged", true, h => h.region = MapRegion(h.gameObject, "happeningRegion", -0.9f));
 				m.challengeRegion = Add<ChallengeRegionController>(m.gameObject, "Challenge", "Untagged", true, c => c.region = MapRegion(c.gameObject, "challengeRegion", 0.9f));
-				m.transportIcons = m.transportIconsEmpty = m.transportPathDisplay = new GameObject[0];
 				m.regions = new[] {
 					Add<RegionController>(m.gameObject, "Region", "Untagged", true, r => {
 						r.regionID = 1;

@@ -185,30 +185,30 @@ namespace Host {
 						d.ownNamePlate = NamePlate(d.gameObject);
 					});
 				});
-				int x = 0;
+				int i = 0;
 				t.buildingList = Models.con.buildings.Keys.Where(InTown).Select(type => Add<BuildingController>(t.gameObject, type, type, true, b => {
 					b._renderers = new Renderer[0];
-					b.transform.position = new Vector3(x += 3, 0, 10);
+					b.transform.position = new Vector3(i % 5 * 4 - 8, i++ / 5 * 4, 20);
 					Add<Transform>(Child(b.gameObject, "Model"), "Collider", "building").gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
 					b.waresIcon = Add<WaresIcon>(b.gameObject, "WaresIcon", "waresIcon", false, w => {
 						w.buildingType = type;
-						w.transform.position = b.transform.position + new Vector3(0, 0, -2);
+						w.transform.position = b.transform.position + new Vector3(0, 1.6f, 0);
 						w.gameObject.AddComponent<BoxCollider>();
 					});
 				})).ToArray();
 				t.townDecorations = Models.con.townDecorations.Keys.OrderBy(id => id).Select(id =>
 					Add<DecorationController>(t.gameObject, "Decoration " + id, "decoration", true, d => {
 						d.decorationID = id;
-						d.transform.position = new Vector3(3 - 3 * id, -3, 10);
+						d.transform.position = new Vector3(id * 4 - 8, -4, 20);
 						d.gameObject.AddComponent<BoxCollider>();
 						d.waresIcon = Add<DecorationWaresIcon>(d.gameObject, "WaresIcon", "decorationWaresIcon", false, w => {
 							w.decorationController = d;
-							w.transform.position = d.transform.position + new Vector3(0, 0, -2);
+							w.transform.position = d.transform.position + new Vector3(0, 1.6f, 0);
 							w.gameObject.AddComponent<BoxCollider>();
 						});
 						d.visitIcon = Add<VisitIcon>(d.gameObject, "VisitIcon", "visitIcon", false, v => {
 							v.decorationController = d;
-							v.transform.position = d.transform.position + new Vector3(0, 0, -2);
+							v.transform.position = d.transform.position + new Vector3(0, 1.6f, 0);
 							v.gameObject.AddComponent<BoxCollider>();
 						}).gameObject;
 					})).ToArray();

@@ -90,7 +90,7 @@ namespace Host {
 			return Add<SpecialEventsController>(town, "SpecialEvents", "Untagged", true, s => {
 				s.xmasContainer = Child(s.gameObject, "Xmas", false);
 				var tree = Add<BoxCollider>(s.xmasContainer, "Tree", "xmasEvent");
-				tree.transform.position = new Vector3(-3, 0, 10);
+				tree.transform.position = new Vector3(-8, -4, 20);
 				tree.size = new Vector3(2, 2, 2);
 				s.xmasRewardIndicator = Child(tree.gameObject, "RewardIndicator", false);
 			});

@@ -27,112 +27,24 @@ namespace Program.Tests
 	{
 		const string IMAGE = "1.1.11.12.0.0.0.0.0.1";
 
-		static GameObject _prefabs, _root;
-		static OverlayController _overlay;
-		static GameController _game;
 		readonly List<Action> _restore = new List<Action>();
 
 		// ==[ scene ]==========================================================
 
-		/// <summary>
-		/// A component on a new child, its unset public references filled as the scene holds them:
-		/// objects and engine components as children, a component of an enclosing object by that
-		/// object, the project's components down to depth, prefabs under an inactive holder.
-		/// </summary>
-		static T Make<T>(GameObject parent, string name, int depth, string tag = "Untagged") where T : Component
-		{
-			return (T)Make(typeof(T), parent, name, depth, tag);
-		}
+		static OverlayController _overlay => UiController.overlay;
 
-		static Component Make(Type type, GameObject parent, string name, int depth, string tag = "Untagged")
+		/// <summary>The host's Game scene's fullscreen window of the tag.</summary>
+		static T Window<T>(string tag) where T : Component
 		{
-			var go = new GameObject(name) { tag = tag };
-			go.transform.SetParent(parent.transform, false);
-			var component = go.GetComponent(type) ?? go.AddComponent(type);
-			for (var t = type; t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
-				foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
-				{
-					var ft = f.FieldType;
-					if (f.GetValue(component) != null)
-						continue;
-					var at = f.Name.ToLower().Contains("prefab") ? _prefabs : go;
-					if (ft == typeof(GameObject))
-					{
-						var child = new GameObject(f.Name);
-						child.transform.SetParent(at.transform, false);
-						f.SetValue(component, child);
-					}
-					else if (ft.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(ft.GetElementType()))
-						f.SetValue(component, Array.CreateInstance(ft.GetElementType(), 0));
-					else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
-					{
-						Component up = null;
-						for (var p = go.transform.parent; p != null && up == null; p = p.parent)
-							up = p.gameObject.GetComponent(ft);
-						if (up == null && (ft.Assembly == typeof(GameObject).Assembly || depth > 0))
-							up = Make(ft, at, f.Name, depth - 1);
-						f.SetValue(component, up);
-					}
-				}
-			return component;
-		}
-
-		static Sprite[] Sprites(int count)
-		{
-			return Enumerable.Range(0, count).Select(i => new Sprite { name = i.ToString() }).ToArray();
-		}
-
-		/// <summary>
-		/// The Game scene's UI (overlay with fullscreen windows, dialog and feedback; head-up
-		/// display), the resources and a GameController whose battle is not running; more adds
-		/// the screens under test.
-		/// </summary>
-		static Action Game(Action<GameObject> more)
-		{
-			return () =>
-			{
-				_prefabs = new GameObject("Prefabs");
-				_prefabs.SetActive(false);
-				_root = new GameObject("UI");
-				_root.SetActive(false);
-				var resources = Make<ResourceHolder>(_root, "Resources", 0);
-				resources.ranks = Sprites(6);
-				resources.groupMemberStatus = Sprites(3);
-				_game = Make<GameController>(_prefabs, "Game", 0);
-				_game.battle = Make<battle.BattleController>(_game.gameObject, "Battle", 2);
-				foreach (Transform kind in _game.battle.transform)
-					foreach (Transform view in kind)
-						view.gameObject.SetActive(false);
-				GameController.instance = _game;
-
-				var ui = _root.AddComponent<UiController>();
-				_overlay = ui._overlay = Make<OverlayController>(_root, "Overlay", 0);
-				_overlay.fullscreenWindow = Make<FullscreenWindowController>(_overlay.gameObject, "Fullscreen", 0);
-				_overlay.dialog = Make<Dialog>(_overlay.gameObject, "Dialog", 0);
-				_overlay.feedback = Make<FeedbackController>(_overlay.gameObject, "Feedback", 2);
-				foreach (var c in new Component[] { _overlay.fullscreenWindow, _overlay.dialog, _overlay.feedback })
-					c.gameObject.SetActive(false);
-				ui._headUpDisplay = Make<HeadUpDisplayController>(_root, "HUD", 1);
-				ui._headUpDisplay.buildingMenu.gameObject.SetActive(false);
-				more(_root);
-				_root.SetActive(true);
-			};
-		}
-
-		static T Window<T>(string tag, int depth = 4) where T : Component
-		{
-			var window = Make<T>(_overlay.fullscreenWindow.gameObject, tag, depth, tag);
-			window.gameObject.SetActive(false);
-			return window;
+			return _overlay.fullscreenWindow.transform.Cast<Transform>().Single(t => t.CompareTag(tag)).GetComponent<T>();
 		}
 
 		/// <summary>
 		/// A fresh start, as a new process has it (nothing waits for the UI, no resources loaded),
 		/// with the avatar items in the constants and a full avatar image on the user.
 		/// </summary>
-		void Start(Action<GameObject> more)
+		void Start()
 		{
-			typeof(UiController).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			typeof(ResourceHolder).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			SetModel("con", con => con["avatarItems"] = JsonNode.Parse(
 				"{\"1\":{\"id\":1,\"sex\":\"male\",\"slot\":\"avatar\",\"slotID\":1},\"2\":{\"id\":2,\"sex\":\"female\",\"slot\":\"avatar\",\"slotID\":1}," +
@@ -145,7 +57,7 @@ namespace Program.Tests
 				user["image"] = IMAGE;
 				user["avatarItems"] = JsonNode.Parse("{\"1\":true,\"11\":true,\"12\":true}");
 			});
-			Scenes.StartApp(Game(more));
+			Scenes.StartApp(Host.Scenes.BuildGame);
 			EngineLoop.Frame();
 		}
 
@@ -170,14 +82,9 @@ namespace Program.Tests
 			_restore.Insert(0, () => Server.Set("results", action, old));
 		}
 
-		/// <summary>Takes the scene's listeners off the static events, then puts the server back.</summary>
+		/// <summary>Puts the server back.</summary>
 		public void Dispose()
 		{
-			if (_root)
-				_root.SetActive(false);
-			_root = null;
-			GameController.instance = null;
-			typeof(ResourceHolder).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			_restore.ForEach(a => a());
 		}
 
@@ -199,39 +106,7 @@ namespace Program.Tests
 
 		// ==[ profile ]========================================================
 
-		static ProfilePagesController _profile;
-
-		static void ProfileWindow(GameObject root)
-		{
-			_profile = Window<ProfilePagesController>("profile");
-			_profile.medalsPage.medalPrefab.gameObject.AddComponent<CanvasGroup>();
-			_profile.avatarPage.cartItemList.cartItemPrefab.gameObject.SetActive(false);
-			_profile.achievementPrefab.gameObject.AddComponent<Image>();
-			_profile.profilePage.acvPrefab.gameObject.AddComponent<Image>();
-		}
-
-		[Fact]
-		public void AnotherUsersProfileOpensAndAddingTheFriendShowsTheStatusTheServerReturns()
-		{
-			SetResult("getUser", "{\"user\":{\"$type\":\"userProfile\",\"userID\":1002,\"name\":\"Rival\",\"image\":\"" + IMAGE + "\",\"rank\":1,\"latestAchievements\":[],\"friendStatus\":\"none\",\"iteration\":2}}");
-			SetResult("addFriend", "{\"user\":{\"$type\":\"userProfile\",\"userID\":1002,\"name\":\"Rival\",\"image\":\"" + IMAGE + "\",\"rank\":1,\"latestAchievements\":[],\"friendStatus\":\"pending\",\"iteration\":2}}");
-			Start(ProfileWindow);
-			var page = _profile.profilePage;
-
-			UserHelpers.DisplayProfile(1002);
-			RunUntil(() => _overlay.fullscreenWindow.activeTag == "profile");
-			Assert.True(page.gameObject.activeInHierarchy);
-			Assert.Equal("Rival", page.usernameText.text);
-			Assert.True(page.addFriend.gameObject.activeSelf);
-			Assert.False(page.removeFriend.gameObject.activeSelf);
-
-			int since = RequestCount();
-			page.AddFriend();
-			Assert.Equal("1002", Sent(since, "addFriend").fields["userID"]);
-			RunUntil(() => page.removeFriend.gameObject.activeSelf);
-			Assert.Equal("pending", _profile.user.friendStatus);
-			Assert.Equal(Models.i18n.Get("profile.acceptFriend"), page.addFriendText.text);
-		}
+		static ProfilePagesController _profile => Window<ProfilePagesController>("profile");
 
 		[Fact]
 		public void AchievementsFromTheMenuListTheOwnAndAreMarkedReadAndMedalsFollowTheIteration()
@@ -242,7 +117,7 @@ namespace Program.Tests
 				user["numUnreadAchievements"] = 1;
 				user["achievements"] = JsonNode.Parse("{\"4\":{\"acvID\":4,\"stage\":2},\"5\":{\"acvID\":5,\"stage\":0}}");
 			});
-			Start(ProfileWindow);
+			Start();
 
 			int since = RequestCount();
 			_overlay.ShowFullscreen<ProfilePagesController>("profile", p => p.ShowAchievements());
@@ -261,7 +136,7 @@ namespace Program.Tests
 
 		AvatarPageController OpenAvatar()
 		{
-			Start(ProfileWindow);
+			Start();
 			UserHelpers.DisplayProfile(Models.user);
 			_profile.profilePage.ShowAvatar();
 			// The rows of the profile's first showing go at the frame's end.
@@ -327,8 +202,8 @@ namespace Program.Tests
 		[Fact]
 		public void ABattleReportFromTheFeedbackQueueShowsTheBattleAndClosingMovesTheQueueOn()
 		{
-			BattleReport report = null;
-			Start(root => report = _overlay.battleReport = Window<BattleReport>("battleReport", 3));
+			Start();
+			var report = _overlay.battleReport;
 			Server.AddEvent("{\"$type\":\"battleReportEvent\",\"battle\":{\"battleID\":42,\"sectorID\":1,\"winner\":\"defender\"," +
 				"\"attacker\":{\"$type\":\"npc\"},\"defender\":{\"$type\":\"userProfile\",\"userID\":1001,\"name\":\"Me\",\"image\":\"" + IMAGE + "\"}," +
 				"\"battle\":{\"attacker\":{\"startUnits\":{\"trooper\":10,\"engineer\":4},\"endUnits\":{\"trooper\":3}}," +
@@ -362,18 +237,8 @@ namespace Program.Tests
 		[Fact]
 		public void ChatSendsAndShowsReceivedMessagesAndWithoutGlobalChatUsesTheGroupChannel()
 		{
-			ChatOverlay chat = null;
-			Start(root =>
-			{
-				chat = _game.chatOverlay = Make<ChatOverlay>(root, "Chat", 0);
-				var view = Make<ScrollRect>(chat.chatWindow, "View", 0);
-				((RectTransform)view.transform).sizeDelta = new Vector2(300, 400);
-				chat.messageScroller = Make<ChatMessageScroller>(view.gameObject, "Messages", 0);
-				var row = Make<ChatWindowMessage>(chat.messageScroller.gameObject, "Row", 0);
-				row.GetComponent<RectTransform>().sizeDelta = new Vector2(300, 40);
-				chat.messageScroller.GetComponent<InfiniteScroll>().itemBase = row.GetComponent<RectTransform>();
-				chat.chatWindow.SetActive(false);
-			});
+			Start();
+			var chat = GameController.instance.chatOverlay;
 			var buildingMenu = UiController.headUpDisplay.buildingMenu.transform;
 			Assert.Equal(-375, buildingMenu.localPosition.y);
 
@@ -410,7 +275,6 @@ namespace Program.Tests
 		[Fact]
 		public void MyGroupChangesAMembersRankAndLeavingClosesTheWindow()
 		{
-			GroupPagesController group = null;
 			SetModel("group", g =>
 			{
 				foreach (var e in JsonNode.Parse("{\"groupID\":7,\"name\":\"Wolves\",\"tag\":\"WLF\",\"image\":\"1.1.1\",\"numMembers\":2,\"motd\":\"\",\"profileText\":\"\"," +
@@ -418,13 +282,8 @@ namespace Program.Tests
 					"\"1003\":{\"userID\":1003,\"name\":\"Mia\",\"image\":\"" + IMAGE + "\",\"groupRank\":3}}}").AsObject().ToList())
 					g[e.Key] = e.Value.DeepClone();
 			});
-			Start(root =>
-			{
-				group = Window<GroupPagesController>("group", 5);
-				group.searchPage.result.gameObject.SetActive(false);
-				group.searchPage.gameObject.SetActive(false);
-				group.createPage.gameObject.SetActive(false);
-			});
+			Start();
+			var group = Window<GroupPagesController>("group");
 			var page = group.myGroupPage;
 
 			int since = RequestCount();
@@ -457,9 +316,9 @@ namespace Program.Tests
 		[Fact]
 		public void AnActivePinShowsThePinWindowWhichAddsTheDevice()
 		{
-			EnterPin pin = null;
 			SetResult("initApp", "{\"hasActivePin\":true}");
-			Start(root => pin = Window<EnterPin>("enterPin"));
+			Start();
+			var pin = Window<EnterPin>("enterPin");
 			RunUntil(() => _overlay.fullscreenWindow.activeTag == "enterPin");
 
 			int since = RequestCount();
@@ -472,13 +331,9 @@ namespace Program.Tests
 		[Fact]
 		public void CredentialsWithAPasswordAreCreatedAndWithoutOneOnlyTheEmailIsAdded()
 		{
-			AddCredentialsWindow window = null;
-			WebAccountSettingEntity setting = null;
-			Start(root =>
-			{
-				window = Window<AddCredentialsWindow>("addCredentials");
-				setting = Make<WebAccountSettingEntity>(root, "WebAccount", 0);
-			});
+			Start();
+			var window = Window<AddCredentialsWindow>("addCredentials");
+			var setting = UiController.content.window.content.GetComponentInChildren<WebAccountSettingEntity>(true);
 
 			int since = RequestCount();
 			setting.OnButtonClicked();

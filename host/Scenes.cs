@@ -73,6 +73,7 @@ namespace Host {
 			ui._content = Add<ContentController>(ui.gameObject, "Content");
 			window = ui._content.window = Add<Window>(ui._content.gameObject, "Window");
 			window.content.SetActive(true);
+			window.gameObject.SetActive(false);
 			Add<TransferWaresAni>(root, "TransferWaresAni");
 			Add<UnityEngine.EventSystems.EventSystem>(root, "EventSystem");
 			game = Add<GameController>(root, "GameController", "Untagged", true, g => {

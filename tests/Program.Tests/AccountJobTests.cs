@@ -84,83 +84,24 @@ namespace Program.Tests
 			return GameObject.Find("Game").GetComponentInChildren<T>(true);
 		}
 
-		/// <summary>
-		/// The host's Game scene, started, with the windows these jobs open as the scene holds them:
-		/// pages tagged under the window's content, fullscreen windows tagged under the overlay's
-		/// controller, the settings page with its entries and device list. The log is read from then
-		/// on.
-		/// </summary>
+		/// <summary>The settings page's entry of the setting.</summary>
+		static SettingsEntity Setting(string name)
+		{
+			return GameObject.Find("Game").GetComponentsInChildren<SettingsEntity>(true).Single(e => e.settingName == name);
+		}
+
+		/// <summary>The host's Game scene, started; the log is read from then on.</summary>
 		void Start()
 		{
 			Debug.logged -= OnLog;
-			Scenes.StartApp(() =>
-			{
-				Host.Scenes.BuildGame();
-				var content = UiController.content.window.content;
-				content.SetActive(false);
-				Page<MenuPage>(content, "menu").gameController = GameController.instance;
-				var settings = Page<SettingsPage>(content, "settings");
-				Add<SettingsEntity>(settings, "sound").settingName = "sound";
-				Add<PushSettingsEntity>(settings, "pushMessages").settingName = "pushMessages";
-				var language = Add<LanguageSettingsEntity>(settings, "language").languageOptions;
-				Options(language, "en", "de");
-				Add<PlayAccountSettingEntity>(settings, "play");
-				Add<WebAccountSettingEntity>(settings, "web");
-				Add<FacebookSettingEntity>(settings, "facebook");
-				Add<ResetAccountSettingEntity>(settings, "reset");
-				Add<DeleteAccountSettingEntity>(settings, "delete");
-				settings.deviceManager.deviceScroller = Host.Scenes.Scroller<DeviceScroller, DeviceEntry>(settings.deviceManager.gameObject);
-				var support = Page<SupportPage>(content, "support")._categoryDropdown;
-				support.captionText = Host.Scenes.Add<Text>(support.gameObject, "Label");
-				Options(Page<SupportPageLB>(content, "supportLB")._ddlCategories);
-				var fullscreen = Fullscreen.gameObject;
-				Page<LoginWithCredentials>(fullscreen, "loginWithCredentials");
-				Page<EnterPin>(fullscreen, "enterPin");
-				Page<AddCredentialsWindow>(fullscreen, "addCredentials");
-				Page<UserBlocked>(fullscreen, "userBlocked");
-				Page<UpdateWarning>(fullscreen, "updateWarning");
-				content.SetActive(true);
-			});
+			Scenes.StartApp(Host.Scenes.BuildGame);
 			Debug.logged += OnLog;
 		}
 
-		/// <summary>Each unset prefab field (…Prefab) under the object gets a prefab of its type, kept inactive.</summary>
-		static void Prefabs(GameObject root)
+		/// <summary>Taps the button of that name under the object (its only button, if no name is given).</summary>
+		static void Tap(Component parent, string name = null)
 		{
-			var holder = Host.Scenes.Add<Transform>(root, "Prefabs").gameObject;
-			holder.SetActive(false);
-			foreach (var component in root.GetComponentsInChildren<Component>(true))
-				foreach (var field in component.GetType().GetFields().Where(f => f.Name.EndsWith("Prefab") && f.GetValue(component) == null
-					&& typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract))
-					field.SetValue(component, typeof(Host.Scenes).GetMethod("Add").MakeGenericMethod(field.FieldType).Invoke(null, new object[] { holder, field.Name }));
-		}
-
-		static Sprite[] Sprites(int count)
-		{
-			return Enumerable.Range(0, count).Select(i => new Sprite { name = i.ToString() }).ToArray();
-		}
-
-		static T Page<T>(GameObject parent, string tag) where T : Component
-		{
-			var page = Host.Scenes.Add<T>(parent, tag);
-			page.gameObject.tag = tag;
-			page.gameObject.SetActive(false);
-			return page;
-		}
-
-		static T Add<T>(Component parent, string name) where T : Component
-		{
-			return Host.Scenes.Add<T>(parent.gameObject, name);
-		}
-
-		/// <summary>A list box shown with a button per option (labels and sprites named as given).</summary>
-		static void Options(ListBox box, params string[] names)
-		{
-			box.gameObject.SetActive(true);
-			box.optionPrefab = Host.Scenes.Add<Button>(Host.Scenes.Add<Transform>(box.gameObject, "Prefabs").gameObject, "Option");
-			box.optionPrefab.transform.parent.gameObject.SetActive(false);
-			Host.Scenes.Add<Text>(box.optionPrefab.gameObject, "Label");
-			box.options = names.Select((name, i) => new ListBox.Option { value = i, label = name, sprite = new Sprite { name = name } }).ToList();
+			parent.GetComponentsInChildren<Button>(true).Single(b => name == null || b.name == name).onClick.Invoke();
 		}
 
 		/// <summary>Taps a list box's option button.</summary>
@@ -182,29 +123,29 @@ namespace Program.Tests
 			Start();
 			Until(() => Fullscreen.activeTag == "nameOrLogin");
 			var prompt = Find<NameOrLogin>();
-			prompt.OnViewTermsClick();
-			prompt.OnViewPrivacyClick();
+			Tap(prompt, "Terms");
+			Tap(prompt, "Privacy");
 			Assert.Equal(new[] { "https://static.game-studio.example/AGB_EN.pdf", "https://static.game-studio.example/privacy_statement_EN.pdf" }, Application.openedUrls.TakeLast(2));
 
+			int checks = Sent("checkNameExists").Count;
 			var result = Server.Set("results", "checkNameExists", JsonNode.Parse("{\"nameExists\": true}"));
 			try
 			{
 				prompt.input.text = "ab";
-				prompt.OnUsernameValueChanged();
 				prompt.input.text = "Rookie";
-				prompt.OnUsernameValueChanged();
 				Until(() => prompt.usernameTakenError.activeSelf);
 			}
 			finally
 			{
 				Server.Set("results", "checkNameExists", result);
 			}
-			Assert.Equal(new[] { "Rookie" }, Sent("checkNameExists", "name"));
+			// Each reply brings the user again, and the prompt suggests its name anew, which is checked too.
+			Assert.Equal("Rookie", Sent("checkNameExists", "name").Skip(checks).First());
 
 			prompt.input.text = new string('x', 33);
-			prompt.OnSubmitUsernameClick();
+			Tap(prompt, "Submit");
 			prompt.input.text = "Rookie";
-			prompt.OnSubmitUsernameClick();
+			prompt.input.onEndEdit.Invoke(prompt.input.text);
 			Until(() => !Fullscreen.IsVisible());
 			Assert.Equal("Rookie", Models.user.name);
 			Assert.Equal(new[] { "name Rookie" }, SentSettings());
@@ -216,21 +157,20 @@ namespace Program.Tests
 		{
 			Start();
 			Until(() => Fullscreen.activeTag == "nameOrLogin");
-			Find<NameOrLogin>().OnLoginWithAccountClicked();
+			Tap(Find<NameOrLogin>(), "LoginWithAccount");
 			Assert.Equal("loginWithCredentials", Fullscreen.activeTag);
 			var login = Find<LoginWithCredentials>();
 			login.usernameOrEmailInput.text = "abc";
-			login.OnUsernameOrEmailValueChanged();
 			Assert.Equal(Color.red, login.usernameOrEmailInput.GetComponent<Image>().color);
-			login.OnSendDevicePinClicked();
+			Tap(login, "SendDevicePin");
 			login.usernameOrEmailInput.text = "player@example.com";
-			login.OnSendDevicePinClicked();
+			Tap(login, "SendDevicePin");
 			Until(() => Fullscreen.activeTag == "enterPin");
 			Assert.Equal(new[] { "player@example.com" }, Sent("sendDevicePin", "email"));
 
-			Find<EnterPin>().OnCloseClicked();
-			Find<NameOrLogin>().OnLoginWithAccountClicked();
-			login.OnFacebookLoginClicked();
+			Tap(Find<EnterPin>(), "Close");
+			Tap(Find<NameOrLogin>(), "LoginWithAccount");
+			Tap(login, "Facebook");
 			EngineLoop.RunFrames(5);
 			Assert.Empty(Sent("addDeviceWithFacebook"));
 			Assert.Equal("loginWithCredentials", Fullscreen.activeTag);
@@ -241,22 +181,22 @@ namespace Program.Tests
 		public void SettingsToggleSendTheirValueAndLinkAccounts()
 		{
 			Start();
-			Find<MenuPage>().OnContentButtonClick("settings");
-			var sound = Find<SettingsEntity>();
+			Tap(Find<MenuPage>(), "settings");
+			var sound = Setting("sound");
 			Until(() => sound.buttonText.text == Models.i18n.Get("on"));
-			sound.OnButtonClicked();
+			Tap(sound);
 			Until(() => sound.buttonText.text == Models.i18n.Get("off"));
-			var push = Find<PushSettingsEntity>();
-			push.OnButtonClicked();
+			var push = Setting("pushMessages");
+			Tap(push);
 			Until(() => SentSettings().Count == 2);
 			Assert.Equal(new[] { "sound 0", "pushMessages 0" }, SentSettings());
 			Assert.All(push.gameObject.Children(), child => Assert.False(child.activeSelf));
 
-			Find<PlayAccountSettingEntity>().OnButtonClicked();
-			Find<WebAccountSettingEntity>().OnButtonClicked();
+			Tap(Find<PlayAccountSettingEntity>());
+			Tap(Find<WebAccountSettingEntity>());
 			Assert.Equal("addCredentials", Fullscreen.activeTag);
 			Facebook.Unity.FB.signedInToken = "fb-token";
-			Find<FacebookSettingEntity>().OnButtonClicked();
+			Tap(Find<FacebookSettingEntity>());
 			ShownDialog("addFacebookCredentialsSuccessfulTitle");
 			Assert.Equal(new[] { "fb-token" }, Sent("addCredentialsFacebook", "facebookToken"));
 			Assert.Empty(errors);
@@ -290,8 +230,8 @@ namespace Program.Tests
 		public void ResettingOrDeletingTheAccountAsksThenSendsAndEndsTheGame()
 		{
 			foreach (var (action, title, tap) in new (string, string, Action)[] {
-				("resetUser", "resetAccountDialogTitle", () => Find<ResetAccountSettingEntity>().OnButtonClicked()),
-				("deleteUser", "deleteAccountDialogTitle", () => Find<DeleteAccountSettingEntity>().OnButtonClicked()) })
+				("resetUser", "resetAccountDialogTitle", () => Tap(Find<ResetAccountSettingEntity>())),
+				("deleteUser", "deleteAccountDialogTitle", () => Tap(Find<DeleteAccountSettingEntity>())) })
 			{
 				Start();
 				Window.Show("settings");
@@ -314,21 +254,21 @@ namespace Program.Tests
 			Window.Show("settings");
 			var manager = Find<DeviceManager>();
 			Assert.False(manager.gameObject.activeSelf);
-			manager.Toggle();
+			Tap(Find<SettingsPage>(), "Devices");
 			DeviceEntry entry = null;
 			Until(() => (entry = manager.deviceScroller.GetComponentsInChildren<DeviceEntry>().FirstOrDefault(e => e.deviceName.text == "Tablet")) != null);
 			Assert.True(entry.buttonDelete.gameObject.activeSelf);
 
-			entry.EditName();
+			Tap(entry, "Edit");
 			entry.newName.text = " ab ";
-			entry.RenameDevice();
+			Tap(entry, "Save");
 			ShownDialog("error").btn1.onClick.Invoke();
 			entry.newName.text = "Old tablet";
-			entry.RenameDevice();
+			Tap(entry, "Save");
 			Until(() => !entry.editContainer.activeSelf && Sent("getDevices").Count == 2);
 			Assert.Equal(new[] { "tablet-token Old tablet" }, Sent("renameDevice", "deviceToken", "name"));
 
-			entry.DeleteDevice();
+			Tap(entry, "buttonDelete");
 			ShownDialog("deleteDeviceTitle").btn1.onClick.Invoke();
 			Until(() => Sent("getDevices").Count == 3);
 			Assert.Equal(new[] { "tablet-token" }, Sent("deleteDevice", "deviceToken"));
@@ -342,16 +282,16 @@ namespace Program.Tests
 			Window.Show("support");
 			var page = Find<SupportPage>();
 			page._categoryDropdown.value = 2;
-			page.OnCategoryChange();
+			Assert.Equal(32, page._categoryDropdown.captionText.fontSize);
 			page._inputMail.text = "player@example.com";
-			page.SendTicket();
+			Tap(page, "Send");
 			ShownDialog("error").btn1.onClick.Invoke();
 			page._inputMail.text = "player.example.com";
 			page._inputMessage.text = "Help";
-			page.SendTicket();
+			Tap(page, "Send");
 			ShownDialog("error").btn1.onClick.Invoke();
 			page._inputMail.text = "player@example.com";
-			page.SendTicket();
+			Tap(page, "Send");
 			Until(() => !Window.IsVisible());
 			ShownDialog("support.page.ticket.title").btn1.onClick.Invoke();
 
@@ -361,7 +301,7 @@ namespace Program.Tests
 			Pick(pageLB._ddlCategories, 14);
 			pageLB._inputMail.text = "player@example.com";
 			pageLB._inputMessage.text = "Lost";
-			pageLB.SendTicket();
+			Tap(pageLB, "Send");
 			Until(() => !Window.IsVisible());
 			ShownDialog("support.page.ticket.title");
 			Assert.Equal(new[] { "player@example.com 49 11 Help", "player@example.com 52 51 Lost" }, Sent("requestSupport", "email", "category", "subcategory", "message"));
@@ -378,45 +318,26 @@ namespace Program.Tests
 				Server.Set("reply", flag, true);
 				try
 				{
-					var prompt = Find<NameOrLogin>();
-					prompt.input.text = "Rookie";
-					prompt.OnUsernameValueChanged();
+					Find<NameOrLogin>().input.text = "Rookie";
 					Until(() => Fullscreen.activeTag == tag);
 				}
 				finally
 				{
 					Server.Set("reply", flag, false);
 				}
-				dynamic screen = Fullscreen.GetComponentsInChildren<FullscreenWindow>().Single(w => w.tag == tag);
-				screen.OnClick();
+				Tap(Fullscreen.GetComponentsInChildren<FullscreenWindow>().Single(w => w.tag == tag));
 				Assert.Equal(url, Application.openedUrls.Last());
 				Assert.True(EngineLoop.quit);
 			}
 			Assert.Empty(errors);
 		}
 
-		/// <summary>
-		/// Runs on the Game scene with its town and map views (GameScene), with the menu, a
-		/// content page and the profile window added, for a player who has a name (the name
-		/// prompt comes back with each change of a nameless player).
-		/// </summary>
+		/// <summary>For a player who has a name (the name prompt comes back with each change of a nameless player).</summary>
 		[Fact]
 		public void TheBackKeyClosesLayersInOrderThenOpensTheMenuWhoseButtonsNavigateAndLogOut()
 		{
 			SetUser(user => user["name"] = "Rookie");
-			GameScene scene = null;
-			Scenes.StartApp(() =>
-			{
-				scene = new GameScene();
-				var pages = scene.root.GetComponentInChildren<Window>(true).content;
-				Page<MenuPage>(pages, "menu").gameController = scene.game;
-				Page<SettingsPage>(pages, "settings");
-				Prefabs(Page<ProfilePagesController>(scene.root.GetComponentInChildren<FullscreenWindowController>(true).gameObject, "profile").gameObject);
-				var resources = scene.root.GetComponentInChildren<ResourceHolder>(true);
-				resources.avatarItems = resources.avatarHands = resources.mapImages = Sprites(2);
-				scene.Build();
-			});
-			Debug.logged += OnLog;
+			Start();
 			Action back = () =>
 			{
 				Input.ReleaseKey(KeyCode.Escape);
@@ -425,7 +346,7 @@ namespace Program.Tests
 			back();
 			var menu = Find<MenuPage>();
 			Assert.True(menu.gameObject.activeInHierarchy);
-			menu.ShowProfilePage();
+			Tap(menu, "Profile");
 			var profile = Find<ProfilePagesController>();
 			Assert.True(profile.profilePage.gameObject.activeInHierarchy);
 			back();
@@ -435,21 +356,22 @@ namespace Program.Tests
 			Assert.False(Window.IsVisible());
 			back();
 
-			menu.OnContentButtonClick("settings");
+			Tap(menu, "settings");
 			Assert.True(Find<SettingsPage>().gameObject.activeInHierarchy);
-			menu.ShowAchievementPage();
+			Tap(menu, "Achievements");
 			Assert.True(profile.achievementsPage.activeInHierarchy);
-			menu.OpenExternalSite("facebook");
-			menu.OnShowImprintClick();
-			menu.OnShowLegalClick();
+			Tap(menu, "facebook");
+			Tap(menu, "Imprint");
+			Tap(menu, "Legal");
 			Assert.Equal(new[] { "https://www.facebook.com/examplegamestudio/?fref=ts", "http://www.game-studio.example/imprint", "http://www.game-studio.example/imprint/#Terms" }, Application.openedUrls.TakeLast(3));
 
-			scene.game.ToggleMap();
-			Until(() => scene.map.gameObject.activeSelf && !scene.town.gameObject.activeSelf);
-			scene.game.ToggleMap();
-			Until(() => scene.town.gameObject.activeSelf && !scene.map.gameObject.activeSelf);
+			var game = GameController.instance;
+			game.ToggleMap();
+			Until(() => game.map.gameObject.activeSelf && !game.town.gameObject.activeSelf);
+			game.ToggleMap();
+			Until(() => game.town.gameObject.activeSelf && !game.map.gameObject.activeSelf);
 
-			menu.OnLogoutButtonClick();
+			Tap(menu, "Logout");
 			Until(() => EngineLoop.quit);
 			Assert.Single(Sent("logoutUser"));
 			Assert.Empty(errors);

@@ -149,6 +149,7 @@ namespace Host {
 				p.achievementsContainer = Child(p.achievementsPage, "List");
 				p.profilePage = Add<ProfilePageController>(p.gameObject, "ProfilePage", "Untagged", false, page => {
 					page._parent = p;
+					page.image = Add<ProfileImage>(page.gameObject, "Image");
 					page.usernameBox = Child(page.gameObject, "Username");
 					page.editUsernameBox = Child(page.gameObject, "EditUsername", false);
 					page.usernameInput = Add<InputField>(page.editUsernameBox, "Input");
@@ -165,6 +166,7 @@ namespace Host {
 				});
 				p.avatarPage = Add<AvatarPageController>(p.gameObject, "AvatarPage", "Untagged", false, a => {
 					a._parent = p;
+					a.previewImage = Add<PreviewImageController>(a.gameObject, "Preview");
 					a.buttonBackToProfile = Child(a.gameObject, "BackToProfile");
 					a.buttonBackToBuild = Child(a.gameObject, "BackToBuild", false);
 					a.iconHolder = Add<AvatarIconHolder>(a.gameObject, "Icons", "Untagged", true,

@@ -33,10 +33,15 @@ namespace Program.Tests
 			SetUser(user => user["name"] = "");
 		}
 
+		/// <summary>
+		/// Changes the stand-in's player, newer than any the client holds: a reply still on its way to
+		/// an earlier test's connection, which the next test's client may yet read, changes nothing.
+		/// </summary>
 		static void SetUser(Action<JsonNode> change)
 		{
 			var user = Server.Model("user");
 			change(user);
+			user["version"] = (int)user["version"] + 1;
 			Server.Set("models", "user", user);
 		}
 
@@ -44,7 +49,9 @@ namespace Program.Tests
 		public void Dispose()
 		{
 			Debug.logged -= OnLog;
-			Server.Set("models", "user", user);
+			var restored = user.DeepClone();
+			restored["version"] = (int)Server.Model("user")["version"] + 1;
+			Server.Set("models", "user", restored);
 			Facebook.Unity.FB.signedInToken = null;
 		}
 
@@ -127,7 +134,7 @@ namespace Program.Tests
 			Tap(prompt, "Privacy");
 			Assert.Equal(new[] { "https://static.game-studio.example/AGB_EN.pdf", "https://static.game-studio.example/privacy_statement_EN.pdf" }, Application.openedUrls.TakeLast(2));
 
-			int checks = Sent("checkNameExists").Count;
+			var suggested = Models.i18n.Get("soldier") + " " + Models.user.userID;
 			var result = Server.Set("results", "checkNameExists", JsonNode.Parse("{\"nameExists\": true}"));
 			try
 			{
@@ -139,8 +146,8 @@ namespace Program.Tests
 			{
 				Server.Set("results", "checkNameExists", result);
 			}
-			// Each reply brings the user again, and the prompt suggests its name anew, which is checked too.
-			Assert.Equal("Rookie", Sent("checkNameExists", "name").Skip(checks).First());
+			// Besides the name it suggests (anew with each reply, as each brings the user), the prompt checks a typed name long enough.
+			Assert.Equal(new[] { "Rookie" }, Sent("checkNameExists", "name").Where(name => name != suggested));
 
 			prompt.input.text = new string('x', 33);
 			Tap(prompt, "Submit");

@@ -1,6 +1,5 @@
 // The Game scene's account pages: the menu, the settings with the device list, the support forms, the
 // windows of the name prompt, login, pin, credentials, a blocked user and an update, and the profile window.
-using System;
 using System.Linq;
 using drataVio.models;
 using drataVio.models.types;
@@ -53,29 +52,29 @@ namespace Host {
 				var entity = name == Settings.PUSH_MESSAGES.ToString()
 					? Add<PushSettingsEntity>(settings.gameObject, name, "Untagged", true, e => e.settingName = name)
 					: Add<SettingsEntity>(settings.gameObject, name, "Untagged", true, e => e.settingName = name);
-				Click(AccountButtonOn(entity.buttonImage.gameObject), entity.OnButtonClicked);
+				Click(ButtonOn(entity.buttonImage), entity.OnButtonClicked);
 			}
 			Add<LanguageSettingsEntity>(settings.gameObject, "Language", "Untagged", true, l => l.languageOptions = AccountListBox(l.gameObject,
 				languages.Select((language, i) => new ListBox.Option { value = i, label = language, sprite = Sprite(language) }).ToArray()));
 			var play = Add<PlayAccountSettingEntity>(settings.gameObject, "PlayAccount");
-			Click(AccountButtonOn(play.button), play.OnButtonClicked);
+			Click(ButtonOn(play.button.transform), play.OnButtonClicked);
 			var web = Add<WebAccountSettingEntity>(settings.gameObject, "WebAccount");
-			Click(AccountButtonOn(web.buttonImage.gameObject), web.OnButtonClicked);
+			Click(ButtonOn(web.buttonImage), web.OnButtonClicked);
 			var facebook = Add<FacebookSettingEntity>(settings.gameObject, "Facebook");
-			Click(AccountButtonOn(facebook.buttonImage.gameObject), facebook.OnButtonClicked);
+			Click(ButtonOn(facebook.buttonImage), facebook.OnButtonClicked);
 			var reset = Add<ResetAccountSettingEntity>(settings.gameObject, "ResetAccount");
-			Click(AccountButtonOn(reset.buttonImage.gameObject), reset.OnButtonClicked);
+			Click(ButtonOn(reset.buttonImage), reset.OnButtonClicked);
 			var delete = Add<DeleteAccountSettingEntity>(settings.gameObject, "DeleteAccount");
-			Click(AccountButtonOn(delete.buttonImage.gameObject), delete.OnButtonClicked);
+			Click(ButtonOn(delete.buttonImage), delete.OnButtonClicked);
 
 			var devices = settings.deviceManager;
 			Click(Add<Button>(settings.gameObject, "Devices"), devices.Toggle);
 			var row = devices.deviceScroller.GetComponent<InfiniteScroll>().itemBase.GetComponent<DeviceEntry>();
 			row.newName.transform.SetParent(row.editContainer.transform, false);
-			CopiedClick(Add<Button>(row.gameObject, "Edit"), row, nameof(DeviceEntry.EditName));
-			CopiedClick(Add<Button>(row.editContainer, "Save"), row, nameof(DeviceEntry.RenameDevice));
-			CopiedClick(Add<Button>(row.editContainer, "Cancel"), row, nameof(DeviceEntry.CancelEdit));
-			CopiedClick(row.buttonDelete, row, nameof(DeviceEntry.DeleteDevice));
+			Click(Add<Button>(row.gameObject, "Edit"), row.EditName);
+			Click(Add<Button>(row.editContainer, "Save"), row.RenameDevice);
+			Click(Add<Button>(row.editContainer, "Cancel"), row.CancelEdit);
+			Click(row.buttonDelete, row.DeleteDevice);
 		}
 
 		// ---- The support forms: a category dropdown (or list box), the mail and the message, a send button.
@@ -139,9 +138,9 @@ namespace Host {
 		static void AccountProfile() {
 			var achievement = Prefab<ProfileAchievement>("ProfileAchievement", a => a.gameObject.AddComponent<Image>());
 			var avatarItem = Prefab<AvatarItemController>("AvatarItem");
-			CopiedClick(AccountButtonOn(avatarItem.gameObject), avatarItem, nameof(AvatarItemController.OnClick));
+			Click(ButtonOn(avatarItem), avatarItem.OnClick);
 			var cartItem = Prefab<CartItemController>("CartItem");
-			CopiedClick(Add<Button>(cartItem.gameObject, "Remove"), cartItem, nameof(CartItemController.OnRemove));
+			Click(Add<Button>(cartItem.gameObject, "Remove"), cartItem.OnRemove);
 			cartItem.gameObject.SetActive(false);
 			var profile = Fullscreen<ProfilePagesController>("profile", p => {
 				p.achievementPrefab = achievement;
@@ -209,51 +208,11 @@ namespace Host {
 			Click(Add<Button>(medals.gameObject, "Back"), medals.BackToProfile);
 
 			var avatar = profile.avatarPage;
-			Click(AccountButtonOn(avatar.buttonBackToProfile), avatar.BackToProfile);
-			Click(AccountButtonOn(avatar.buttonBackToBuild), avatar.ShowAvatarBuild);
+			Click(ButtonOn(avatar.buttonBackToProfile.transform), avatar.BackToProfile);
+			Click(ButtonOn(avatar.buttonBackToBuild.transform), avatar.ShowAvatarBuild);
 			Click(Add<Button>(avatar.avatarBuildContainer, "ChangeAvatar"), avatar.ShowAvatarChange);
 			Click(avatar.buyAndSaveButton.button, avatar.OnBuyAndSaveClicked);
 			Click(avatar.resetButton, avatar.ResetItems);
-		}
-
-		/// <summary>A button on the object itself, drawn by its own image.</summary>
-		static Button AccountButtonOn(GameObject go) {
-			var button = go.AddComponent<Button>();
-			Selectable(button);
-			return button;
-		}
-
-		/// <summary>
-		/// A tap on a prefab's or a row's button runs the handler of its own copy: the editor's wiring
-		/// (a persistent call, held by method name) goes along with each copy the program makes.
-		/// </summary>
-		static void CopiedClick(Button button, Component target, string method) {
-			var call = button.gameObject.AddComponent<PersistentCall>();
-			call.button = button;
-			call.target = target;
-			call.method = method;
-			call.Wire();
-		}
-
-		/// <summary>The engine copies its fields into each copy, which wires its own button to its own target once it wakes.</summary>
-		public class PersistentCall : MonoBehaviour {
-			public Button button;
-			public Component target;
-			public string method;
-			bool _wired;
-
-			void Awake() {
-				if (button)
-					Wire();
-			}
-
-			public void Wire() {
-				if (_wired)
-					return;
-				_wired = true;
-				var handler = target.GetType().GetMethod(method, Type.EmptyTypes);
-				button.onClick.AddListener(() => handler.Invoke(target, null));
-			}
 		}
 	}
 }

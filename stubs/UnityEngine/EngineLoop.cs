@@ -35,9 +35,10 @@ namespace UnityEngine
 		/// <summary>Runs once at the start of every frame (libraries that pump their callbacks).</summary>
 		public static void AddFrameHook(Action hook) { frameHooks.Add(hook); }
 
-		/// <summary>Destroys every object and forgets scenes and time: a fresh engine for the next test.</summary>
+		/// <summary>Destroys every object and forgets scenes, time and posted work: a fresh engine for the next test.</summary>
 		public static void Reset()
 		{
+			context.Clear();
 			foreach (var o in AllObjects()) o.DestroyNow();
 			objects.Clear();
 			pendingDestroys.Clear();
@@ -123,6 +124,7 @@ namespace UnityEngine
 			readonly ConcurrentQueue<(SendOrPostCallback, object)> queue = new ConcurrentQueue<(SendOrPostCallback, object)>();
 			public override void Post(SendOrPostCallback d, object state) { queue.Enqueue((d, state)); }
 			public override void Send(SendOrPostCallback d, object state) { d(state); }
+			internal void Clear() { while (queue.TryDequeue(out _)) { } }
 			internal void RunPosted()
 			{
 				int n = queue.Count;

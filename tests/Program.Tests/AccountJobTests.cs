@@ -33,15 +33,10 @@ namespace Program.Tests
 			SetUser(user => user["name"] = "");
 		}
 
-		/// <summary>
-		/// Changes the stand-in's player, newer than any the client holds: a reply still on its way to
-		/// an earlier test's connection, which the next test's client may yet read, changes nothing.
-		/// </summary>
 		static void SetUser(Action<JsonNode> change)
 		{
 			var user = Server.Model("user");
 			change(user);
-			user["version"] = (int)user["version"] + 1;
 			Server.Set("models", "user", user);
 		}
 
@@ -49,9 +44,7 @@ namespace Program.Tests
 		public void Dispose()
 		{
 			Debug.logged -= OnLog;
-			var restored = user.DeepClone();
-			restored["version"] = (int)Server.Model("user")["version"] + 1;
-			Server.Set("models", "user", restored);
+			Server.Set("models", "user", user);
 			Facebook.Unity.FB.signedInToken = null;
 		}
 

@@ -59,6 +59,7 @@ namespace Program.Tests
 		/// </summary>
 		public static App StartApp(Action buildGame = null)
 		{
+			EndConnection();
 			EngineLoop.Reset();
 			ResetStatics();
 			EngineLoop.RegisterScene("LoadingScreen", Host.Scenes.BuildLoadingScreen);
@@ -66,6 +67,17 @@ namespace Program.Tests
 			SceneManager.LoadScene("LoadingScreen");
 			Assert.True(EngineLoop.RunUntil(() => SocketConnection.IsConnected() && SceneManager.GetActiveScene().name == "Game", 10));
 			return App.instance;
+		}
+
+		/// <summary>
+		/// Closes the last test's connection and forgets its requests, so that no reply still on its
+		/// way (nor its timeout) reaches the next test's app; the engine's reset drops what was posted.
+		/// </summary>
+		static void EndConnection()
+		{
+			const BindingFlags STATIC = BindingFlags.NonPublic | BindingFlags.Static;
+			typeof(SocketConnection).GetMethod("Close", STATIC).Invoke(null, null);
+			((System.Collections.IDictionary)typeof(SocketConnection).GetField("_pending", STATIC).GetValue(null)).Clear();
 		}
 
 		/// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using drataVio;
 using drataVio.models;
@@ -184,86 +183,43 @@ namespace Program.Tests
 			SetResult("getUser", "{\"user\":{\"$type\":\"userProfile\",\"userID\":1002,\"name\":\"Rival\",\"image\":\"" + IMAGE + "\",\"rank\":1,"
 				+ "\"group\":{\"$type\":\"group\",\"groupID\":5,\"name\":\"Rivals\",\"tag\":\"RIV\",\"image\":\"1.1.1\"},\"groupRank\":1,"
 				+ "\"latestAchievements\":[],\"friendStatus\":\"none\",\"iteration\":2,\"townDecorations\":[],\"townVisits\":{},\"builtBuildings\":[\"main\"]}}");
-			ProfilePagesController window = null;
-			GroupPagesController group = null;
-			Scenes.StartApp(() =>
-			{
-				var scene = new GameScene();
-				_prefabs = scene.prefabs;
-				var fullscreen = scene.root.GetComponentInChildren<FullscreenWindowController>(true).gameObject;
-				window = Page<ProfilePagesController>(fullscreen, "profile");
-				window.medalsPage.medalPrefab.gameObject.AddComponent<CanvasGroup>();
-				group = Page<GroupPagesController>(fullscreen, "group");
-				scene.Build();
-			});
-			Debug.logged += OnLogged;
+			Start();
+			var window = UiController.overlay.fullscreenWindow.GetComponentInChildren<ProfilePagesController>(true);
 			var page = window.profilePage;
 
 			UserHelpers.DisplayProfile(Models.user.userID);
 			Assert.Equal("profile", UiController.overlay.fullscreenWindow.activeTag);
-			page.ShowNameEditor();
+			page.editUsernameButton.onClick.Invoke();
 			page.usernameInput.text = " Neo ";
 			int since = Server.Requests().Count;
-			page.SaveUsername();
+			Tap(page.editUsernameBox, "Save");
 			RunUntil(() => page.usernameText.text == "Neo");
 			Assert.Contains(Server.Requests().Skip(since), r => r.action == "modifyUser" && r.fields["field"] == "name" && r.fields["value"] == "Neo");
-			page.ShowMedals();
+			Tap(page.gameObject, "Medals");
 			Assert.True(window.medalsPage.gameObject.activeSelf);
 
 			UserHelpers.DisplayProfile(1002);
 			RunUntil(() => page.usernameText.text == "Rival" && page.gameObject.activeSelf);
 			Assert.Equal("[RIV] Rivals", page.groupName.text);
-			page.ShowSendMailBox();
+			page.actionSendMail.onClick.Invoke();
 			page.sendMailInput.text = "Hi";
-			page.SendMail();
+			Tap(page.sendMailBox, "Send");
 			Assert.Equal("[{\"id\":1002,\"type\":\"user\"}]", Sent(since, "sendMessage").fields["recipients"]);
 			RunUntil(() => !page.sendMailBox.activeSelf);
 
-			page.SwitchToGroup();
+			Tap(page.gameObject, "Group");
 			Assert.Equal("5", Sent(since, "getGroup").fields["groupID"]);
 			RunUntil(() => UiController.overlay.fullscreenWindow.activeTag == "group");
 
 			UserHelpers.DisplayProfile(1002);
 			RunUntil(() => UiController.overlay.fullscreenWindow.activeTag == "profile");
-			page.ShowTown();
+			page.btnVisitTown.onClick.Invoke();
 			RunUntil(() => Controllers.town.GetOwner()?.userID == 1002);
 			Assert.Equal(string.Empty, UiController.overlay.fullscreenWindow.activeTag);
 			// Back in the own town, the visited player's profile opens again.
 			GameController.instance.ViewBackInstant();
 			RunUntil(() => UiController.overlay.fullscreenWindow.activeTag == "profile");
 			Assert.Empty(_errors);
-		}
-
-		// The profile and group windows are not in the host's scene yet: this test builds them as before.
-		static GameObject _prefabs;
-
-		static T Complete<T>(T component) where T : Component
-		{
-			foreach (var c in component.GetComponentsInChildren<Component>(true))
-				foreach (var field in c.GetType().GetFields().Where(f => f.GetValue(c) == null && !f.FieldType.IsAbstract
-					&& (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
-				{
-					bool prefab = field.Name.EndsWith("Prefab");
-					var added = Add(field.FieldType == typeof(GameObject) ? typeof(Transform) : field.FieldType, prefab ? _prefabs : c.gameObject, field.Name);
-					field.SetValue(c, field.FieldType == typeof(GameObject) ? added.gameObject : (object)(prefab ? Complete(added) : added));
-				}
-			return component;
-		}
-
-		static Component Add(Type type, GameObject parent, string name)
-		{
-			var component = (Component)typeof(Host.Scenes).GetMethod("Add", new[] { typeof(GameObject), typeof(string) }).MakeGenericMethod(type).Invoke(null, new object[] { _prefabs, name });
-			component.gameObject.SetActive(false);
-			component.transform.SetParent(parent.transform, false);
-			component.gameObject.SetActive(type != typeof(Transform) && type.Assembly != typeof(App).Assembly);
-			return component;
-		}
-
-		static T Page<T>(GameObject content, string tag) where T : Component
-		{
-			var page = Complete((T)Add(typeof(T), content, tag));
-			page.tag = tag;
-			return page;
 		}
 
 		// ==[ rankings and hall of fame ]======================================

@@ -67,7 +67,10 @@ namespace Host {
 			overlay.feedback.showContainer.SetActive(true);
 			var fullscreen = overlay.fullscreenWindow = Add<FullscreenWindowController>(overlay.gameObject, "FullscreenWindow");
 			Fullscreen<NameOrLogin>("nameOrLogin");
-			overlay.battleReport = Fullscreen<BattleReport>("battleReport");
+			overlay.battleReport = Fullscreen<BattleReport>("battleReport", r => {
+				r.attackerUnits = Child(r.gameObject, "attackerUnits");
+				r.defenderUnits = Child(r.gameObject, "defenderUnits");
+			});
 			overlay.sectorLiberation = Fullscreen<SectorLiberation>("sectorLiberation");
 			overlay.groupWarResult = Fullscreen<GroupWarResult>("groupWarResult");
 			fullscreen.gameObject.SetActive(false);

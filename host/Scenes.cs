@@ -47,11 +47,6 @@ namespace Host {
 
 		/// <summary>The Game scene: the UI, the views and their battles, the pages of each part of the game.</summary>
 		public static void BuildGame() {
-			BuildGame(null);
-		}
-
-		/// <summary>To be dropped: tests that still add to the scene before it wakes.</summary>
-		public static void BuildGame(Action<GameObject> more) {
 			var root = Root("Game");
 			Resources(root);
 			var ui = Add<UiController>(root, "UI");
@@ -120,7 +115,6 @@ namespace Host {
 			ShopPages();
 			OutpostPages();
 			Prefabs(root);
-			more?.Invoke(root);
 			root.SetActive(true);
 		}
 

@@ -119,14 +119,5 @@ namespace Program.Tests
 			return target != null && target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
 				.Any(f => f.GetValue(target) is UnityEngine.Object captured && !captured);
 		}
-
-		/// <summary>An inactive child object.</summary>
-		public static GameObject Child(GameObject parent, string name, string tag = "Untagged")
-		{
-			var child = new GameObject(name) { tag = tag };
-			child.SetActive(false);
-			child.transform.SetParent(parent.transform, false);
-			return child;
-		}
 	}
 }

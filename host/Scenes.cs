@@ -219,7 +219,10 @@ namespace Host {
 
 		static MapController Map(GameObject parent) {
 			return Add<MapController>(parent, "Map", "Untagged", false, m => {
-				m.camera = ViewCamera<MapCameraController>(m.gameObject, c => c.boundingBox = Bounds(c.gameObject));
+				m.camera = ViewCamera<MapCameraController>(m.gameObject, c => {
+					c.boundingBox = Bounds(c.gameObject);
+					c.map = m;
+				});
 				Transports(m);
 				m.groupWarRegion = Add<GroupWarRegionController>(m.gameObject, "GroupWar", "Untagged", true, g => {
 					g.region = Add<Region>(g.gameObject, "Mesh", "groupWarRegion", true, r => {

@@ -266,10 +266,11 @@ namespace Program.Tests
 		{
 			var game = Start();
 			game.ToggleMap();
-			Assert.True(EngineLoop.RunUntil(() => game.map.gameObject.activeSelf, 10));
+			Assert.True(EngineLoop.RunUntil(() => game.map.gameObject.activeSelf && !game.map.camera.IsAnimating(), 10));
 			var camera = Camera.main;
 			Func<Component, Vector2> screen = c => camera.WorldToScreenPoint(c.transform.position);
-			game.map.ProcessTouch(screen(game.map.regions[0].region));
+			// A tap as the player makes it: the map's camera hands it to the map.
+			Input.Tap(screen(game.map.regions[0].region));
 			Assert.True(EngineLoop.RunUntil(() => game.map.regions[0].sectors[0].gameObject.activeSelf && !camera.GetComponent<MapCameraController>().IsAnimating(), 10));
 
 			game.map.ProcessTouch(screen(game.map.regions[0].sectors[0]));

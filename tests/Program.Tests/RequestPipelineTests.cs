@@ -77,6 +77,9 @@ namespace Program.Tests
 		public void ErrorCodesShowTheBlockedUpdateAndJsonErrorScreens()
 		{
 			var app = Scenes.StartApp(Host.Scenes.BuildGame);
+			// The game's own requests at its start (the name prompt's check) are done before the failing ones.
+			for (int count = -1; count != Server.Requests().Count; EngineLoop.RunUntil(() => false, 1))
+				count = Server.Requests().Count;
 			var screens = new Dictionary<int, GameObject> { { 4, Fullscreen("userBlocked") }, { 5, Fullscreen("updateWarning") }, { 1, app.errorController.internalJson } };
 			bool ended = false, succeeded = false;
 			App.EndRequestDelegate onEnd = () => ended = true;

@@ -1,6 +1,5 @@
 // The Game scene's battle report pages: the battle and revenge lists, a revenge's and a duel's details, the
 // happening's pages, the challenge window, and the handlers of the result windows the core holds.
-using System;
 using System.Linq;
 using prefabs;
 using scene.ui;
@@ -28,19 +27,20 @@ namespace Host {
 
 		static void ReportLists() {
 			var reports = Page<BattleReportPages>("battleReports");
-			BattleEntry battle = null;
 			var battles = Add<BattleReportsPage>(reports.gameObject, "Battles", "battleReports.battles", false, p => {
 				p.stateSprites = Sprites(12);
-				p.reportScroller = RowScroller<BattleReportScroller, BattleEntry>(p.gameObject, r => r._page = p, out battle);
+				p.reportScroller = Scroller<BattleReportScroller, BattleEntry>(p.gameObject);
 			});
+			var battle = Row<BattleEntry>(battles.reportScroller);
+			battle._page = battles;
 			Click(battle.stateButtonImage.gameObject.AddComponent<Button>(), battle.OnButtonClicked);
 			Click(battle.gameObject.AddComponent<Button>(), BattleClicked(battles, battle));
-			RevengeEntry revenge = null;
 			var revenges = Add<RevengesPage>(reports.gameObject, "Revenges", "battleReports.revenges", false, p => {
 				p.brp = battles;
 				p.scrollArea = Child(p.gameObject, "Scroll Area");
-				p.revengeScroller = RowScroller<RevengeScroller, RevengeEntry>(p.scrollArea, null, out revenge);
+				p.revengeScroller = Scroller<RevengeScroller, RevengeEntry>(p.scrollArea);
 			});
+			var revenge = Row<RevengeEntry>(revenges.revengeScroller);
 			Click(Add<Button>(revenge.gameObject, "Revenge"), revenge.OnButtonClicked);
 			reports.tabs = new TabPage[] { battles, revenges }.Select(page => new PageCollection.Tab {
 				page = page,
@@ -58,17 +58,13 @@ namespace Host {
 		static void HappeningRanking() {
 			var ranking = Page<HappeningRankingPage>("happeningRanking", p => {
 				p.leaders = Enumerable.Range(0, 3).Select(i => Add<HofLeader>(p.gameObject, "Leader " + i)).ToArray();
-				p.myRank = RankingRow(p.gameObject, "MyRank");
-				p.myRankToggle = RankingRow(p.gameObject, "MyRankToggle");
+				p.myRank = OwnRank(p.gameObject, "MyRank");
+				p.myRankToggle = OwnRank(p.gameObject, "MyRankToggle");
 				p._scrollArea = Child(p.gameObject, "Scroll Area");
-				p.rankingScroller = RowScroller<RankingScroller, RankingEntry>(p._scrollArea, r => r._positionSprites = Sprites(4), out _);
+				p.rankingScroller = Rankings(p._scrollArea);
 			});
 			Click(ranking.myRankToggle.gameObject.AddComponent<Button>(), ranking.ToggleMyRange);
 			Click(Add<Button>(ranking.gameObject, "CurrentRanking"), ranking.ShowCurrentRanking);
-		}
-
-		static RankingEntry RankingRow(GameObject parent, string name) {
-			return Add<RankingEntry>(parent, name, "Untagged", true, r => r._positionSprites = Sprites(4));
 		}
 
 		// ---- The challenge: its rankings, a unit count a slot of a level's units, the level slider, start and close.
@@ -95,14 +91,6 @@ namespace Host {
 			liberation.rewards = new[] { "rankPoints", "coins", "money", "uranium", "gold", "oil", "cobalt" }
 				.Select(type => Add<LiberationRewardItem>(liberation.gameObject, type, "Untagged", true, r => r.type = type)).ToArray();
 			Click(Add<Button>(overlay.battleReport.gameObject, "Close"), overlay.battleReport.OnCloseClicked);
-		}
-
-		/// <summary>A scroll view whose content is the scroller, with rows copied from the one given, set as the inspector sets it.</summary>
-		static TScroller RowScroller<TScroller, TRow>(GameObject parent, Action<TRow> set, out TRow row) where TScroller : Component where TRow : Component {
-			var scroller = Add<TScroller>(Add<ScrollRect>(parent, "Scroll View").gameObject, "Content");
-			row = Add(scroller.gameObject, "Row", "Untagged", true, set);
-			scroller.GetComponent<InfiniteScroll>().itemBase = row.GetComponent<RectTransform>();
-			return scroller;
 		}
 
 		static Sprite[] Sprites(int count) {

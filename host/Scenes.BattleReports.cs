@@ -33,8 +33,8 @@ namespace Host {
 			});
 			var battle = Row<BattleEntry>(battles.reportScroller);
 			battle._page = battles;
-			Click(battle.stateButtonImage.gameObject.AddComponent<Button>(), battle.OnButtonClicked);
-			Click(battle.gameObject.AddComponent<Button>(), BattleClicked(battles, battle));
+			Click(ButtonOn(battle.stateButtonImage), battle.OnButtonClicked);
+			Click(ButtonOn(battle), BattleClicked(battles, battle));
 			var revenges = Add<RevengesPage>(reports.gameObject, "Revenges", "battleReports.revenges", false, p => {
 				p.brp = battles;
 				p.scrollArea = Child(p.gameObject, "Scroll Area");
@@ -44,7 +44,7 @@ namespace Host {
 			Click(Add<Button>(revenge.gameObject, "Revenge"), revenge.OnButtonClicked);
 			reports.tabs = new TabPage[] { battles, revenges }.Select(page => new PageCollection.Tab {
 				page = page,
-				button = Add<TabButton>(reports.gameObject, "Tab " + page.name, "Untagged", true, t => t.gameObject.AddComponent<Button>())
+				button = Add<TabButton>(reports.gameObject, "Tab " + page.name, "Untagged", true, t => ButtonOn(t))
 			}).ToArray();
 		}
 
@@ -63,7 +63,7 @@ namespace Host {
 				p._scrollArea = Child(p.gameObject, "Scroll Area");
 				p.rankingScroller = Rankings(p._scrollArea);
 			});
-			Click(ranking.myRankToggle.gameObject.AddComponent<Button>(), ranking.ToggleMyRange);
+			Click(ButtonOn(ranking.myRankToggle), ranking.ToggleMyRange);
 			Click(Add<Button>(ranking.gameObject, "CurrentRanking"), ranking.ShowCurrentRanking);
 		}
 

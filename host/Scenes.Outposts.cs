@@ -18,7 +18,7 @@ namespace Host {
 
 		static partial void OutpostPages() {
 			var outposts = Page<OutpostPages>("outpost", c => c.tabs = TRADE_WARES.Select(ware => new PageCollection.Tab {
-				button = Add<TabButton>(c.gameObject, "Tab " + ware, "Untagged", true, b => Selectable(b.gameObject.AddComponent<Button>())),
+				button = Add<TabButton>(c.gameObject, "Tab " + ware, "Untagged", true, b => ButtonOn(b)),
 				page = OutpostPage(c.gameObject, ware),
 				icon = Sprite(ware)
 			}).ToArray());
@@ -64,9 +64,7 @@ namespace Host {
 						n.parent = p;
 						n.target = section;
 					});
-					var button = navigation.gameObject.AddComponent<Button>();
-					Selectable(button);
-					Click(button, navigation.OnClick);
+					Click(ButtonOn(navigation), navigation.OnClick);
 					return navigation;
 				}).ToArray();
 			});

@@ -111,6 +111,21 @@ namespace Program.Tests
 					handlers.SetValue(null, null);
 		}
 
+		/// <summary>A tap on the button as the host's tap makes it: only while it is shown and interactable.</summary>
+		public static void Press(Button button)
+		{
+			Assert.True(button.gameObject.activeInHierarchy && button.interactable, button.name + " can't be tapped");
+			button.onClick.Invoke();
+		}
+
+		/// <summary>A tap on an object of the view as the host's tap makes it: the mouse pressed and released at its point on the screen, read by the next frames.</summary>
+		public static void Tap(Component target)
+		{
+			var collider = target.GetComponent<Collider>();
+			Input.Tap(Camera.main.WorldToScreenPoint(collider ? collider.bounds.center : target.transform.position));
+			EngineLoop.RunFrames(3);
+		}
+
 		/// <summary>A handler of a destroyed object, or of a closure over one.</summary>
 		static bool OfDestroyed(object target)
 		{

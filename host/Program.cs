@@ -1,6 +1,6 @@
 // The start: does Unity's part and no more. It sets the engine stand-in's data folder, registers the
 // two scenes, loads "LoadingScreen" and runs frames until the program quits or the time runs out.
-// It delivers the player's input, typed lines on its standard input (tap PATH, type PATH TEXT, key back,
+// It delivers the player's input, typed lines on its standard input (tap PATH, type PATH TEXT|VALUE, key back,
 // wait SECONDS, show [PATH]), taken at the start of a frame, each after the previous line's effects.
 // Usage: dotnet run --project host -- [--seconds N] [--data FOLDER]
 using System;
@@ -88,18 +88,23 @@ namespace Host {
 			}
 		}
 
-		/// <summary>The text as typed, then the field loses focus.</summary>
+		/// <summary>An input field's text as typed, then the field loses focus; a slider's value or a dropdown's option index, as a drag or pick sets it.</summary>
 		static void Type(string path, string text) {
 			var go = Find(path);
 			if (!go)
 				return;
-			var field = go.GetComponent<InputField>();
-			if (!field) Console.WriteLine(path + ": not an input field");
-			else if (!field.interactable) Console.WriteLine(path + ": not interactable");
-			else {
+			var selectable = go.GetComponent<Selectable>();
+			if (!(selectable is InputField || selectable is Slider || selectable is Dropdown)) Console.WriteLine(path + ": not an input field, slider or dropdown");
+			else if (!selectable.interactable) Console.WriteLine(path + ": not interactable");
+			else if (selectable is Slider slider && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var value))
+				slider.value = value;
+			else if (selectable is Dropdown dropdown && int.TryParse(text, out var index))
+				dropdown.value = index;
+			else if (selectable is InputField field) {
 				field.text = text;
 				field.onEndEdit.Invoke(field.text);
-			}
+			} else
+				Console.WriteLine(path + ": not a number");
 		}
 
 		/// <summary>The one active object whose path from the scene's root ends with PATH; null (said) otherwise.</summary>
@@ -110,8 +115,12 @@ namespace Host {
 			return found.Count == 1 ? found[0].gameObject : null;
 		}
 
+		/// <summary>The names from the scene's root; a copy among active siblings of the same name gets its place among them, counted from 1: X(Clone)[2].</summary>
 		static string PathOf(Transform t) {
-			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+			if (t.parent == null)
+				return t.name;
+			var same = t.parent.Cast<Transform>().Where(c => c.name == t.name && c.gameObject.activeSelf).ToList();
+			return PathOf(t.parent) + "/" + t.name + (same.Count > 1 ? "[" + (same.IndexOf(t) + 1) + "]" : "");
 		}
 
 		/// <summary>Each active object's path, with its texts and buttons.</summary>

@@ -180,6 +180,11 @@ namespace GameServer
                     SetUserValue(models["user"].AsObject(), request.fields["field"], request.fields["value"]);
                 if (request.action == "setTownDefense")
                     SetTownDefense(models["town"].AsObject(), JsonNode.Parse(request.fields["params"]));
+                if (request.action == "changeMemberRank")
+                {
+                    models["group"]["members"][request.fields["userID"]]["groupRank"] = int.Parse(request.fields["newRank"]);
+                    models["group"]["version"] = (int)models["group"]["version"] + 1;
+                }
                 reply["result"] = result;
                 foreach (var field in _data["reply"].AsObject())
                     reply[field.Key] = field.Value?.DeepClone();

@@ -146,8 +146,9 @@ namespace Program.Tests
 			var page = Shown<BattleReportsPage>();
 			Run(() => page.reportScroller.gameObject.activeSelf);
 			Assert.False(page.loadingHint.activeSelf);
-			var row = page.reportScroller.GetComponentsInChildren<BattleEntry>().First();
-			Assert.Equal("Rival", row.opponentName.text);
+			var rows = page.reportScroller.GetComponentsInChildren<BattleEntry>();
+			Assert.Equal(new[] { "Rival", "Raider" }, rows.Select(r => r.opponentName.text));
+			var row = rows[0];
 			Assert.Equal(Models.i18n.Get("win"), row.stateButtonText.text);
 
 			row.stateButtonImage.GetComponent<Button>().onClick.Invoke();

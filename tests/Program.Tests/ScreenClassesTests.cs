@@ -246,8 +246,10 @@ namespace Program.Tests
 			Assert.True(chat.IsOpen());
 			Assert.Equal(-150, buildingMenu.localPosition.y);
 
-			Server.AddEvent("{\"$type\":\"chatMessageEvent\",\"message\":{\"chatType\":\"global\",\"messageID\":5,\"message\":\"hi\"," +
-				"\"dt\":\"2026-01-01T10:00:00Z\",\"writer\":{\"$type\":\"user\",\"userID\":1002,\"name\":\"Rival\"}}}");
+			// The older message is above the chat's one row, which shows the newest.
+			foreach (var (id, text) in new[] { (4, "first"), (5, "hi") })
+				Server.AddEvent("{\"$type\":\"chatMessageEvent\",\"message\":{\"chatType\":\"global\",\"messageID\":" + id + ",\"message\":\"" + text + "\"," +
+					"\"dt\":\"2026-01-01T10:00:0" + id + "Z\",\"writer\":{\"$type\":\"user\",\"userID\":1002,\"name\":\"Rival\"}}}");
 			int since = RequestCount();
 			chat.input.text = "hello";
 			chat.Send();

@@ -8,7 +8,9 @@ namespace UnityEngine.UI
 	{
 		public enum MovementType { Unrestricted, Elastic, Clamped }
 		[field: SerializeField] public MovementType movementType { get; set; } = MovementType.Elastic;
-		[field: SerializeField] public Vector2 normalizedPosition { get; set; }
+		[SerializeField] Vector2 m_NormalizedPosition = Vector2.up;
+		/// <summary>The content starts at its top (a y of 1); as Unity's ScrollRect brings the content back within its ends, each axis stays within 0..1.</summary>
+		public Vector2 normalizedPosition { get { return m_NormalizedPosition; } set { m_NormalizedPosition = new Vector2(Mathf.Clamp01(value.x), Mathf.Clamp01(value.y)); } }
 	}
 
 	public abstract class LayoutGroup : UIBehaviour { }

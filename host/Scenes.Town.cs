@@ -1,5 +1,5 @@
 // The Game scene's town pages: the building menu's pages (upgrade, recruit, training), the job queue, the money
-// overview, a decoration's visitors and wares, the build panel, and the HUD's main bar that opens them.
+// and ranks overviews, a decoration's visitors and wares, the build panel, and the HUD's main bar that opens them.
 using System.Linq;
 using drataVio.models;
 using prefabs;
@@ -19,6 +19,7 @@ namespace Host {
 			TrainingWindow();
 			NextList();
 			Page<MoneyPage>("moneyOverview");
+			RanksOverview();
 			Visits();
 			BuildPanel();
 			MainBar();
@@ -83,6 +84,15 @@ namespace Host {
 			});
 		}
 
+		// ---- The ranks overview: a row a rank of con.ranks, in two columns; the player's points and progress (in percent).
+
+		static void RanksOverview() {
+			var ranks = Page<RanksPage>("ranksOverview", p => p.rankPrefab = Prefab<RankItem>("RankItem", r => r.gameObject.AddComponent<Image>()).gameObject);
+			ranks.leftCol.SetActive(true);
+			ranks.rightCol.SetActive(true);
+			ranks.progress.maxValue = 100;
+		}
+
 		// ---- A decoration's visitors, a row each, and the wares of a visited decoration.
 
 		static void Visits() {
@@ -112,7 +122,7 @@ namespace Host {
 			Add<DecorationPage>(build.pages.gameObject, "decorations", "decorations", false, p => p.prefab = decoration).container.SetActive(true);
 		}
 
-		// ---- The HUD's main bar: resources (a ware opens its outpost's sales, money its overview), rank, build, jobs.
+		// ---- The HUD's main bar: resources (a ware opens its outpost's sales, money its overview), rank (its overview), build, jobs.
 
 		static void MainBar() {
 			var resources = Add<ResourceBar>(hud.main, "ResourceBar");
@@ -121,7 +131,9 @@ namespace Host {
 				Click(ButtonOn(container.transform), () => resources.OnWareClicked(type));
 			var content = window.GetComponentInParent<ContentController>();
 			Click(Add<Button>(resources.gameObject, "Money"), () => content.ShowWindow("moneyOverview"));
-			Add<RankBar>(hud.main, "RankBar").slider.maxValue = 100; // the rank's progress in percent
+			var rank = Add<RankBar>(hud.main, "RankBar");
+			rank.slider.maxValue = 100; // the rank's progress in percent
+			Click(ButtonOn(rank), () => content.ShowWindow("ranksOverview"));
 			Click(Add<Button>(hud.main, "Build"), () => overlay.ShowBuild("buildings"));
 			Click(Add<Button>(hud.main, "NextList"), () => content.ShowWindow("nextList"));
 			Click(Add<Button>(hud.battleDefence, "RecruitDefense"), () => content.ShowWindow("defense"));

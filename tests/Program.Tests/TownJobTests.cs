@@ -300,7 +300,7 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void TheMoneyOverviewShowsProductionStorageAndTheProducersAndTheBarsFollowTheModels()
+		public void TheMoneyOverviewShowsProductionStorageAndTheProducersTheBarsFollowTheModelsAndTheRankBarOpensTheRanks()
 		{
 			Start();
 			var main = UiController.headUpDisplay.main;
@@ -323,6 +323,12 @@ namespace Program.Tests
 			Assert.True(EngineLoop.RunUntil(() => resources.money.text == "400", 5));
 			Assert.Equal(new[] { "-600", "90", "400 / 5,000" }, new[] { resources.moneyFlyer.flyerText.text, resources.coins.text, money.storageText.text });
 			Assert.Equal(50, rank.slider.value);
+
+			Tap(main.transform, "RankBar");
+			var ranks = Page<RanksPage>("ranksOverview");
+			Assert.Equal(new[] { "1", "2" }, ranks.leftCol.GetComponentsInChildren<RankItem>().Select(r => r.rankNumber.text));
+			Assert.Equal(new[] { "3", "4", "5" }, ranks.rightCol.GetComponentsInChildren<RankItem>().Select(r => r.rankNumber.text));
+			Assert.Equal("50 / 100", ranks.rankPoints.text);
 			Assert.Empty(_errors);
 		}
 	}

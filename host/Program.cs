@@ -130,6 +130,7 @@ namespace Host {
 				if (c is Text text) line += " \"" + text.text.Replace("\n", "\\n") + "\"";
 				else if (c is InputField field) line += " \"" + field.text + "\"";
 				else if (c is Button button) line += button.interactable ? " [button]" : " [button, not interactable]";
+				else if (c is AudioSource audio) line += (audio.isPlaying ? " [playing]" : "") + (audio.mute ? " [muted]" : "");
 			}
 			Console.WriteLine(line);
 			foreach (Transform child in t)

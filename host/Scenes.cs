@@ -15,8 +15,10 @@ using drataVio.models;
 using drataVio.town;
 using prefabs;
 using scene;
+using scene.audio;
 using scene.ui;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
@@ -49,6 +51,7 @@ namespace Host {
 		public static void BuildGame() {
 			var root = Root("Game");
 			Resources(root);
+			Sounds(root);
 			var ui = Add<UiController>(root, "UI");
 			hud = ui._headUpDisplay = Add<HeadUpDisplayController>(ui.gameObject, "HeadUpDisplay", "Untagged", true, h => {
 				h.main = Child(h.gameObject, "main");
@@ -139,6 +142,29 @@ namespace Host {
 
 		public static Sprite Sprite(string name) {
 			return new Sprite { name = name };
+		}
+
+		/// <summary>Blank sound: a source a name of Sound, AmbientSound and MusicTrack, each playing a blank clip; the mixer of their volumes.</summary>
+		static void Sounds(GameObject root) {
+			Add<SoundController>(root, "Audio", "Untagged", true, s => {
+				s.soundSources = Sources<Sound>(s.gameObject, false);
+				s.ambientSources = Sources<AmbientSound>(s.gameObject, true);
+				s.musicSources = Sources<MusicTrack>(s.gameObject, true);
+				s.soundSource = s.soundSources[0];
+				s.ambientSource = s.ambientSources[0];
+				s.musicSource = s.musicSources[0];
+				s.master = new AudioMixer { name = "Master" };
+			});
+		}
+
+		/// <summary>A source a name of T's sounds, named by it as T.Play finds it; its clip half a second long or looped.</summary>
+		static AudioSource[] Sources<T>(GameObject sound, bool loop) {
+			var holder = Child(sound, typeof(T).Name);
+			return typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static).Select(f => (string)typeof(T).GetField("name").GetValue(f.GetValue(null)))
+				.Select(name => Add<AudioSource>(holder, name, "Untagged", true, a => {
+					a.clip = new AudioClip { name = name, length = 0.5f };
+					a.loop = loop;
+				})).ToArray();
 		}
 
 		// ---- The battles' pages: a unit for a slot of the battle start or the town's defense, a sector's details.

@@ -59,7 +59,8 @@ namespace UnityEngine
 	}
 
 	public class Mesh : Object { }
-	public class AudioClip : Object { }
+	/// <summary>A blank clip: a name and the length it plays for.</summary>
+	public class AudioClip : Object { public float length; }
 	public class Font : Object { }
 
 	/// <summary>Downloads with System.Net.Http; a coroutine that yields it waits until it is done.</summary>

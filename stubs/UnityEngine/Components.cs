@@ -258,9 +258,12 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool mute, loop;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = clip != null; }
-		public void Stop() { isPlaying = false; }
+		bool played;
+		float end;
+		/// <summary>Its clip plays for the clip's length after Play, a looping one until Stop.</summary>
+		public bool isPlaying { get { return played && clip != null && (loop || Time.time < end); } }
+		public void Play() { played = true; end = Time.time + (clip != null ? clip.length : 0); }
+		public void Stop() { played = false; }
 		public void PlayOneShot(AudioClip audioClip) { }
 	}
 

@@ -8,6 +8,7 @@ using GameServer;
 using prefabs;
 using prefabs.profile;
 using scene;
+using scene.audio;
 using scene.ui;
 using UnityEngine;
 using UnityEngine.UI;
@@ -178,14 +179,20 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void SettingsToggleSendTheirValueAndLinkAccounts()
+		public void SettingsToggleSendTheirValueTheSoundFollowsAndLinkAccounts()
 		{
 			Start();
 			Tap(Find<MenuPage>(), "settings");
 			var sound = Setting("sound");
 			Until(() => sound.buttonText.text == Models.i18n.Get("on"));
+			var windowOpen = Find<SoundController>().soundSources.Single(s => s.name == Sound.WINDOW_OPEN.name);
+			Tap(UiController.headUpDisplay, "Build");
+			Assert.True(windowOpen.isPlaying);
 			Tap(sound);
 			Until(() => sound.buttonText.text == Models.i18n.Get("off"));
+			Until(() => !windowOpen.isPlaying);
+			Tap(UiController.headUpDisplay, "Build");
+			Assert.False(windowOpen.isPlaying);
 			var push = Setting("pushMessages");
 			Tap(push);
 			Until(() => SentSettings().Count == 2);

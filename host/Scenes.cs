@@ -194,7 +194,7 @@ namespace Host {
 			});
 		}
 
-		// ---- The town: its camera and battle, a building a type of con.buildings, a decoration, the ambience.
+		// ---- The town: its camera and battle, a building a type of con.buildings, a decoration, the ambience, the traffic.
 
 		static TownController Town(GameObject parent) {
 			return Add<TownController>(parent, "Town", "Untagged", true, t => {
@@ -237,6 +237,12 @@ namespace Host {
 						}).gameObject;
 					})).ToArray();
 				Add<MuteDuringVisitTown>(t.gameObject, "Ambience", "Untagged", true, a => a.audioSouce = a.gameObject.AddComponent<AudioSource>());
+				Add<TrafficController>(t.gameObject, "Traffic", "Untagged", true, c => {
+					c.minTime = 1;
+					c.maxTime = 3;
+					c.cars = new[] { Prefab<CarController>("Car", car => { car.minSpeed = 2; car.maxSpeed = 4; }).gameObject };
+					c.spawnPoints = new[] { Point(c.gameObject, "Spawn 0", -12).transform, Point(c.gameObject, "Spawn 1", -16).transform };
+				});
 				SpecialEvents(t.gameObject);
 			});
 		}

@@ -204,6 +204,7 @@ namespace Host {
 					b.battleDefense = Add<BattleDefenseController>(b.gameObject, "Defense", "Untagged", false, d => {
 						d.battleController = b;
 						d.booster = defenseBoosters;
+						d.transform.position = new Vector3(-16, 0, 202); // where the defense's camera looks
 						d.positions = Slots<DefensePositionController>(d.gameObject, 1);
 						d.unitUiDefenderPrefab = ui;
 						d.ownNamePlate = NamePlate(d.gameObject);
@@ -313,10 +314,11 @@ namespace Host {
 			return bounds;
 		}
 
-		// ---- A view's battle: units and spawn points, its start and play parts; returns their unit ui.
+		// ---- A view's battle, where its battle camera looks: units and spawn points, its start and play parts; returns their unit ui.
 
 		static UnitUiController Battle(ABattleController b, AView view, out BattlePlayController play, out BattleStartController start) {
 			b.view = view;
+			b.transform.position = view is NpcTownController ? new Vector3(28, 0, 197) : new Vector3(-27, 0, 168);
 			b.unitPrefabs = Units("Unit");
 			b.unitsContainer = Child(b.gameObject, "Units");
 			b.attackerSpawnPoint = Point(b.gameObject, "AttackerSpawn", -10);
@@ -371,10 +373,12 @@ namespace Host {
 			});
 		}
 
-		/// <summary>Six slots in a row at the side's x (-1 attacker, 1 defender), further out each stage.</summary>
+		/// <summary>Six slots in a row at the side's x (-1 attacker, 1 defender), further out each stage; a tap finds one by its flat collider.</summary>
 		static T[] Slots<T>(GameObject parent, float x) where T : PositionController {
-			return Enumerable.Range(0, 6).Select(i => Add<T>(parent, "Position " + x + " " + i, "battlePosition", true,
-				p => p.transform.position = new Vector3(x, 0, i))).ToArray();
+			return Enumerable.Range(0, 6).Select(i => Add<T>(parent, "Position " + x + " " + i, "battlePosition", true, p => {
+				p.transform.localPosition = new Vector3(x, 0, i);
+				p.gameObject.AddComponent<BoxCollider>().size = new Vector3(1, 0, 1);
+			})).ToArray();
 		}
 
 		static BattlePlayController.PositionStages Stages(GameObject parent, float side) {
@@ -387,7 +391,7 @@ namespace Host {
 
 		static GameObject Point(GameObject parent, string name, float x) {
 			var point = Child(parent, name);
-			point.transform.position = new Vector3(x, 0, 0);
+			point.transform.localPosition = new Vector3(x, 0, 0);
 			return point;
 		}
 

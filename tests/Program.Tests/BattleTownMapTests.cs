@@ -134,16 +134,16 @@ namespace Program.Tests
 			var start = game.town.battleController.battleStart;
 			Assert.True(EngineLoop.RunUntil(() => start.gameObject.activeInHierarchy, 10));
 
-			start.attackerPositions[0].OnClick();
+			Scenes.Tap(start.attackerPositions[0]);
 			var page = Page<BattleStartUnitPage>();
 			Assert.Equal(30, page.sliderNum.maxValue);
 			Place(page, "engineer", 4);
-			start.attackerPositions[1].OnClick();
+			Scenes.Tap(start.attackerPositions[1]);
 			Assert.DoesNotContain("engineer", Offered(page));
 			Assert.Equal(26, page.sliderNum.maxValue);
 			Place(page, "trooper", 10);
 			// The slot's own unit is offered again, and its amount counts as free.
-			start.attackerPositions[0].OnClick();
+			Scenes.Tap(start.attackerPositions[0]);
 			Assert.Contains("engineer", Offered(page));
 			Assert.Equal(20, page.sliderNum.maxValue);
 			Place(page, "engineer", 6);
@@ -157,7 +157,7 @@ namespace Program.Tests
 			Assert.Equal("healthOffensive", bought.fields["type"]);
 			Assert.False(boosters[1].active);
 
-			start.startButton.onClick.Invoke();
+			Scenes.Press(start.startButton);
 			var sent = JObject.Parse(Sent("startBattle").fields["params"]);
 			Assert.Equal(JObject.Parse("{engineer: 6, trooper: 10}"), sent["units"]);
 			Assert.Equal(JObject.Parse("{engineer: 0, trooper: 1}"), sent["positions"]);
@@ -174,17 +174,17 @@ namespace Program.Tests
 			{
 				UiController.headUpDisplay.ShowDefense();
 				var defense = game.town.battleController.battleDefense;
-				Assert.True(EngineLoop.RunUntil(() => defense.gameObject.activeInHierarchy, 10));
+				Assert.True(EngineLoop.RunUntil(() => defense.gameObject.activeInHierarchy && !game.town.cameraController.IsAnimating(), 10));
 				Assert.Equal("gunner", defense.positions[1].unitModel.type);
 				Assert.True(defense.saveStateImage.activeSelf);
 
-				defense.positions[0].OnClick();
+				Scenes.Tap(defense.positions[0]);
 				var page = Page<BattleDefenseUnitPage>();
 				Assert.Equal(new[] { "trooper2", "support2", "assault2", "sniper", "response" }, Offered(page));
 				Assert.Equal(5, page.sliderNum.maxValue);
 				Place(page, "trooper2", 3);
 				Assert.False(defense.saveStateImage.activeSelf);
-				defense.positions[1].OnClick();
+				Scenes.Tap(defense.positions[1]);
 				Place(page, "gunner", 5);
 				Boosters(UiController.headUpDisplay.battleDefence).buttons[0].OnClick();
 				Assert.True(Boosters(UiController.headUpDisplay.battleDefence).dirty);

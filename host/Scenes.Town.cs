@@ -42,6 +42,7 @@ namespace Host {
 			Changed(page.sliderNum, page.OnSliderChanged);
 			Changed(page.inputNum, page.OnInputValueChanged);
 			Click(page.btnRecruit.button, page.OnRecruitButtonClick);
+			page.btnRecruit.gameObject.SetActive(true);
 			return page;
 		}
 
@@ -101,6 +102,7 @@ namespace Host {
 			Click(ButtonOn(row), row.OnButtonClicked);
 			var ware = Prefab<VisitDecorationWare>("VisitDecorationWare");
 			Click(ware.btnBuy.button, ware.OnBuyButtonClicked);
+			ware.btnBuy.gameObject.SetActive(true);
 			Page<VisitDecorationPage>("visitDecoration", p => p.warePrefab = ware).container.SetActive(true);
 		}
 

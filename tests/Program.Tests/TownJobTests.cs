@@ -177,7 +177,7 @@ namespace Program.Tests
 			Assert.Equal(new[] { "Recruit", "10" }, new[] { page.btnRecruit.label.text, page.inputNum.text });
 
 			ServerChanges("town", town => town["wares"]["money"] = 100);
-			page.btnRecruit.button.onClick.Invoke();
+			Scenes.Press(page.btnRecruit.button);
 			var recruit = Sent("recruitUnits");
 			Assert.Equal(new[] { "battle", "10" }, new[] { recruit.fields["class"], recruit.fields["num"] });
 			Assert.True(EngineLoop.RunUntil(() => page.btnRecruit.label.text == "Start for 3 coins", 5));
@@ -187,12 +187,12 @@ namespace Program.Tests
 				town["recruitableUnits"]["battle"] = 0;
 				town["next"] = new JsonObject { ["5"] = Next(5, "unitBattle", "trooper", 60, 10) };
 			});
-			page.btnRecruit.button.onClick.Invoke();
+			Scenes.Press(page.btnRecruit.button);
 			ConfirmDialog();
 			Assert.Equal("10", Sent("buyAndStartUnits").fields["num"]);
 			Assert.True(EngineLoop.RunUntil(() => page.btnRecruit.label.text == "Finish for 1 coins", 5));
 
-			page.btnRecruit.button.onClick.Invoke();
+			Scenes.Press(page.btnRecruit.button);
 			ConfirmDialog();
 			Assert.Equal("5", Sent("finishNext").fields["nextID"]);
 			Assert.Empty(_errors);
@@ -283,13 +283,13 @@ namespace Program.Tests
 			var offers = Page<VisitDecorationPage>("visitDecoration").container.GetComponentsInChildren<VisitDecorationWare>();
 			Assert.Equal(new[] { "Buy", "Buy for 24 coins" }, offers.Select(o => o.btnBuy.label.text));
 
-			offers[0].btnBuy.button.onClick.Invoke();
+			Scenes.Press(offers[0].btnBuy.button);
 			var bought = Sent("buyDecorationWare");
 			Assert.Equal(new[] { "1003", "2", "money" }, new[] { bought.fields["userID"], bought.fields["decorationID"], bought.fields["wareType"] });
 			Assert.True(EngineLoop.RunUntil(() => offers[0].countdownContainer.activeSelf, 5));
 			Assert.True(town.GetOwner().townVisits.ContainsKey("money"));
 
-			offers[1].btnBuy.button.onClick.Invoke();
+			Scenes.Press(offers[1].btnBuy.button);
 			ConfirmDialog();
 			Assert.Equal("oil", Sent("buyAndStartDecorationWare").fields["wareType"]);
 

@@ -174,7 +174,9 @@ namespace Host {
 			UnitButtons(Page<BattleDefenseUnitPage>("battleDefenseUnit"), Models.con.defenseUnits);
 			var unitImage = Prefab<Image>("UnitImage").gameObject.AddComponent<UnitImage>().gameObject;
 			Page<SectorDetailsPage>("sectorDetails", p => p._unitPrefab = unitImage);
-			Page<GroupWarSectorDetailsPage>("groupWarSectorDetails", p => p.unitPrefab = unitImage).startBattle.gameObject.AddComponent<CanvasGroup>();
+			var groupWarSector = Page<GroupWarSectorDetailsPage>("groupWarSectorDetails", p => p.unitPrefab = unitImage);
+			groupWarSector.startBattle.gameObject.AddComponent<CanvasGroup>();
+			Click(groupWarSector.startBattle, groupWarSector.OnStartBattle);
 		}
 
 		/// <summary>A button a unit of the page's class, named by its type.</summary>

@@ -382,7 +382,7 @@ namespace Program.Tests
 			game.map.ProcessTouch(OnScreen(region.sectors[0]));
 			var page = UiController.content.window.content.GetComponentInChildren<GroupWarSectorDetailsPage>();
 			Assert.Equal(("Rival", "3"), (page.owner.text, page.unitCount.text));
-			page.OnStartBattle();
+			Scenes.Press(page.startBattle);
 			var start = game.groupWar.battleController.battleStart;
 			Assert.True(EngineLoop.RunUntil(() => start.gameObject.activeInHierarchy, 10));
 			Assert.Equal(("100%", "trooper2"), (start.groupWarStateText.text, start.defenderPositions[0].unitModel.type));

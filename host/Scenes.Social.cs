@@ -46,7 +46,7 @@ namespace Host {
 			// ---- Friends: rows of five, the first led by the button that invites by mail; the invitation panel (its Start wires its buttons).
 			var friends = Page<FriendlistPage>("friends", p => p.friendlistScroller = Scroller<FriendlistScroller, FriendlistRowEntity>(p.gameObject));
 			var friendRow = Row<FriendlistRowEntity>(friends.friendlistScroller);
-			friendRow.friendlistItems = Enumerable.Range(0, 5).Select(i => Add<FriendlistItem>(friendRow.gameObject, "Friend " + i)).ToArray();
+			friendRow.friendlistItems = Enumerable.Range(0, 5).Select(i => Add<FriendlistItem>(friendRow.gameObject, "Friend " + i, "Untagged", true, f => f._logo = Add<Logo>(f.gameObject, "_logo"))).ToArray();
 			Click(ButtonOn(friendRow.addFriendButton.transform), friends.ShowInvitationPopup);
 			friends.invitationPopup.gameObject.SetActive(true);
 
@@ -54,6 +54,7 @@ namespace Host {
 			var search = Page<PlayerSearchPage>("playerSearch", p => p.playerSearchScroller = Scroller<PlayerSearchScroller, PlayerSearchResultEntry>(p.gameObject));
 			Click(Add<Button>(search.gameObject, "Search"), search.StartSearch);
 			var result = Row<PlayerSearchResultEntry>(search.playerSearchScroller);
+			result.logo.gameObject.SetActive(true);
 			Click(result.addFriend, result.AddFriend);
 			Click(result.removeFriend, result.RemoveFriend);
 			Click(Add<Button>(result.gameObject, "StartSendMessage"), result.StartSendMessage);

@@ -508,6 +508,8 @@ namespace Host {
 		/// abstract types stay unset.
 		/// </summary>
 		static void FillFields(Component component, int depth) {
+			if (component is Logo logo && !logo.button)
+				logo.button = ButtonOn(logo); // on the logo's own object, which its GetImage leaves shown
 			if (depth >= 3)
 				return;
 			foreach (var field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public)) {

@@ -123,6 +123,9 @@ namespace Program.Tests
 			// Facebook's stand-in is never logged in: the request ends in the error dialog.
 			page.invitationPopup._btnFacebook.onClick.Invoke();
 			Assert.Equal(Models.i18n.Get("friends.errFbNotLoggedIn"), UiController.overlay.dialog.message.text);
+			// A friend's logo opens the friend's profile.
+			Scenes.Press(first.friendlistItems[0]._logo.button);
+			RunUntil(() => UiController.overlay.fullscreenWindow.activeTag == "profile");
 			Assert.Empty(_errors);
 		}
 
@@ -147,6 +150,9 @@ namespace Program.Tests
 			Assert.Equal("Rival", row.userName.text);
 			Assert.True(row.addFriend.gameObject.activeSelf);
 			Assert.False(row.removeFriend.gameObject.activeSelf);
+			Scenes.Press(row.logo.button);
+			RunUntil(() => UiController.overlay.fullscreenWindow.activeTag == "profile");
+			UiController.overlay.HideFullscreen();
 
 			// The server answers with the asked player: the row offers to take the request back.
 			row.addFriend.onClick.Invoke();
@@ -241,6 +247,10 @@ namespace Program.Tests
 			RunUntil(() => !rankings.loadingHint.activeSelf);
 			var row = rankings.rankingScroller.transform.Find("0").GetComponent<RankingEntry>();
 			Assert.Equal(new[] { "1", "Rival" }, new[] { row._textPosition.text, row._textTop.text });
+			// A ranked player's logo opens the player's profile.
+			Scenes.Press(row._logo.button);
+			RunUntil(() => UiController.overlay.fullscreenWindow.activeTag == "profile");
+			UiController.overlay.HideFullscreen();
 			Assert.Equal("7", rankings._myRank.GetComponent<RankingEntry>()._textPosition.text);
 			since = Server.Requests().Count;
 			rankings._myRank.GetComponent<Button>().onClick.Invoke();

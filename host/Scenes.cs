@@ -57,6 +57,7 @@ namespace Host {
 				h.main = Child(h.gameObject, "main");
 				attackBoosters = Boosters(h.battleStart = Child(h.gameObject, "battleStart", false), false);
 				defenseBoosters = Boosters(h.battleDefence = Child(h.gameObject, "battleDefence", false), true);
+				h.exitTown = Add<TownOwner>(h.gameObject, "exitTown", "Untagged", false, o => Click(ButtonOn(o), () => game.ViewBackPan())).gameObject;
 			});
 			overlay = ui._overlay = Add<OverlayController>(ui.gameObject, "Overlay");
 			overlay.dialog = Add<Dialog>(overlay.gameObject, "Dialog", "Untagged", false, d => States(d.bgAnimator = d.gameObject.AddComponent<Animator>(), "DialogFade", "MaybeHide"));

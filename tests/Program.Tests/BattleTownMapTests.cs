@@ -257,7 +257,7 @@ namespace Program.Tests
 			Assert.False(sound.mute);
 			Transitions.InstantTo(new TownController.VisitState(Rival()));
 			Assert.True(EngineLoop.RunUntil(() => sound.mute, 10));
-			game.ViewBackInstant();
+			Scenes.Press(UiController.headUpDisplay.exitTown.GetComponent<Button>());
 			Assert.True(EngineLoop.RunUntil(() => !sound.mute, 10));
 		}
 

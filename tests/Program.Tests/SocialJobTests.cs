@@ -219,11 +219,13 @@ namespace Program.Tests
 
 			UserHelpers.DisplayProfile(1002);
 			RunUntil(() => UiController.overlay.fullscreenWindow.activeTag == "profile");
-			page.btnVisitTown.onClick.Invoke();
+			Scenes.Press(page.btnVisitTown);
 			RunUntil(() => Controllers.town.GetOwner()?.userID == 1002);
 			Assert.Equal(string.Empty, UiController.overlay.fullscreenWindow.activeTag);
-			// Back in the own town, the visited player's profile opens again.
-			GameController.instance.ViewBackInstant();
+			// The head-up display's banner names the visited player; a tap on it goes home, where the profile opens again.
+			var exit = UiController.headUpDisplay.exitTown;
+			Assert.Equal("Rival", exit.GetComponent<TownOwner>().username.text);
+			Scenes.Press(exit.GetComponent<Button>());
 			RunUntil(() => UiController.overlay.fullscreenWindow.activeTag == "profile");
 			Assert.Empty(_errors);
 		}

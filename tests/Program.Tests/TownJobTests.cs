@@ -293,7 +293,7 @@ namespace Program.Tests
 			ConfirmDialog();
 			Assert.Equal("oil", Sent("buyAndStartDecorationWare").fields["wareType"]);
 
-			GameController.instance.ViewBackInstant();
+			Scenes.Press(UiController.headUpDisplay.exitTown.GetComponent<Button>());
 			Assert.True(EngineLoop.RunUntil(() => visitors.gameObject.activeInHierarchy, 5));
 			Assert.True(own.gameObject.activeSelf && !fountain.gameObject.activeSelf);
 			Assert.Empty(_errors);

@@ -77,7 +77,7 @@ namespace Host {
 			window = ui._content.window = Add<Window>(ui._content.gameObject, "Window");
 			window.content.SetActive(true);
 			window.gameObject.SetActive(false);
-			Add<TransferWaresAni>(root, "TransferWaresAni");
+			Add<TransferWaresAni>(root, "TransferWaresAni").gameObject.AddComponent<CanvasGroup>();
 			Add<UnityEngine.EventSystems.EventSystem>(root, "EventSystem");
 			game = Add<GameController>(root, "GameController", "Untagged", true, g => {
 				g.town = Town(g.gameObject);

@@ -212,13 +212,17 @@ namespace Program.Tests
 		{
 			var game = Start();
 			var icon = Building(game, "factory").waresIcon;
+			var flyer = game.transform.root.GetComponentInChildren<TransferWaresAni>(true);
 			Assert.True(icon.gameObject.activeSelf);
-			icon.OnClick(Vector2.zero);
-			Assert.False(icon.gameObject.activeSelf);
+			Scenes.Tap(icon);
 			Assert.Equal("factory", Sent("transferWares").fields["type"]);
+			// The amount collected flies to the resource bar.
+			Assert.True(EngineLoop.RunUntil(() => flyer.gameObject.activeSelf, 5));
 
-			game.town.townDecorations[0].waresIcon.OnClick(Vector2.zero);
+			Assert.True(EngineLoop.RunUntil(() => !flyer.gameObject.activeSelf, 5));
+			Scenes.Tap(game.town.townDecorations[0].waresIcon);
 			Assert.Equal("2", Sent("transferDecorationWares").fields["decorationPosition"]);
+			Assert.True(EngineLoop.RunUntil(() => flyer.gameObject.activeSelf, 5));
 		}
 
 		[Fact]

@@ -189,11 +189,14 @@ namespace Program.Tests
 			Until(() => Models.town.maxWares["oil"] == 100);
 			var icon = game.town.buildingList.Single(b => b.CompareTag("oil")).waresIcon;
 			Until(() => icon.gameObject.activeSelf);
-			Transport("loading");
+			// The storage takes part of the load: the rest stays on the transport, and the dialog says so.
+			Transport("unloading", 10);
 			Edit("town", town => town["wares"]["oil"] = 40);
-			icon.OnClick(Vector2.zero);
+			Scenes.Tap(icon);
 			Assert.Equal("oil", Sent("unloadTransport").fields["wareType"]);
-			Until(() => !icon.gameObject.activeSelf);
+			Until(() => UiController.overlay.dialog.message.text.StartsWith("#outpost.unload.partial"));
+			UiController.overlay.dialog.btn1.onClick.Invoke();
+			Transport("loading");
 
 			hud.ShowBuildingMenu("oil");
 			hud.buildingMenu._btnOutpost.onClick.Invoke();

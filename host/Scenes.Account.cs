@@ -169,7 +169,7 @@ namespace Host {
 					a.buttonBackToProfile = Child(a.gameObject, "BackToProfile");
 					a.buttonBackToBuild = Child(a.gameObject, "BackToBuild", false);
 					a.iconHolder = Add<AvatarIconHolder>(a.gameObject, "Icons", "Untagged", true,
-						h => h.avatarIcons = Models.con.avatarItems.Keys.Select(id => Sprite(id.ToString())).ToArray());
+						h => h.avatarIcons = Listed(Models.con.avatarItems?.Keys).Select(id => Sprite(id.ToString())).ToArray());
 					a.avatarBuildContainer = Child(a.gameObject, "Build");
 					a.itemBox = Add<ItemBoxController>(a.avatarBuildContainer, "Items", "Untagged", true, b => {
 						b.pageController = a;

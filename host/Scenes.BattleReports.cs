@@ -73,7 +73,7 @@ namespace Host {
 			var challenge = Fullscreen<Challenge>("challenge", c => {
 				c.rankingTopThree = ChallengeRows(c.gameObject, "Top", 3);
 				c.rankingMyRange = ChallengeRows(c.gameObject, "Range", 3);
-				c.units = Enumerable.Range(0, drataVio.models.Models.con.challengeUnits[0].Length).Select(i => Add<ChallengeUnit>(c.gameObject, "Unit " + i)).ToArray();
+				c.units = Enumerable.Range(0, drataVio.models.Models.con.challengeUnits?[0].Length ?? 0).Select(i => Add<ChallengeUnit>(c.gameObject, "Unit " + i)).ToArray();
 			});
 			Changed(challenge.levelSlider, challenge.OnSliderChanged);
 			Click(Add<Button>(challenge.gameObject, "Start"), challenge.OnStartClicked);

@@ -92,10 +92,10 @@ namespace Host {
 		// (named by the ware), a tap on a truck opens its outpost's transport.
 
 		public static void Transports(MapController map) {
-			map.transportPaths = Models.con.outposts.Keys.Select(id => Add<vTween>(map.gameObject, id.ToString(), "Untagged", true, v =>
+			map.transportPaths = Listed(Models.con.outposts?.Keys).Select(id => Add<vTween>(map.gameObject, id.ToString(), "Untagged", true, v =>
 				v.controlPoints = new[] { new Vector3(-1, -3, 10), new Vector3(0, -2, 10), new Vector3(6, 1, 10), new Vector3(7, 2, 10) })).ToArray();
 			var displays = Child(map.gameObject, "Path displays");
-			map.transportPathDisplay = Models.con.outposts.Keys.Select(id => Child(displays, id.ToString(), false)).ToArray();
+			map.transportPathDisplay = Listed(Models.con.outposts?.Keys).Select(id => Child(displays, id.ToString(), false)).ToArray();
 			map.transportIcons = Trucks(map, Child(map.gameObject, "Trucks"));
 			map.transportIconsEmpty = Trucks(map, Child(map.gameObject, "Empty trucks"));
 		}

@@ -37,7 +37,7 @@ namespace Host {
 
 		static RecruitUnitsPage RecruitPage(string tag, Constants.Unit[] units) {
 			var page = Page<RecruitUnitsPage>(tag);
-			foreach (var unit in units)
+			foreach (var unit in Listed(units))
 				Add<Image>(page.unitContainer.gameObject, unit.type);
 			Changed(page.sliderNum, page.OnSliderChanged);
 			Changed(page.inputNum, page.OnInputValueChanged);
@@ -53,7 +53,7 @@ namespace Host {
 				s.unitDisplay = Add<UnitDisplay>(s.gameObject, "UnitDisplay", "Untagged", false,
 					d => d.unit = Add<TrainingUnit>(d.gameObject, "Unit", "Untagged", true, u => u.parent = t));
 				var cards = Child(t.gameObject, "Units");
-				s.navigation = Models.con.units.Keys.Select(type => Add<TrainingUnit>(cards, type, "Untagged", true, u => {
+				s.navigation = Listed(Models.con.units?.Keys).Select(type => Add<TrainingUnit>(cards, type, "Untagged", true, u => {
 					u.type = type;
 					u.parent = t;
 				})).ToArray();
@@ -114,7 +114,7 @@ namespace Host {
 			foreach (var tag in new[] { "buildings", "decorations" })
 				Click(Add<Button>(build.tabs.gameObject, tag, tag), () => overlay.ShowBuild(tag));
 			var cards = Add<BuildPageItems>(build.pages.gameObject, "buildings", "buildings", false, p =>
-				p.buildItems = Models.town.buildings.Keys.Select(type => Add<BuildItem>(p.gameObject, type)).ToArray());
+				p.buildItems = Listed(Models.town?.buildings.Keys).Select(type => Add<BuildItem>(p.gameObject, type)).ToArray());
 			foreach (var card in cards.buildItems) {
 				Click(card.btnUpgrade.button, card.OnUpgradeButtonClick);
 				Click(ButtonOn(card.lockPane.transform), card.OnLockPaneClick);

@@ -183,7 +183,7 @@ namespace Host {
 		/// <summary>A button a unit of the page's class, named by its type.</summary>
 		static void UnitButtons(BattleUnitPage page, Constants.Unit[] units) {
 			page.unitContainer = Child(page.gameObject, "Units").transform;
-			foreach (var unit in units)
+			foreach (var unit in Listed(units))
 				Add<Button>(page.unitContainer.gameObject, unit.type);
 			Changed(page.sliderNum, page.OnSliderChanged);
 			Changed(page.inputNum, page.OnInputValueChanged);
@@ -214,7 +214,7 @@ namespace Host {
 					});
 				});
 				int i = 0;
-				t.buildingList = Models.con.buildings.Keys.Where(InTown).Select(type => Add<BuildingController>(t.gameObject, type, type, true, b => {
+				t.buildingList = Listed(Models.con.buildings?.Keys).Where(InTown).Select(type => Add<BuildingController>(t.gameObject, type, type, true, b => {
 					b._renderers = new Renderer[0];
 					b.transform.position = new Vector3(i % 5 * 4 - 8, i++ / 5 * 4, 20);
 					Add<Transform>(Child(b.gameObject, "Model"), "Collider", "building").gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
@@ -224,7 +224,7 @@ namespace Host {
 						w.gameObject.AddComponent<BoxCollider>();
 					});
 				})).ToArray();
-				t.townDecorations = Models.con.townDecorations.Keys.OrderBy(id => id).Select(id =>
+				t.townDecorations = Listed(Models.con.townDecorations?.Keys).OrderBy(id => id).Select(id =>
 					Add<DecorationController>(t.gameObject, "Decoration " + id, "decoration", true, d => {
 						d.decorationID = id;
 						d.transform.position = new Vector3(id * 4 - 8, -4, 20);
@@ -352,7 +352,7 @@ namespace Host {
 
 		/// <summary>A unit prefab a unit type, its animator holding the states the program plays.</summary>
 		static GameObject[] Units(string name) {
-			return Models.con.battleUnits.Select(u => Add<UnitController>(prefabs, name + " " + u.type, "Untagged", true, c => {
+			return Listed(Models.con.battleUnits).Select(u => Add<UnitController>(prefabs, name + " " + u.type, "Untagged", true, c => {
 				c.animator = c.gameObject.AddComponent<Animator>();
 				c.animator.AddState("shooting", 2.03f, new UnitShootStateMachine());
 				c.animator.AddState("dead", 1f, new UnitDeadStateMachine());
@@ -415,6 +415,11 @@ namespace Host {
 			var scroller = Add<TScroller>(Add<ScrollRect>(parent, "Scroll View").gameObject, "Content");
 			scroller.GetComponent<InfiniteScroll>().itemBase = Add<TRow>(scroller.gameObject, "Row").GetComponent<RectTransform>();
 			return scroller;
+		}
+
+		/// <summary>A list of the models (types, IDs), empty where the reply brought none (a blocked player's start): the scene's objects don't wait for them.</summary>
+		static System.Collections.Generic.IEnumerable<T> Listed<T>(System.Collections.Generic.IEnumerable<T> list) {
+			return list ?? Enumerable.Empty<T>();
 		}
 
 		/// <summary>A tap on the button runs the handler, as the editor wires a Button's onClick.</summary>

@@ -318,6 +318,16 @@ namespace Program.Tests
 		[Fact]
 		public void BlockedAndUpdateRepliesShowTheirScreensWhichOpenTheirLinkAndQuit()
 		{
+			// Blocked from the start: the reply applies no models, and the Game scene is built without them.
+			Server.Set("reply", "isBlocked", true);
+			try
+			{
+				Scenes.StartApp(Host.Scenes.BuildGame, () => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Game" && Fullscreen.activeTag == "userBlocked");
+			}
+			finally
+			{
+				Server.Set("reply", "isBlocked", false);
+			}
 			foreach (var (flag, tag, url) in new[] { ("isBlocked", "userBlocked", "http://support.quadario.example/?productID=211"), ("needsUpdate", "updateWarning", "http://www.game-studio.example/bloody-war") })
 			{
 				Start();

@@ -55,9 +55,9 @@ namespace Program.Tests
 		/// A fresh engine that loads the host's "LoadingScreen" (App with its ErrorController and
 		/// FacebookController, the LoadingScreenController beside it) and runs frames until App is
 		/// connected (InitApp done, models loaded) and the loading screen has moved on to "Game",
-		/// which builds what the test gives (nothing by default).
+		/// which builds what the test gives (nothing by default); or until the start the test gives (a blocked player's never connects).
 		/// </summary>
-		public static App StartApp(Action buildGame = null)
+		public static App StartApp(Action buildGame = null, Func<bool> started = null)
 		{
 			EndConnection();
 			EngineLoop.Reset();
@@ -65,7 +65,7 @@ namespace Program.Tests
 			EngineLoop.RegisterScene("LoadingScreen", Host.Scenes.BuildLoadingScreen);
 			EngineLoop.RegisterScene("Game", buildGame ?? (() => { }));
 			SceneManager.LoadScene("LoadingScreen");
-			Assert.True(EngineLoop.RunUntil(() => SocketConnection.IsConnected() && SceneManager.GetActiveScene().name == "Game", 10));
+			Assert.True(EngineLoop.RunUntil(started ?? (() => SocketConnection.IsConnected() && SceneManager.GetActiveScene().name == "Game"), 10));
 			return App.instance;
 		}
 

@@ -175,13 +175,10 @@ namespace Host {
 			art.logoGroupForeground = Enumerable.Range(1, 7).Select(i => Sprite(i.ToString())).ToArray();
 		}
 
-		/// <summary>The logos shown, each with its button.</summary>
+		/// <summary>The logos shown (FillFields puts each one's button on its own object).</summary>
 		static void Logos(GameObject part) {
-			foreach (var logo in part.GetComponentsInChildren<Logo>(true)) {
-				if (!logo.button)
-					logo.button = Add<Button>(logo.gameObject, "button");
+			foreach (var logo in part.GetComponentsInChildren<Logo>(true))
 				logo.gameObject.SetActive(true);
-			}
 		}
 
 		/// <summary>The row a scroller copies.</summary>

@@ -73,12 +73,8 @@ namespace UnityEngine
 		}
 
 		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-		public void SetBool(int id, bool value)
-		{
-			bools[id] = value;
-			var wanted = states.FirstOrDefault(s => bools.TryGetValue(StringToHash(s.name), out var on) && on);
-			if (wanted != current && (wanted != null || current != null && bools.ContainsKey(StringToHash(current.name)))) Enter(wanted);
-		}
+		/// <summary>Only sets the parameter, as in Unity: the animator's own update makes the transition.</summary>
+		public void SetBool(int id, bool value) { bools[id] = value; }
 		public bool GetBool(string name) { return bools.TryGetValue(StringToHash(name), out var v) && v; }
 		public void SetTrigger(string name) { Play(name); }
 		public void Play(string stateName)
@@ -112,6 +108,8 @@ namespace UnityEngine
 		void ITicked.Tick()
 		{
 			time += Time.deltaTime;
+			var wanted = states.FirstOrDefault(s => bools.TryGetValue(StringToHash(s.name), out var on) && on);
+			if (enabled && wanted != current && (wanted != null || current != null && bools.ContainsKey(StringToHash(current.name)))) Enter(wanted);
 			if (current == null) return;
 			var state = current;
 			bool ending = stateTime < state.length && stateTime + Time.deltaTime >= state.length;

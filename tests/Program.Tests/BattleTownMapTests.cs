@@ -126,6 +126,35 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void AUnitKilledWhileItsOwnShotRunsDiesAndTheReplayEndsInTheReport()
+		{
+			// Recon's shot ends first and kills the gunner, whose own shot still runs.
+			var game = Start();
+			var info = Server.Set("results", "getBattleInfo", null);
+			var dies = info.DeepClone();
+			dies["battle"] = System.Text.Json.Nodes.JsonNode.Parse(@"{""attacker"": {""startUnits"": {""assault"": 5, ""recon"": 3}, ""endUnits"": {""assault"": 4, ""recon"": 3},
+				""boosters"": [], ""positions"": {""assault"": 0, ""recon"": 5}, ""unitBonus"": ""default"", ""unitSkin"": ""alpha""},
+				""defender"": {""startUnits"": {""trooper2"": 5, ""gunner"": 5}, ""endUnits"": {}, ""boosters"": [], ""positions"": {""trooper2"": 4, ""gunner"": 5},
+				""unitBonus"": ""default"", ""unitSkin"": ""alpha""}, ""medEvac"": 1, ""loot"": {}, ""rankPoints"": 10, ""turns"": [{""a"": [[3, 0, 5], [4, 1, 5]], ""d"": [[1, 3, 1]]}]}");
+			Server.Set("results", "getBattleInfo", dies);
+			GetBattleInfo.Result battle = null;
+			try
+			{
+				new GetBattleInfo(77).Run(r => battle = r);
+				Assert.True(EngineLoop.RunUntil(() => battle != null, 10));
+			}
+			finally
+			{
+				Server.Set("results", "getBattleInfo", info);
+			}
+
+			game.town.battleController.ShowPlay().SetData(battle);
+			var gunner = game.town.battleController.battlePlay.defenderStages.Current()[5].GetUnit();
+			Assert.True(EngineLoop.RunUntil(() => UiController.overlay.battleReport.gameObject.activeSelf, 30));
+			Assert.True(gunner.dead);
+		}
+
+		[Fact]
 		public void TheBattleStartSendsTheUnitsOnTheSlotsAndTheActiveBoosters()
 		{
 			var game = Start();

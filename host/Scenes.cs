@@ -109,6 +109,8 @@ namespace Host {
 				g.views = new AView[] { g.town, g.map, g.npc, g.challenge, g.groupWar };
 				g.chatOverlay = Add<ChatOverlay>(g.gameObject, "ChatOverlay");
 				g.chatOverlay.messageScroller = Scroller<ChatMessageScroller, ChatWindowMessage>(g.chatOverlay.gameObject);
+				// The chat window's list is several rows high, as the editor lays it out, so older messages show above the newest.
+				g.chatOverlay.messageScroller.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 600);
 			});
 			BattlePages();
 			AccountPages();

@@ -246,8 +246,8 @@ namespace Program.Tests
 			Assert.True(chat.IsOpen());
 			Assert.Equal(-150, buildingMenu.localPosition.y);
 
-			// The older message is above the chat's one row, which shows the newest.
-			foreach (var (id, text) in new[] { (4, "first"), (5, "hi") })
+			// The chat's rows show every received message, the newest last.
+			foreach (var (id, text) in new[] { (3, "first"), (4, "second"), (5, "hi") })
 				Server.AddEvent("{\"$type\":\"chatMessageEvent\",\"message\":{\"chatType\":\"global\",\"messageID\":" + id + ",\"message\":\"" + text + "\"," +
 					"\"dt\":\"2026-01-01T10:00:0" + id + "Z\",\"writer\":{\"$type\":\"user\",\"userID\":1002,\"name\":\"Rival\"}}}");
 			int since = RequestCount();
@@ -257,8 +257,9 @@ namespace Program.Tests
 			Assert.Equal("global", sent.fields["type"]);
 			Assert.Equal("hello", sent.fields["message"]);
 			RunUntil(() => chat.input.text == string.Empty && chat.messageScroller.GetComponentsInChildren<ChatWindowMessage>().Any());
-			var shown = chat.messageScroller.GetComponentsInChildren<ChatWindowMessage>().Single();
-			Assert.Equal("hi", shown.message.text);
+			var rows = chat.messageScroller.GetComponentsInChildren<ChatWindowMessage>();
+			Assert.Equal(new[] { "first", "second", "hi" }, rows.Select(m => m.message.text));
+			var shown = rows.Last();
 			Assert.Equal("Rival", shown.writerName.text);
 
 			shown.OnReportClicked();

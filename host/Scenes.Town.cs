@@ -102,6 +102,7 @@ namespace Host {
 			Click(ButtonOn(row), row.OnButtonClicked);
 			var ware = Prefab<VisitDecorationWare>("VisitDecorationWare");
 			Click(ware.btnBuy.button, ware.OnBuyButtonClicked);
+			ware.btnBuy.transform.SetParent(ware.buyWareContainer.transform, false);
 			ware.btnBuy.gameObject.SetActive(true);
 			Page<VisitDecorationPage>("visitDecoration", p => p.warePrefab = ware).container.SetActive(true);
 		}

@@ -287,6 +287,7 @@ namespace Program.Tests
 			var bought = Sent("buyDecorationWare");
 			Assert.Equal(new[] { "1003", "2", "money" }, new[] { bought.fields["userID"], bought.fields["decorationID"], bought.fields["wareType"] });
 			Assert.True(EngineLoop.RunUntil(() => offers[0].countdownContainer.activeSelf, 5));
+			Assert.False(offers[0].btnBuy.gameObject.activeInHierarchy);
 			Assert.True(town.GetOwner().townVisits.ContainsKey("money"));
 
 			Scenes.Press(offers[1].btnBuy.button);

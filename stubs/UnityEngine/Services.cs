@@ -100,7 +100,9 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		public static string deviceUniqueIdentifier = Guid.NewGuid().ToString("N");
+		/// <summary>The same on every start on this machine, as a device's id is: a hash of the machine's id, or of its name.</summary>
+		public static string deviceUniqueIdentifier = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(
+			File.Exists("/etc/machine-id") ? File.ReadAllText("/etc/machine-id").Trim() : Environment.MachineName))).ToLowerInvariant();
 		public static string deviceModel { get { return Environment.OSVersion.Platform.ToString(); } }
 		public static string deviceName { get { return Environment.MachineName; } }
 	}

@@ -52,6 +52,7 @@ namespace UnityEngine
 		readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
 		State current;
 		float stateTime, time;
+		bool parametersSet;
 
 		public static int StringToHash(string name) { return name == null ? 0 : name.Aggregate(17, (h, c) => unchecked(h * 31 + c)); }
 
@@ -74,7 +75,7 @@ namespace UnityEngine
 
 		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
 		/// <summary>Only sets the parameter, as in Unity: the animator's own update makes the transition.</summary>
-		public void SetBool(int id, bool value) { bools[id] = value; }
+		public void SetBool(int id, bool value) { bools[id] = value; parametersSet = true; }
 		public bool GetBool(string name) { return bools.TryGetValue(StringToHash(name), out var v) && v; }
 		public void SetTrigger(string name) { Play(name); }
 		public void Play(string stateName)
@@ -108,8 +109,12 @@ namespace UnityEngine
 		void ITicked.Tick()
 		{
 			time += Time.deltaTime;
-			var wanted = states.FirstOrDefault(s => bools.TryGetValue(StringToHash(s.name), out var on) && on);
-			if (enabled && wanted != current && (wanted != null || current != null && bools.ContainsKey(StringToHash(current.name)))) Enter(wanted);
+			if (enabled && parametersSet)
+			{
+				parametersSet = false;
+				var wanted = states.FirstOrDefault(s => bools.TryGetValue(StringToHash(s.name), out var on) && on);
+				if (wanted != current && (wanted != null || current != null && bools.ContainsKey(StringToHash(current.name)))) Enter(wanted);
+			}
 			if (current == null) return;
 			var state = current;
 			bool ending = stateTime < state.length && stateTime + Time.deltaTime >= state.length;

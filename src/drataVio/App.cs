@@ -282,13 +282,14 @@ namespace drataVio
 
             HideNetworkNotReachable();
 
-            // An action that finds the connection down again adds itself back to this list while
-            // it is being looped over.
-            foreach (var action in _networkActionQueue)
+            // The list is emptied before the actions run, so an action that finds the connection
+            // down again adds itself to a new batch with its own wait.
+            var actions = _networkActionQueue.ToArray();
+            _networkActionQueue.Clear();
+            foreach (var action in actions)
             {
 				action();
             }
-            _networkActionQueue.Clear();
         }
 
         /// <summary>

@@ -116,6 +116,23 @@ namespace Program.Tests
 
 			var sent = Server.Requests().Skip(before).Select(r => r.action);
 			Assert.Equal(new[] { "initApp", "refresh" }, sent);
+
+			// The connection drops again while the held requests go out: the later one waits for the next connection.
+			Server.DropConnections();
+			Assert.True(EngineLoop.RunUntil(() => !SocketConnection.IsConnected(), 10));
+			App.StartRequestDelegate dropAgain = null;
+			dropAgain = () => {
+				if (!SocketConnection.IsConnected())
+					return;
+				App.OnStartRequest -= dropAgain;
+				Server.DropConnections();
+				System.Threading.SpinWait.SpinUntil(() => !SocketConnection.IsConnected(), 5000);
+			};
+			App.OnStartRequest += dropAgain;
+			success = false;
+			new Refresh().Run();
+			new Refresh().Run(result => success = true);
+			Assert.True(EngineLoop.RunUntil(() => success, 10));
 		}
 
 		[Fact]

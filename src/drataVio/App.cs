@@ -407,9 +407,7 @@ namespace drataVio
 
                         return;
                     }
-#pragma warning disable CS0168
-                    catch (Exception e) { }
-#pragma warning restore CS0168
+                    catch (Exception e) { ReportClientError("HandleResult", e, action, rawJson); }
                 });
 			}
 			catch (Exception e)

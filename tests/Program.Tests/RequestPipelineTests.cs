@@ -95,6 +95,11 @@ namespace Program.Tests
 					Assert.True(screen.Value.activeSelf, "code " + screen.Key);
 				}
 				Assert.False(succeeded);
+
+				// An exception while a reply is handled is reported to the server with its request.
+				int before = Server.Requests().Count;
+				new Refresh().Run(result => throw new InvalidOperationException("page failed"));
+				Assert.True(EngineLoop.RunUntil(() => Server.Requests().Skip(before).Any(r => r.action == "reportClientError" && r.fields["message"] == "page failed" && r.fields["parameter"].Contains("action=refresh")), 10));
 			}
 			finally
 			{

@@ -29,6 +29,23 @@ namespace Program.Tests
 			Assert.Equal(213, Models.con.game.gameID);
 			Assert.True(EngineLoop.RunUntil(() => Models.payment.HasActiveOffer(), 10));
 			Assert.Equal(7, Models.payment.offer.offerID);
+
+			// An offer whose end has passed already is fetched again after the refresh time, not at once.
+			var dtEnd = Server.Set("payment", "dtEnd", "2020-01-01T00:00:00Z");
+			int fetched = 0;
+			EventHandler<ChangedArgs<Payment>> onPayment = (sender, e) => fetched++;
+			ChangeEventSource<Payment>.Changed += onPayment;
+			try
+			{
+				Payment.Refresh();
+				Assert.True(EngineLoop.RunUntil(() => fetched == 2, 10));
+				Assert.False(EngineLoop.RunUntil(() => fetched > 2, 1));
+			}
+			finally
+			{
+				ChangeEventSource<Payment>.Changed -= onPayment;
+				Server.Set("payment", "dtEnd", dtEnd);
+			}
 		}
 
 		[Fact]

@@ -71,9 +71,9 @@ namespace drataVio.models {
             // Jump at least AUTO_REFRESH_MINUTES into the future to avoid this
             DateTime now = App.ServerNow.Add(AUTO_REFRESH_MINUTES);
 
-            // An active offer that ends sooner moves the refresh to 3 seconds after its end, so
-            // the expired offer is replaced quickly.
-            if (Payment.instance.HasActiveOffer() && Payment.instance.offer.dtEnd < now) {
+            // An active offer that ends sooner, but has not ended yet, moves the refresh to 3
+            // seconds after its end, so the expired offer is replaced quickly.
+            if (Payment.instance.HasActiveOffer() && Payment.instance.offer.dtEnd < now && Payment.instance.offer.dtEnd > App.ServerNow) {
                 now = Payment.instance.offer.dtEnd.Add(TimeSpan.FromSeconds(3));
             }
 

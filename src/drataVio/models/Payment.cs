@@ -101,10 +101,13 @@ namespace drataVio.models {
             }
 
             var request = new HTTPRequest(ENDPOINT, HTTPMethods.Post, (rq, raw) => {
-                // Transport failures wait for connectivity and retry, while server errors retry on
-                // the timer instead.
+                // Transport failures without a network wait for connectivity and retry; with a
+                // network they, like server errors, retry on the timer.
                 if (rq.State == HTTPRequestStates.Error || rq.State == HTTPRequestStates.ConnectionTimedOut) {
-                    _waitingRequestCoroutine = App.instance.StartCoroutine(WaitForNetwork());
+                    if (Application.internetReachability == NetworkReachability.NotReachable)
+                        _waitingRequestCoroutine = App.instance.StartCoroutine(WaitForNetwork());
+                    else
+                        this.RegisterTimer();
                     return;
                 }
 

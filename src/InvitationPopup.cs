@@ -72,8 +72,8 @@ public class InvitationPopup : MonoBehaviour
             "name", Models.user.name,
             "storeUrl", Models.con.game.storeUrl);
 
-        // Subject and body are put into the mailto link without escaping.
-        Application.OpenURL("mailto:?subject=" + title + "&body=" + text);
+        // Subject and body are escaped because they go into the query of the mailto link.
+        Application.OpenURL("mailto:?subject=" + Uri.EscapeDataString(title) + "&body=" + Uri.EscapeDataString(text));
     }
 
 

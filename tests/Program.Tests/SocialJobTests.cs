@@ -106,6 +106,10 @@ namespace Program.Tests
 			SetModel("user", user => user["friendList"] = JsonNode.Parse(
 				"[{\"userID\":1002,\"name\":\"Rival\",\"image\":\"" + IMAGE + "\",\"rank\":1,\"online\":true,\"status\":\"active\"}," +
 				"{\"userID\":1003,\"name\":\"Asked\",\"image\":\"" + IMAGE + "\",\"rank\":2,\"online\":false,\"status\":\"pending\"}]"));
+			SetModel("i18n", i18n => {
+				i18n["texts"]["friends.inviteMailTitle"] = "Play with me?";
+				i18n["texts"]["friends.inviteMailTextStandalone"] = "Tom & Jerry wait";
+			});
 			Start();
 			var page = Page<FriendlistPage>("friends");
 
@@ -120,6 +124,8 @@ namespace Program.Tests
 
 			first.addFriendButton.GetComponent<Button>().onClick.Invoke();
 			Assert.StartsWith("mailto:?subject=", Application.openedUrls.Last());
+			var mail = Application.openedUrls.Last().Substring("mailto:?".Length).Split('&').Select(p => p.Split('='));
+			Assert.Equal(new[] { "subject:Play with me?", "body:Tom & Jerry wait" }, mail.Select(p => p[0] + ":" + Uri.UnescapeDataString(p[1])));
 			// Facebook's stand-in is never logged in: the request ends in the error dialog.
 			page.invitationPopup._btnFacebook.onClick.Invoke();
 			Assert.Equal(Models.i18n.Get("friends.errFbNotLoggedIn"), UiController.overlay.dialog.message.text);

@@ -49,10 +49,16 @@ namespace drataVio.town {
 		}
 
 		private void Start () {
-			// This handler is never removed, so a destroyed building stays subscribed.
-			Settings.BUILDING_LEVEL.Changed += delegate {
-				SetInfoTextVisibility();
-			};
+			// Removed again when the building is destroyed.
+			Settings.BUILDING_LEVEL.Changed += OnBuildingLevelChanged;
+		}
+
+		private void OnDestroy () {
+			Settings.BUILDING_LEVEL.Changed -= OnBuildingLevelChanged;
+		}
+
+		private void OnBuildingLevelChanged (bool isEnabled) {
+			SetInfoTextVisibility();
 		}
 
 		private void OnEnable () {

@@ -12,11 +12,15 @@ public class PaymentOfferToggler : MonoBehaviour
     private TimerController.Timer _timer;
 
     /// <summary>
-    /// Subscribed in Start and never removed, so the handler stays on after this object is
-    /// destroyed.
+    /// Subscribed in Start and removed, with the countdown, when this object is destroyed.
     /// </summary>
     void Start () {
         ChangeEventSource<Payment>.Changed += OnPaymentChanged;
+    }
+
+    void OnDestroy () {
+        ChangeEventSource<Payment>.Changed -= OnPaymentChanged;
+        TimerController.DeregisterTimer(_timer);
     }
 
     private void Refresh()

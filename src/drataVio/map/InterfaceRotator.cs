@@ -21,9 +21,9 @@ namespace drataVio.map {
 
 			//	FOV marche à l'envers, donc on mixe un sens avec l'autre,
 			//	puis on force le décallage de +180° malgrès la limite à [-180°, 180°]
-			this.transform.localRotation = new Quaternion(
+			this.transform.localRotation = Quaternion.Euler(
 				1 + (1 - 180 * ratioUp),
-				180, 0, 0
+				180, 0
 			);
 		}
 	}

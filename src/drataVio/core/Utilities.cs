@@ -100,9 +100,8 @@ namespace drataVio.core
 				return ((signed) ? sign : string.Empty) + num.ToString("N0");
 			}
 
-			// This keeps the sign of num, but the band choice uses absValue. For a negative value
-			// every "< 10" test below holds, so negatives always take the two-decimal branch, e.g.
-			// -12345 -> "-12.35".
+			// This keeps the sign of num; the bands below compare its size and cut digits toward
+			// zero, so -12345 gives "-12.3" as 12345 gives "12.3".
 			double absoluteValue = num;
 			string suffix;
 			if (absValue < 1000000) { 
@@ -119,14 +118,14 @@ namespace drataVio.core
 			}
 
 			string shortNum;
-			if (absoluteValue < 10) {
-				shortNum = string.Format("{0:F2}{1}", Math.Floor(absoluteValue * 100) / 100, suffix);
+			if (Math.Abs(absoluteValue) < 10) {
+				shortNum = string.Format("{0:F2}{1}", Math.Truncate(absoluteValue * 100) / 100, suffix);
 			}
-			else if (absoluteValue < 100) {
-				shortNum = string.Format("{0:F1}{1}", Math.Floor(absoluteValue * 10) / 10, suffix);
+			else if (Math.Abs(absoluteValue) < 100) {
+				shortNum = string.Format("{0:F1}{1}", Math.Truncate(absoluteValue * 10) / 10, suffix);
 			}
 			else {
-				shortNum = string.Format("{0:F0}{1}", Math.Floor(absoluteValue), suffix);
+				shortNum = string.Format("{0:F0}{1}", Math.Truncate(absoluteValue), suffix);
 			}
 
 			return signed ? (num > 0 ? "+" : string.Empty) + shortNum : shortNum;

@@ -22,8 +22,7 @@ namespace drataVio.core.actions
         }
 
         protected override void OnSuccess(DefaultResult result) {
-            // The event name differs from the action name "buyAndStartTrainingReset".
-            Analytics.CustomEvent("buyTrainingReset", new Dictionary<string, object>
+            Analytics.CustomEvent("buyAndStartTrainingReset", new Dictionary<string, object>
             {
                 { "userID", Models.user.userID },
                 { "resetType", _resetType },

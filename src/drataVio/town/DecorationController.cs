@@ -33,6 +33,11 @@ namespace drataVio.town
 			ChangeEventSource<Constants>.Changed += OnConstantsChanged;
 		}
 
+		private void OnDestroy ()
+		{
+			ChangeEventSource<Constants>.Changed -= OnConstantsChanged;
+		}
+
 		private void OnConstantsChanged(object sender, ChangedArgs<Constants> e)
 		{
 			// Indexes townDecorations by decorationID, so the configured ID must exist in the

@@ -79,4 +79,9 @@ public class ShopItemDuration : MonoBehaviour
 	{
 		endDuration.text = Utilities.FormatTime(remaining);
 	}
+
+	private void OnDestroy()
+	{
+		TimerController.DeregisterTimer(_timer);
+	}
 }

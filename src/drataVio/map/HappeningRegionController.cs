@@ -52,6 +52,9 @@ namespace drataVio.map {
 		
 		private void OnDisable() {
 			drataVio.models.ChangeEventSource<drataVio.models.All>.Changed -= OnAllChanged;
+			// OnEnable's subscription refreshes at once, which starts the countdown again.
+			drataVio.core.TimerController.DeregisterTimer(this._timer);
+			this._timer = null;
 		}
 		
 		/// <summary>

@@ -15,7 +15,8 @@ public class GroupAchievement : MonoBehaviour
     {
         var acv = Models.con.achievements[acvID];
         
-        // The sprite is set on resource load; each Init adds another handler.
+        // The sprite is set once the resources are loaded; after that the event calls this at
+        // once and keeps no handler.
         ResourceHolder.LoadResourceEvent += resources =>
         {
             GetComponent<Image>().sprite = resources.achievementsNamed[acvID];

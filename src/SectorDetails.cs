@@ -30,8 +30,8 @@ public class SectorDetails : MonoBehaviour {
       // Mark and Trim recycle the pooled loot entries: any not re-added in between are released.
       _lootPool.Mark();
 
-      // Loot rows are added only when the resource event fires, which happens after Trim, and each
-      // call adds another handler.
+      // The resources are loaded before a region can be picked, so the event calls this at once,
+      // between Mark and Trim, and keeps no handler.
       scene.ResourceHolder.LoadResourceEvent += (resources) => {
          foreach (var pair in loot) {
             _lootPool.AddTo(lootContainer).SetData(resources.rewardImagesNamed[pair.Key], pair.Value);

@@ -42,8 +42,8 @@ public class ShopItemUnitBonus : MonoBehaviour
   private static readonly Color _inactive = new Color32(157, 157, 157, 255);
 
   /// <summary>
-  /// Shows the currently chosen skin with the "_trans" suffix. This handler is also added on every
-  /// enable and never removed.
+  /// Shows the currently chosen skin with the "_trans" suffix. Once the resources are loaded the
+  /// event calls the handler at once and keeps none.
   /// </summary>
   private void OnEnable()
   {

@@ -123,6 +123,13 @@ namespace Program.Tests
 			Assert.Equal(3, trooper.model.amount);
 			Assert.True(rival.dead);
 			Assert.Null(play.defenderStages.Current()[2].unitModel);
+
+			// Both sides outlive the last turn: the replay ends in the report all the same.
+			FullscreenWindow.Hide();
+			game.town.battleController.Clear();
+			battle.battle.turns[0].a.ForEach(shot => shot[2] = 1);
+			game.town.battleController.ShowPlay().SetData(battle);
+			Assert.True(EngineLoop.RunUntil(() => UiController.overlay.battleReport.gameObject.activeSelf, 20));
 		}
 
 		[Fact]

@@ -248,8 +248,8 @@ namespace battle.play
 				}
 
 				// wait until units finished their shooting
-				while (controller.attackerStages.Current().Any(e => e.unitModel != null && e.unitModel.amount > 0) &&
-						controller.defenderStages.Current().Any(e => e.unitModel != null && e.unitModel.amount > 0))
+				while (controller.attackerStages.Current().Any(e => e.unitModel != null && e.GetUnit().shooting) ||
+						controller.defenderStages.Current().Any(e => e.unitModel != null && e.GetUnit().shooting))
 				{
 					yield return new WaitForSeconds(.1f);
 				}

@@ -243,11 +243,11 @@ namespace battle
             var type = shootLoopTime.ContainsKey(model.type) ? model.type : Models.con.defenseUnit2battleUnit[model.type];
             var maxLoopTime = Mathf.Min(shootLoopTime[type], 2.5f);
             var maxShootTime = lastShootTime[type];
-            // The end time is Floor(shootTime / loop) * shootTime, shortened by the gap after the
-            // last shot. For a trooper with shootTime 4: loop 2.03, last shot 0.16, so 1 * 4 -
-            // (2.03 - 0.16) = 2.13 seconds. A shootTime below one loop gives a negative value,
+            // The end time is Floor(shootTime / loop) * loop, shortened by the gap after the
+            // last shot. For a trooper with shootTime 4: loop 2.03, last shot 0.16, so 1 * 2.03 -
+            // (2.03 - 0.16) = 0.16 seconds. A shootTime below one loop gives a negative value,
             // which ends shooting on the first animator update.
-            _endShootTime = (Mathf.Floor(shootTime / maxLoopTime) * shootTime) - (maxLoopTime - maxShootTime);
+            _endShootTime = (Mathf.Floor(shootTime / maxLoopTime) * maxLoopTime) - (maxLoopTime - maxShootTime);
             shooting = true;
             UpdateAnimator();
         }

@@ -18,6 +18,7 @@ namespace battle
         public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
             _loopCount = 0;
+            _isAnimationEndTriggered = false;
             _animationPlaybackTime = 0;
             _lastUpdateAnimationTime = 0;
             _animationEndTime = animator.GetComponent<UnitController>().GetEndShootingTime();

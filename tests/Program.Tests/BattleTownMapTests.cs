@@ -124,6 +124,17 @@ namespace Program.Tests
 			Assert.True(rival.dead);
 			Assert.Null(play.defenderStages.Current()[2].unitModel);
 
+			// A shot over two loops ends at the second loop's last shot (2.19 s), a shot after it at its first loop's (0.16 s).
+			var mate = play.attackerStages.Current()[1].GetUnit();
+			float shot = Time.time, ended = 0;
+			trooper.ShootAt(mate, 4.5f, () => ended = Time.time);
+			Assert.True(EngineLoop.RunUntil(() => ended > 0, 10) && ended - shot < 3, "2 loops: " + (ended - shot));
+			EngineLoop.RunFrames(2);
+			shot = Time.time;
+			ended = 0;
+			trooper.ShootAt(mate, BattlePlayController.BATTLE_SUBTURN_SEC, () => ended = Time.time);
+			Assert.True(EngineLoop.RunUntil(() => ended > 0, 10) && ended - shot < 1, "1 loop: " + (ended - shot));
+
 			// Both sides outlive the last turn: the replay ends in the report all the same.
 			FullscreenWindow.Hide();
 			game.town.battleController.Clear();

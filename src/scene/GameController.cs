@@ -236,22 +236,20 @@ namespace scene {
 		}
 
 		/// <summary>
-		/// Order: transition, then swap in any updated state, then the done handler, then a
-		/// deferred update; the running flag is cleared only at the end.
+		/// Order: transition, then the done handler (which puts the target on top of the history),
+		/// then swap in any updated state, then a deferred update; the running flag is cleared
+		/// only at the end.
 		/// </summary>
 		private void DoRunTransition(ITransition transition, IViewState origin, IViewState target, System.Action doneHandler = null) {
 			var p = transition.Run(origin, target);
-			if (target.Updated != null) {
-				p = p.Then(() => {
-					ReplaceUpdated(target);
-				});
-			}
 			if (doneHandler != null) {
 				p = p.Then(doneHandler);
 			}
-			if (UpdateViewDeferred != null) {
-				p = p.Then(UpdateViewDeferred);
+			if (target.Updated != null) {
+				p = p.Then(() => ReplaceUpdated(target));
 			}
+			// Read when the transition ends, so an update asked for while it ran is chained too.
+			p = p.Then(() => UpdateViewDeferred != null ? UpdateViewDeferred() : Promise.Resolved());
 			p.Done(() => _transitionIsRunning = false);
 		}
 

@@ -313,6 +313,25 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void AStateUpdatedLowerInTheHistoryIsShownInItsPlaceAndAnUpdateDuringAPanFollowsIt()
+		{
+			var game = Start();
+			game.ToggleMap();
+			Assert.True(EngineLoop.RunUntil(() => game.map.gameObject.activeSelf, 5));
+			var town = new TownController.DefaultState();
+			game.UpdateView(town, typeof(TownController.DefaultState));
+			game.ToggleMap();
+			Assert.True(EngineLoop.RunUntil(() => game._stateHistory.Peek() == town, 5));
+			Assert.Equal(2, game._stateHistory.Count);
+
+			var later = new MapController.DefaultState();
+			Transitions.PanReplace(new MapController.DefaultState());
+			game.UpdateView(later, typeof(MapController.DefaultState));
+			Assert.True(EngineLoop.RunUntil(() => game._stateHistory.Peek() == later, 5));
+			Assert.Equal(2, game._stateHistory.Count);
+		}
+
+		[Fact]
 		public void ASectorTapOpensTheSectorDetailsOrTheRunningBattle()
 		{
 			var game = Start();

@@ -86,6 +86,8 @@ namespace scene {
 		// The current camera state can be used as origin of the next panning operation.
 		private CameraState _currentState;
 		private bool _animationRunning;
+		// Counts the pans started; only the latest one drives the camera.
+		private int _pans;
 
 		public bool IsAnimating() {
 			return _animationRunning;
@@ -125,6 +127,7 @@ namespace scene {
 		 */
 		private System.Collections.IEnumerator DoPanTo(CameraState target, IPendingPromise promise) {
 			_animationRunning = true;
+			var pan = ++_pans;
 			// The pan starts from the camera's live transform, not from the last target, so an
 			// interrupted pan continues smoothly from where it stopped.
 			var origin = new CameraState(camera, _currentState);
@@ -139,6 +142,11 @@ namespace scene {
 					break;
 				}
 				yield return null;
+				// A newer pan has taken the camera over: this one ends here and leaves it to that one.
+				if (pan != _pans) {
+					promise.Resolve();
+					yield break;
+				}
 				// Speed comes from the origin state; with animationSpeed 2 a pan takes about half
 				// a second, and a speed of zero never finishes or resolves the promise.
 				progress += origin.animationSpeed * Time.deltaTime;

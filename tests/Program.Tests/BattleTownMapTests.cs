@@ -173,6 +173,17 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void APanStartedWhileAnotherRunsTakesTheCameraToItsOwnTarget()
+		{
+			var camera = Start().town.cameraController;
+			camera.PanTo(TownCameraController.STATE_BATTLE_MIDDLE);
+			EngineLoop.RunFrames(2);
+			camera.PanTo(TownCameraController.STATE_BATTLE_END);
+			Assert.True(EngineLoop.RunUntil(() => !camera.IsAnimating(), 5));
+			Assert.True(Vector3.Distance(TownCameraController.STATE_BATTLE_END.position, camera.camera.transform.localPosition) < 0.01f);
+		}
+
+		[Fact]
 		public void TheBattleStartSendsTheUnitsOnTheSlotsAndTheActiveBoosters()
 		{
 			var game = Start();

@@ -91,6 +91,15 @@ namespace scene {
 			chatOverlay.SetActive(isEnabled);
 		}
 
+		// The events are static: a controller of a scene loaded again must not be called any more.
+		private void OnDestroy() {
+			ChangeEventSource<User>.Changed -= OnUserChanged;
+			ChangeEventSource<Town>.Changed -= OnTownChanged;
+			ChangeEventSource<Map>.Changed -= OnMapChanged;
+			Models.RemoveListener(RefreshGroupWarInfo);
+			Settings.CHAT_OVERLAY.Changed -= OnChatOverlayChanged;
+		}
+
 		private void Update() {
 			// The back key closes the topmost layer first, in this order: battle, fullscreen
 			// window, window, shop, build panel; if none is open, it opens the menu.

@@ -72,6 +72,7 @@ namespace scene.ui {
 		/// _isInitialized stays true after destroy, so later subscribers run immediately.
 		/// </summary>
 		private void OnDestroy () {
+			ChangeEventSource<User>.Changed -= OnUserChanged;
 			_initialized = null;
 		}
 	}

@@ -193,6 +193,7 @@ namespace battle.start
                 {
                     Debug.LogError("missing reference for positionController (BattleStartController::InitPosotions)");
                     new ReportClientError(new Dictionary<string, string> { { "error", "missing reference for positionController (BattleStartController::InitPosotions)" } }).Run();
+                    continue;
                 }
 
                 // Defender slots are plain PositionControllers, so they take battleController
@@ -212,6 +213,7 @@ namespace battle.start
                 {
                     Debug.LogError("missing reference for unitController (BattleStartController::InitPosotions)");
                     new ReportClientError(new Dictionary<string, string> { { "error", "missing reference for unitController (BattleStartController::InitPosotions)" } }).Run();
+                    continue;
                 }
 
                 unit.SetSkin(_target.unitSkin);

@@ -30,12 +30,13 @@ namespace battle.start
             bonusPlate.SetActive(true);
             // For example, effectValue 15 shows "+15%".
             bonusText.text = "+" + position.effectValue + "%";
-            // Unsubscribed in OnDisable, which relies on _controller having been set here.
+            // Unsubscribed in OnDisable once _controller is set here.
             controller.battleController.view.GetCamera().OnCameraReady += OnCameraReady;
         }
 
         private void OnDisable()
         {
+            if (_controller == null) return;
             _controller.battleController.view.GetCamera().OnCameraReady -= OnCameraReady;
         }
 

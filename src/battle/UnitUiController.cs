@@ -93,8 +93,9 @@ namespace battle
             var dmgui = damageContainer.AddInstance<UnitUiDamage>(damagePrefab);
             dmgui.SetData(origin, damage);
             // Each pop-up waits 500 ms per pop-up already present, so simultaneous hits show one
-            // after another: with three existing children the new one waits 1.5 s.
-            StartCoroutine(FadeOutDamage(dmgui, 500 * (damageContainer.Children().Count() - 1)));
+            // after another: with three existing ones the new one waits 1.5 s. Those destroyed
+            // above stay children until the frame ends, so only the unfaded ones count.
+            StartCoroutine(FadeOutDamage(dmgui, 500 * (damageContainer.Children().Count(c => c.GetComponent<CanvasGroup>().alpha != 0) - 1)));
         }
 
         private IEnumerator FadeOutDamage(UnitUiDamage damageUi, int waitForMilli)

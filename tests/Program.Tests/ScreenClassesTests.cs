@@ -193,6 +193,9 @@ namespace Program.Tests
 			Assert.True(page.avatarBuildContainer.activeSelf);
 			Assert.True(Item(page.itemBox, 23).activeIndicator.activeSelf);
 			Assert.False(Item(page.itemBox, 13).gameObject.activeSelf);
+			// The worn shirt, with no owned female one to go back to, stays on when tapped.
+			Item(page.itemBox, 22).OnClick();
+			Assert.True(Item(page.itemBox, 22).activeIndicator.activeSelf);
 			var sent = BuyAndSave(page);
 			Assert.Equal(new[] { 2, 21, 22, 23 }, sent["avatarItems"].AsArray().Select(n => (int)n).OrderBy(i => i));
 		}

@@ -144,7 +144,8 @@ namespace prefabs.profile
             // se o item de mesmo slot no _actives for o mesmo, toggle: remover
             if (_actives.TryGetValue(item.slot, out currentItem) && currentItem.id == item.id) {
                 if (NOT_REMOVEABLE_SLOTS.Contains(item.slot)) {
-                    _actives[item.slot] = _originals[item.slot]; // avatar volta para o original
+                    // avatar volta para o original; without one (the other sex's) the item stays
+                    _actives[item.slot] = _originals.ContainsKey(item.slot) ? _originals[item.slot] : item;
                 } else {
                     _actives.Remove(item.slot);
                 }

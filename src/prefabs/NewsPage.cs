@@ -212,9 +212,9 @@ namespace prefabs
                         {
                             if (attributes["style"].Contains("color"))
                             {
-                                // The style must be written exactly as "color: value;" with one
-                                // space and a closing semicolon to match.
-                                string color = Regex.Match(attributes["style"], @"color: ([^;]*);").Result("$1");
+                                // The value follows "color:", with or without spaces, up to a
+                                // semicolon, a space or the end.
+                                string color = Regex.Match(attributes["style"], @"color:\s*([^;\s]*)").Result("$1");
                                 text += "<color=" + color + ">";
                                 // Remembering the span depth lets the matching closing span emit
                                 // </color> even when spans are nested.
@@ -223,7 +223,7 @@ namespace prefabs
 
                             if (attributes["style"].Contains("font-size"))
                             {
-                                string fontSize = Regex.Match(attributes["style"], @"font-size: ([^;]*);").Result("$1");
+                                string fontSize = Regex.Match(attributes["style"], @"font-size:\s*([^;\s]*)").Result("$1");
                                 // Only the named sizes in FONT_SIZES are accepted; any other value
                                 // such as "12px" throws a KeyNotFoundException.
                                 text += "<size=" + FONT_SIZES[fontSize] + ">";

@@ -288,14 +288,14 @@ namespace Program.Tests
 		{
 			SetModel("user", user => user["numUnreadNews"] = 1);
 			SetResult("getNews", "{\"news\":{\"title\":\"Patch\",\"dt\":\"2024-01-01T00:00:00Z\",\"message\":"
-				+ "\"<p>New <strong>units</strong> &amp; <span style=\\\"color: #f00;\\\">maps</span></p><a href=\\\"http://127.0.0.1:1/shop\\\"><img src=\\\"http://127.0.0.1:1/a.png\\\" width=\\\"80\\\"></a><ol><li>one</li><li>two</li></ol>\"}}");
+				+ "\"<p>New <strong>units</strong> &amp; <span style=\\\"color: #f00;\\\">maps</span> and <span style=\\\"color:#0f0\\\">tips</span></p><a href=\\\"http://127.0.0.1:1/shop\\\"><img src=\\\"http://127.0.0.1:1/a.png\\\" width=\\\"80\\\"></a><ol><li>one</li><li>two</li></ol>\"}}");
 			Start();
 			var page = Page<NewsPage>("news");
 
 			RunUntil(() => page._textHeadline.text == "Patch");
 			var blocks = page.contentContainer.transform.Cast<Transform>().ToList();
 			Assert.Equal(3, blocks.Count);
-			Assert.Equal("\nNew <b>units</b> & <color=#f00>maps</color>\n", blocks[0].GetComponent<Text>().text);
+			Assert.Equal("\nNew <b>units</b> & <color=#f00>maps</color> and <color=#0f0>tips</color>\n", blocks[0].GetComponent<Text>().text);
 			Assert.Equal("\n  1. one\n  2. two\n", blocks[2].GetComponent<Text>().text);
 			// The image (its download fails here) takes the width asked for; it opens the link's address.
 			var image = blocks[1].GetComponent<NewsImage>();

@@ -40,8 +40,8 @@ namespace prefabs
         private void FillList(List<GetBattles.BattleEntry> battles)
         {
             reportScroller.SetData(battles);
-            // An empty list skips Refresh, so the scroller is never restarted with zero rows.
-            if (battles.Count > 0) reportScroller.Refresh();
+            // An empty list is restarted too, which hides the rows of an earlier load.
+            reportScroller.Refresh();
         }
 
 

@@ -161,6 +161,13 @@ namespace Program.Tests
 			Change("results", "getBattleInfo", r => r["winner"] = "none");
 			row.stateButtonImage.GetComponent<Button>().onClick.Invoke();
 			Run(() => game.town.battleController.battlePlay.gameObject.activeSelf);
+
+			// Loaded again without battles, the list keeps no row of the earlier load.
+			Change("results", "getBattles", r => r["battles"] = new JsonArray());
+			Tap(page.transform.parent, "Tab Revenges");
+			Tap(page.transform.parent, "Tab Battles");
+			Run(() => page.reportScroller.gameObject.activeSelf);
+			Assert.Empty(page.reportScroller.GetComponentsInChildren<BattleEntry>());
 		}
 
 		[Fact]

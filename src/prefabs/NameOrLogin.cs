@@ -41,11 +41,13 @@ namespace prefabs
 
 		void OnUserChanged(object sender, ChangedArgs<User> e)
 		{
-			// A nameless user gets a suggested name built from the "soldier" text and the user ID.
-			// Once the user has a name, the window closes itself.
+			// A nameless user gets a suggested name built from the "soldier" text and the user ID,
+			// in an empty field only, so a name being typed stays. Once the user has a name, the
+			// window closes itself.
 			if (string.IsNullOrEmpty(e.Now.name))
 			{
-				input.text = Models.i18n.Get("soldier") + " " + Models.user.userID;
+				if (string.IsNullOrEmpty(input.text))
+					input.text = Models.i18n.Get("soldier") + " " + Models.user.userID;
 			}
 			else
 			{
@@ -114,10 +116,11 @@ namespace prefabs
 
 		public void OnEndEdit()
 		{
-			// Ending the edit submits the name, unless the edit was canceled.
+			// Ending the edit submits the name as the Submit button does, terms first, unless the
+			// edit was canceled.
 			if (!input.wasCanceled)
 			{
-				SubmitUsername();
+				OnSubmitUsernameClick();
 			}
 		}
 

@@ -121,6 +121,7 @@ namespace Program.Tests
 		[Fact]
 		public void ChoosingANameChecksItSendsItAndClosesThePrompt()
 		{
+			SetUser(user => user["mustAcceptTerms"] = true);
 			Start();
 			Until(() => Fullscreen.activeTag == "nameOrLogin");
 			var prompt = Find<NameOrLogin>();
@@ -135,18 +136,26 @@ namespace Program.Tests
 				prompt.input.text = "ab";
 				prompt.input.text = "Rookie";
 				Until(() => prompt.usernameTakenError.activeSelf);
+				// The reply, which brings the nameless user, leaves the typed name.
+				Assert.Equal("Rookie", prompt.input.text);
 			}
 			finally
 			{
 				Server.Set("results", "checkNameExists", result);
 			}
-			// Besides the name it suggests (anew with each reply, as each brings the user), the prompt checks a typed name long enough.
+			// Besides the name it suggests, the prompt checks a typed name long enough.
 			Assert.Equal(new[] { "Rookie" }, Sent("checkNameExists", "name").Where(name => name != suggested));
 
 			prompt.input.text = new string('x', 33);
 			Tap(prompt, "Submit");
+			Tap(prompt, "Accept");
 			prompt.input.text = "Rookie";
 			prompt.input.onEndEdit.Invoke(prompt.input.text);
+			// The terms come first: ending the edit sends nothing, accepting them sends the name.
+			EngineLoop.RunFrames(5);
+			Assert.True(prompt.acceptTerms.activeSelf);
+			Assert.Empty(SentSettings());
+			Tap(prompt, "Accept");
 			Until(() => !Fullscreen.IsVisible());
 			Assert.Equal("Rookie", Models.user.name);
 			Assert.Equal(new[] { "name Rookie" }, SentSettings());

@@ -109,7 +109,7 @@ namespace prefabs
 			if(!nn.CheckLength(3, 32))
 				return;
 
-			new ModifyUser("name", input.text).Run(a => {
+			new ModifyUser("name", nn).Run(a => {
 				UiController.overlay.HideFullscreen();
 			});
 		}

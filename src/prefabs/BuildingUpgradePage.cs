@@ -115,9 +115,9 @@ public class BuildingUpgradePage : Page {
 
 		// show requirement
 		unlockHint.SetActive(false);
-		// Buildings mapped to an outpost show the unlock hint instead of building requirements,
-		// and the requirement container keeps whatever state it had before.
+		// Buildings mapped to an outpost show the unlock hint instead of building requirements.
 		if(AOutpostSection.SHOP_TO_OUTPOST.ContainsKey(type)) {
+			requirementContainer.SetActive(false);
 			unlockHint.SetActive(!Models.map.IsOutpostUnlocked(AOutpostSection.SHOP_TO_OUTPOST[type]));
 		}
 		else {

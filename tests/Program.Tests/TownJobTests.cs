@@ -140,6 +140,17 @@ namespace Program.Tests
 			ConfirmDialog();
 			Assert.Equal("8", Sent("finishNext").fields["nextID"]);
 			Assert.DoesNotContain(Requests(), r => r.action == "finishNext" && r.fields["nextID"] == "7");
+
+			// An outpost's building, shown after one whose requirement is unmet, shows no requirement.
+			ServerChanges("town", town => town["buildings"]["main"]["buildingRequirements"] = new JsonObject { ["radome"] = 5 });
+			new Refresh().Run();
+			Assert.True(EngineLoop.RunUntil(() => Models.town.buildings["main"].buildingRequirements.Count == 1, 5));
+			hud.ShowBuildingMenu("main");
+			hud.buildingMenu._btnInfo.onClick.Invoke();
+			Assert.True(page.requirementContainer.activeSelf);
+			hud.ShowBuildingMenu("oil");
+			hud.buildingMenu._btnInfo.onClick.Invoke();
+			Assert.False(page.requirementContainer.activeSelf);
 			Assert.Empty(_errors);
 		}
 

@@ -43,8 +43,8 @@ public class BuildingUpgradePage : Page {
 
 
 	/// <summary>
-	/// Refresh runs only when the town or shared models change, not on enable itself, so the page
-	/// shows stale or empty fields until the first notification arrives.
+	/// Refresh runs at once, as Models.AddListener calls a new listener with the models already
+	/// loaded, and again on each change of the town or shared models.
 	/// </summary>
 	new void OnEnable() {
 		Models.AddListener(

@@ -33,9 +33,11 @@ namespace prefabs
 
 		public void OnUsernameOrEmailValueChanged()
 		{
-			// Input shorter than MIN_LENGTH turns the field red.
+			// Input shorter than MIN_LENGTH turns the field red, longer input white again.
 			if(usernameOrEmailInput.text.Length < MIN_LENGTH)
 				usernameOrEmailInput.GetComponent<Image>().color = Color.red;
+			else
+				usernameOrEmailInput.GetComponent<Image>().color = Color.white;
 		}
 
 		public void OnSendDevicePinClicked()

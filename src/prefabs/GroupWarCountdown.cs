@@ -79,7 +79,7 @@ namespace prefabs {
             // When the countdown ends, a 10 second assigning countdown starts, then OnAssignDone
             // reloads the data.
             _timer = TimerController.RegisterTimer(assignDate, OnTick, 1,
-                () => TimerController.RegisterTimer(App.ServerNow.Add(TimeSpan.FromSeconds(10)), OnAssignTick, 1, OnAssignDone));
+                () => _timer = TimerController.RegisterTimer(App.ServerNow.Add(TimeSpan.FromSeconds(10)), OnAssignTick, 1, OnAssignDone));
 
             logo.SetActive(Models.group.groupWarRegistration != null);
             logo.SetData(Models.group,false);

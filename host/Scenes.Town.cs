@@ -29,6 +29,7 @@ namespace Host {
 
 		static void UpgradePage() {
 			var page = Page<BuildingUpgradePage>("buildingUpgrade");
+			page.requirementText.transform.SetParent(page.requirementContainer.transform, false);
 			Click(page.btnUpgrade.button, page.OnUpgradeButtonClick);
 			Click(ButtonOn(page.unlockHint.transform), page.OnUnlockHintClick);
 		}

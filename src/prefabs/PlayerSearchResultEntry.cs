@@ -138,13 +138,15 @@ namespace prefabs
 
 
         /// <summary>
-        /// The user returned by the friend action replaces the list entry, so the row matches the
-        /// server state even after scrolling away and back.
+        /// The user returned by the friend action replaces that user's list entry, so the row matches
+        /// the server state even after scrolling away and back.
         /// </summary>
         private void Reinit(GetUser.Result result)
         {
-            // data has been changed by user... replace current list entry
-            _data[_index] = result.user;
+            // data has been changed by user... replace his entry, which a reused row may no longer show
+            int index = _data.FindIndex(entry => entry.userID == result.user.userID);
+            if (index >= 0)
+                _data[index] = result.user;
 
             // reinit UI
             Init(_data, _index);

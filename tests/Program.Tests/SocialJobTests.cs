@@ -140,6 +140,9 @@ namespace Program.Tests
 		[Fact]
 		public void PlayerSearchFindsRivalWhoIsAddedAsFriendAndMessagedAndAnEmptySearchShowsTheHint()
 		{
+			var rival = "{\"$type\":\"userProfile\",\"userID\":1002,\"name\":\"Rival\",\"image\":\"" + IMAGE + "\",\"rank\":1,\"groupRank\":0,"
+				+ "\"latestAchievements\":[],\"friendStatus\":\"none\",\"iteration\":0,\"townDecorations\":[],\"townVisits\":{},\"builtBuildings\":[\"main\"]}";
+			SetResult("searchUsers", "{\"users\":[" + rival + "," + rival.Replace("1002", "1003").Replace("Rival", "Other") + "]}");
 			Start();
 			var page = Page<PlayerSearchPage>("playerSearch");
 			Open("playerSearch");
@@ -176,6 +179,19 @@ namespace Program.Tests
 			Assert.Equal("Hello", message["message"]);
 			Assert.Equal("[{\"id\":1002,\"type\":\"user\"}]", message["recipients"]);
 			RunUntil(() => !row.sendMessageContainer.activeSelf);
+
+			// The row scrolls on to the second player before the friend reply: the reply updates
+			// the first player's entry, and the row keeps showing the second (a message's reply
+			// comes after the friend's).
+			row.addFriend.onClick.Invoke();
+			page.playerSearchScroller.OnUpdateItem(1, row.gameObject);
+			Tap(row.gameObject, "StartSendMessage");
+			row.message.text = "Hi";
+			Tap(row.sendMessageContainer, "Send");
+			RunUntil(() => !row.sendMessageContainer.activeSelf);
+			Assert.Equal("Other", row.userName.text);
+			page.playerSearchScroller.OnUpdateItem(0, row.gameObject);
+			Assert.True(row.removeFriend.gameObject.activeSelf);
 
 			SetResult("searchUsers", "{\"users\": []}");
 			page.searchTerm.text = "nobody";

@@ -392,9 +392,10 @@ namespace prefabs
 
         private void OnResetAllReturn(DefaultResult result)
         {
-            // After a paid reset the server has refunded points; local free points are updated
-            // later through the town change event.
+            // After a paid reset the server has refunded points, which the town change event has
+            // added to the baseline; the discarded local edits leave all of it free.
             CloneTownTraining();
+            _freePoints = _baseFreePoints;
             RefreshDisplay();
             RefreshNavigation();
         }
@@ -413,6 +414,14 @@ namespace prefabs
         private void OnResetUnitReturn(DefaultResult result)
         {
             _training[_currentUnitType] = Models.town.training[_currentUnitType].Clone();
+
+            // The unit's discarded local edits are free again: the baseline less the other units'
+            // unsaved points.
+            _freePoints = _baseFreePoints;
+            foreach (var item in Models.town.training)
+            {
+                _freePoints -= _training[item.Key].total - item.Value.total;
+            }
             RefreshDisplay();
         }
 

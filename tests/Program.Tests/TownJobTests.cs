@@ -242,6 +242,23 @@ namespace Program.Tests
 			Assert.True(EngineLoop.RunUntil(() => Models.town.wares.money == 9000, 5));
 			skills.resetUnitButton.button.onClick.Invoke();
 			Assert.Equal("trooper", Sent("buyTrainingReset").fields["type"]);
+
+			// A bought reset (the unit's, then all units') frees the unsaved point it discards too:
+			// from the saved 0, down wraps to all 10 points.
+			foreach (var reset in new[] { skills.resetUnitButton, skills.resetAllButton })
+			{
+				ServerChanges("town", town => { town["wares"]["money"] = 9000; town["training"]["trooper"]["power"] = 2; });
+				new Refresh().Run();
+				Assert.True(EngineLoop.RunUntil(() => Models.town.training["trooper"].power == 2, 5));
+				skills.powerUp.onClick.Invoke();
+				ServerChanges("town", town => town["wares"]["money"] = 9000);
+				reset.button.onClick.Invoke();
+				if (reset == skills.resetAllButton)
+					ConfirmDialog();
+				Assert.True(EngineLoop.RunUntil(() => Models.town.training["trooper"].power == 0, 5));
+				skills.powerDown.onClick.Invoke();
+				Assert.Equal("+10%", skills.powerDisplay.text);
+			}
 			Assert.Empty(_errors);
 		}
 

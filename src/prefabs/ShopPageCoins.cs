@@ -18,7 +18,7 @@ namespace prefabs
     public LayoutGroup itemContainer;
     public ShopItemStarter starterPackItem;
 
-    private List<ShopItemCoins> _shopItems;
+    private List<ShopItemCoins> _shopItems = new List<ShopItemCoins>();
 
     private void Awake()
     {
@@ -51,8 +51,8 @@ namespace prefabs
     }
 
     /// <summary>
-    /// _shopItems stays null until the store products arrive, so a payment change before that would
-    /// throw in the loop.
+    /// _shopItems stays empty until the store products arrive, so a payment change before that only
+    /// shows or hides the starter tile.
     /// </summary>
     private void OnPaymentChanged(object sender, ChangedArgs<drataVio.models.Payment> args)
     {

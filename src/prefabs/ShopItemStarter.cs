@@ -35,7 +35,9 @@ namespace prefabs
     public void OnClick()
     {
       Sound.BUTTON.Play();
-      GameController.instance.payment.PurchaseProduct(_product.GetProductID());
+      // Until the store's products arrive there is no starter product to buy.
+      if (_product != null)
+        GameController.instance.payment.PurchaseProduct(_product.GetProductID());
     }
   }
 }

@@ -151,8 +151,8 @@ public class RecruitUnitsPage : Page {
 		unitCount.value = _numUnits;
 		unitCount.maxValue = _maxUnits;
 		unitCountText.text = _numUnits + " | " + _maxUnits;
-		// The bar turns to the warning color whenever more units can still be recruited.
-		unitCount.fillRect.GetComponent<Image>().color = (recruitableUnitCount > 0) ? _warningColor : _defaultColor;
+		// The bar turns to the warning color once no more units can be recruited.
+		unitCount.fillRect.GetComponent<Image>().color = (recruitableUnitCount > 0) ? _defaultColor : _warningColor;
 
 		// upgrade button
 		int coins = BuyAndStart.GetCoinsForCost(firstUnit.costs * (num));

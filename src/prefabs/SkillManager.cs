@@ -375,7 +375,7 @@ namespace prefabs
         {
             foreach (var item in navigation)
             {
-                item.Refresh(Models.town.training[item.type]);
+                item.Refresh(_training[item.type]);
             }
         }
 

@@ -191,6 +191,7 @@ namespace prefabs.profile
             btnVisitTown.SetActive(my);
             addFriend.SetActive(my);
             removeFriend.SetActive(my);
+            friendlistDisabledIndicator.SetActive(false);
 
             if (my)
             {

@@ -101,8 +101,8 @@ public class SupportPage : Page {
 	}
 
 	public void OnCategoryChange() {
-		// The caption is styled as a heading when the selected text is all uppercase.
-		if (_categoryDropdown.captionText.text.ToUpper() == _categoryDropdown.captionText.text) {
+		// The caption is styled as a heading when the selected text is one, which InitDropdown bolded.
+		if (_categoryDropdown.captionText.text.StartsWith("<b>")) {
 			_categoryDropdown.captionText.fontSize = 24;
 			_categoryDropdown.captionText.fontStyle = FontStyle.BoldAndItalic;
 		}

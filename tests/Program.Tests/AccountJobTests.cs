@@ -294,6 +294,10 @@ namespace Program.Tests
 		[Fact]
 		public void SupportTicketsNeedAMailAndAMessageThenAreSentAndConfirmed()
 		{
+			// A subject's name in words, as the player's language has it (a heading's is in capitals).
+			var i18n = Server.Model("i18n");
+			i18n["texts"]["11"] = "Payment";
+			var oldI18n = Server.Set("models", "i18n", i18n);
 			Start();
 			Window.Show("support");
 			var page = Find<SupportPage>();
@@ -322,6 +326,7 @@ namespace Program.Tests
 			ShownDialog("support.page.ticket.title");
 			Assert.Equal(new[] { "player@example.com 49 11 Help", "player@example.com 52 51 Lost" }, Sent("requestSupport", "email", "category", "subcategory", "message"));
 			Assert.Empty(errors);
+			Server.Set("models", "i18n", oldI18n);
 		}
 
 		[Fact]

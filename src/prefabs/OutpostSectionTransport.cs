@@ -59,6 +59,12 @@ namespace prefabs
         void OnDisable()
         {
             Map.Changed -= OnMapChanged;
+            // The countdown stops while hidden; OnEnable's subscription refreshes at once and starts it again.
+            if (_timer != null)
+            {
+                TimerController.DeregisterTimer(_timer);
+                _timer = null;
+            }
         }
 
         void OnMapChanged(object sender, ChangedArgs<Map> args)

@@ -69,7 +69,7 @@ namespace prefabs
             resultIcon.transform.rotation =
                 (_data.result == "arrival" || _data.result == "return")
                     ? new Quaternion(0, 180f, 0, 0)
-                    : new Quaternion(0, 0, 0, 0);
+                    : Quaternion.identity;
         }
 
         void SetAmount()

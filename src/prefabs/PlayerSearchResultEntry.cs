@@ -33,8 +33,8 @@ namespace prefabs
 
 
         /// <summary>
-        /// Keeps the shared list and its index so that a friend action can replace this entry in
-        /// place.
+        /// Keeps the shared list and its index so that a friend action can replace its player's entry
+        /// in place and redraw the row.
         /// </summary>
         public void Init(List<IUserProfileable> data, int index)
         {

@@ -69,7 +69,9 @@ namespace UnityEngine
 		static readonly HttpClient client = new HttpClient();
 		readonly Task<byte[]> download;
 		public WWW(string url) { download = client.GetByteArrayAsync(url); }
-		public bool isDone { get { return download.IsCompleted; } }
+		// As the engine's, a download is done at the earliest in the frame after it was started.
+		readonly int startFrame = EngineLoop.frameCount;
+		public bool isDone { get { return download.IsCompleted && EngineLoop.frameCount > startFrame; } }
 		public override bool keepWaiting { get { return !isDone; } }
 		public string error { get { return download.IsFaulted ? download.Exception.InnerException.Message : null; } }
 		public byte[] bytes { get { return download.IsCompletedSuccessfully ? download.Result : new byte[0]; } }

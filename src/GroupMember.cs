@@ -55,7 +55,7 @@ public class GroupMember : MonoBehaviour
 
         // Accepting is offered only below the 20-member cap and outside a group war; otherwise
         // only rejecting is offered.
-        if (group.numMembers < 20)
+        if (group.numMembers < Group.MAX_MEMBERS)
         {
             if (group.groupWar != null)
             {
@@ -145,11 +145,10 @@ public class GroupMember : MonoBehaviour
             memberActionIcon.sprite = editIcon;
         }
 
-        var b = memberAction.GetComponent<Button>();
         // Rows are pooled, so old listeners are removed before adding this row's callback.
-        b.onClick.RemoveAllListeners();
+        memberAction.onClick.RemoveAllListeners();
         if (actionCallback != null)
-            b.onClick.AddListener(actionCallback);
+            memberAction.onClick.AddListener(actionCallback);
     }
 
     public void ShowProfile()

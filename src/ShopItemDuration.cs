@@ -60,14 +60,14 @@ public class ShopItemDuration : MonoBehaviour
 			_timer = null;
 		}
 
-		if (Models.user.durationItems.TryGetValue(_item.type, out var remaining))
+		if (Models.user.durationItems.TryGetValue(_item.type, out var end))
 		{
 			// The stored value is an end time. Subtracting the server's current time gives the
 			// remaining time, for example 1000 - 940 shows 60.
-			endDuration.text = Utilities.FormatTime(remaining - App.ServerNow);
+			endDuration.text = Utilities.FormatTime(end - App.ServerNow);
 			endDuration.SetActive(true);
 			// The callback runs each second and receives the remaining time directly.
-			_timer = TimerController.RegisterTimer(remaining, OnSecondTick, 1);
+			_timer = TimerController.RegisterTimer(end, OnSecondTick, TimerController.Timer.TickInterval.Second);
 		}
 		else
 		{

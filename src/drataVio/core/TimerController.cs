@@ -41,7 +41,7 @@ namespace drataVio.core {
 			DontDestroyOnLoad(_runner.gameObject);
 		}
 
-		public static Timer RegisterTimer(DateTime end, Action<double> remaining, int period = 1, Action onDone = null) {
+		public static Timer RegisterTimer(DateTime end, Action<double> remaining, int period = Timer.TickInterval.Second, Action onDone = null) {
 			EnsureRunner();
 			var timer = new Timer { end = end, tick = remaining, period = Math.Max(period, 1), done = onDone };
 			timer.nextTick = App.ServerNow.AddSeconds(timer.period);
@@ -50,7 +50,7 @@ namespace drataVio.core {
 		}
 
 		public static Timer RegisterTimer(DateTime end, Action onDone) {
-			return RegisterTimer(end, null, 1, onDone);
+			return RegisterTimer(end, null, Timer.TickInterval.Second, onDone);
 		}
 
 		public static UpTimer RegisterUpTimer(DateTime start, Action<double> passed) {

@@ -17,15 +17,15 @@ namespace Assets.scripts.models {
 
 
         public bool IsBattleActive() {
-            // The active battle for this case is looked up under the fixed sector key 501.
-            return Models.map.activeBattles.ContainsKey(501);
+            // The active battle for this case is looked up under the fixed revenge sector key.
+            return Models.map.activeBattles.ContainsKey(Constants.Sector.REVENGE_SECTOR_ID);
         }
 
         public Map.ActiveBattle GetActiveBattle() {
             if (!IsBattleActive())
                 return null;
 
-            return Models.map.activeBattles[501];
+            return Models.map.activeBattles[Constants.Sector.REVENGE_SECTOR_ID];
         }
 
     }

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 	public interface IInfiniteScrollSetup
 	{
 		void OnPostSetupItems ();
-		void OnUpdateItem (int itemCount, GameObject obj);
+		void OnUpdateItem (int index, GameObject obj);
 	}
 
 #endregion

@@ -96,21 +96,21 @@ namespace drataVio
 		{
 			switch (UnityEngine.Application.systemLanguage)
 			{
-				case (SystemLanguage.German):
+				case SystemLanguage.German:
 					return "de";
-				case (SystemLanguage.French):
+				case SystemLanguage.French:
 					return "fr";
-				case (SystemLanguage.Italian):
+				case SystemLanguage.Italian:
 					return "it";
-				case (SystemLanguage.Portuguese):
+				case SystemLanguage.Portuguese:
 					return "pt";
-				case (SystemLanguage.Russian):
+				case SystemLanguage.Russian:
 					return "ru";
-				case (SystemLanguage.Spanish):
+				case SystemLanguage.Spanish:
 					return "es";
-				case (SystemLanguage.Turkish):
+				case SystemLanguage.Turkish:
 					return "tr";
-				case (SystemLanguage.Polish):
+				case SystemLanguage.Polish:
 					return "pl";
 			}
 
@@ -156,9 +156,9 @@ namespace drataVio
         private void SetLocale()
         {
 			CultureInfo locale = GetLocale();
-			Thread id = Thread.CurrentThread;
-			id.CurrentCulture = locale;
-			id.CurrentUICulture = locale;
+			Thread thread = Thread.CurrentThread;
+			thread.CurrentCulture = locale;
+			thread.CurrentUICulture = locale;
         }
 
 		/// <summary>
@@ -238,9 +238,6 @@ namespace drataVio
 
         void OnApplicationPause(bool pauseStatus)
         {
-            if (!pauseStatus)
-            {
-            }
         }
 
         void OnConstantsChanged(object sender, ChangedArgs<Constants> e)

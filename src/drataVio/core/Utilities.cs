@@ -102,30 +102,30 @@ namespace drataVio.core
 
 			// This keeps the sign of num; the bands below compare its size and cut digits toward
 			// zero, so -12345 gives "-12.3" as 12345 gives "12.3".
-			double absoluteValue = num;
+			double scaled = num;
 			string suffix;
 			if (absValue < 1000000) { 
-				absoluteValue *= 1e-3;
+				scaled *= 1e-3;
 				suffix = Models.i18n.Get("shortNum_thousand");
 			}
 			else if (absValue < 1e9) { 
-				absoluteValue *= 1e-6;
+				scaled *= 1e-6;
 				suffix = Models.i18n.Get("shortNum_million");
 			}
 			else {
-				absoluteValue *= 1e-9;
+				scaled *= 1e-9;
 				suffix = Models.i18n.Get("shortNum_billion");
 			}
 
 			string shortNum;
-			if (Math.Abs(absoluteValue) < 10) {
-				shortNum = string.Format("{0:F2}{1}", Math.Truncate(absoluteValue * 100) / 100, suffix);
+			if (Math.Abs(scaled) < 10) {
+				shortNum = string.Format("{0:F2}{1}", Math.Truncate(scaled * 100) / 100, suffix);
 			}
-			else if (Math.Abs(absoluteValue) < 100) {
-				shortNum = string.Format("{0:F1}{1}", Math.Truncate(absoluteValue * 10) / 10, suffix);
+			else if (Math.Abs(scaled) < 100) {
+				shortNum = string.Format("{0:F1}{1}", Math.Truncate(scaled * 10) / 10, suffix);
 			}
 			else {
-				shortNum = string.Format("{0:F0}{1}", Math.Truncate(absoluteValue), suffix);
+				shortNum = string.Format("{0:F0}{1}", Math.Truncate(scaled), suffix);
 			}
 
 			return signed ? (num > 0 ? "+" : string.Empty) + shortNum : shortNum;

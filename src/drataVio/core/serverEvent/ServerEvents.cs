@@ -121,7 +121,7 @@ namespace drataVio.core.serverEvent {
 			// set and never a half-updated one.
 			var fireAll = drataVio.models.ChangeEventSource<All>.MaybeUpdate(all);
 			var fireCon = drataVio.models.ChangeEventSource<Constants>.MaybeUpdate(con);
-			var fire18n = drataVio.models.ChangeEventSource<Localization>.MaybeUpdate(i18n);
+			var fireI18n = drataVio.models.ChangeEventSource<Localization>.MaybeUpdate(i18n);
 			var fireUser = drataVio.models.ChangeEventSource<drataVio.models.User>.MaybeUpdate(user);
 			var fireTown = drataVio.models.ChangeEventSource<Town>.MaybeUpdate(town);
 			var fireMap = drataVio.models.ChangeEventSource<Map>.MaybeUpdate(map);
@@ -132,7 +132,7 @@ namespace drataVio.core.serverEvent {
 			// model changed so the global change is raised at most once.
 			var toFire = drataVio.models.ChangeEventSource<All>.FireIfUpdated(fireAll, all);
 			toFire |= drataVio.models.ChangeEventSource<Constants>.FireIfUpdated(fireCon, con);
-			toFire |= drataVio.models.ChangeEventSource<Localization>.FireIfUpdated(fire18n, i18n);
+			toFire |= drataVio.models.ChangeEventSource<Localization>.FireIfUpdated(fireI18n, i18n);
 			toFire |= drataVio.models.ChangeEventSource<drataVio.models.User>.FireIfUpdated(fireUser, user);
 			toFire |= drataVio.models.ChangeEventSource<Town>.FireIfUpdated(fireTown, town);
 			toFire |= drataVio.models.ChangeEventSource<Map>.FireIfUpdated(fireMap, map);

@@ -66,7 +66,7 @@ public class RanksPage: Page {
 		}
 
 		_currentProgress = user.rankProgress;
-		progress.value = (float)_currentProgress;
+		progress.value = _currentProgress;
 
 		// ranks[r-1] is the threshold of the current rank and ranks[r] that of the next. Points
 		// are shown relative to the band, e.g. 1500 with thresholds 1000 and 2000 reads "500 /

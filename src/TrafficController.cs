@@ -30,7 +30,7 @@ public class TrafficController : MonoBehaviour
 		// The int overload of Random.Range leaves out the maximum, so every index stays in range.
 		GameObject carType = cars [Random.Range (0, cars.Length)];
 		Transform spawnPoint = spawnPoints [Random.Range (0, spawnPoints.Length)];
-		var car = Instantiate (carType, spawnPoint.position, spawnPoint.rotation) as GameObject;
+		var car = Instantiate (carType, spawnPoint.position, spawnPoint.rotation);
 		// Parented to this controller so the cars sit under it in the hierarchy.
 		car.transform.SetParent (transform);
 	}

@@ -30,7 +30,7 @@ namespace drataVio.core {
 				go.transform.localPosition = controlPoints[num_patch+1];
 			} else {
 				int patch = (int)pp;
-				float u = (pp) - patch;
+				float u = pp - patch;
 				if(patch < num_patch) {
 					go.transform.localPosition = OneCR(u, controlPoints[patch], controlPoints[patch+1], controlPoints[patch+2], controlPoints[patch+3]);
 				}
@@ -47,9 +47,7 @@ namespace drataVio.core {
 			var v3 = 2 * p0 - 5 * p1+ 4*p2 - p3;
 			var v4 = - p0 + 3 * (p1 - p2) + p3;
 
-			var pos = 0.5f * ( v1 + t * (v2 + t * (v3 + t * v4)) );
-
-			return pos;
+			return 0.5f * ( v1 + t * (v2 + t * (v3 + t * v4)) );
 		}
 
 		private void OnDrawGizmosSelected() {

@@ -1,8 +1,7 @@
 /// <summary>
 /// Achievement and leaderboard ids passed to Play Games calls. As const fields, their values are
 /// copied into each referencing assembly at compile time, so a changed value takes effect only
-/// after those assemblies are rebuilt. The file sits under an Editor folder, which Unity compiles
-/// only into editor assemblies.
+/// after those assemblies are rebuilt.
 /// </summary>
 public static class GooglePlayGamesConstants
 {

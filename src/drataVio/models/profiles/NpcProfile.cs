@@ -1,8 +1,7 @@
 using UnityEngine;
 
 namespace drataVio.models.profiles {
-public class
-NpcProfile : IProfile, INpcProfile
+public class NpcProfile : IProfile, INpcProfile
 {
     public string name {
         get {

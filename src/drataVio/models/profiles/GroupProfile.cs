@@ -10,8 +10,7 @@ using scene.ui;
 using UnityEngine;
 
 namespace drataVio.models.profiles {
-    public class
-    GroupProfile : IGroupProfile
+    public class GroupProfile : IGroupProfile
     {
         public string name { get; set; }
         public string image { get; set; }
@@ -24,8 +23,7 @@ namespace drataVio.models.profiles {
     }
 
 
-    public static class
-    GroupHelpers
+    public static class GroupHelpers
     {
         public static bool IsMyGroup(this IGroupProfile group) {
             // False for any group when the player has no group, even if IDs match.

@@ -10,8 +10,7 @@ using scene.ui;
 using UnityEngine;
 
 namespace drataVio.models.profiles {
-  public static class
-	UserHelpers
+  public static class UserHelpers
 	{
 		public static bool IsMyUser(this IUserProfile user) {
             // Compares only by userID with the signed-in player.

@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 namespace drataVio.models {
-    public sealed class
-    Wares : ChangeEventSource<Wares> {
+    public sealed class Wares : ChangeEventSource<Wares> {
         public Dictionary<string, BuildingWares> buildings;
         public Dictionary<int, DecorationWares> decorations;
 

@@ -8,8 +8,7 @@ using Newtonsoft.Json;
 using UnityEngine;
 
 namespace drataVio.models.types {
-	public class
-	Achievement
+	public class Achievement
 	{
 	    public int acvID;
 	    public int stage;
@@ -22,8 +21,7 @@ namespace drataVio.models.types {
         public static Constants.Achievement GetAcvCon(int acvID) => Models.con.achievements[acvID];
 	}
 
-	public class
-	Quest
+	public class Quest
 	{
 	    public int questID;
         public int level;
@@ -33,8 +31,7 @@ namespace drataVio.models.types {
 }
 
 namespace drataVio.models.types {
-public class
-Settings
+public class Settings
 {
     /// <summary>
     /// Registry by name; filled by the constructors of the static fields below.

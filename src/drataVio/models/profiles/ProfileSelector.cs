@@ -5,8 +5,7 @@ namespace drataVio.models.profiles {
 /// <summary>
 /// Visitor that maps a profile to a value by kind; kinds with no selector set throw on Select.
 /// </summary>
-public sealed class
-ProfileSelector<T> : IProfileView
+public sealed class ProfileSelector<T> : IProfileView
 {
     public delegate T UserProfileSelector(IUserProfile profile);
     public delegate T NpcProfileSelector(INpcProfile profile);
@@ -77,8 +76,7 @@ ProfileSelector<T> : IProfileView
 /// <summary>
 /// Same dispatch as ProfileSelector but only for side effects; unset kinds throw.
 /// </summary>
-public sealed class
-ProfileRenderer : IProfileView
+public sealed class ProfileRenderer : IProfileView
 {
     public delegate void UserProfileRenderer(IUserProfile profile);
     public delegate void NpcProfileRenderer(INpcProfile profile);

@@ -7,8 +7,7 @@ namespace drataVio.models.manager {
 /**
  * Tracks Town.next unit training and update next value so it updates completed on the client
  */
-public sealed class
-NextModelManager
+public sealed class NextModelManager
 {
     private static NextModelManager _instance;
 
@@ -52,8 +51,7 @@ NextModelManager
         model.completed = passed >= totalTime ? model.num : (int) (model.num * passed / totalTime);
     }
 
-    private sealed class
-    UnitCompleter
+    private sealed class UnitCompleter
     {
         private int _nextID;
         /// <summary>

@@ -10,8 +10,7 @@ namespace drataVio.models {
     /// Account model for the signed-in player; profile members that other players expose are
     /// computed here from the shared Models state, and their setters throw.
     /// </summary>
-    public sealed class
-    User : ChangeEventSource<User>, IProfile, IUserProfile, IUserProfileable
+    public sealed class User : ChangeEventSource<User>, IProfile, IUserProfile, IUserProfileable
     {
         public const int USERNAME_MIN_LENGTH = 3;
         public const int USERNAME_MAX_LENGTH = 32;

@@ -36,27 +36,27 @@ namespace drataVio.map {
 			
 			for(var i=0; i<this.sectors.Length; i++) {
 				
-				var sc0 = (GroupWarSectorController) this.sectors[i];
-				var sector = (Group.GroupWar.Sector) Models.group.groupWar.sectors[i];
+				var sectorController = this.sectors[i];
+				var sector = Models.group.groupWar.sectors[i];
 
-				sc0.SetActive(true);
+				sectorController.SetActive(true);
 				
 				var owner = sector.owner as IUserProfile;
 				// A sector in battle takes the battle colour even when it is owned.
 				if(sector.dtBattleEnd != null) {
-					sc0.SetColor(MapColors.battledSector);
+					sectorController.SetColor(MapColors.battledSector);
 				} else if(owner == null) {
 					// is free
-					sc0.SetColor(MapColors.freeSector);
+					sectorController.SetColor(MapColors.freeSector);
 				} else if(owner.IsMyUser()) {
-					sc0.SetColor(MapColors.conqueredByMe);
+					sectorController.SetColor(MapColors.conqueredByMe);
 				} else if(owner.group.groupID == Models.group.groupID) {
-					sc0.SetColor(MapColors.conqueredByGroup);
+					sectorController.SetColor(MapColors.conqueredByGroup);
 				} else {
-					sc0.SetColor(MapColors.conqueredByOpponent);
+					sectorController.SetColor(MapColors.conqueredByOpponent);
 				}
 				
-				sc0.SetState(sector.state);
+				sectorController.SetState(sector.state);
 			}
 		}
 		
@@ -69,8 +69,8 @@ namespace drataVio.map {
 		
 		public void HideSectors() {
 			this.region.SetActive(true);
-			foreach(GroupWarSectorController sc0 in this.sectors) {
-				sc0.SetActive(false);
+			foreach(GroupWarSectorController sectorController in this.sectors) {
+				sectorController.SetActive(false);
 			}
 		}
 		

@@ -17,7 +17,7 @@ namespace drataVio.map {
 		/// when fully zoomed out.
 		/// </summary>
 		private void OnCameraFovChange(Camera camera) {
-			float ratioUp = (camera.fieldOfView - 4) / (22 - 4);
+			float ratioUp = (camera.fieldOfView - MapCameraController.MIN_FIELD_OF_VIEW) / (MapCameraController.MAX_FIELD_OF_VIEW - MapCameraController.MIN_FIELD_OF_VIEW);
 
 			//	FOV marche à l'envers, donc on mixe un sens avec l'autre,
 			//	puis on force le décallage de +180° malgrès la limite à [-180°, 180°]

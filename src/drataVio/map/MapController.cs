@@ -221,7 +221,7 @@ namespace drataVio.map {
          }
 
          // The challenge region shows only once the iteration is past 22.
-         challengeRegion.SetActive(currentIteration > 22);
+         challengeRegion.SetActive(currentIteration > Map.ITERATIONS_PER_MAP);
 
          // A view showing an IterationState for the old region is sent back to the default state.
          GameController.instance.UpdateView(new DefaultState(), typeof(IterationState), typeof(DefaultState));

@@ -400,7 +400,7 @@ namespace drataVio.models
 
 			public string GetDescription(int stage)
 			{
-				var lang = string.Format("acv_" + acvID + "_text");
+				var lang = "acv_" + acvID + "_text";
 				// Stage is clamped to 1..stages.Count and is 1-based here, unlike GetReward and
 				// GetScore.
 				if (stage < 1) stage = 1;
@@ -419,16 +419,12 @@ namespace drataVio.models
 			{
 				// A single entry applies to every stage; otherwise the stage is used as a 0-based
 				// index.
-				var reward = coinRewards.Count == 1 ? coinRewards[0] : coinRewards[stage];
-
-				return reward;
+				return coinRewards.Count == 1 ? coinRewards[0] : coinRewards[stage];
 			}
 
 			public int GetScore(int stage)
 			{
-				var score = scores.Count == 1 ? scores[0] : scores[stage];
-
-				return score;
+				return scores.Count == 1 ? scores[0] : scores[stage];
 			}
 
 			public string GetScoreText(int stage)

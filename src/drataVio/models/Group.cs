@@ -169,9 +169,8 @@ namespace drataVio.models
 
 		public bool CanRegisterForGroupWar()
 		{
-			// Uses the literal 3, which equals GroupWar.MIN_MEMBERS; withdrawing needs only the
-			// right, not the member count.
-			return numMembers >= 3 && HasUserRight(Rights.QUEUE_WAR);
+			// Withdrawing needs only the right, not the member count.
+			return numMembers >= GroupWar.MIN_MEMBERS && HasUserRight(Rights.QUEUE_WAR);
 		}
 
 		public bool CanUnregisterFromGroupWar()

@@ -129,8 +129,7 @@ namespace drataVio.models {
             int assigned = Enumerable.Select(transports.Values, t => t.outpostID).DefaultIfEmpty().Max();
             // Returns the lowest outpost ID above the highest assigned one, or 0 when none is
             // left.
-            int selected = Enumerable.Where(Models.con.outposts.Keys, id => id > assigned).DefaultIfEmpty().Min();
-            return selected;
+            return Enumerable.Where(Models.con.outposts.Keys, id => id > assigned).DefaultIfEmpty().Min();
         }
     }
 }

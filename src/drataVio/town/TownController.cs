@@ -161,8 +161,8 @@ namespace drataVio.town {
 			AdjustAllWaresIcons();
 		}
 		void OnMapChanged(object sender, ChangedArgs<Map> args) {
-			foreach (var transports in args.Now.transports.Values)
-				_buildings[WARETYPE_TO_SHOP[transports.wareType]].AdjustTransportIcon(WARETYPE_TO_SHOP[transports.wareType], transports);
+			foreach (var transport in args.Now.transports.Values)
+				_buildings[WARETYPE_TO_SHOP[transport.wareType]].AdjustTransportIcon(WARETYPE_TO_SHOP[transport.wareType], transport);
 		}
 #endregion
 

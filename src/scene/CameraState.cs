@@ -5,8 +5,7 @@ namespace scene {
 /// <summary>
 /// Immutable camera snapshot; animationSpeed and locked default to locked when built from values.
 /// </summary>
-public sealed class
-CameraState
+public sealed class CameraState
 {
     public readonly Vector3 position;
     public readonly Quaternion rotation;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Assets.scripts.models;
+using drataVio.models;
 using drataVio.models.profiles;
 
 namespace battle
@@ -25,7 +26,7 @@ namespace battle
         /// </summary>
         public BattleTargetModel(Revenge revenge)
         {
-            sectorID = 501;
+            sectorID = Constants.Sector.REVENGE_SECTOR_ID;
             originalBattleID = revenge.battleID;
             profile = revenge.opponent;
             units = revenge.units;

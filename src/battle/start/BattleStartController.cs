@@ -81,7 +81,7 @@ namespace battle.start
             // 200 from their index in sectors, so sector 203 is sectors[3].
             if (_initialized && Models.group.groupWar != null && Constants.Sector.IsGroupWar(_target.sectorID))
             {
-                var sector = Models.group.groupWar.sectors[_target.sectorID - 200];
+                var sector = Models.group.groupWar.sectors[_target.sectorID - Constants.Sector.GROUPWAR_SECTOR_START_ID];
                 _target = new BattleTargetModel(sector.sectorID, sector.owner, sector.units, sector.positions, sector.unitBonus, sector.unitSkin);
                 UpdateOponnent();
                 UpdateUiComponents();
@@ -148,7 +148,7 @@ namespace battle.start
 
             if (Models.group.groupWar != null && Constants.Sector.IsGroupWar(_target.sectorID))
             {
-                var sector = Models.group.groupWar.sectors[_target.sectorID - 200];
+                var sector = Models.group.groupWar.sectors[_target.sectorID - Constants.Sector.GROUPWAR_SECTOR_START_ID];
                 groupWarStateContainer.SetActive(true);
                 groupWarStateText.text = sector.state + "%";
                 // Exactly 100 shows green, 50 and above shows orange, and anything lower shows
@@ -176,18 +176,18 @@ namespace battle.start
                 groupWarStateContainer.SetActive(false);
             }
 
-            var prefab = battleController.GetUnitPrefabType(_target.profile);
+            var unitPrefabType = battleController.GetUnitPrefabType(_target.profile);
 
-            foreach (var positionPair in _target.units)
+            foreach (var unitEntry in _target.units)
             {
-                var id = positionPair.Key;
-                var amount = positionPair.Value;
+                var id = unitEntry.Key;
+                var amount = unitEntry.Value;
 
                 // positions maps each unit id to a defender slot index. Every key in units needs
                 // an entry here, or the lookup throws.
-                var positionInt = _target.positions[id];
+                var positionIndex = _target.positions[id];
 
-                var defenderPos = defenderPositions[positionInt];
+                var defenderPos = defenderPositions[positionIndex];
 
                 if (defenderPos == null)
                 {
@@ -198,7 +198,7 @@ namespace battle.start
 
                 // Defender slots are plain PositionControllers, so they take battleController
                 // rather than this screen.
-                defenderPos.SetData(battleController, BattlePartyType.OPPONENT, Models.con.defensePositions[positionInt]);
+                defenderPos.SetData(battleController, BattlePartyType.OPPONENT, Models.con.defensePositions[positionIndex]);
                 // Clears the squad from an earlier run before placing the new one.
                 defenderPos.RemoveUnit();
 
@@ -207,7 +207,7 @@ namespace battle.start
                         id,
                         amount);
 
-                var unit = defenderPos.SetUnit(prefab, unitModel);
+                var unit = defenderPos.SetUnit(unitPrefabType, unitModel);
 
                 if (unit == null)
                 {
@@ -418,7 +418,7 @@ namespace battle.start
                 {
                     scene.transitions.Transitions.InstantReplace(scene.Controllers.battle.GetBattlePlay(result), null);
                 },
-                a => {scene.transitions.Transitions.BackInstant();}
+                result => {scene.transitions.Transitions.BackInstant();}
             );
         }
 

@@ -63,8 +63,8 @@ namespace battle
 
         private int GetCharges()
         {
-            int num;
-            return Models.user.boosterItems.TryGetValue(_item.type, out num) ? num : 0;
+            int ownedCharges;
+            return Models.user.boosterItems.TryGetValue(_item.type, out ownedCharges) ? ownedCharges : 0;
         }
 
         private void UpdateView()

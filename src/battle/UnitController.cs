@@ -260,13 +260,13 @@ namespace battle
             while (rotating) yield return 0;
             rotating = true;
 
-            var _rotationProgress = 0f;
-            while (_rotationProgress < 1)
+            var rotationProgress = 0f;
+            while (rotationProgress < 1)
             {
-                _rotationProgress += ROTATION_SPEED * Time.deltaTime;
+                rotationProgress += ROTATION_SPEED * Time.deltaTime;
                 // Slerp starts from the current rotation each frame, so the turn eases out rather
                 // than moving at constant speed.
-                transform.rotation = Quaternion.Slerp(transform.rotation, rotation, Math.Min(1, _rotationProgress));
+                transform.rotation = Quaternion.Slerp(transform.rotation, rotation, Math.Min(1, rotationProgress));
                 UpdateUiRotation();
                 yield return 0;
             }
@@ -279,7 +279,7 @@ namespace battle
             animator.SetBool(ANIMATOR_DEAD, dead);
             // Running overrides shooting, so a unit ordered to move while shooting plays the run
             // animation.
-            animator.SetBool(ANIMATOR_SHOOTING, !running && (shooting));
+            animator.SetBool(ANIMATOR_SHOOTING, !running && shooting);
             animator.SetBool(ANIMATOR_RUNNING, running && !stopping);
 
             if (running && _animationSound && !runAudioSource.isPlaying)

@@ -36,13 +36,13 @@ namespace scene {
 			}
 
 			// slowly walk up to 99% even if asset loading is not finished yet
-			var a = Mathf.Max(_realProgress, slider.value);
-			var b = Mathf.Min(
+			var progress = Mathf.Max(_realProgress, slider.value);
+			var nextProgress = Mathf.Min(
 				MAX_FAKE_PROGRESS,
-				a + (Time.deltaTime * ((1 - a) * 0.3f))
+				progress + (Time.deltaTime * ((1 - progress) * 0.3f))
 			);
-			slider.value = b;
-			txtProgress.text = b.ToString("P0");
+			slider.value = nextProgress;
+			txtProgress.text = nextProgress.ToString("P0");
 		}
 
 		public void StartGame(LoadingCompletedDelegate loadingCompletedDelegate = null) {

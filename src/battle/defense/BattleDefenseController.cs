@@ -172,18 +172,18 @@ namespace battle.defense
         private void UpdateUiComponents()
         {
 
-            // Despite the name, this is the number of units currently placed across all positions.
+            // The number of units currently placed across all positions, shown in the plate's losses field.
             // For example, with 10 defence units and 3 + 4 placed, the plate shows 10 / 7 / 3.
-            int losses = positions.Sum(e => e.unitModel == null ? 0 : e.unitModel.amount);
+            int usedUnits = positions.Sum(e => e.unitModel == null ? 0 : e.unitModel.amount);
             int start = UnitClass.DEFENSE.GetUnitCount();
 
 
             ownNamePlate.start.text = start.ToString();
-            ownNamePlate.losses.text = losses.ToString();
-            ownNamePlate.current.text = (start - losses).ToString();
+            ownNamePlate.losses.text = usedUnits.ToString();
+            ownNamePlate.current.text = (start - usedUnits).ToString();
 
             // The save button is hidden while no position holds any units.
-            saveButton.SetActive(losses > 0);
+            saveButton.SetActive(usedUnits > 0);
         }
 
         public void OpenBattleDefenceUnitPage(DefensePositionController position)
@@ -275,7 +275,7 @@ namespace battle.defense
 
             // When the unit arrives it turns to face the default target instead of keeping its run
             // direction.
-            unitController.OnDestinationReached += delegate (UnitController a)
+            unitController.OnDestinationReached += delegate (UnitController unit)
             {
                 Vector3 targetDir = defaultShootAtPoint.position - unitController.transform.position;
                 unitController.SetRotation(Quaternion.LookRotation(targetDir));
@@ -310,14 +310,14 @@ namespace battle.defense
                 return;
             }
 
-            var booters = booster.GetActiveBoosters();
+            var boosters = booster.GetActiveBoosters();
 
             // Both dictionaries are keyed by unit type, so a type must appear on at most one
             // position. IsTypeAssigned limits new placements to unused types.
             new SetTownDefense(
                 positions.Where(e => e.unitModel != null).ToDictionary(e => e.unitModel.type, e => e.unitModel.amount),
                 positions.Where(e => e.unitModel != null).ToDictionary(e => e.unitModel.type, e => e.con.position),
-                booters
+                boosters
             )
                 .SetButton(saveButton)
                 .Run();

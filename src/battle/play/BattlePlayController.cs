@@ -585,8 +585,8 @@ namespace battle.play
 				// The key is the unit type's index in battleUnits, which matches the ids in the
 				// turn data. A type that is not found gives -1, and a second unit with the same
 				// index throws in Add.
-				var typeNumerical = Array.FindIndex(Models.con.battleUnits, element => element.type == entry.Key);
-				_attackerUnits.Add(typeNumerical, unitController);
+				var typeIndex = Array.FindIndex(Models.con.battleUnits, element => element.type == entry.Key);
+				_attackerUnits.Add(typeIndex, unitController);
 			}
 		}
 
@@ -644,8 +644,8 @@ namespace battle.play
 
 				// The key is the index in defenseUnits, not battleUnits. Turn data uses these
 				// indexes for defender ids.
-				var typeNumerical = Array.FindIndex(Models.con.defenseUnits, element => element.type == entry.Key);
-				_defenderUnits.Add(typeNumerical, unitController);
+				var typeIndex = Array.FindIndex(Models.con.defenseUnits, element => element.type == entry.Key);
+				_defenderUnits.Add(typeIndex, unitController);
 			}
 		}
 
@@ -679,19 +679,19 @@ namespace battle.play
 				{
 					turnStruct.AddAttacker(attacker);
 				}
-				foreach (var attacker in raw.d)
+				foreach (var defender in raw.d)
 				{
-					turnStruct.AddDefender(attacker);
+					turnStruct.AddDefender(defender);
 				}
 
 				battleTurnInternals.Add(turnStruct);
 			}
 
-			foreach (var raw in battleTurnInternals)
+			foreach (var turnStruct in battleTurnInternals)
 			{
 				var turn = new BattleTurn();
 
-				foreach (var attacker in raw.attackers)
+				foreach (var attacker in turnStruct.attackers)
 				{
 					// Throws KeyNotFoundException if a turn refers to a unit that was not placed.
 					var sourceUnit = _attackerUnits[attacker.attackerID];
@@ -699,24 +699,24 @@ namespace battle.play
 
 					foreach (var target in attacker.targets)
 					{
-						var defenderUnit = _defenderUnits[target.defenderID];
-						actions.Add(new BattleRoundAtomicPlay(sourceUnit, defenderUnit, target.kills));
+						var targetUnit = _defenderUnits[target.defenderID];
+						actions.Add(new BattleRoundAtomicPlay(sourceUnit, targetUnit, target.kills));
 					}
 
 					turn.AddAttackerPlay(actions);
 				}
 
-				foreach (var attacker in raw.defenders)
+				foreach (var defender in turnStruct.defenders)
 				{
-					var sourceUnit = _defenderUnits[attacker.attackerID];
+					var sourceUnit = _defenderUnits[defender.attackerID];
 					var actions = new List<BattleRoundAtomicPlay>();
 
-					foreach (var target in attacker.targets)
+					foreach (var target in defender.targets)
 					{
 						// A defender's targets are attackers, so the lookup uses the attacker
 						// dictionary.
-						var defenderUnit = _attackerUnits[target.defenderID];
-						actions.Add(new BattleRoundAtomicPlay(sourceUnit, defenderUnit, target.kills));
+						var targetUnit = _attackerUnits[target.defenderID];
+						actions.Add(new BattleRoundAtomicPlay(sourceUnit, targetUnit, target.kills));
 					}
 
 					turn.AddDefenderPlay(actions);

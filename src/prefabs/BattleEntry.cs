@@ -100,7 +100,7 @@ namespace prefabs
             {
                 // For challenge battles the state text shows the sector number offset by 1000,
                 // e.g. sector 1003 shows "3".
-                stateText.text = (_battleEntry.sectorID - 1000).ToString();
+                stateText.text = (_battleEntry.sectorID - drataVio.models.Constants.Sector.CHALLENGE_SECTOR_START_ID).ToString();
             }
 
             opponentName.text = profile.name;

@@ -237,14 +237,14 @@ namespace prefabs
 				.ToList();
 
 			var defensePlacement = new Dictionary<string, int>();
-			var id = 0;
+			var formationIndex = 0;
 			foreach (var defenseUnit in defenseUnitsSorted)
 			{
-				defensePlacement.Add(defenseUnit.Key, formationsSorted[id++].position);
+				defensePlacement.Add(defenseUnit.Key, formationsSorted[formationIndex++].position);
 			}
 
 			// Challenge battles use id 1000 + level, so level 3 gives 1003.
-			var battleTarget = new BattleTargetModel(1000+_level, new NpcProfile(), deploy, defensePlacement, "default", "alpha" );
+			var battleTarget = new BattleTargetModel(Constants.Sector.CHALLENGE_SECTOR_START_ID + _level, new NpcProfile(), deploy, defensePlacement, "default", "alpha" );
 			Transitions.FadeTo(
 				new ChallengeTownController.BattleStartState(battleTarget),
 				() => { UiController.overlay.ShowFullscreen("challenge"); } );

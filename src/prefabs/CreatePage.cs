@@ -58,14 +58,14 @@ namespace prefabs
             
             // Lengths are checked after trimming, so padding spaces do not count toward the 3 to
             // 32 range.
-            if (name.Length < 3 || name.Length > 32)
+            if (name.Length < Group.NAME_MIN_LENGTH || name.Length > Group.NAME_MAX_LENGTH)
             {
                 Dialog.Show(Models.i18n.Get("error"), Models.i18n.Get("group.create.nameLengthError"));
                 return;
             }
 
             // The tag must be 2 to 4 characters after trimming.
-            if (tag.Length < 2 || tag.Length > 4)
+            if (tag.Length < Group.TAG_MIN_LENGTH || tag.Length > Group.TAG_MAX_LENGTH)
             {
                 Dialog.Show(Models.i18n.Get("error"), Models.i18n.Get("group.create.tagLengthError"));
                 return;

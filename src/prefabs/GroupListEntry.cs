@@ -29,8 +29,7 @@ namespace prefabs
             groupTag.text = group.tag;
             groupName.text = group.name;
             groupBoss.text = Models.i18n.Get("groupListBoss", "boss", group.bossName);
-            // The member cap of 20 is fixed here.
-            groupMembers.text = Models.i18n.Get("groupListMembers", "members", group.numMembers, "maxMembers", 20);
+            groupMembers.text = Models.i18n.Get("groupListMembers", "members", group.numMembers, "maxMembers", Group.MAX_MEMBERS);
             // Integer division when score is integral: a score of 12345 shows as 123.
             groupScore.text = (group.score / 100).ToString("N0");
 

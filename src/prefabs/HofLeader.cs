@@ -56,7 +56,7 @@ namespace prefabs {
 			}
 
 			if (textBottom != null)
-				textBottom.text = Models.i18n.Get("groupMembers") + ": " + groupProfile.numMembers + "/20";
+				textBottom.text = Models.i18n.Get("groupMembers") + ": " + groupProfile.numMembers + "/" + Group.MAX_MEMBERS;
 		}
 
 		/// <summary>

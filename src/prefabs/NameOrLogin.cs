@@ -57,12 +57,12 @@ namespace prefabs
 
 		public void OnUsernameValueChanged()
 		{
-			// Any earlier "taken" error is cleared first. Only a trimmed value that passes
-			// CheckLength(3, 32) is checked with the server.
+			// Any earlier "taken" error is cleared first. Only a trimmed value of 3 to 32
+			// characters is checked with the server.
 			usernameTakenError.SetActive(false);
 
 			var value = this.input.text.Trim();
-			if(value.CheckLength(3, 32))
+			if(value.CheckLength(User.USERNAME_MIN_LENGTH, User.USERNAME_MAX_LENGTH))
 				new CheckNameExists(value).Run(r =>
 				{
 					if(r.nameExists)
@@ -104,12 +104,12 @@ namespace prefabs
 
 		private void SubmitUsername()
 		{
-			var nn = input.text.Trim();
+			var username = input.text.Trim();
 			// A name that fails the length check is dropped without feedback.
-			if(!nn.CheckLength(3, 32))
+			if(!username.CheckLength(User.USERNAME_MIN_LENGTH, User.USERNAME_MAX_LENGTH))
 				return;
 
-			new ModifyUser("name", nn).Run(a => {
+			new ModifyUser("name", username).Run(a => {
 				UiController.overlay.HideFullscreen();
 			});
 		}

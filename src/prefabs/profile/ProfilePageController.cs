@@ -143,8 +143,7 @@ namespace prefabs.profile
             _acvPool.Mark();
             foreach (var acv in _parent.user.latestAchievements)
             {
-                var pa = _acvPool.AddTo(acvContainer);
-                pa.SetData(acv.acvID, acv.stage);
+                _acvPool.AddTo(acvContainer).SetData(acv.acvID, acv.stage);
             }
             _acvPool.Trim();
         }
@@ -169,8 +168,7 @@ namespace prefabs.profile
             // nothing at all once the value drops below zero.
             for (int i = iteration; i >= 0; i--)
             {
-                var pm = _medalPool.AddTo(medalContainer);
-                pm.SetData(i);
+                _medalPool.AddTo(medalContainer).SetData(i);
                 if (i <= iteration - 2)
                 {
                     break;
@@ -183,17 +181,16 @@ namespace prefabs.profile
 
         public void PrepareActions()
         {
-            // Despite its name, this flag is true when the profile belongs to someone else; these
-            // actions only make sense on other users' profiles.
-            var my = !_parent.user.IsMyUser();
+            // These actions only make sense on other users' profiles.
+            var isOtherUser = !_parent.user.IsMyUser();
 
-            actionSendMail.SetActive(my);
-            btnVisitTown.SetActive(my);
-            addFriend.SetActive(my);
-            removeFriend.SetActive(my);
+            actionSendMail.SetActive(isOtherUser);
+            btnVisitTown.SetActive(isOtherUser);
+            addFriend.SetActive(isOtherUser);
+            removeFriend.SetActive(isOtherUser);
             friendlistDisabledIndicator.SetActive(false);
 
-            if (my)
+            if (isOtherUser)
             {
                 SetFriendAction(_parent.user.friendStatus);
             }
@@ -277,7 +274,7 @@ namespace prefabs.profile
             string name = usernameInput.text.Trim();
 
             // Length is checked after trimming, so only names of 3 to 32 characters are accepted.
-            if (name.Length < 3 || name.Length > 32)
+            if (name.Length < User.USERNAME_MIN_LENGTH || name.Length > User.USERNAME_MAX_LENGTH)
             {
                 Dialog.Show(Models.i18n.Get("error"), Models.i18n.Get("username.minLengthError"));
                 return;

@@ -13,7 +13,7 @@ namespace prefabs
 
 		public abstract void SetPosition(int position);
 
-		#region IRankingView implementation
+		#region IProfileView implementation
 
 		public virtual void Visit(IUserProfile profile)
 		{

@@ -36,8 +36,8 @@ namespace prefabs
 			drataVio.models.Constants.Achievement conAchievement = acv.GetCon();
 			// Rewards and scores are looked up by zero-based index stage - 1, while the title and
 			// description use the stage itself.
-			int c = conAchievement.GetReward(acv.stage - 1);
-			string p = conAchievement.GetScoreText(acv.stage - 1);
+			int coinReward = conAchievement.GetReward(acv.stage - 1);
+			string scoreText = conAchievement.GetScoreText(acv.stage - 1);
 
 			conAchievement.GetIcon((Sprite sprite) =>
 				{
@@ -48,12 +48,12 @@ namespace prefabs
 			this.description.text = conAchievement.GetDescription(acv.stage);
 
 			// A coin reward of zero hides both the amount and its icon.
-			this.coinsIcon.gameObject.SetActive(c > 0);
-			this.coins.gameObject.SetActive(c > 0);
-			this.coins.text = c.ToString("N0");
+			this.coinsIcon.gameObject.SetActive(coinReward > 0);
+			this.coins.gameObject.SetActive(coinReward > 0);
+			this.coins.text = coinReward.ToString("N0");
 			
 			this.points.gameObject.SetActive(conAchievement.GetScore(acv.stage - 1) > 0);
-			this.points.text = p;
+			this.points.text = scoreText;
 		}
 	}
 }

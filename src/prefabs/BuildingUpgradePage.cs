@@ -46,7 +46,7 @@ public class BuildingUpgradePage : Page {
 	/// Refresh runs at once, as Models.AddListener calls a new listener with the models already
 	/// loaded, and again on each change of the town or shared models.
 	/// </summary>
-	new void OnEnable() {
+	void OnEnable() {
 		Models.AddListener(
 			Models.Types.town | Models.Types.all,
 			Refresh
@@ -54,7 +54,7 @@ public class BuildingUpgradePage : Page {
 	}
 
 
-	new void OnDisable() {
+	void OnDisable() {
 		Models.RemoveListener(Refresh);
 	}
 

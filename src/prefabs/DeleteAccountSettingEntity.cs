@@ -37,8 +37,7 @@ namespace prefabs
 		{
 			// The account is deleted only after the player confirms, and cancel does nothing.
 			Dialog.Show(Models.i18n.Get("deleteAccountDialogTitle"), Models.i18n.Get("deleteAccountDialogText"), Models.i18n.Get("deleteAccount"), (dialog) => {
-				var deleteUser = new DeleteUser();
-				deleteUser.Run();
+				new DeleteUser().Run();
 			}, Models.i18n.Get("cancel"));
         }
 	}

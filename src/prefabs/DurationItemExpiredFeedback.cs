@@ -30,7 +30,7 @@ namespace prefabs
         public void SetData(string type, DateTime dtEnd)
         {
             // The localized item title is derived from the type key and shown in bold.
-            titleText.text = Models.i18n.Get("durationItemExpired.header", "type", StringExtensions.Bold(Models.i18n.Get("shop_items_duration_title_" + type)));
+            titleText.text = Models.i18n.Get("durationItemExpired.header", "type", Models.i18n.Get("shop_items_duration_title_" + type).Bold());
             // "g" is the culture's short date and time format.
             textText.text = Models.i18n.Get("durationItemExpired.message", "dtEnd", dtEnd.ToString("g"));
 

@@ -69,7 +69,7 @@ namespace prefabs {
 			// The description is drawn once now so it does not wait a tick for the first timer
 			// callback.
 			SetDescription(descriptionText, (Models.all.happening.dtEnd - App.ServerNow).TotalSeconds );
-			if (Models.all.happening.IsActive() == true) {
+			if (Models.all.happening.IsActive()) {
 				// When the end time is reached the timer calls SetTimer again, which draws the
 				// plain description once the event is no longer active.
 				_timer = TimerController.RegisterTimer(Models.all.happening.dtEnd, (remainingSeconds) => {
@@ -79,7 +79,7 @@ namespace prefabs {
 		}
 
 		void SetDescription(string descriptionText, double remaining) {
-			if (Models.all.happening.IsActive() == true) {
+			if (Models.all.happening.IsActive()) {
 				var time = Utilities.FormatTime(remaining).Color("#00AA3D");
 				var startingIn = Models.i18n.Get("happening.activeTime", "time", time).Bold();
 				description.text = descriptionText + "\n" + startingIn;

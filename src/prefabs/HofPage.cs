@@ -8,7 +8,6 @@ using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;
 
-using Extensions = drataVio.core.Extensions;
 using Timer = drataVio.core.TimerController.Timer;
 
 namespace prefabs
@@ -104,7 +103,7 @@ namespace prefabs
 
 		void Refresh()
 		{
-			Extensions.SetActive(rankingScroller, false);
+			rankingScroller.SetActive(false);
 			loadingHint.SetActive(true);
 
 			highlighter.SetActive(_myRange);
@@ -116,7 +115,7 @@ namespace prefabs
 				// keeps only one timer alive.
 				SetTimer();
 
-				Extensions.SetActive(rankingScroller, true);
+				rankingScroller.SetActive(true);
 				loadingHint.SetActive(false);
 			});
 		}
@@ -148,11 +147,11 @@ namespace prefabs
 			// are hidden below. For example, 2 results with 3 slots hide the third.
 			for (int iMax = Math.Min(result.leaders.Count, this.leaders.Length); i < iMax; i++) {
 				result.leaders[i].Accept(this.leaders[i]);
-				Extensions.SetActive(this.leaders[i], true);
+				this.leaders[i].SetActive(true);
 			}
 
 			for (; i < this.leaders.Length; i++) {
-				Extensions.SetActive(this.leaders[i], false);
+				this.leaders[i].SetActive(false);
 			}
 		}
 

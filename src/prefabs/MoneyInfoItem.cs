@@ -64,11 +64,11 @@ namespace prefabs
 
             // Level 0 means not yet built; every text is dimmed to the half-transparent grey in
             // that case.
-            Color c = building.level > 0 ? white : lightGrey;
-            storageText.color = c;
-            productionDisplay.color = c;
-            levelText.color = c;
-            buildingName.color = c;
+            Color textColor = building.level > 0 ? white : lightGrey;
+            storageText.color = textColor;
+            productionDisplay.color = textColor;
+            levelText.color = textColor;
+            buildingName.color = textColor;
             
 		}
     }

@@ -27,19 +27,19 @@ namespace prefabs.profile
             if (_avatars == null) {
                 _avatars = new List<AvatarItemController>();
                 foreach (var item in Models.con.avatarItems.Values.Where(v => v.slot == "avatar").OrderBy(v => v.sex).ThenBy(v => v.slotID)) {
-                    AvatarItemController actrl = avatarItemContainer.AddInstance(avatarItemPrefab);
-                    actrl.Init(pageController, item);
-                    _avatars.Add(actrl);
+                    AvatarItemController itemController = avatarItemContainer.AddInstance(avatarItemPrefab);
+                    itemController.Init(pageController, item);
+                    _avatars.Add(itemController);
                 }
             }
-            foreach (var actrl in _avatars) {
-                AvatarItem item = actrl.item;
+            foreach (var itemController in _avatars) {
+                AvatarItem item = itemController.item;
                 bool isOwn = Models.user.avatarItems.ContainsKey(item.id);
                 // Same rule as the item box: not buyable and not owned stays hidden.
                 if (!isOwn && (item.price < 0 || !item.IsBuyable())) {
-                    actrl.Hide();
+                    itemController.Hide();
                 } else {
-                    actrl.Show(isOwn, item.id == actives["avatar"].id);
+                    itemController.Show(isOwn, item.id == actives["avatar"].id);
                 }
             }
         }

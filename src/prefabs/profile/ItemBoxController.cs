@@ -41,9 +41,9 @@ namespace prefabs.profile
             // slot.
             var items = Models.con.avatarItems.Values.Where(v => v.slot != "avatar").Where(v => v.IsBuyable() || Models.user.avatarItems.ContainsKey(v.id)).OrderBy(v => v.sex).ThenBy(v => slotOrder[v.slot]).ThenBy(v => v.slotID);
             foreach (var item in items) {
-                AvatarItemController actrl = avatarItemContainer.AddInstance(avatarItemPrefab);
-                actrl.Init(pageController, item);
-                _items.Add(item.id, actrl);
+                AvatarItemController itemController = avatarItemContainer.AddInstance(avatarItemPrefab);
+                itemController.Init(pageController, item);
+                _items.Add(item.id, itemController);
             }
         }
 

@@ -170,7 +170,7 @@ namespace prefabs
                 ProgressTick(remaining);
 
                 // register timer that updates every second
-                _timer = TimerController.RegisterTimer(transport.dtEnd.Value, ProgressTick, 1);
+                _timer = TimerController.RegisterTimer(transport.dtEnd.Value, ProgressTick, TimerController.Timer.TickInterval.Second);
             }
         }
 
@@ -179,25 +179,25 @@ namespace prefabs
             _remaining = remaining;
 
             // on transport
-            string tmp = Models.i18n.Get(
+            string text = Models.i18n.Get(
                 "outpost.transport.progress.duration",
                 "duration", Utilities.FormatTime(_remaining));
 
             // The text is only assigned when it differs, so the label is not rewritten every
             // second.
-            if (tmp != progressText.text)
-                progressText.text = tmp;
+            if (text != progressText.text)
+                progressText.text = text;
 
             // update progressbar
             progress.value = progress.maxValue - (int)_remaining;
 
             // update button text
-            tmp = Models.i18n.Get(
+            text = Models.i18n.Get(
                 "outpost.transport.complete",
                 "coins", BuyAndStart.GetCoinsForTime(_remaining));
 
-            if (tmp != buttonCaption.text)
-                buttonCaption.text = tmp;
+            if (text != buttonCaption.text)
+                buttonCaption.text = text;
         }
 
         void AdjustStatus(Map.Transport transport)

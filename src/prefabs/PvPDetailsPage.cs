@@ -150,7 +150,7 @@ namespace prefabs {
 
         public void OnStartBattle() {
             // 500 is passed as the target identifier for every duel.
-            BattleTargetModel target = new BattleTargetModel(500, _opponent, _opponentUnits, _opponentPositions, _unitBonus, _unitSkin);
+            BattleTargetModel target = new BattleTargetModel(Constants.Sector.DUEL_SECTOR_ID, _opponent, _opponentUnits, _opponentPositions, _unitBonus, _unitSkin);
             Transitions.InstantTo(new TownController.BattleStartState(target), null);
         }
 

@@ -32,7 +32,7 @@ namespace prefabs
 				_imgPosition.sprite = _positionSprites[3];
 		}
 
-		#region IRankingView implementation
+		#region IProfileView implementation
 
 		public override void Visit (IUserProfile profile)
 		{
@@ -78,7 +78,7 @@ namespace prefabs
 			_imgRank.gameObject.SetActive(false);
 
 			if (_textBottom != null)
-				_textBottom.text = Models.i18n.Get("groupMembers") + ": " + groupProfile.numMembers + "/20";
+				_textBottom.text = Models.i18n.Get("groupMembers") + ": " + groupProfile.numMembers + "/" + Group.MAX_MEMBERS;
 		}
 
 		#endregion

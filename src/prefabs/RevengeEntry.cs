@@ -64,7 +64,7 @@ namespace prefabs
             }
             // The text is also set at once so the row does not show stale time until the first
             // tick.
-            _timer = TimerController.RegisterTimer(_revengeEntry.dtRevengeEnd, OnSecondTick, 1);
+            _timer = TimerController.RegisterTimer(_revengeEntry.dtRevengeEnd, OnSecondTick, TimerController.Timer.TickInterval.Second);
 
             timeText.text = Utilities.FormatTime(_revengeEntry.dtRevengeEnd - App.ServerNow);
         }

@@ -88,7 +88,7 @@ namespace prefabs
             points.text = Models.i18n.Get("group.points", "points", _group.rankPoints.ToString("N0"));
             memberCount.text = _group.members.Count.ToString("N0");
             // The member cap of 20 matches the search list and GroupMember.
-            maxMembers.text = 20.ToString("N0");
+            maxMembers.text = Group.MAX_MEMBERS.ToString("N0");
             // Whitespace-only text counts as empty and shows the centred italic placeholder.
             if (_group.profileText.Trim() != string.Empty)
             {

@@ -33,10 +33,10 @@ namespace prefabs
 			var iteration = e.townMapStats.iteration;
 
 			// Iterations above 22 are logged and then use the medal and region name for 22.
-			if(iteration > 22)
+			if(iteration > Map.ITERATIONS_PER_MAP)
 			{
 				Debug.LogWarning("iteration = " + iteration);
-				iteration = 22;
+				iteration = Map.ITERATIONS_PER_MAP;
 			}
 
 			ResourceHolder.LoadResourceEvent += resources => {

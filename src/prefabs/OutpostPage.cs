@@ -84,13 +84,13 @@ namespace prefabs
             if (Models.map.transports.Count == _numTransports)
                 return;
 
-            Map.Transport value;
+            Map.Transport transport;
             // With no transport for this ware there is no outpost to describe, and the cached
             // count stays unchanged so a later call retries.
-            if (!Models.map.transports.TryGetValue(type, out value))
+            if (!Models.map.transports.TryGetValue(type, out transport))
                 return;
 
-            int outpostID = value.outpostID;
+            int outpostID = transport.outpostID;
 
             // Each call adds another handler to the load event, and it is never removed.
             scene.ResourceHolder.LoadResourceEvent +=

@@ -22,12 +22,12 @@ namespace prefabs {
         }
 
         private void OnUserChanged(object sender, ChangedArgs<User> args) {
-            var o = args.Old;
-            var n = args.Now;
+            var oldUser = args.Old;
+            var newUser = args.Now;
 
             // Ignores user changes that leave rank points the same; the first event, with no old
             // value, always refreshes.
-            if (o != null && o.rankPoints == n.rankPoints) {
+            if (oldUser != null && oldUser.rankPoints == newUser.rankPoints) {
                 return;
             }
 

@@ -68,7 +68,7 @@ namespace prefabs
 			};
 
 			// textBottom is optional; an unassigned Unity field converts to false.
-			if ((bool)textBottom)
+			if (textBottom)
 				textBottom.text = UserHelpers.GroupText(profile);
 		}
 

@@ -53,7 +53,7 @@ public class RecruitUnitsPage : Page {
 	}
 
 
-	new void OnEnable() {
+	void OnEnable() {
 		scene.ui.UiController.overlay
 			.AddTutorialStep(Tutorial.BarracksStep()) // add tutorial step
 			.Show(); // show tutorial
@@ -70,7 +70,7 @@ public class RecruitUnitsPage : Page {
 	}
 
 
-	new void OnDisable() {
+	void OnDisable() {
 		ChangeEventSource<Town>.Changed -= OnTownChanged;
 		ChangeEventSource<User>.Changed -= OnUserChanged;
 	}

@@ -70,7 +70,7 @@ namespace prefabs
 
 			foreach (Unit unitConstant in Models.con.defenseUnits)
 			{
-				var unitImage = unitContainer.AddInstance<UnitImage>(unitPrefab, default(bool?));
+				var unitImage = unitContainer.AddInstance<UnitImage>(unitPrefab);
 				unitImage.sprite = unitConstant.typeIcon;
 				_units.Add(unitConstant.type, unitImage);
 			}

@@ -26,8 +26,8 @@ namespace prefabs
         {
             // Restarting from the current normalized position keeps the scroll offset across
             // refreshes.
-            var scroll = transform.parent.GetComponent<ScrollRect>().normalizedPosition;
-            GetComponent<InfiniteScroll>().Restart(scroll);
+            var position = transform.parent.GetComponent<ScrollRect>().normalizedPosition;
+            GetComponent<InfiniteScroll>().Restart(position);
         }
 
 

@@ -381,11 +381,11 @@ namespace prefabs
 
         public void OnClickRevertUnit()
         {
-            var town = Models.town.training[_currentUnitType];
+            var savedTraining = Models.town.training[_currentUnitType];
 
             // Refunds only the current unit's unsaved points.
-            _freePoints += _training[_currentUnitType].total - town.total;
-            _training[_currentUnitType] = town.Clone();
+            _freePoints += _training[_currentUnitType].total - savedTraining.total;
+            _training[_currentUnitType] = savedTraining.Clone();
 
             RefreshDisplay();
         }

@@ -35,11 +35,11 @@ public class SupportPage : Page {
 		InitDropdown();
 	}
 
-	new void OnEnable() {
+	void OnEnable() {
 		ChangeEventSource<User>.Changed += OnUserChanged;
 	}
 
-	new void OnDisable() {
+	void OnDisable() {
 		ChangeEventSource<User>.Changed -= OnUserChanged;
 	}
 

@@ -80,7 +80,7 @@ namespace prefabs
 			string category = _categories[_ddlCategories.valueInt].id;
 			// Only ids of the form "subject_topic" split into two parts; the "0" placeholder
 			// yields one part and so triggers the choose-subject error.
-			string[] cat = category.Split ('_');
+			string[] parts = category.Split ('_');
 
 			// The address must be longer than four characters and contain "@"; this is the only
 			// mail check before sending.
@@ -88,10 +88,10 @@ namespace prefabs
 				Dialog.Show(Models.i18n.Get("error"), Models.i18n.Get("support.missingMail"));
 			} else if(_inputMessage.text.Length == 0) {
 				Dialog.Show(Models.i18n.Get("error"), Models.i18n.Get("support.enterMessage"));
-			} else if(cat.Length != 2) {
+			} else if(parts.Length != 2) {
 				Dialog.Show(Models.i18n.Get("error"), Models.i18n.Get("support.chooseSubject"));
 			} else {
-				new drataVio.core.actions.RequestSupport(_inputMail.text, cat[0], cat[1], _inputMessage.text).Run();
+				new drataVio.core.actions.RequestSupport(_inputMail.text, parts[0], parts[1], _inputMessage.text).Run();
 			}
 		}
 
@@ -132,9 +132,9 @@ namespace prefabs
 			int[] indexes = new int[_categories.Count];
 			string[] labels = new string[_categories.Count];
 			int ix = 0;
-			foreach (var kvp in _categories) {
+			foreach (var category in _categories) {
 				indexes[ix] = ix;
-				labels[ix] = kvp.text;
+				labels[ix] = category.text;
 				ix++;
 			}
 

@@ -45,14 +45,14 @@ namespace prefabs
                 {
                     // The icon key is the ware type joined with a suffix, so a building icon must
                     // exist under that combined name.
-                    resultIcon.sprite = res.buildingIconsNamed["" + _type + "Transport"];
+                    resultIcon.sprite = res.buildingIconsNamed[_type + "Transport"];
                 };
             }
             else if (_data.result == "unload")
             {
                 scene.ResourceHolder.LoadResourceEvent += (res) =>
                 {
-                    resultIcon.sprite = res.buildingIconsNamed["" + _type + "Depot"];
+                    resultIcon.sprite = res.buildingIconsNamed[_type + "Depot"];
                 };
             }
             else

@@ -26,12 +26,12 @@ public class XmasEventPage : Page {
 	}
 
 
-	new void OnEnable() {
+	void OnEnable() {
 		ChangeEventSource<User>.Changed += OnUserChanged;
 	}
 
 
-	new void OnDisable() {
+	void OnDisable() {
 		ChangeEventSource<User>.Changed -= OnUserChanged;
 	}
 
